@@ -1,0 +1,124 @@
+using System;
+using Autodesk.Revit.DB;
+
+namespace Alviria.Revit.Analysis
+{
+  /// <summary>
+  /// Represents an element of flat's ceiling.
+  /// </summary>
+  public abstract partial class AnalyticalFlatCeiling : AnalyticalModelElementBase
+  {
+    protected ElementId associatedRoomsGroupId_ = ElementId.InvalidElementId;
+
+    /// <summary>
+    /// Creates a new instance of AnalyticalFlatCeiling object.
+    /// </summary>
+    /// <param name="flat">Pointer to a CGroup object representing the source flat. Warning! Must be valid!</param>
+    /// <param name="owner">Parent AnalyticalModel object.</param>
+    /// <param name="associatingAnalyticalRoomsGroup">Instance of AnalyticalFlat object, which represents the source flat.</param>
+    /// <param name="heightScale">The value of the scaling coefficient used for the ceiling generation in the scaled flat mode.</param>
+    /// <param name="heightType">The type of the ceiling height definition: absolute (heightType == 0) or relative (heightType == 1).</param>
+    public unsafe AnalyticalFlatCeiling(RoomSplitter.CGroup* flat, AnalyticalModel owner, AnalyticalFlat associatingAnalyticalRoomsGroup, double heightScale, int heightType)
+    {
+      m_AnalyticalType = AnalyticalObjectType.AOT_FlatCeiling;
+      m_Document = owner.ParentView.Document;
+      m_ParentId = ElementId.InvalidElementId;
+      _owner = owner;
+      associatedRoomsGroupId_ = associatingAnalyticalRoomsGroup.Id;
+
+      SetMaterial();
+
+      var geometry = CreateAnalyticalGeometry(flat, heightScale, heightType);
+
+      if (geometry.Count > 0)
+      {
+        CreateDirectShape(geometry);
+        DefineProperties();
+      }
+    }
+
+    /// <summary>
+    /// Creates a valid instance of AnalyticalFlatCeiling object using the corresponding DirectShape element.
+    /// </summary>
+    /// <param name="directShape">DirectShape element.</param>
+    /// <param name="owner">Parent AnalyticalModel object.</param>
+    public AnalyticalFlatCeiling(DirectShape directShape, AnalyticalModel owner) : base(directShape, owner)
+    {
+      m_AnalyticalType = AnalyticalObjectType.AOT_FlatCeiling;
+
+      var propertyInt = GetIntProperties(directShape);
+      if (propertyInt != null && propertyInt.ContainsKey("AssociatedRoomsGroupId"))
+        associatedRoomsGroupId_ = new ElementId(propertyInt["AssociatedRoomsGroupId"]);
+
+      SetMaterial();
+    }
+
+    /// <summary>
+    /// Creates a new instance of AnalyticalFlatCeiling object based on the deserialized data. For serialization purposes.
+    /// </summary>
+    protected AnalyticalFlatCeiling()
+    {
+    }
+
+    /// <summary>
+    /// Returns AnalyticalFlat object associated with current ceiling element.
+    /// </summary>
+    /// <returns>Instance of AnalyticalFlat object.</returns>
+    public AnalyticalFlat GetAssociatedRoomsGroup()
+    {
+      if (_owner is AnalyticalRoomBasedModel)
+      {
+        var elements = _owner.GetElements();
+
+        if (elements.ContainsKey(associatedRoomsGroupId_))
+        {
+          var analyticalElement = elements[associatedRoomsGroupId_];
+          if (analyticalElement.IsValid && analyticalElement.isInstance(typeof(AnalyticalFlat)))
+          {
+            GC.KeepAlive(this);
+            return (AnalyticalFlat)analyticalElement;
+          }
+        }
+      }
+      return null;
+    }
+
+    /// <summary>
+    /// Applies current state of the object to the underlying Revit element.
+    /// </summary>
+    public override void UpdateEntity()
+    {
+      if (IsValid)
+      {
+        var associatedRoomsGroupId = associatedRoomsGroupId_.IntegerValue;
+        SetIntProperty("AssociatedRoomsGroupId", associatedRoomsGroupId);
+      }
+      GC.KeepAlive(this);
+    }
+
+    /// <summary>
+    /// Updates links between analytical elements.
+    /// </summary>
+    private void DefineProperties()
+    {
+      if (IsValid)
+      {
+        var @group = GetAssociatedRoomsGroup();
+        if (@group != null)
+          @group.SetCeilingId(Id);
+      }
+    }
+
+    private void DefineGeometryProperties()
+    {
+    }
+
+    /// <summary>
+    /// Id of instance of AnalyticalFlat object, associated with current item.
+    /// </summary>
+    public ElementId AssociatedRoomsGroupId
+    {
+      get { return associatedRoomsGroupId_; }
+    }
+  }
+}

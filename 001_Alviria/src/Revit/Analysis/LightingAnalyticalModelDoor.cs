@@ -1,0 +1,66 @@
+namespace Alviria.Revit.Analysis
+{
+	public class LightingAnalyticalModelDoor : AnalyticalDoor
+	{
+		public LightingAnalyticalModelDoor(Autodesk.Revit.DB.FamilyInstance parentDoor, LightingAnalyticalModel owner, System.Collections.Generic.List<Autodesk.Revit.DB.GeometryObject> panelsGeometry)
+						:
+				base(parentDoor, owner, panelsGeometry)
+		{
+		}
+		public LightingAnalyticalModelDoor(Autodesk.Revit.DB.DirectShape directShape, LightingAnalyticalModel owner)
+			:
+				base(directShape, owner)
+		{
+		}
+		public override void UpdateEntity()
+		{
+			base.UpdateEntity();
+		}
+
+		public void SetParameters()
+		{
+			LightingModelParameters param = ((LightingAnalyticalModel)_owner).GetParameters();
+			var document = DirectShape.Document;
+			var elem = document.GetElement(m_ParentId);
+			if(elem != null)
+			{
+				if(elem.GetType() == typeof(Autodesk.Revit.DB.FamilyInstance))
+				{
+					Autodesk.Revit.DB.FamilyInstance aux = (Autodesk.Revit.DB.FamilyInstance)elem;
+					Autodesk.Revit.DB.Parameter mark = aux.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.ALL_MODEL_MARK);
+					if(mark != null)
+					{
+						var tag = mark.AsString();
+						SetParameter(Alviria.Revit.Utils.StringConstants.SolarisTagParameterName, tag);
+					}
+					var title = aux.Symbol.Name;
+					SetParameter(Alviria.Revit.Utils.StringConstants.SolarisTitleParameterName, title);
+				}
+			}
+			var objstring = AnalyticalObjectTypeString.GetString(m_AnalyticalType);
+			SetParameter(Alviria.Revit.Utils.StringConstants.SolarisObjectTypeParameterName, objstring);
+			if(param.MaterialAnalysis && elem != null)
+			{
+				var material = new Alviria.Revit.Analysis.MaterialAnalyzer().Analyze(elem);
+				var parameterValue = string.Format(
+																					"{0},{1},{2},{3}",
+																					material.DiffuseReflection,
+																					material.DirectReflection < 0 ? 0 : material.DirectReflection,
+																					material.DirectReflection < 0 ? 0 : material.Transmittance,
+																					material.Scattering < 0 ? 0 : material.Scattering
+																					);
+				SetParameter(Alviria.Revit.Utils.StringConstants.LAMatParameterName, parameterValue);
+			}
+			else
+			{
+				SetParameter(Alviria.Revit.Utils.StringConstants.LAMatParameterName, "50,0,0,0");
+			}
+			SetParameter(Autodesk.Revit.DB.BuiltInParameter.PHASE_CREATED, new Autodesk.Revit.DB.ElementId(param.CreationPhaseId));
+			if(param.DemolitionPhaseId != -1)
+			{
+				SetParameter(Autodesk.Revit.DB.BuiltInParameter.PHASE_DEMOLISHED, new Autodesk.Revit.DB.ElementId(param.DemolitionPhaseId));
+			}
+			System.GC.KeepAlive(this);
+		}
+	}
+}

@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace Alviria.Revit.Ixnotec.FlatText
+{
+  public class PassDataScheldue : IScheldueBase
+  {
+    protected PassDataScheldue(IxnotecModel parent)
+      : this()
+    {
+      Parent = parent;
+    }
+
+    protected PassDataScheldue()
+    {
+      Name = "@A-PASSDATA";
+      m_items = new SortedDictionary<int, PassDataItem>();
+    }
+
+    private SortedDictionary<int, PassDataItem> m_items;
+    public SortedDictionary<int, PassDataItem> Items
+    {
+      get { return m_items; }
+      set { m_items = value; }
+    }
+
+    public override bool IsEmpty()
+    {
+      bool result = ( Items.Count == 0 );
+      GC.KeepAlive( this );
+      return result;
+    }
+
+    public override string AsString()
+    {
+      if ( Items.Count == 0 )
+      {
+        GC.KeepAlive( this );
+        return string.Empty;
+      }
+
+      string result, row, text;
+
+      result = string.Format( "\r\n{0}\r\n", Name );
+
+      foreach ( KeyValuePair<int, PassDataItem> item in Items )
+      {
+        text = item.Value.AsString();
+        row = "{0}\r\n";
+        result += string.Format( row, text );
+      }
+      GC.KeepAlive( this );
+      return result;
+    }
+
+
+    public override bool Parse( string input )
+    {
+      StringReader reader = new StringReader( input );
+      string str = string.Empty;
+
+      str = reader.ReadLine();
+
+      if ( str != null )
+        do
+        {
+          if ( !str.Trim().StartsWith( "//" ) && !string.IsNullOrEmpty( str ) )
+          {
+            PassDataItem item = PassDataItem.Create();
+            item.Parent = this;
+
+            if ( item.Parse( str.Trim() ) )
+            {
+              item.Number = Items.Count + 1;
+              Items.Add( item.Number, item );
+            }
+          }
+          str = reader.ReadLine();
+        }
+        while ( str != null );
+
+      GC.KeepAlive( this );
+      return true;
+    }
+
+    public static PassDataScheldue Create( IxnotecModel parent )
+    {
+      return new PassDataScheldue( parent );
+    }
+
+    public static PassDataScheldue Create()
+    {
+      return new PassDataScheldue();
+    }
+  }
+}

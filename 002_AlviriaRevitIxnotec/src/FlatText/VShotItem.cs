@@ -1,0 +1,105 @@
+using System;
+
+using alib.Enum;
+using alib.Debugging;
+using alib.Collections;
+
+namespace Alviria.Revit.Ixnotec.FlatText
+{
+	public class VShotItem : IObjectBase
+	{
+		private int camera_;
+		private System.Collections.Generic.List <int> tt_;
+
+		protected VShotItem ()
+		{
+			this.camera_ = -1;
+			this.tt_ = new System.Collections.Generic.List <int> ();
+		}
+
+		public override string AsString ()
+		{
+			string retVal = null;
+
+			string s;
+			retVal = string.Format ("{0} {1} ", this.Number, this.camera_);
+			foreach (int t in this.tt_) {
+				s = string.Format ("{0} ", t);
+				retVal = retVal + s;
+			}
+			
+			AppendNameComment (ref retVal);
+			
+			string retValue = retVal.Trim ();
+			GC.KeepAlive (this);
+			return retValue;
+		}
+		
+		public override bool Parse (string input)
+		{
+			this.ParseNameComment (ref input);
+			
+			string[] ss = input.Split (new string[] { " ", "\t" }, StringSplitOptions.RemoveEmptyEntries);
+			if (ss.Length >= 1) {
+				try {
+					int k = 0;
+					this.Number = int.Parse (ss [k]);
+					++k;
+					
+					this.camera_ = int.Parse (ss [k]);
+					++k;
+
+					tt_.Clear ();
+					while (k < ss.Length) {
+						int t = int.Parse (ss [k]);
+						++k;
+						tt_.Add (t);
+					}
+					
+					GC.KeepAlive (this);
+					return true;
+				} catch (Exception) {
+					;
+				}
+			}
+			
+			return false;
+		}
+		
+		public static VShotItem Create ()
+		{
+			return new VShotItem ();
+		}
+		
+		public static bool operator == (VShotItem a, VShotItem b)
+		{
+			bool retVal = a.camera_ == b.camera_ && a.tt_.Count == b.tt_.Count;
+			if (retVal) {
+				if (0 < a.tt_.Count) {
+					int k = 0;
+					do {
+						retVal = a.tt_ [k] == b.tt_ [k];
+						if (!retVal)
+							break;
+						++k;
+					} while (k < a.tt_.Count);
+				}
+			}
+			return retVal;
+		}
+
+		public static bool operator != (VShotItem a, VShotItem b)
+		{
+			return !(a == b);
+		}
+
+		public int Camera {
+			get { return camera_; }
+			set { camera_ = value;}
+		}
+		public System.Collections.Generic.List <int> Params {
+			get { return tt_; }	
+			set { tt_ = value;}
+		}
+	}
+}

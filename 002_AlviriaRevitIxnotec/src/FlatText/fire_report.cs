@@ -1,0 +1,187 @@
+using System;
+using System.IO;
+
+using alib.Enum;
+using alib.Debugging;
+using alib.Collections;
+
+namespace Alviria.Revit.Ixnotec.FlatText
+{
+	public class ReportItem : IObjectBase
+	{
+		private int style_;
+		private System.Collections.Generic.List <int> tt_;
+
+		protected ReportItem ()
+		{
+			this.style_ = 0;
+			this.tt_ = new System.Collections.Generic.List <int> ();
+		}
+
+		public override string AsString ()
+		{
+			string retVal = null;
+			
+			string s;
+			retVal = string.Format ("{0} {1} ", this.Number, this.style_);
+			foreach (int t in this.tt_) {
+				s = string.Format ("{0} ", t);
+				retVal = retVal + s;
+			}
+			
+			AppendNameComment (ref retVal);
+			
+			string retValue = retVal.Trim ();
+			GC.KeepAlive (this);
+			return retValue;
+		}
+		
+		public override bool Parse (string input)
+		{
+			this.ParseNameComment (ref input);
+			
+			string[] ss = input.Split (new string[] { " ", "\t" }, StringSplitOptions.RemoveEmptyEntries);
+			if (ss.Length >= 3) {
+				try {
+					int k = 0;
+					this.Number = int.Parse (ss [k]);
+					++k;
+					
+					this.Style = int.Parse (ss [k]);
+					++k;
+					
+					while (k < ss.Length) {
+						int t = int.Parse (ss [k]);
+						this.tt_.Add (t);
+						++k;
+					}
+					
+					GC.KeepAlive (this);
+					return true;
+				} catch (Exception) {
+					;
+				}
+			}
+			
+			return false;
+		}
+		
+		public static ReportItem Create ()
+		{
+			return new ReportItem ();
+		}
+		
+		public static bool operator == (ReportItem a, ReportItem b)
+		{
+			return a.Number == b.Number;
+		}
+
+		public static bool operator != (ReportItem a, ReportItem b)
+		{
+			return !(a == b);
+		}
+
+		
+		public int Style {
+			get { return style_; }
+			set { style_ = value;}
+		}
+		public System.Collections.Generic.List <int> SectionTemplates {
+			get { return tt_; }	
+			set { tt_ = value;}
+		}
+	}
+	
+	public class ReportScheldue : IScheldueBase
+	{
+		private System.Collections.Generic.SortedDictionary <int, ReportItem> ii_;
+		protected ReportScheldue (IxnotecModel parent) : this ()
+		{
+			this.Parent = parent;
+		}
+
+		private string alias_ = "REPORT";
+		private string prefix_ = "P";
+		protected ReportScheldue ()
+		{
+			this.Name = string.Format ("@{0}-{1}", prefix_, alias_);
+			ii_ = new System.Collections.Generic.SortedDictionary <int, ReportItem> ();
+		}
+		public int GetFirstFreeNumber ()
+		{
+			int number = 1;
+			if (this.ii_.ContainsKey (1)) {
+				do {
+					++number;
+					;
+				} while (this.ii_.ContainsKey (number));
+			}
+			GC.KeepAlive (this);
+			return number;
+		}
+
+		public override bool IsEmpty ()
+		{
+			bool retVal = ii_.Count == 0;
+			GC.KeepAlive (this);
+			return retVal;
+		}
+
+		public override string AsString ()
+		{
+			if (ii_.Count == 0) {
+				GC.KeepAlive (this);
+				return string.Empty;
+			}
+			
+			string retVal, content, s;
+			retVal = string.Format ("\r\n{0}\r\n", this.Name);
+			foreach (System.Collections.Generic.KeyValuePair <int, ReportItem> pair in ii_) {
+				content = pair.Value.AsString ();
+				s = "{0}\r\n";
+				retVal = retVal + string.Format (s, content);
+			}
+			GC.KeepAlive (this);
+			return retVal;
+		}
+		public override bool Parse (string input)
+		{
+			string line;
+			ReportItem item;
+			StringReader sr = new StringReader (input);
+			line = sr.ReadLine ();
+			if (line != null) {
+				do {
+					string trimmed_line = line.Trim ();
+					if (!trimmed_line.StartsWith ("//") && !string.IsNullOrEmpty (line)) {
+						item = ReportItem.Create ();
+						item.Parent = this;
+						if (item.Parse (line.Trim())) {
+							this.ii_.Add (item.Number, item);
+						}
+					}
+					
+					line = sr.ReadLine ();
+				} while (line != null);
+			}
+			GC.KeepAlive (this);
+			return true;
+		}
+		
+		public static ReportScheldue Create (IxnotecModel parent)
+		{
+			return new ReportScheldue (parent);
+		}
+		
+		public static ReportScheldue Create ()
+		{
+			return new ReportScheldue ();
+		}
+
+		
+		public System.Collections.Generic.SortedDictionary <int, ReportItem> Items {
+			get { return ii_; }
+			set { ii_ = value;}
+		}
+	}
+}

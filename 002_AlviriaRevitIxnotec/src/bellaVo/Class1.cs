@@ -1,0 +1,6 @@
+namespace bellaVo
+{
+    public class Class1
+    {
+    }
+}

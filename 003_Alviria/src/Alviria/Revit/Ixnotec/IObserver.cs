@@ -1,0 +1,7 @@
+namespace Alviria.Revit.Ixnotec
+{
+    public interface IObserver
+    {
+        void Notify();
+    }
+}

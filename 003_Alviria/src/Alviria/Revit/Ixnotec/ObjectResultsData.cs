@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+
+using Autodesk.Revit.DB;
+
+using Alviria.Revit.Ixnotec.FlatText;
+
+namespace Alviria.Revit.Ixnotec
+{
+	public class ObjectResultsData : ResultsData
+	{
+		public override int CreateData()
+		{
+			Services.ResultsDisplayService service = Services.ServiceProvider.Instance.GetService<Services.ResultsDisplayService>();
+
+			if( CreateDomainPoints() == 0 )
+			{
+				Services.ResultsDisplayItem itemRDisp = service.CreateResults( doc_.ActiveView.Id );
+
+				foreach( ResultsDataElement item in ElementsMap )
+				{
+					ValuesStorage valSt = itemRDisp.CreateStorage( item.resultsFace_.RevitElement.Id );
+					valSt.Clear();
+
+					int valType = ValueTypeCode;
+					ScalarValueData valData = valSt.GetScalarValue( ModelingNumber, CaseNumber, valType );
+					if( valData==null )
+					{
+						valData = new ScalarValueData( ModelingNumber, CaseNumber, ValueTypeCode );
+						valSt.AddValue( valData );
+					}
+
+					List< Autodesk.Revit.DB.XYZ > listXYZ = new List< Autodesk.Revit.DB.XYZ >();
+					List< List< double > > listValues = new List< List< double > >();
+					foreach( KeyValuePair< Autodesk.Revit.DB.XYZ, List< double > > xyzVal in item.pointsMap_ )
+					{
+						ScalarValuePoint valPt = new ScalarValuePoint( new ValuePoint( xyzVal.Key.X, xyzVal.Key.Y, xyzVal.Key.Z ), xyzVal.Value );
+						valData.AddValuePoint( valPt );
+					}
+				}
+
+				System.GC.KeepAlive( this );
+
+				return( 0 );
+			}
+
+			return( -1 );
+		}
+
+		public override int CreateElementsMap()
+		{
+			IxnotecModel mdl = pyrotextModel_;
+			if( mdl == null )
+			{
+				return -1;
+			}
+
+			int groupNum = GroupNumber;
+			int valTypeCode = ValueTypeCode;
+			int caseNumber = CaseNumber;
+			int modelingNumber = ModelingNumber;
+
+			OValueScheldue scheldue = mdl.GetOValueScheldue( modelingNumber, caseNumber, valTypeCode, (int)LinkObjectType.OBJECT, groupNum );
+			if( scheldue != null )
+			{
+				foreach( KeyValuePair<int, OValueItem> item in scheldue.Items )
+				{
+					ResultsDataElement newItem = CreateResultsDataElement( LinkObjectType.OBJECT, item.Value.ObjectNum );
+					if( newItem != null )
+					{
+						ElementsMap.AddLast( newItem );
+					}
+				}
+			}
+
+			scheldue = mdl.GetOValueScheldue( modelingNumber, caseNumber, valTypeCode, (int)LinkObjectType.HOLE, groupNum );
+			if( scheldue != null )
+			{
+				foreach( KeyValuePair<int, OValueItem> item in scheldue.Items )
+				{
+					ResultsDataElement newItem = CreateResultsDataElement( LinkObjectType.HOLE, item.Value.ObjectNum );
+					if( newItem != null )
+					{
+						ElementsMap.AddLast( newItem );
+					}
+				}
+			}
+
+			scheldue = mdl.GetOValueScheldue( modelingNumber, caseNumber, valTypeCode, (int)LinkObjectType.MATERIAL, groupNum );
+			if( scheldue != null )
+			{
+				foreach( KeyValuePair<int, OValueItem> item in scheldue.Items )
+				{
+					ResultsDataElement newItem = CreateResultsDataElement( LinkObjectType.MATERIAL, item.Value.ObjectNum );
+					if( newItem != null )
+					{
+						ElementsMap.AddLast( newItem );
+					}
+				}
+			}
+
+			return( 0 );
+		}
+	}
+}

@@ -1,0 +1,52 @@
+/*
+ * Builds a shared instance that looks for the translation file next to the add-in's assembly, then
+ * in its LANG subfolder, and loads the first one found.
+ */
+using System.Reflection;
+using System.IO;
+
+
+namespace Alviria.Revit.Services
+{
+    public partial class LocalizationService
+    {
+        /// <summary>
+        /// Created when the type initializes, so the file search runs then.
+        /// </summary>
+        private static readonly LocalizationService _instance = new LocalizationService();
+        private string _defaultLangFilename;
+        private string _defaultLangFoldername;
+        public LocalizationService()
+        {
+            _defaultLangFilename = "lang.text";
+            _defaultLangFoldername = "LANG";
+            Init();
+        }
+
+        public static LocalizationService Instance { get { return _instance; } }
+
+        private bool Init()
+        {
+            string path;
+            string assemblyLocation = Path.GetDirectoryName(typeof(LocalizationService).Assembly.Location);
+            path = Path.Combine(assemblyLocation, _defaultLangFilename);
+            // The folder is passed to LoadDict, not the file path. A file beside the assembly
+            // takes priority over one in the subfolder.
+            if (File.Exists(path))
+            {
+                LoadDict(assemblyLocation);
+                return true;
+            }
+            string langFolder = Path.Combine(assemblyLocation, _defaultLangFoldername);
+            path = Path.Combine(langFolder, _defaultLangFilename);
+            if (File.Exists(path))
+            {
+                LoadDict(langFolder);
+                return true;
+            }
+            // Neither location holds the file, so nothing is loaded.
+            return false;
+
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Alviria.Revit.Sessions
+{
+    public enum SessionDataStoringType
+    {
+        SDST_PROJECT = 0,
+        SDST_HDD
+    }
+}

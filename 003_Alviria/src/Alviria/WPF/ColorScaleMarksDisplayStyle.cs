@@ -1,0 +1,8 @@
+namespace Alviria.WPF
+{
+    public enum ColorScaleMarksDisplayStyle
+    {
+        CSMDS_ABSOLUTE = 1,
+        CSMDS_RELATIVE
+    }
+}

@@ -1,0 +1,9 @@
+/*
+ * Declares the ArrayUtils class, which has no members.
+ */
+namespace ZenveRix.Utils
+{
+    class ArrayUtils
+    {
+    }
+}
