@@ -53,4 +53,33 @@ internal partial class Module1
     {
         return Math.Abs(v1 - v2) < eps;
     }
+
+    internal static List<PlanarFace> GetWallOpeningPlanarFaces(Wall wall, ElementId openingId)
+    {
+        List<PlanarFace> faces = new List<PlanarFace>();
+        foreach (Face face in Alviria.Revit.Analysis.AnalyticalGeometryUtils.GetWallOpeningFaces(wall, openingId))
+            if (face is PlanarFace) faces.Add((PlanarFace)face);
+        return faces;
+    }
+
+    // Room types: 0 an ordinary (habitable, year-round) room; other types (e.g. 1, passable below) are not.
+    internal static bool IsHabitableForKEOTypeRoom(int roomType)
+    {
+        return roomType == 0;
+    }
+
+    internal static bool IsHabitableForInsolationTypeRoom(int roomType)
+    {
+        return roomType == 0;
+    }
+
+    internal static bool IsYearRoundTypeRoom(int roomType)
+    {
+        return roomType == 0;
+    }
+
+    internal static unsafe void DestroyLevelObjectsGraph(RoomSplitter.LevelObjectsGraph* graph)
+    {
+        RoomSplitter.Splitter.Destroy(graph);
+    }
 }

@@ -69,7 +69,7 @@ namespace Alviria.Revit.Ixnotec
                     else
                         end = xyz_list[i + 1];
 
-                    if (Module1.IsPointOnSegment(begin, end, xyz))
+                    if (GeometryHelpers.IsPointOnSegment(begin, end, xyz))
                         return true;
                 }
             }

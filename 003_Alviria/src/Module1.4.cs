@@ -485,11 +485,6 @@ internal partial class Module1
 		__ExceptionPtrCopy(_This, _Rhs);
 		return _This;
 	}
-	internal unsafe static std._Iterator_base12* AssignIteratorBase(std._Iterator_base12* _This, std._Iterator_base12* _Right)
-	{
-		*(long*)_This = *(long*)_Right;
-		return _This;
-	}
 	[SpecialName]
 	internal unsafe static std.filesystem.FilePath* AssignFilePath(std.filesystem.FilePath* _This, std.filesystem.FilePath* _Right)
 	{
@@ -732,10 +727,6 @@ internal partial class Module1
 	internal unsafe static std.NativeRecord16_21* IdentityDequeNodeHeader(std.NativeRecord16_21* _Val)
 	{
 		return _Val;
-	}
-	internal static unsafe void CopySbytePointer(sbyte** _Obj, sbyte** _Source)
-	{
-		*(long*)_Obj = *(long*)_Source;
 	}
 	[SpecialName]
 	internal unsafe static std.PreparedState* AssignNodeState(std.PreparedState* _This, std.PreparedState* _Right)

@@ -13,7 +13,7 @@ using System.Runtime.ConstrainedExecution;
 using System.Runtime.InteropServices;
 using System.Security;
 
-internal class Module1
+internal partial class Module1
 {
 	[FixedAddressValueType]
 	internal static int pendingExitCount;

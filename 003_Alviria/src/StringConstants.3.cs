@@ -1,4 +1,4 @@
-internal class StringConstants
+internal partial class StringConstants
 {
     public static string APPLICATION_NAME = "ALVIRIA:Ixnotec";
     /// <summary>

@@ -4,13 +4,12 @@ using Autodesk.Revit.DB.Architecture;
 
 using System;
 using Alviria.Revit.Analysis;
-using Alviria.Revit.Ixnotec.WiFiImport;
 using Alviria.Revit.Pyrotext;
 using Alviria.Revit.Utils;
 
 namespace Alviria.Revit.Ixnotec.FlatText
 {
-    public class Comp : IObjectBase
+    public partial class Comp : IObjectBase
     {
         public static Comp Create(int comptype, List<int> contour, List<List<int>> floorHoles, List<List<int>> ceilingHoles)
         {
@@ -89,8 +88,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
             #region init lines
             if (Common.IsInstance(aElement, typeof(Stair)))
             {
-                toler = MainCfg.Instance.StairsMagneticTolerance;
-                endsDeviation = MainCfg.Instance.StairsEdgeEndsDeviation;
+                toler = Pyrotext.MainCfg.Instance.StairsMagneticTolerance;
+                endsDeviation = Pyrotext.MainCfg.Instance.StairsEdgeEndsDeviation;
                 Stair s = (Stair)(aElement);
                 for (int i = 0; i < s.Points.Count; ++i)
                 {
@@ -123,8 +122,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
             }
             else if (Common.IsInstance(aElement, typeof(Pass)))
             {
-                toler = MainCfg.Instance.DoorsMagneticTolerance;
-                endsDeviation = MainCfg.Instance.DoorsEdgeEndsDeviation;
+                toler = Pyrotext.MainCfg.Instance.DoorsMagneticTolerance;
+                endsDeviation = Pyrotext.MainCfg.Instance.DoorsEdgeEndsDeviation;
                 Pass p = (Pass)(aElement);
                 if (model.PassTypes.Items[p.PassType].Type
                     == PassTypeSymbol.PTS_ROOM_PASSABLE_BORDER)
@@ -177,8 +176,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
             }
             else if (Common.IsInstance(aElement, typeof(VentVItem)))
             {
-                toler = MainCfg.Instance.WindowsMagneticTolerance;
-                endsDeviation = MainCfg.Instance.WindowsEdgeEndsDeviation;
+                toler = Pyrotext.MainCfg.Instance.WindowsMagneticTolerance;
+                endsDeviation = Pyrotext.MainCfg.Instance.WindowsEdgeEndsDeviation;
                 VentVItem v = (VentVItem)(aElement);
                 for (int i = 0; i < v.Contour.Count; ++i)
                 {
@@ -621,12 +620,12 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     List<int> idx = new List<int>();
                     foreach (var pri in p3UVs)
                     {
-                        if (Module1.PointInPolygon(pri, contourUVs))
+                        if (GeometryHelpers.PointInPolygon(pri, contourUVs))
                         {
                             bool outsideHoles = true;
                             foreach (List<UV> hu in holesUVs)
                             {
-                                outsideHoles = Module1.PointInPolygon(pri, hu) ? false : true;
+                                outsideHoles = GeometryHelpers.PointInPolygon(pri, hu) ? false : true;
                                 if (!outsideHoles)
                                 {
                                     break;

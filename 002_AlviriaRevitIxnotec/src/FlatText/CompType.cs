@@ -121,6 +121,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
         public static bool operator ==(CompType a, CompType b)
         {
+            if (ReferenceEquals(a, b)) return true;
+            if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) return false;
             return (
                 a.style == b.style &&
                 a.outlineType == b.outlineType &&

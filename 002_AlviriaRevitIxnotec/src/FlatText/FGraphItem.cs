@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
-using Alviria.NET;
 using Alviria.Revit;
-using ParameterData = Alviria.Ixnotec.FireResistanceCalc.ParameterData;
 namespace Alviria.Revit.Ixnotec.FlatText
 {
 	/// <summary>

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
-using Alviria.NET;
 using Alviria.Revit;
 using Alviria.Revit.Ixnotec;
-using ParameterData = Alviria.Ixnotec.FireResistanceCalc.ParameterData;
 namespace Alviria.Revit.Ixnotec.FlatText
 {
 	/// <summary>
@@ -24,7 +22,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 			this.m_iModeling = modeling;
 			this.m_iCase = caseNum;
 			this.m_iGraph = graphNum;
-			this.Name = string.Format("D{0:00}-{2}-{1}", this.m_iModeling, this.m_iCase, alias_);
+			this.Name = string.Format("@D{0:00}-{2}-{1}", this.m_iModeling, this.m_iCase, alias_);
 			int rIndex = this.m_iGraph;
 			if (rIndex > 0) {
 				string rValue = string.Format("-{0}", rIndex);
@@ -38,7 +36,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 			this.m_iModeling = 1;
 			this.m_iCase = 1;
 			this.m_iGraph = 0;
-			this.Name = string.Format("D{0:00}-{2}-{1}", this.m_iModeling, this.m_iCase, alias_);
+			this.Name = string.Format("@D{0:00}-{2}-{1}", this.m_iModeling, this.m_iCase, alias_);
 			this.m_oItems = new SortedDictionary<int, FGraphItem>();
 		}
 		

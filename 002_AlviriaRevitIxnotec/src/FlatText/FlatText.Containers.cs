@@ -8,11 +8,7 @@ using System.Security.Cryptography;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Alviria.Revit.Analysis;
-using Alviria.Revit.Mep.PntPort;
-using Alviria.Revit.Mep.System;
-using Alviria.Revit.Settings;
 using Alviria.Revit.Utils;
-using MepUtils = Alviria.Revit.Mep.Utils;
 
 namespace Alviria.Revit.Ixnotec.FlatText
 {

@@ -44,7 +44,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             iType = type;
             iValuePosition = valPos;
 
-            Name = string.Format("R{0:00}-SVALUE-{1}-{2}-{3}-{4}", modeling, iCaseNum, iMeshNum, iType, iValuePosition);
+            Name = string.Format("@R{0:00}-SVALUE-{1}-{2}-{3}-{4}", modeling, iCaseNum, iMeshNum, iType, iValuePosition);
 
         }
 
@@ -59,7 +59,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             iType = 1;
             iValuePosition = 2;
 
-            Name = string.Format("R{0:00}-SVALUE-{1}-{2}-{3}-{4}", iModeling, iCaseNum, iMeshNum, iType, iValuePosition);
+            Name = string.Format("@R{0:00}-SVALUE-{1}-{2}-{3}-{4}", iModeling, iCaseNum, iMeshNum, iType, iValuePosition);
 
             mItems = new System.Collections.Generic.SortedDictionary<int, SValueItem>();
         }

@@ -946,10 +946,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     XYZ aDir = XYZ.BasisZ.Negate();
                     Solid subface = GeometryCreationUtilities.CreateExtrusionGeometry(face.GetEdgesAsCurveLoops(), aDir, 1);
 
-                    Solid vents = null;
+                    Solid cutVents = null;
                     try
                     {
-                        vents = BooleanOperationsUtils.ExecuteBooleanOperation(subface,
+                        cutVents = BooleanOperationsUtils.ExecuteBooleanOperation(subface,
                                                 slab,
                                                 BooleanOperationsType.Difference);
                     }
@@ -957,9 +957,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     }
                     
 
-                    if (vents != null)
+                    if (cutVents != null)
                     {
-                        foreach (Face ventFace in vents.Faces)
+                        foreach (Face ventFace in cutVents.Faces)
                         {
                             if (ventFace.ComputeNormal(UV.Zero).IsAlmostEqualTo(XYZ.BasisZ))
                             {

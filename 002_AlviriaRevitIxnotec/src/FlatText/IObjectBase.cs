@@ -147,7 +147,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
                     foreach (var curr in model.NLinks)
                     {
-                        if (curr.Case == caseNum || curr.Modeling == simNum)
+                        if (curr.Case == caseNum && curr.Modeling == simNum)
                         {
                             var linkObjectType = GetLinkObjectType();
                             NLinkItem nLink = curr.GetNLink(_number, linkObjectType);

@@ -6,9 +6,6 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using Autodesk.Revit.DB;
 
-using Alviria.Revit.Common.Chairs;
-using Alviria.Revit.NumCon;
-using Alviria.Revit.Geometry;
 using Alviria.Revit.Utils;
 
 namespace Alviria.Revit.Ixnotec.FlatText
@@ -292,7 +289,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             // Поиск вхождения
             foreach (var i in dxr.Items)
             {
-                if (item.Type == i.Value.Type)
+                if (item.Type == i.Value.Type && item.Params.SequenceEqual(i.Value.Params))
                 {
                     Int32 result = i.Value.Number;
                     GC.KeepAlive(this);
@@ -415,7 +412,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             Double height,
             Double borderWidth,
             Double width,
-            Int32 deck)
+            Int32 deck = 0)
         {
             PassType item = PassType.Create();
             item.Style = style;

@@ -1,16 +1,4 @@
 using System.Collections.Generic;
-using Alviria.Database;
-using Alviria.DejaVu;
-using Alviria.DejaVu.Storage;
-using Alviria.Export;
-using Alviria.Revit.Database;
-using Alviria.Revit.PODAuris;
-using Alviria.Schemes;
-using Alviria.WinForm.Base;
-using Alviria.WinForm.Scheldues;
-using Alviria.WinForm.Schemes;
-using Alviria.WinForm.Try;
-using g3;
 
 namespace Alviria.Revit.Ixnotec.FlatText
 {

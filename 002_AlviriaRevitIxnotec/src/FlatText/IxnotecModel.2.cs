@@ -129,6 +129,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
             {
                 ret = ret + i.AsString();
             }
+            foreach (SValueScheldue i in eai)
+            {
+                ret = ret + i.AsString();
+            }
             foreach (VTSetScheldue i in eab)
             {
                 ret = ret + i.AsString();
@@ -282,6 +286,14 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 i.WriteAsFile(folderPath);
             }
             foreach (PValueScheldue i in eaa)
+            {
+                i.WriteAsFile(folderPath);
+            }
+            foreach (SMeshScheldue i in eah)
+            {
+                i.WriteAsFile(folderPath);
+            }
+            foreach (SValueScheldue i in eai)
             {
                 i.WriteAsFile(folderPath);
             }

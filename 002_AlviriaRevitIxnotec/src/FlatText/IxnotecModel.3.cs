@@ -7,7 +7,6 @@ using Autodesk.Revit;
 using Autodesk.Revit.DB;
 using Alviria.Revit.Utils;
 using Alviria.Revit.Analysis;
-using Alviria.Text;
 
 namespace Alviria.Revit.Ixnotec.FlatText
 {
@@ -131,7 +130,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         else if (key.Contains("@a-tag"))
            dzc.Parse(keyValue.Value); 
         else if (key.Contains("@p-report"))
-           dzc.Parse(keyValue.Value); 
+           dzd.Parse(keyValue.Value); 
         else if (key.Contains("@a-docset"))
            dze.Parse(keyValue.Value); 
         else if (key.Contains("@a-vcam"))
@@ -275,6 +274,14 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.ParseName(keyValue.Key.ToLower());
           item.Parse(keyValue.Value);
           dzz.Add(item);
+        }
+        else if (keyValue.Key.ToLower().Contains("svalue"))
+        {
+          SValueScheldue item = SValueScheldue.Create();
+          item.Parent = this;
+          item.ParseName(keyValue.Key.ToLower());
+          item.Parse(keyValue.Value);
+          eai.Add(item);
         }
         else if (keyValue.Key.ToLower().Contains("smesh"))
         {

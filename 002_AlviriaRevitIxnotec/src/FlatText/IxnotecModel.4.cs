@@ -3,12 +3,10 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Autodesk.Revit.DB;
-using Alviria.Revit.Geometry;
 using Alviria.Revit.Services;
 using Alviria.Revit.Utils;
 using Alviria.Revit.Analysis;
-using StringConstants = Alviria.Revit.Ixnotec.FlatText.Constants;
-using Alviria.Revit.SystemBrowser;
+using StringConstants = Alviria.Revit.Ixnotec.FlatText.StringConstants;
 
 namespace Alviria.Revit.Ixnotec.FlatText
 {

@@ -1,13 +1,7 @@
 using Autodesk.Revit.DB;
 using Alviria.Revit.Analysis;
-using Alviria.Revit.Analysis.Graph;
-using Alviria.Revit.Ixnotec.Analysis;
-using Alviria.Revit.Errors;
-using Alviria.Revit.Models.Graph;
-using Alviria.Revit.Ixnotec.Service;
 using Alviria.Revit.Services;
 using Alviria.Revit.Utils;
-using Alviria.Revit.Wrappers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -111,7 +105,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     if (elementIds.Count > 0)
                         _doorsMap[current.Id].AddRange(elementIds);
                 }
-                double? nullable = new double?();
+                Parameter doorHeight = document.GetElement(current.GetTypeId())?.get_Parameter(BuiltInParameter.DOOR_HEIGHT);
+                double? nullable = doorHeight != null && doorHeight.AsDouble() > 0 ? UnitConverter.Meters(doorHeight.AsDouble()) : new double?();
                 List<int> list1 = new List<int>();
                 List<GeometryObject> list = Alviria.Revit.Analysis.AnalyticalDoorFrame.CreateAnalyticalGeometry2(current, 200);
                 string str = string.Empty;

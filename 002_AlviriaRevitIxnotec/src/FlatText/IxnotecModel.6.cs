@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Alviria.Revit.Analysis;
-using Alviria.Revit.Architecture;
 using Alviria.Revit.Utils;
 namespace Alviria.Revit.Ixnotec.FlatText
 {

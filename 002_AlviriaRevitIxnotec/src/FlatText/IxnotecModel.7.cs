@@ -1,7 +1,3 @@
-using pCp.Strings;
-using Alviria.Revit.Analysis.Errors;
-using Alviria.Revit.Analysis.ErrorsFactory;
-using Alviria.Revit.ExtensibleStorage;
 using Alviria.Revit.Utils;
 using System;
 using System.Collections.Concurrent;

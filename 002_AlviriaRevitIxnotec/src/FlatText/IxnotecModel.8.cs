@@ -1,8 +1,5 @@
 using Autodesk.Revit.DB;
-using Alviria.Revit.Geometry;
 using Alviria.Revit.Pyrotext;
-using Alviria.Revit.Pyrotext.Common;
-using Alviria.Revit.Pyrotext.Netto;
 using Alviria.Revit.Utils;
 using System;
 using System.Collections.Generic;
@@ -19,7 +16,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             foreach (KeyValuePair<int, Pass> keyValuePair in this.dxm.Items)
             {
                 bool flag = false;
-                if (MainCfg.Instance.bNormalizeWayoutGeometry)
+                if (Pyrotext.MainCfg.Instance.bNormalizeWayoutGeometry)
                 {
                     foreach (KeyValuePair<Int32, Wayout> current in this.dxn.Items)
                     {

@@ -9,7 +9,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.Exceptions;
 using Alviria.Revit.Analysis;
 using Alviria.Revit.Utils;
-using Alviria.Revit.Ixnotec.Utils;
 using Alviria.Revit.Pyrotext;
 
 namespace Alviria.Revit.Ixnotec.FlatText
@@ -44,8 +43,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
             Points = PointsScheldue.Create(this);
             LevAxis = LevAxeScheldue.Create(this);
 
-            VentVZones = VentVScheldue.Create(this);
-            VentHZones = VentHScheldue.Create(this);
+            VentsV = VentVScheldue.Create(this);
+            VentsH = VentHScheldue.Create(this);
             VentTypes = VentTypeScheldue.Create(this);
 
             Comps = CompScheldue.Create(this);
@@ -78,68 +77,68 @@ namespace Alviria.Revit.Ixnotec.FlatText
             
             Railings = RailingScheldue.Create(this);
 
-            TenantTypes = TenTypeScheldue.Create(this);
+            TenTypes = TenTypeScheldue.Create(this);
 
             Tenants = TenantScheldue.Create(this);
 
-            ExpCases = ECaseScheldue.Create(this);
+            ECase = ECaseScheldue.Create(this);
 
             MovCases = MovCaseScheldue.Create(this);
 
-            Jobs = JobScheldue.Create(this);
+            PJob = JobScheldue.Create(this);
 
             PassCases = PassCaseScheldue.Create(this);
 
-            PassData = PassDataScheldue.Create(this);
+            PassDatas = PassDataScheldue.Create(this);
 
             ObstCases = ObstCaseScheldue.Create(this);
 
-            ObstData = ObstDataScheldue.Create(this);
+            ObstDatas = ObstDataScheldue.Create(this);
             
-            OutputCases = OutCaseScheldue.Create(this);
+            OutCases = OutCaseScheldue.Create(this);
 
             References = RefScheldue.Create(this);
             
-            DSpaces = DSpaceScheldue.Create(this);
+            DSpace = DSpaceScheldue.Create(this);
 
-            DTimes = DTimeScheldue.Create(this);
+            DTime = DTimeScheldue.Create(this);
 
-            DSolvents = DSolvScheldue.Create(this);
+            DSolv = DSolvScheldue.Create(this);
 
-            Punkts = PunktScheldue.Create(this);
+            Punkt = PunktScheldue.Create(this);
 
-            TSpans = TSpanScheldue.Create(this);
+            TSpan = TSpanScheldue.Create(this);
 
-            BCases = BCaseScheldue.Create(this);
+            BCase = BCaseScheldue.Create(this);
 
-            LCases = LCaseScheldue.Create(this);
+            LCase = LCaseScheldue.Create(this);
 
-            LCaseDatas = LCaseDataScheldue.Create(this);
+            LCaseData = LCaseDataScheldue.Create(this);
 
             Colors = ColorScheldue.Create(this);
 
-            Views = SViewScheldue.Create(this);
+            SViews = SViewScheldue.Create(this);
 
             MFCases = MFCaseScheldue.Create(this);
 
             TCases = TCaseScheldue.Create(this);
 
-            Sims = SSimScheldue.Create(this);
+            SSims = SSimScheldue.Create(this);
 
-            Procs = ProcScheldue.Create(this);
+            SProc = ProcScheldue.Create(this);
 
-            Progs = ProgScheldue.Create(this);
+            SProg = ProgScheldue.Create(this);
 
-            FCases = FireCaseScheldue.Create(this);
+            FireCase = FireCaseScheldue.Create(this);
 
             Recaps = RecapScheldue.Create(this);
             
-            ImgSet = ImgSetScheldue.Create(this);
-            ImgSet1 = ImgSetScheldue.Create(1, this);
-            ImgSet2 = ImgSetScheldue.Create(2, this);
-            ImgSet3 = ImgSetScheldue.Create(3, this);
+            AImageSet = ImgSetScheldue.Create(this);
+            DImageSet = ImgSetScheldue.Create(1, this);
+            RImageSet = ImgSetScheldue.Create(2, this);
+            JImageSet = ImgSetScheldue.Create(3, this);
 
-            TMacros = TMacroScheldue.Create(this);
+            Macro = TMacroScheldue.Create(this);
 
             Tags = TagScheldue.Create(this);
 
@@ -153,7 +152,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
             VShots = VShotScheldue.Create(this);
 
-            TNettos = TNettoScheldue.Create(this);
+            TNetto = TNettoScheldue.Create(this);
 
             Groups = GroupScheldue.Create(this);
 
@@ -161,17 +160,17 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
             OClasses = OClassScheldue.Create(this);
 
-            Layouts = LayoutScheldue.Create(this);
+            Layout = LayoutScheldue.Create(this);
 
-            Tituls = TitulScheldue.Create(this);
+            Titul = TitulScheldue.Create(this);
 
             //*************************************************
             // Потоковые массивы
             //*************************************************
 
-            PassDatas = new List<MFDataScheldue>();
+            MFDatas = new List<MFDataScheldue>();
 
-            MPoints = new List<RPointScheldue>();
+            RPoints = new List<RPointScheldue>();
 
             FPoints = new List<FPointScheldue>();
 
@@ -201,17 +200,17 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
             MValues = new List<MValueScheldue>();
 
-            Images = new List<AImgScheldue>();
+            AImages = new List<AImgScheldue>();
 
             SMeshs = new List<SMeshScheldue>();
 
             Templates = new List<TemplateScheldue>();
 
-            Documents = new List<DocScheldue>();
+            Docs = new List<DocScheldue>();
 
             SValues = new List<SValueScheldue>();
 
-            UndefList = new List<UndefinedScheldue>();
+            UndefinedScheldues = new List<UndefinedScheldue>();
         }
 
         //*************************************************
@@ -239,10 +238,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
             {
                 return false;
             }
-            UndefList.Clear();
+            UndefinedScheldues.Clear();
             var fs = File.Open(filepath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             var reader = new StreamReader(new BufferedStream(new BufferedStream(fs)));
-            var exlist = MainCfg.Instance.ExcludedTypeData.GetExcludingNames();
+            var exlist = Pyrotext.MainCfg.Instance.ExcludedTypeData.GetExcludingNames();
             foreach (var pair in ExtractDataBlocks(reader))
             {
                 if (!exlist.Contains(pair.Key.ToLower()))// Пропуск исключаемых блоков данных
@@ -250,7 +249,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     var item = UndefinedScheldue.Create(pair.Key, this);
                     if (item.Parse(pair.Value))
                     {
-                        UndefList.Add(item);
+                        UndefinedScheldues.Add(item);
                     }
                 }
             }
@@ -338,12 +337,12 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 foreach (var item in cpassMap_)
                 {
                     pditem = PassDataItem.Create();
-                    pditem.Parent = PassData;
+                    pditem.Parent = PassDatas;
                     pditem.OpenCoef = 0;
                     pditem.PassCases.Add(item.Key);
                     pditem.Passes = item.Value;
-                    pditem.Number = PassData.Items.Count + 1;
-                    PassData.Items.Add(pditem.Number, pditem);
+                    pditem.Number = PassDatas.Items.Count + 1;
+                    PassDatas.Items.Add(pditem.Number, pditem);
 
                     psitem = PassCaseItem.Create();
                     psitem.Parent = PassCases;
@@ -354,7 +353,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     }
                 }
 
-                foreach (var item in VentVZones.Items)
+                foreach (var item in VentsV.Items)
                 {
                     var link = GetLink(item.Value);
                     if (link != null)
@@ -372,7 +371,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     }
                 }
 
-                foreach (var item in VentHZones.Items)
+                foreach (var item in VentsH.Items)
                 {
                     var link = GetLink(item.Value);
                     if (link != null)

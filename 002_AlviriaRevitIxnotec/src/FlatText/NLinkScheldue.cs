@@ -55,7 +55,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             }
 
 
-            AppendNameComment(str: ref str);
+            AppendNameComment(ref str);
 
             var result = str.Trim();
             GC.KeepAlive(obj: this);
@@ -69,7 +69,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         /// <returns>Erfolg</returns>
         public override Boolean Parse(String input)
         {
-            ParseNameComment(str: ref input);
+            ParseNameComment(ref input);
 
             string[] split	= input.Split(separator: new string[] { " ", "\t" }, options: StringSplitOptions.RemoveEmptyEntries);
             if (split.Length > 2)
@@ -207,13 +207,13 @@ namespace Alviria.Revit.Ixnotec.FlatText
             Parent	= parent;
             this.modeling		= modeling;
             this.caseNum		= caseNum;
-            Name	= String.Format(format: "R{0:00}-NLINK-{1}", arg0: modeling, arg1: caseNum);
+            Name	= String.Format(format: "@R{0:00}-NLINK-{1}", arg0: modeling, arg1: caseNum);
         }
         protected NLinkScheldue()
         {
             modeling		= 1;
             caseNum		= 1;
-            Name	= String.Format(format: "R{0:00}-NLINK-{1}", arg0: 1, arg1: 1);
+            Name	= String.Format(format: "@R{0:00}-NLINK-{1}", arg0: 1, arg1: 1);
             items	    = new SortedDictionary<Int32, NLinkItem>();
         }
 

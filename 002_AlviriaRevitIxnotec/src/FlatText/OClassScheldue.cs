@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 using System.Windows.Forms;
-using std;
 
 namespace Alviria.Revit.Ixnotec.FlatText
 {

@@ -134,7 +134,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             _case = caseNum;
             _objType = objType;
             _type = type;
-            Name = string.Format("R{0:00}-OVALUE-{1}-{3}-{2}",
+            Name = string.Format("@R{0:00}-OVALUE-{1}-{3}-{2}",
                             modeling, _case, _type, _objType);
         }
 
@@ -145,7 +145,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             _objType = 1;
             _type = 1;
             _ptn = -1;
-            Name = string.Format("R{0:00}-OVALUE-{1}-{3}-{2}",
+            Name = string.Format("@R{0:00}-OVALUE-{1}-{3}-{2}",
                             1, _case, _type, _objType);
             _items = new SortedDictionary<int, OValueItem>();
         }

@@ -6,16 +6,6 @@ namespace Alviria.Revit.Ixnotec.FlatText
     {
         protected unsafe ObstCaseItem() { }
 
-        public override unsafe void serialize(std.du* stream)
-        {
-            base.serialize(stream);
-        }
-
-        public override unsafe void deserialize(std.dv* stream)
-        {
-            base.deserialize(stream);
-        }
-
         public override string AsString()
         {
             string result = null;

@@ -1,5 +1,4 @@
 using System;
-using std;
 using System.Globalization;
 
 namespace Alviria.Revit.Ixnotec.FlatText

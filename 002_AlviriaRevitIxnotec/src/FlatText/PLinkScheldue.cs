@@ -20,7 +20,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             _mdl = modeling;
             _case = caseNum;
             _graph = graphNum;
-            Name = string.Format("D{0:00}-PLINK-{1}",
+            Name = string.Format("@D{0:00}-PLINK-{1}",
                 modeling, caseNum);
             if (_graph > 0)
             {
@@ -35,7 +35,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             _mdl = 1;
             _case = 1;
             _graph = 0;
-            Name = string.Format("D{0:00}-PLINK-{1}",
+            Name = string.Format("@D{0:00}-PLINK-{1}",
                 1, 1);
             _items = new SortedDictionary<int, PLinkItem>();
         }

@@ -123,7 +123,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             _mdl = modeling;
             _case = caseNum;
             _type = type;
-            Name = string.Format("R{0:00}-PVALUE-{1}-{2}",
+            Name = string.Format("@R{0:00}-PVALUE-{1}-{2}",
                 modeling, caseNum, type);
         }
 
@@ -132,7 +132,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             _mdl = 1;
             _case = 1;
             _type = 1;
-            Name = string.Format("R{0:00}-PVALUE-{1}-{2}",
+            Name = string.Format("@R{0:00}-PVALUE-{1}-{2}",
                 1, 1, 1);
             _items = new SortedDictionary<int, PValueItem>();
         }

@@ -264,7 +264,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
             var lTitle = String.Format(
                 "({1}) {0}", 
-                Alviria.Revit.Ixnotec.StringConstants.FLAT_TEXT_MODEL_OBJECT_TYPE_PASS,
+                FlatText.StringConstants.FLAT_TEXT_MODEL_OBJECT_TYPE_PASS,
                 Number
             );
             lNewFrame.Representation.Name = lTitle;

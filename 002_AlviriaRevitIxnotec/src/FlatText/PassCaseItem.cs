@@ -1,5 +1,4 @@
 using System;
-using std;
 
 namespace Alviria.Revit.Ixnotec.FlatText
 {

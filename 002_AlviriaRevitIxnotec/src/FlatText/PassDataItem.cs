@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using std;
 using System.Globalization;
 
 namespace Alviria.Revit.Ixnotec.FlatText
@@ -41,8 +40,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
       string result = null;
       result = string.Format(
         CultureInfo.CreateSpecificCulture( "en-US" ),
-        "{0:0.###} ",
-        m_openCoef
+        "{0} {1:0.###} ",
+        Number, m_openCoef
       );
 
       foreach ( int passCase in m_passCases )
@@ -82,7 +81,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
           int pos = 0;
 
           Number = int.Parse( parts[ 0 ] );
-          pos = 1;
+          m_openCoef = double.Parse( parts[ 1 ], NumberStyles.Float, CultureInfo.CreateSpecificCulture( "en-US" ) );
+          pos = 2;
 
           m_passCases.Clear();
           m_passes.Clear();

@@ -37,7 +37,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             var version = ProgramVersion;
             str	= String.Format("{0} {1} {2} ", i, j, version);
 
-            AppendNameComment(str: ref str);
+            AppendNameComment(ref str);
 
             var parsedString = str.Trim();
             GC.KeepAlive(obj: this);
@@ -52,7 +52,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         /// <returns>Erfolg</returns>
         public override Boolean Parse(String input)
         {
-            ParseNameComment(str: ref input);
+            ParseNameComment(ref input);
 
             string[] split	= input.Split(separator: new string[] { " ", "\t" }, options: StringSplitOptions.RemoveEmptyEntries);
             if (split.Length >= 4)

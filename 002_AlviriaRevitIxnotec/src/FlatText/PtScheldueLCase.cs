@@ -17,15 +17,6 @@ namespace Alviria.Revit.Ixnotec.FlatText
     {
         protected LCaseItem() : base() { }
 
-        public override unsafe void serialize(std.ostream* stream)
-        {
-            base.serialize(stream);
-        }
-        public override unsafe void deserialize(std.istream* stream)
-        {
-            base.deserialize(stream);
-        }
-
         public override string AsString()
         {
             string result = null;

@@ -84,6 +84,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
         }
         public static bool operator ==(LCaseDataItem a, LCaseDataItem b)
         {
+            if (ReferenceEquals(a, b)) return true;
+            if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) return false;
             bool value = (a.m_typeNum == b.m_typeNum);
             if (a.m_cases.Count != b.m_cases.Count) return false;
             for (int i = 0; i < a.m_cases.Count; ++i)

@@ -15,13 +15,13 @@ namespace Alviria.Revit.Ixnotec.FlatText
         {
             Parent = parent;
             _mdl = modeling;
-            Name = string.Format("D{0:00}-RPOINT", modeling);
+            Name = string.Format("@D{0:00}-RPOINT", modeling);
         }
 
         protected RPointScheldue()
         {
             _mdl = 1;
-            Name = string.Format("D{0:00}-RPOINT", 1);
+            Name = string.Format("@D{0:00}-RPOINT", 1);
             _points = new SortedDictionary<int, Point>();
         }
 

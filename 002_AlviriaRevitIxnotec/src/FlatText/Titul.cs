@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using System.Windows.Forms;
-using std;
 
 namespace Alviria.Revit.Ixnotec.FlatText
 {
@@ -10,16 +9,6 @@ namespace Alviria.Revit.Ixnotec.FlatText
         protected TitulItem()
         {
             this.type = TitulItemType.FT_TTT_UNKNOWN;
-        }
-
-        public override unsafe void serialize(du* stream)
-        {
-            base.serialize(stream);
-        }
-
-        public override unsafe void deserialize(dv* stream)
-        {
-            base.deserialize(stream);
         }
 
         public override abstract string AsString();
@@ -68,12 +57,12 @@ namespace Alviria.Revit.Ixnotec.FlatText
             ParseNameComment(ref input);
 
             string[] values = input.Split(new string[] { " ", "\t" }, StringSplitOptions.RemoveEmptyEntries);
-            if (values.Length >= 2)
+            if (values.Length >= 1)
             {
                 try
                 {
                     this.Type = (TitulItemType)(int.Parse(values[0]));
-                    string val1 = values[1];
+                    string val1 = values.Length > 1 ? values[1] : Name;
                     this.Name = val1;
                     return true;
                 }
@@ -124,14 +113,14 @@ namespace Alviria.Revit.Ixnotec.FlatText
             ParseNameComment(ref input);
 
             string[] values = input.Split(new string[] { " ", "\t" }, StringSplitOptions.RemoveEmptyEntries);
-            if (values.Length >= 3)
+            if (values.Length >= 1)
             {
                 try
                 {
                     this.Type = (TitulItemType)(int.Parse(values[0]));
-                    string val1 = values[1];
+                    string val1 = values.Length > 1 ? values[1] : Name;
                     this.Name = val1;
-                    string val2 = values[2];
+                    string val2 = values.Length > 2 ? values[2] : Comment;
                     this.Comment = val2;
                     return true;
                 }

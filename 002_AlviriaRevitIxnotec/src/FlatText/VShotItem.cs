@@ -1,8 +1,5 @@
 using System;
 
-using alib.Enum;
-using alib.Debugging;
-using alib.Collections;
 
 namespace Alviria.Revit.Ixnotec.FlatText
 {

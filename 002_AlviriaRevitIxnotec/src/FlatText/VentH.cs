@@ -565,6 +565,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
     }
     public static Boolean operator ==(VentTypeItem a, VentTypeItem b)
     {
+        if (ReferenceEquals(a, b)) return true;
+        if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) return false;
       Boolean retval = a._Style == b._Style && a._Type == b._Type 
         && a._GeometryType == b._GeometryType &&  a._Deck == b._Deck;
       if (a._Params.Count != b._Params.Count)

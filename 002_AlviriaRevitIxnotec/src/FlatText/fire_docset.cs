@@ -1,9 +1,6 @@
 using System;
 using System.IO;
 
-using alib.Enum;
-using alib.Debugging;
-using alib.Collections;
 
 namespace Alviria.Revit.Ixnotec.FlatText
 {

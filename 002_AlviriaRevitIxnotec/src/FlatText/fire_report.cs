@@ -1,9 +1,6 @@
 using System;
 using System.IO;
 
-using alib.Enum;
-using alib.Debugging;
-using alib.Collections;
 
 namespace Alviria.Revit.Ixnotec.FlatText
 {
@@ -73,6 +70,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		
 		public static bool operator == (ReportItem a, ReportItem b)
 		{
+			if (ReferenceEquals(a, b)) return true;
+			if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) return false;
 			return a.Number == b.Number;
 		}
 

@@ -2,9 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 
-using alib.Enum;
-using alib.Debugging;
-using alib.Collections;
 
 namespace Alviria.Revit.Ixnotec.FlatText
 {

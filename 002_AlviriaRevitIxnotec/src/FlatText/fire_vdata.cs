@@ -2,9 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 
-using alib.Enum;
-using alib.Debugging;
-using alib.Collections;
 
 namespace Alviria.Revit.Ixnotec.FlatText
 {
@@ -77,6 +74,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		
 		public static bool operator == (VDataItem a, VDataItem b)
 		{
+			if (ReferenceEquals(a, b)) return true;
+			if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) return false;
 			bool retVal = a.type_ == b.type_ && a.tt_.Count == b.tt_.Count;
 			if (retVal) {
 				if (0 < a.tt_.Count) {

@@ -553,7 +553,7 @@ public class MValueScheldue : IScheldueBase
 
         // 名前をセットする
         string tempStr;
-        tempStr = String.Format("R{0:00}-MVALUE-{1}", m_modeling, m_case);
+        tempStr = String.Format("@R{0:00}-MVALUE-{1}", m_modeling, m_case);
         Name = string.Format("{0}", tempStr);
 
         GC.KeepAlive(this);
@@ -564,7 +564,7 @@ public class MValueScheldue : IScheldueBase
 
         // 名前をセットする
         string tempStr;
-        tempStr = String.Format("R{0:00}-MVALUE-{1}", m_modeling, m_case);
+        tempStr = String.Format("@R{0:00}-MVALUE-{1}", m_modeling, m_case);
         Name = string.Format("{0}", tempStr);
 
         m_items = new SortedDictionary<int, MValueItem>();
@@ -830,7 +830,7 @@ public class TGraphScheldue : IScheldueBase
 
         // 名前をセットする
         string tempStr;
-        tempStr = String.Format("D{0:00}-{2}-{1}", m_modeling, m_case, alias_);
+        tempStr = String.Format("@D{0:00}-{2}-{1}", m_modeling, m_case, alias_);
         Name = string.Format("{0}", tempStr);
 
         int number = m_graph;
@@ -849,7 +849,7 @@ public class TGraphScheldue : IScheldueBase
 
         // 名前をセットする
         string tempStr;
-        tempStr = String.Format("D{0:00}-{2}-{1}", m_modeling, m_case, alias_);
+        tempStr = String.Format("@D{0:00}-{2}-{1}", m_modeling, m_case, alias_);
         Name = string.Format("{0}", tempStr);
 
         m_items = new SortedDictionary<int, TGraphItem>();

@@ -4,8 +4,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using Alviria.Revit.Analysis;
 using Alviria.Revit.Utils;
-using Alviria.Analysis.Rooms.Area;
-using Alviria.Analysis.Rooms.Radiation;
 using Alviria.Analysis.Utils;
 using Autodesk.Revit.UI.Selection;
 

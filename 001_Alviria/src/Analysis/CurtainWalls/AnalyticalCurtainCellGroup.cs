@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
-using Alviria.Analysis.Rooms.Area;
-using Alviria.Analysis.Rooms.Radiation;
 using Alviria.Analysis.Utils;
 using Alviria.Revit.Analysis;
-using Alviria.Revit.Boundaries;
 
 
 namespace Alviria.Analysis.CurtainWalls

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
-using Alviria.Analysis.Rooms.Area;
-using Alviria.Analysis.Rooms.Radiation;
 using Alviria.Analysis.Utils;
 using Alviria.Revit.Analysis;
-using Alviria.Revit.Boundaries;
 
 namespace Alviria.Analysis.CurtainWalls
 {

@@ -140,7 +140,7 @@ namespace Alviria.Revit.Analysis
                     {
                         if (tPair.Value.isInstance(typeof(AnalyticalRoom)))
                         {
-                            if (connectedRevitRoomIds_.Contains(tPair.Value.m_ParentId))
+                            if (connectedRevitRoomIds_.Contains(tPair.Value.ParentId))
                             {
                                 connectedRooms.Add((AnalyticalRoom)tPair.Value);
                             }
@@ -188,7 +188,7 @@ namespace Alviria.Revit.Analysis
                         SetIntProperty(_element, "AnalyticalFrameId", aFrameId);
                         SetDoubleProperty(_element, "Width", width_);
                         SetDoubleProperty(_element, "Height", height_);
-                        SetDoubleProperty(_element, "IsExternal", isExternal_ ? 1: 0);
+                        SetBoolProperty(_element, "IsExternal", isExternal_);
                         string conRooms = string.Empty;
                         foreach (ElementId eleId in connectedRevitRoomIds_)
                         {

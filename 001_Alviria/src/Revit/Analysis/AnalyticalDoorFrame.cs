@@ -224,7 +224,7 @@ namespace Alviria.Revit.Analysis
                         // Is the analytical element a room
                         if (pair.Value.isInstance(typeof(AnalyticalRoom)))
                         {
-                            if (connectedRevitRoomIds_.Contains(pair.Value.m_ParentId))
+                            if (connectedRevitRoomIds_.Contains(pair.Value.ParentId))
                             {
                                 roomsList.Add((AnalyticalRoom)pair.Value);
                             }
@@ -276,7 +276,7 @@ namespace Alviria.Revit.Analysis
                 AnalyticalModelElementBase.SetDoubleProperty(_element, "MidPointX", midPoint_.X);
                 AnalyticalModelElementBase.SetDoubleProperty(_element, "MidPointY", midPoint_.Y);
                 AnalyticalModelElementBase.SetDoubleProperty(_element, "MidPointZ", midPoint_.Z);
-                AnalyticalModelElementBase.SetDoubleProperty(_element, "IsExternal", (isExternal_ ? 1 : 0));
+                AnalyticalModelElementBase.SetBoolProperty(_element, "IsExternal", isExternal_);
 
                 string roomIds = string.Empty;
                 foreach (var id in connectedRevitRoomIds_)

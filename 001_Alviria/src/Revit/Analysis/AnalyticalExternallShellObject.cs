@@ -51,7 +51,7 @@ namespace Alviria.Revit.Analysis
                     View = _owner.ParentView
                 };
                 var parentElementGeometryElement = parentElement.get_Geometry(options);
-                var parentElementFaceTransformTupleList = parentElementGeometryElement.ExtractFacesWithTransforms();
+                var parentElementFaceTransformTupleList = Module1.ExtractFacesWithTransforms(parentElement, parentElementGeometryElement, null);
 
                 List<GeometryObject> geometryObjectList = new List<GeometryObject>();
                 foreach (var entry in parentElementFaceTransformTupleList)
@@ -61,18 +61,18 @@ namespace Alviria.Revit.Analysis
                     if (entry.Item2 == null)
                     {
                         // Non-Instance
-                        ElementId materialId = m_AnalyticalModelMaterial.Material.Id;
+                        ElementId materialId = m_MaterialId;
                         PlanarFace face = (PlanarFace)entry.Item1;
-                        geometryObjectList.AddRange(AnalyticalGeometryUtils.FaceToValidDirectShapeGeometry(face, materialId));
+                        geometryObjectList.AddRange(AnalyticalGeometryUtils.FaceToValidDirectShapeGeometry(face, materialId, false));
                     }
                     else
                     {
                         // Instance
-                        ElementId materialId = m_AnalyticalModelMaterial.Material.Id;
+                        ElementId materialId = m_MaterialId;
 
                         PlanarFace face = (PlanarFace)entry.Item1;
 
-                        foreach (GeometryObject element in AnalyticalGeometryUtils.FaceToValidDirectShapeGeometry(face, materialId))
+                        foreach (GeometryObject element in AnalyticalGeometryUtils.FaceToValidDirectShapeGeometry(face, materialId, false))
                         {
                             if (element.GetType() == typeof(Solid))
                             {

@@ -223,7 +223,7 @@ namespace Alviria.Revit.Analysis
 					AnalyticalModelElementBase analyticalElement = pair.Value;
 					if (analyticalElement.IsValid && analyticalElement.isInstance(typeof(AnalyticalRoom)))
 					{
-						if (revitRoomIds_.Contains(analyticalElement.m_ParentId))
+						if (revitRoomIds_.Contains(analyticalElement.ParentId))
 						  resultList.Add((AnalyticalRoom)analyticalElement);
 					}
 				}
@@ -245,7 +245,7 @@ namespace Alviria.Revit.Analysis
 					AnalyticalModelElementBase analyticalElement = pair.Value;
 					if (analyticalElement.IsValid && analyticalElement.isInstance(typeof(AnalyticalRoom)))
 					{
-						if (communicateRoomIds_.Contains(analyticalElement.m_ParentId))
+						if (communicateRoomIds_.Contains(analyticalElement.ParentId))
 							resultList.Add((AnalyticalRoom)analyticalElement);
 					}
 				}
@@ -268,7 +268,7 @@ namespace Alviria.Revit.Analysis
 					AnalyticalModelElementBase analyticalElement = pair.Value;
 					if (analyticalElement.IsValid && analyticalElement.isInstance(typeof(AnalyticalWindowFrame)))
 					{
-						if (revitWindowIds_.Contains(analyticalElement.m_ParentId))
+						if (revitWindowIds_.Contains(analyticalElement.ParentId))
 							resultList.Add((AnalyticalWindowFrame)analyticalElement);
 					}
 				}
@@ -289,7 +289,7 @@ namespace Alviria.Revit.Analysis
 					AnalyticalModelElementBase analyticalElement = pair.Value;
 					if (analyticalElement.IsValid && analyticalElement.isInstance(typeof(AnalyticalDoorFrame)))
 					{
-						if (revitDoorIds_.Contains(analyticalElement.m_ParentId))
+						if (revitDoorIds_.Contains(analyticalElement.ParentId))
 							resultList.Add((AnalyticalDoorFrame)analyticalElement);
 					}
 				}
@@ -312,7 +312,7 @@ namespace Alviria.Revit.Analysis
 					if (analyticalElement.IsValid)
 						if (analyticalElement.isInstance(typeof(AnalyticalDoorFrame)) || analyticalElement.isInstance(typeof(AnalyticalWindowFrame)))
 						{
-							if (flatExitIds_.Contains(analyticalElement.m_ParentId))
+							if (flatExitIds_.Contains(analyticalElement.ParentId))
 								resultList.Add(analyticalElement);
 						}
 				}
@@ -334,7 +334,7 @@ namespace Alviria.Revit.Analysis
 					if (analyticalElement.IsValid)
 						if (analyticalElement.isInstance(typeof(AnalyticalDoorFrame)) || analyticalElement.isInstance(typeof(AnalyticalWindowFrame)))
 						{
-							if (exitIds_.Contains(analyticalElement.m_ParentId))
+							if (exitIds_.Contains(analyticalElement.ParentId))
 								resultList.Add(analyticalElement);
 						}
 				}

@@ -434,7 +434,7 @@ namespace Alviria.Revit.Analysis
         {
             String operationName = "Обновление контрольных сумм";
 
-            Alviria.Utilities.TimeAnalyzer.StartOperation(operationName);
+            TimeAnalyzer.StartOperation(operationName);
 
             Transaction tr = new Transaction(representation_.Document, string.Format("{0} - {1}", StringConstants.APPLICATION_NAME, StringConstants.Transaction_HashSummUpdating));
             tr.Start();
@@ -456,7 +456,7 @@ namespace Alviria.Revit.Analysis
 
             tr.Commit();
 
-            Alviria.Utilities.TimeAnalyzer.StopOperation(operationName);
+            TimeAnalyzer.StopOperation(operationName);
 
             GC.KeepAlive(this);
         }
@@ -568,7 +568,7 @@ namespace Alviria.Revit.Analysis
         public void HideAnalyticalObjectsInAnotherViews()
         {
             String operationName = "Скрытие аналитических объектов на других видах";
-            Alviria.Utilities.TimeAnalyzer.StartOperation(operationName);
+            TimeAnalyzer.StartOperation(operationName);
 
             Document doc = representation_.Document;
 
@@ -602,7 +602,7 @@ namespace Alviria.Revit.Analysis
             }            
 
             hidingTransaction.Commit();
-            Alviria.Utilities.TimeAnalyzer.StopOperation(operationName);
+            TimeAnalyzer.StopOperation(operationName);
 
             GC.KeepAlive(this);
         }

@@ -96,7 +96,7 @@ namespace Alviria.Revit.Analysis
 
         static AnalyticalModelAttachmentUtils()
         {
-            VENDOR_ID = "NATOMAS";
+            VENDOR_ID = "OBDARIX";
             ANALYTICAL_MODEL_ATTACHMENT_SCHEMA_GUID = new System.Guid("{8DF811C1-8116-45F8-B028-A3AE3D563E14}");
             SCHEMA_NAME = "AnalyticalModelAttachment";
             CONTENT_TYPE_FIELD_NAME = "ContentType";

@@ -889,7 +889,7 @@ namespace Alviria.Revit.Analysis
 
                 schemaBuilder.SetWriteAccessLevel(Autodesk.Revit.DB.ExtensibleStorage.AccessLevel.Vendor); // vendorId needs to be set in order to have write access
 
-                schemaBuilder.SetVendorId("NATOMAS");
+                schemaBuilder.SetVendorId("OBDARIX");
 
                 schemaBuilder.SetSchemaName("DirectShapeData");
                 // Register Arrays

@@ -25,6 +25,12 @@ namespace Alviria.Revit.Analysis
             AG_PropertyObjects = 18,
 
             AG_CropBoxObjects = 19,
+
+            // names used by the flat-text model and the panes
+            IXNOTEC_FRAME = AG_ExternalDoors, PASS = AG_ExternalDoors, RTFrame = AG_ExternalDoors, AMEGT_WINDOW_FRAME = AG_ExternalWindows, VENT = AG_ExternalWindows,
+            GT_STAIRS = AG_Stairs, GT_FIRE = AG_Other, Railings = AG_Other, RTOther = AG_Other, RoomsRT = AG_Rooms,
+            SEGMENTS = 20, BRANCHES, LINK, BoundingElementUndergroundRT, BoundingElementResidentialRT, VerticalBoundingElementRT,
+            Equipment, EquipmentWithHoles, RTFireRupture, RTUndefined, OriginalLF,
         };
 
         static Guid s_AnalyticalGroupEntitySchemaGUID = new Guid("{FEF1D27E-7808-458D-A096-86282FB3B9E7}");
@@ -302,7 +308,7 @@ namespace Alviria.Revit.Analysis
                 SchemaBuilder builder = new SchemaBuilder(s_AnalyticalGroupEntitySchemaGUID);
                 builder.SetReadAccessLevel(AccessLevel.Public);
                 builder.SetWriteAccessLevel(AccessLevel.Vendor);
-                builder.SetVendorId("EXAMPLEVENDOR");
+                builder.SetVendorId("OBDARIX");
                 builder.SetSchemaName("LAM_Analytical_Group_Data");
 
                 builder.AddMapField("BoolProperties", typeof(string), typeof(bool));

@@ -133,13 +133,7 @@ namespace Alviria.Revit.Analysis
             set
             {
                 m_Elevation = value;
-                bool isModified = false;
-                if (value != 0.0)
-                {
-                    isModified = true;
-                }
-
-                AnalyticalModelLevel.SetBoolProperty(this._element, "Elevation", isModified);
+                AnalyticalModelLevel.SetDoubleProperty(this._element, "Elevation", value);
 
                 GC.KeepAlive(this);
             }

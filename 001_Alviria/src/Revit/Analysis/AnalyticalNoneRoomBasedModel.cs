@@ -3,9 +3,6 @@ using System;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 
-using Alviria.Analysis.Support;
-using Alviria.Utils.ThirdPartySoftware;
-using Alviria.Analysis.Components;
 using System.Windows.Forms;
 
 namespace Alviria.Revit.Analysis

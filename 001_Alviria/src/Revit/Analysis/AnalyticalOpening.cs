@@ -165,7 +165,7 @@ namespace Alviria.Revit.Analysis
 
         // Get the source room instance.
         //
-        var parentRoom = doc.GetElement(room.m_ParentId);
+        var parentRoom = doc.GetElement(room.ParentId);
         if (parentRoom == null)
           continue;
         if (parentRoom.GetType() != typeof(Autodesk.Revit.DB.Architecture.Room))

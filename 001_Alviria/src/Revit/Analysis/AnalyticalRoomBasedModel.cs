@@ -38,6 +38,16 @@ namespace Alviria.Revit.Analysis
 			return lightClassificators;
 		}
 
+		// Frees the native room type masks and classifiers the model holds.
+		protected unsafe void ReleaseResources()
+		{
+			RoomSplitter.Splitter.ReleaseMasks(roomTypeMasks);
+			roomTypeMasks = null;
+			if (lightClassificators != null)
+				RoomSplitter.Splitter.Free(lightClassificators);
+			lightClassificators = null;
+		}
+
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			if (disposing)

@@ -4,7 +4,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using Alviria;
 using Alviria.Revit;
-using Alviria.Revit.Diagnostics;
 using Alviria.Revit.Utils;
 
 namespace Alviria.Revit.Analysis
@@ -48,7 +47,7 @@ namespace Alviria.Revit.Analysis
             // Dokument, do którego należy tworzony obiekt
             m_Document = parentDirectShape.Document;
             // Id obiektu parenta (jeśli istnieje) 
-            m_ParentId = analyticalRoom.m_ParentId;
+            m_ParentId = analyticalRoom.ParentId;
             // Id obiektu, z ktorym związany jest sufit
             analyticalRoomId_ = analyticalRoom.Id;
 

@@ -47,7 +47,7 @@ namespace Alviria.Revit.Analysis
             m_AnalyticalType = AnalyticalObjectType.AOT_RoomShell;
 
             m_Document = analyticalRoom.DirectShape.Document;
-            m_ParentId = analyticalRoom.m_ParentId;
+            m_ParentId = analyticalRoom.ParentId;
 
             analyticalRoomId_ = analyticalRoom.Id;
             _owner = owner;
@@ -310,7 +310,7 @@ namespace Alviria.Revit.Analysis
                             {
                                 AnalyticalDoorFrame analyticalDoorFrame = (AnalyticalDoorFrame)analyticalModelElement;
                                 XYZ analyticalDoorFrameMidPoint = analyticalDoorFrame.MidPoint;
-                                Element doorFrameParent = m_Document.GetElement(analyticalModelElement.m_ParentId);
+                                Element doorFrameParent = m_Document.GetElement(analyticalModelElement.ParentId);
                                 if (null != doorFrameParent && typeof(FamilyInstance) == doorFrameParent.GetType())
                                 {
                                     XYZ doorFrameNormal = ((FamilyInstance)doorFrameParent).FacingOrientation;

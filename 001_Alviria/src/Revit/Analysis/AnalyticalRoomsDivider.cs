@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using Alviria;
 using Alviria.Revit;
-using Alviria.Revit.Diagnostics;
 using Alviria.Revit.Utils;
 
 namespace Alviria.Revit.Analysis

@@ -5,7 +5,6 @@ using Autodesk.Revit.DB;
 using Alviria.Analysis.CurtainWalls;
 using Autodesk.Revit.DB.Architecture;
 using Alviria.Analysis.Utils;
-using Alviria.Analysis.SpaceGeneration;
 using Alviria.Revit.Utils;
 
 namespace Alviria.Revit.Analysis
@@ -166,7 +165,7 @@ namespace Alviria.Revit.Analysis
                 return;
             }
 
-            var glassMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId( m_Document, ( int)AnalyticalElementTypes.AEL_Glass);
+            var glassMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId( m_Document, ( int)AnalyticalObjectType.AOT_WindowGlass);
             ElementId glassMaterialId = glassMaterial != null ? glassMaterial.Material.Id : ElementId.InvalidElementId;
 
             var elem = m_Document.GetElement( m_ParentId);
@@ -778,7 +777,7 @@ namespace Alviria.Revit.Analysis
         {
             base.SetMaterial();
 
-            var glassMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId( m_Document, ( int)AnalyticalElementTypes.AEL_Glass);
+            var glassMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId( m_Document, ( int)AnalyticalObjectType.AOT_WindowGlass);
             if( glassMaterial == null)
             {
                 return;
@@ -829,7 +828,7 @@ namespace Alviria.Revit.Analysis
                 {
                     if( item.Value is AnalyticalRoomShell)
                     {
-                        if( connectedRevitRoomIds_.Contains( item.Value.m_ParentId))
+                        if( connectedRevitRoomIds_.Contains( item.Value.ParentId))
                         {
                             AnalyticalRoomShell analyticalRoomShell = item.Value as AnalyticalRoomShell;
 

@@ -153,13 +153,13 @@ namespace Alviria.Revit.Analysis
         {
             if (_owner != null)
             {
-                if (_owner.GetType() == typeof(AnalyticalModel))
+                if (_owner is AnalyticalModel)
                 {
                     Dictionary<ElementId, AnalyticalModelElementBase> _analyticalModelPlanElements = _owner.GetElements();
                     if (_analyticalModelPlanElements.ContainsKey(analyticalWindowId_))
                     {
                         AnalyticalModelElementBase _analyticalPanel = _analyticalModelPlanElements[analyticalWindowId_];
-                        if (_analyticalPanel.IsValid && _analyticalPanel.GetType() == typeof(AnalyticalWindow))
+                        if (_analyticalPanel.IsValid && _analyticalPanel is AnalyticalWindow)
                         {
                             GC.KeepAlive(this);
                             return (AnalyticalWindow)_analyticalPanel;
@@ -224,7 +224,7 @@ namespace Alviria.Revit.Analysis
             SetDoubleProperty(_element, "MidPointY", _midPointY);
             double _midPointZ = midPoint_.Z;
             SetDoubleProperty(_element, "MidPointZ", _midPointZ);
-            SetDoubleProperty(_element, "IsExternal", isExternal_ ? 1 : 0);
+            SetBoolProperty(_element, "IsExternal", isExternal_);
 
             string _connectedRevitRoomIds = string.Empty;
             foreach (ElementId _connectedRevitRoomId in connectedRevitRoomIds_)

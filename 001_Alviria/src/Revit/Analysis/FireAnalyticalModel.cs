@@ -5,7 +5,6 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using Alviria.Revit.Debug;
-using Alviria.Revit.Ribbon;
 using Autodesk.Revit.DB.Structure;
 using Alviria.Revit.Utils;
 using Autodesk.Revit.DB.Architecture;
@@ -280,7 +279,7 @@ namespace Alviria.Revit.Analysis
         DateTime now = DateTime.Now;
         string dateTime = now.ToString();
         model.SetStringProperty("CreationDateTime", dateTime);
-        int claccificatorType = @params.CalculationParametersType;
+        int claccificatorType = (int)@params.CalculationParametersType;
         model.SetIntProperty("CalculationParametersType", claccificatorType);
 
         MappingDictionary.Parse(MappingManager.GetDictionary(document, @params.TextMapping));
@@ -382,8 +381,48 @@ namespace Alviria.Revit.Analysis
       parametersLocal.TextMapping = GetStringProperty("TextMapping");
       parametersLocal.Name = GetStringProperty("Name");
       parametersLocal.CreationDatetime = GetStringProperty("CreationDateTime");
-      parametersLocal.CalculationParametersType = GetIntProperty("CalculationParametersType").Value;
+      parametersLocal.CalculationParametersType = (CalculationParametersType)GetIntProperty("CalculationParametersType").Value;
       InitMapping();
+    }
+    private void InitObjects(View3D view)
+    {
+      using (FilteredElementCollector col = new FilteredElementCollector(view.Document, view.Id))
+        foreach (Element element in col.OfClass(typeof(DirectShape)).WhereElementIsNotElementType().ToElements())
+        {
+          DirectShape ds = (DirectShape)element;
+          int? targetView = AnalyticalModelElementBase.GetIntProperty(ds, "TargetView");
+          int? type = AnalyticalModelElementBase.GetIntProperty(ds, "ObjectType");
+          if (!targetView.HasValue || targetView.Value != view.Id.IntegerValue || !type.HasValue)
+            continue;
+          AnalyticalModelElementBase o = null;
+          switch ((AnalyticalObjectType)type.Value)
+          {
+            case AnalyticalObjectType.AOT_Room: o = new FireAnalyticalModelRoom(ds, this); break;
+            case AnalyticalObjectType.AOT_RoomShell: o = new FireAnalyticalModelRoomShell(ds, this); break;
+            case AnalyticalObjectType.AOT_RoomCeiling: o = new FireAnalyticalModelRoomCeiling(ds, this); break;
+            case AnalyticalObjectType.AOT_Door: o = new FireAnalyticalModelDoor(ds, this); break;
+            case AnalyticalObjectType.AOT_DoorFrame: o = new FireAnalyticalModelDoorFrame(ds, this); break;
+            case AnalyticalObjectType.AOT_Window: o = new FireAnalyticalModelWindow(ds, this); break;
+            case AnalyticalObjectType.AOT_WindowFrame: o = new FireAnalyticalModelWindowFrame(ds, this); break;
+            case AnalyticalObjectType.AOT_Opening: o = new FireAnalyticalOpening(ds, this); break;
+            case AnalyticalObjectType.AOT_StairsRun: o = new FireAnalyticalStairRun(ds, this); break;
+            case AnalyticalObjectType.AOT_StairsLanding: o = new FireAnalyticalStairLanding(ds, this); break;
+            case AnalyticalObjectType.AOT_RoomDivider: o = new FireAnalyticalRoomsDivider(ds, this); break;
+            case AnalyticalObjectType.AOT_Railing: o = new FireAnalyticalRailing(ds, this); break;
+            case AnalyticalObjectType.AOT_ShadingObject: o = new FireAnalyticalShadingObject(ds, this); break;
+            case AnalyticalObjectType.AOT_PropertyObject: o = modelPropertyElement_ = new FireAnalyticalPropertyObject(ds, this); break;
+            case AnalyticalObjectType.AOT_CropBox: o = modelCropBoxElement_ = new FireAnalyticalCropBoxObject(ds, this); break;
+          }
+          AddObject(o);
+        }
+      GC.KeepAlive(this);
+    }
+    // Loads the model's mapping dictionary (stored in the document under TextMapping) into MappingDictionary.
+    private void InitMapping()
+    {
+      string content = Representation != null ? MappingManager.GetDictionary(Representation.Document, parameters_.TextMapping ?? string.Empty) : string.Empty;
+      if (!string.IsNullOrEmpty(content))
+        MappingDictionary.Parse(content);
     }
     private void InitLevels(View3D view)
     {
@@ -516,6 +555,9 @@ namespace Alviria.Revit.Analysis
           window = ((FamilyInstance)elementIter);
 
           FamilySymbol windowType = window.Symbol;
+          Solid frame = windowsGeometryMap_.ContainsKey(windowType.Id) ? null : AnalyticalGeometryUtils.GetFamilyInstanceFrame(window);
+          if (frame != null)
+            windowsGeometryMap_.Add(windowType.Id, new List<GeometryObject> { SolidUtils.CreateTransformed(frame, window.GetTotalTransform().Inverse) });
         }
 
       using (FilteredElementCollector col = new FilteredElementCollector(Representation.Document))
@@ -773,7 +815,7 @@ namespace Alviria.Revit.Analysis
       SubTransaction tr = new SubTransaction(Representation.Document);
       tr.Start();
 
-      AnalyticalModelMaterial standardDoorMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(doc, 7);
+      AnalyticalModelMaterial standardDoorMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(doc, (int)fireParams.TypeId + (int)AnalyticalObjectType.AOT_Window);
       AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(doc, 8);
 
       using (FilteredElementCollector col = new FilteredElementCollector(doc, ParentView.Id))

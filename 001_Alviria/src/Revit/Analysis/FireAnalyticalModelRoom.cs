@@ -4,7 +4,6 @@ using System.Text;
 using Autodesk.Revit.DB;
 using Alviria;
 using Alviria.Revit;
-using Alviria.Revit.Diagnostics;
 using Alviria.Revit.Utils;
 
 namespace Alviria.Revit.Analysis
@@ -46,6 +45,7 @@ namespace Alviria.Revit.Analysis
             List<GeometryObject> geometry = new List<GeometryObject>();
 
             // Liczenie elewacji na podstawie punktów konturów
+            elevation_ = double.MaxValue;
             foreach (var loop in loops)
             {
                 foreach (var point in loop)

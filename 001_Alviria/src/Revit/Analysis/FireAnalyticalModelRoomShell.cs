@@ -4,7 +4,6 @@ using System.Text;
 using Autodesk.Revit.DB;
 using Alviria;
 using Alviria.Revit;
-using Alviria.Revit.Diagnostics;
 using Alviria.Revit.Utils;
 
 namespace Alviria.Revit.Analysis

@@ -197,7 +197,7 @@ namespace Alviria.Revit.Analysis
 
 			height_ = height;
 
-			XYZ value = baseLoop[0] + baseLoop[1];
+			XYZ value = baseLoop[1] - baseLoop[0];
 			value = value.Normalize();
 			double extremaDistance = doorNormal.DotProduct( value );
 			extremaDistance -= 0.0;

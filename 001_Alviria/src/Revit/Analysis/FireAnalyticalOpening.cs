@@ -122,7 +122,7 @@ namespace Alviria.Revit.Analysis
             foreach (var arm in analyticalRooms)
             {
 
-                var roommId=arm.m_ParentId;
+                var roommId=arm.ParentId;
                 var approom = doc.GetElement(roommId);
                 if(approom.GetType()== typeof(Autodesk.Revit.DB.Architecture.Room))
                 {
@@ -242,7 +242,7 @@ namespace Alviria.Revit.Analysis
                                         var floorIntBbox = AnalyticalGeometryUtils.GetExtendedSolidBbox(floorRed,0.5);
                                         foreach (var scaleRoom1 in analyticalModelRoomsWithStairs)
                                         {
-                                            var roomId = scaleRoom1.m_ParentId;
+                                            var roomId = scaleRoom1.ParentId;
                                             var approoom = doc.GetElement(roomId);
                                             if (approoom.GetType() != typeof(Autodesk.Revit.DB.Architecture.Room))
                                                 continue;
@@ -318,7 +318,7 @@ namespace Alviria.Revit.Analysis
                     foreach (var arm in analyticalRooms)
                     {
 
-                        var roommId = arm.m_ParentId;
+                        var roommId = arm.ParentId;
                         var approom = doc.GetElement(roommId);
                         
                         if(approom!=null)

@@ -4,13 +4,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 
-using Alviria.Analysis.Support;
-using Alviria.Analysis.Components;
-using Alviria.Analysis.Constructions;
-using Alviria.Analysis.Topography;
-using Alviria.Utils.ThirdPartySoftware;
-using Alviria.Utils.Constants;
-using Alviria.Analysis.ModelLinking;
 
 namespace Alviria.Revit.Analysis
 {

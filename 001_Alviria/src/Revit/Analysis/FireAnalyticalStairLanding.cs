@@ -5,7 +5,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using Alviria;
 using Alviria.Revit;
-using Alviria.Revit.Diagnostics;
 using Alviria.Revit.Utils;
 
 namespace Alviria.Revit.Analysis

@@ -31,14 +31,14 @@ namespace Alviria.Revit.Analysis
 					if(mark != null)
 					{
 						var tag = mark.AsString();
-						SetParameter(Alviria.Revit.Utils.StringConstants.SolarisTagParameterName, tag);
+						SetParameter(StringConstants.SolarisTagParameterName, tag);
 					}
 					var title = aux.Symbol.Name;
-					SetParameter(Alviria.Revit.Utils.StringConstants.SolarisTitleParameterName, title);
+					SetParameter(StringConstants.SolarisTitleParameterName, title);
 				}
 			}
 			var objstring = AnalyticalObjectTypeString.GetString(m_AnalyticalType);
-			SetParameter(Alviria.Revit.Utils.StringConstants.SolarisObjectTypeParameterName, objstring);
+			SetParameter(StringConstants.SolarisObjectTypeParameterName, objstring);
 			if(param.MaterialAnalysis && elem != null)
 			{
 				var material = new Alviria.Revit.Analysis.MaterialAnalyzer().Analyze(elem);
@@ -49,11 +49,11 @@ namespace Alviria.Revit.Analysis
 																					material.DirectReflection < 0 ? 0 : material.Transmittance,
 																					material.Scattering < 0 ? 0 : material.Scattering
 																					);
-				SetParameter(Alviria.Revit.Utils.StringConstants.LAMatParameterName, parameterValue);
+				SetParameter(StringConstants.LAMatParameterName, parameterValue);
 			}
 			else
 			{
-				SetParameter(Alviria.Revit.Utils.StringConstants.LAMatParameterName, "50,0,0,0");
+				SetParameter(StringConstants.LAMatParameterName, "50,0,0,0");
 			}
 			SetParameter(Autodesk.Revit.DB.BuiltInParameter.PHASE_CREATED, new Autodesk.Revit.DB.ElementId(param.CreationPhaseId));
 			if(param.DemolitionPhaseId != -1)

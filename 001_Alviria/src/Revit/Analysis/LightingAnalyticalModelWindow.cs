@@ -275,19 +275,19 @@ namespace Alviria.Revit.Analysis
 					if(mark != null)
 					{
 						var tag = mark.AsString();
-						SetParameter(Alviria.Revit.Utils.StringConstants.SolarisTagParameterName, tag);
+						SetParameter(StringConstants.SolarisTagParameterName, tag);
 					}
 					var title = aux.Symbol.Name;
-					SetParameter(Alviria.Revit.Utils.StringConstants.SolarisTitleParameterName, title);
+					SetParameter(StringConstants.SolarisTitleParameterName, title);
 				}
 				else
 				{
 					var title = elem.Name;
-					SetParameter(Alviria.Revit.Utils.StringConstants.SolarisTitleParameterName, title);
+					SetParameter(StringConstants.SolarisTitleParameterName, title);
 				}
 			}
 			var objstring = AnalyticalObjectTypeString.GetString(m_AnalyticalType);
-			SetParameter(Alviria.Revit.Utils.StringConstants.SolarisObjectTypeParameterName, objstring);
+			SetParameter(StringConstants.SolarisObjectTypeParameterName, objstring);
 			if(param.MaterialAnalysis)
 			{
 				if(elem != null && elem.GetType() == typeof(Autodesk.Revit.DB.FamilyInstance))
@@ -300,16 +300,16 @@ namespace Alviria.Revit.Analysis
 																						material.DirectReflection < 0 ? 97 : material.Transmittance,
 																						material.Scattering < 0 ? 0 : material.Scattering
 																						);
-					SetParameter(Alviria.Revit.Utils.StringConstants.LAMatParameterName, parameterValue);
+					SetParameter(StringConstants.LAMatParameterName, parameterValue);
 				}
 				else
 				{
-					SetParameter(Alviria.Revit.Utils.StringConstants.LAMatParameterName, "0,0,97,0");
+					SetParameter(StringConstants.LAMatParameterName, "0,0,97,0");
 				}
 			}
 			else
 			{
-				SetParameter(Alviria.Revit.Utils.StringConstants.LAMatParameterName, "0,0,97,0");
+				SetParameter(StringConstants.LAMatParameterName, "0,0,97,0");
 			}
 			SetParameter(Autodesk.Revit.DB.BuiltInParameter.PHASE_CREATED, new Autodesk.Revit.DB.ElementId(param.CreationPhaseId));
 			if(param.DemolitionPhaseId != -1)

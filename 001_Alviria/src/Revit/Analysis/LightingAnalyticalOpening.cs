@@ -69,7 +69,7 @@ namespace Alviria.Revit.Analysis
             foreach (LightingAnalyticalModelRoom room in roomSet)
             {
                 //get the element from the revit document
-                ElementId parentID = room.m_ParentId;
+                ElementId parentID = room.ParentId;
 
                 Element sourceRoom = doc.GetElement(parentID);
 
@@ -226,7 +226,7 @@ namespace Alviria.Revit.Analysis
 
                                     foreach (AnalyticalRoom roomSet2 in finalRooms)
                                     {
-                                        ElementId parentID1 = roomSet2.m_ParentId;
+                                        ElementId parentID1 = roomSet2.ParentId;
 
                                         Element sourceRoom1 = doc.GetElement(parentID1);
 
@@ -295,7 +295,7 @@ namespace Alviria.Revit.Analysis
 
                     foreach (LightingAnalyticalModelRoom roomSet in owner.Get<LightingAnalyticalModelRoom>())
                     {
-                        ElementId parentId = roomSet.m_ParentId;
+                        ElementId parentId = roomSet.ParentId;
 
                         Element sourceRoom = doc.GetElement(parentId);
 

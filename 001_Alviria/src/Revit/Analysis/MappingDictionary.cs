@@ -60,7 +60,7 @@ namespace Alviria.Revit.Analysis
             }
             catch (Exception ex)
             {
-                Debug.WriteLine(ex.Message);
+                System.Diagnostics.Debug.WriteLine(ex.Message);
             }
             return ret;
         }
@@ -129,7 +129,7 @@ namespace Alviria.Revit.Analysis
             }
             catch (Exception ex)
             {
-                Debug.WriteLine(ex.Message);
+                System.Diagnostics.Debug.WriteLine(ex.Message);
             }
             return false;
         }

@@ -320,6 +320,38 @@ namespace Alviria.Revit.Analysis
             GC.KeepAlive(this);
         }
 
+        private void InitObjects(View3D view)
+        {
+            using (FilteredElementCollector collector = new FilteredElementCollector(view.Document, view.Id))
+            {
+                foreach (Element element in collector.OfClass(typeof(DirectShape)).WhereElementIsNotElementType().ToElements())
+                {
+                    DirectShape ds = (DirectShape)element;
+                    int? targetView = AnalyticalModelElementBase.GetIntProperty(ds, "TargetView");
+                    int? type = AnalyticalModelElementBase.GetIntProperty(ds, "ObjectType");
+                    if (!targetView.HasValue || targetView.Value != view.Id.IntegerValue || !type.HasValue)
+                        continue;
+                    AnalyticalModelElementBase o = null;
+                    switch ((AnalyticalObjectType)type.Value)
+                    {
+                        case AnalyticalObjectType.AOT_Door: o = new MassesAnalyticalModelDoor(ds, this); break;
+                        case AnalyticalObjectType.AOT_DoorFrame: o = new MassesAnalyticalModelDoorFrame(ds, this); break;
+                        case AnalyticalObjectType.AOT_Window: o = new MassesAnalyticalModelWindow(ds, this); break;
+                        case AnalyticalObjectType.AOT_WindowFrame: o = new MassesAnalyticalModelWindowFrame(ds, this); break;
+                        case AnalyticalObjectType.AOT_ExternalShellObject: o = new MassesAnalyticalModelExternalShellObject(ds, this); break;
+                        case AnalyticalObjectType.AOT_ShadingObject: o = new MassesAnalyticalShadingObject(ds, this); break;
+                        case AnalyticalObjectType.AOT_StairsRun: o = new MassesAnalyticalStairRun(ds, this); break;
+                        case AnalyticalObjectType.AOT_StairsLanding: o = new MassesAnalyticalStairLanding(ds, this); break;
+                    }
+                    if (o != null && o.IsValid && !elements_.ContainsKey(ds.Id))
+                    {
+                        elements_.Add(ds.Id, o);
+                        _database.Add(o);
+                    }
+                }
+            }
+        }
+
         private void InitGroups(View3D view)
         {
             using (FilteredElementCollector collector = new FilteredElementCollector(view.Document))
@@ -599,8 +631,8 @@ namespace Alviria.Revit.Analysis
             SubTransaction trans = new SubTransaction(Representation.Document);
             trans.Start();
 
-            AnalyticalModelMaterial material = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(document, (Int32)AnalyticalModelElementType.AMT_WINDOWS);
-            AnalyticalModelMaterial frameMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(document, (Int32)AnalyticalModelElementType.AMT_WINDOW_FRAMES);
+            AnalyticalModelMaterial material = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(document, (Int32)parameters_.TypeId + (Int32)AnalyticalObjectType.AOT_Window);
+            AnalyticalModelMaterial frameMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(document, (Int32)parameters_.TypeId + (Int32)AnalyticalObjectType.AOT_WindowFrame);
 
             using (FilteredElementCollector collector = new FilteredElementCollector(document, ParentView.Id))
             {

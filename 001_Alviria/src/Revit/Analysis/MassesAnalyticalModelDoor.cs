@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 
-using Alviria.Utils.ThirdPartySoftware;
-using Alviria.Utils.Constants;
 
 using Autodesk.Revit.DB;
-using Alviria.Analysis.Constructions;
-using Alviria.Analysis.Components;
 
 namespace Alviria.Revit.Analysis
 {

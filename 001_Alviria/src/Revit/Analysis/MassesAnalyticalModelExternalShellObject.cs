@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 
-using Alviria.Analysis.Support;
-using Alviria.Utils.ThirdPartySoftware;
-using Alviria.Utils.Constants;
-using Alviria.Analysis.Components;
 
 namespace Alviria.Revit.Analysis
 {

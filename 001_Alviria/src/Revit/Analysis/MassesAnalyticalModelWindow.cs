@@ -4,12 +4,6 @@ using System.Linq;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 
-using Alviria.Analysis.Support;
-using Alviria.Utils.ThirdPartySoftware;
-using Alviria.Utils.Constants;
-using Alviria.Analysis.Constructions;
-using Alviria.Analysis.Components;
-using Alviria.Analysis.Shading.ExternalScreens;
 using Alviria.Analysis.CurtainWalls;
 
 namespace Alviria.Revit.Analysis

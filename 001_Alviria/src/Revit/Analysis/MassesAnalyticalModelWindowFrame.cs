@@ -1,11 +1,6 @@
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 
-using Alviria.Analysis.Constructions;
-using Alviria.Analysis.Support;
-using Alviria.Utils.ThirdPartySoftware;
-using Alviria.Utils.Constants;
-using Alviria.Analysis.Components;
 
 namespace Alviria.Revit.Analysis
 {

@@ -1,11 +1,6 @@
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 
-using Alviria.Analysis.Support;
-using Alviria.Utils.ThirdPartySoftware;
-using Alviria.Analysis.Components;
-using Alviria.Utils.Constants;
-using Alviria.Analysis.Shading;
 
 namespace Alviria.Revit.Analysis
 {

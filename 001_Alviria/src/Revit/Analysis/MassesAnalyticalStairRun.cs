@@ -2,8 +2,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 
-using Alviria.Analysis.Support;
-using Alviria.Analysis.Components;
 
 namespace Alviria.Revit.Analysis
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Autodesk.Revit.DB;
-using Alviria.Analysis.Components;
 
 namespace Alviria.Revit.Analysis
 {

@@ -265,4 +265,36 @@ public class Configuration
 			s_RoomSeparatorMinLength = value;
 		}
 	}
+
+	// cfg.txt: "Name = value" lines ('#' comments); Name is a static member below, paths are relative to the file,
+	// colours are "r g b".
+	public static void Init(string path)
+	{
+		if (!System.IO.File.Exists(path))
+			return;
+		var inv = System.Globalization.CultureInfo.InvariantCulture;
+		foreach (string raw in System.IO.File.ReadAllLines(path))
+		{
+			string line = raw.Split('#')[0];
+			int eq = line.IndexOf('=');
+			if (eq <= 0)
+				continue;
+			string name = line.Substring(0, eq).Trim(), value = line.Substring(eq + 1).Trim();
+			var flags = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static;
+			var prop = typeof(Configuration).GetProperty(name, flags);
+			var field = typeof(Configuration).GetField(name, flags);
+			System.Type type = prop != null ? prop.PropertyType : field?.FieldType;
+			object v;
+			if (type == typeof(double)) v = double.Parse(value, inv);
+			else if (type == typeof(int)) v = int.Parse(value, inv);
+			else if (type == typeof(string)) v = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(path)), value);
+			else if (type == typeof(Autodesk.Revit.DB.Color))
+			{
+				string[] c = value.Split(new[] { ' ', '\t', ',' }, System.StringSplitOptions.RemoveEmptyEntries);
+				v = new Autodesk.Revit.DB.Color(byte.Parse(c[0]), byte.Parse(c[1]), byte.Parse(c[2]));
+			}
+			else continue;
+			if (prop != null) prop.SetValue(null, v); else field.SetValue(null, v);
+		}
+	}
 }

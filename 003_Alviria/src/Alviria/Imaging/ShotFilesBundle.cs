@@ -92,6 +92,27 @@ namespace Alviria.Imaging
 		}
 
 
+		// fills the bundle from a saved shot file; the image is read from a copy of the bytes so the file stays free
+		public void Init(int num, string path, string name, string description)
+		{ _num = num;
+			_path = path;
+			_filename = System.IO.Path.GetFileName(path);
+			_directory = System.IO.Path.GetDirectoryName(path);
+			_name = name;
+			_description = description;
+			byte[] bytes = File.ReadAllBytes(path);
+			_fileSize = bytes.Length;
+			try
+			{ _image = System.Drawing.Image.FromStream(new MemoryStream(bytes));
+				_pixelSizeX = _image.Width;
+				_pixelSizeY = _image.Height;
+			}
+			catch(ArgumentException)
+			{ _image = null; // not a raster image (pdf, svg)
+			}
+			GC.KeepAlive(this);
+		}
+
 		#region callbacks
 
 		public void buttonOpen_Click(object sender, EventArgs e)

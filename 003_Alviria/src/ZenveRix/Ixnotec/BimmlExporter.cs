@@ -13,16 +13,11 @@ using Autodesk.Revit;
 using Autodesk.Revit.DB;
 
 using Alviria.BimML.Objects;
-using Alviria.Revit.IO;
 using Alviria.Revit.Analysis;
 
 using Alviria.Revit;
 
 using Autodesk.Revit.DB.Analysis;
-using Alviria.Revit.Misc;
-using Alviria.Revit.Extensions;
-using Alviria.BimML.Objects.Util;
-using Alviria.Revit.IO.BimMLExporter;
 
 namespace ZenveRix.Ixnotec
 {

@@ -47,7 +47,7 @@ namespace ZenveRix.Ixnotec
       string s = "cfg.txt";
       Alviria.Revit.Utils.Configuration.Init(Path.Combine(MainCfg.Instance.AssemblyFolder, s));
 
-      ZenveRix.Ixnotec.StringConstants.Localize(Alviria.Revit.Ixnotec.MainCfg.Instance.AssemblyFolder);
+      global::StringConstants.Localize(Alviria.Revit.Ixnotec.MainCfg.Instance.AssemblyFolder);
       
       // Services are registered before the version check because both failure branches need the
       // MessageService to show their message.
@@ -76,15 +76,15 @@ namespace ZenveRix.Ixnotec
           // The version is appended to the static panel titles before SetupModelPanel and
           // SetupAnalysisPanel read them, so both ribbon panels show it.
           string strVersion = string.Format(" {0}", ZenveRix.Ixnotec.Plugin_Ixnotec.BuildVersion);
-          ZenveRix.Ixnotec.StringConstants.RIBBON_GROUP_TITLE += strVersion;
+          global::StringConstants.RIBBON_GROUP_TITLE += strVersion;
         }
         {
           string strVersion = string.Format(" {0}", ZenveRix.Ixnotec.Plugin_Ixnotec.BuildVersion);
-          ZenveRix.Ixnotec.StringConstants.RIBBON_ANALYSIS_GROUP_TITLE += strVersion;
+          global::StringConstants.RIBBON_ANALYSIS_GROUP_TITLE += strVersion;
         }
 
         // The tab must exist before either panel can be created under RIBBON_TAB_TITLE.
-        RibbonUtils.TryCreateRibbonTab(application, ZenveRix.Ixnotec.StringConstants.RIBBON_TAB_TITLE);
+        RibbonUtils.TryCreateRibbonTab(application, global::StringConstants.RIBBON_TAB_TITLE);
 
         // A failed panel leaves the handlers unhooked and _observable null, and startup returns
         // Failed.
@@ -150,7 +150,7 @@ namespace ZenveRix.Ixnotec
       DockableManagePaneRequestHandler current = ExternalEventService.Instance.GetEventHandler<DockableManagePaneRequestHandler>();
       if (current != null)
       {
-        current.Request.Make(RequestId.DockablePanel_Sync);
+        current.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.UpdateCasesList);
         current.Event.Raise();
       }
 
@@ -317,7 +317,7 @@ namespace ZenveRix.Ixnotec
       ServiceProvider.Instance.AddService(new CalculationService());
       ServiceProvider.Instance.AddService(new ImagingService());
       ServiceProvider.Instance.AddService(new MessageService());
-      string s = ZenveRix.Ixnotec.StringConstants.APPLICATION_NAME;
+      string s = global::StringConstants.APPLICATION_NAME;
       ServiceProvider.Instance.GetService<MessageService>().SetCaption(s);
 
       GC.KeepAlive(this);
@@ -331,50 +331,50 @@ namespace ZenveRix.Ixnotec
     /// </summary>
     private bool SetupModelPanel(Autodesk.Revit.UI.UIControlledApplication application)
     {
-      this.ribbonModelPanel_ = RibbonUtils.TryCreateRibbonPanel(application, ZenveRix.Ixnotec.StringConstants.RIBBON_TAB_TITLE, ZenveRix.Ixnotec.StringConstants.RIBBON_GROUP_TITLE);
+      this.ribbonModelPanel_ = RibbonUtils.TryCreateRibbonPanel(application, global::StringConstants.RIBBON_TAB_TITLE, global::StringConstants.RIBBON_GROUP_TITLE);
       if (this.ribbonModelPanel_ == null)
         return false;
 
       // All buttons share s_Name and s_AssemblyPath, so every command class must live in this
       // plug-in's assembly.
       RibbonUtils.AddButton(this.ribbonModelPanel_, s_Name, s_AssemblyPath, "1",
-        ZenveRix.Ixnotec.StringConstants.RIBBON_BUTTON_CREATE_TITLE,
-        ZenveRix.Ixnotec.StringConstants.RIBBON_BUTTON_CREATE_TOOLTIP,
+        global::StringConstants.RIBBON_BUTTON_CREATE_TITLE,
+        global::StringConstants.RIBBON_BUTTON_CREATE_TOOLTIP,
         "Ico\\create-S.png", "Ico\\create-L.png",
         ZenveRix.IxnotecPlugin.Commands.CreateCommand.FullClassName,
         ZenveRix.IxnotecPlugin.Commands.CreateCommandAvail.FullClassName);
 
       RibbonUtils.AddButton(this.ribbonModelPanel_, s_Name, s_AssemblyPath, "2",
-        ZenveRix.Ixnotec.StringConstants.RIBBON_BUTTON_UPDATE_TITLE,
-        ZenveRix.Ixnotec.StringConstants.RIBBON_BUTTON_UPDATE_TOOLTIP,
+        global::StringConstants.RIBBON_BUTTON_UPDATE_TITLE,
+        global::StringConstants.RIBBON_BUTTON_UPDATE_TOOLTIP,
         "Ico\\update-S.png", "Ico\\update-L.png",
         ZenveRix.IxnotecPlugin.Commands.UpdateCommand.FullClassName,
         ZenveRix.IxnotecPlugin.Commands.UpdateCommandAvail.FullClassName);
 
       RibbonUtils.AddButton(this.ribbonModelPanel_, s_Name, s_AssemblyPath, "5",
-        ZenveRix.Ixnotec.StringConstants.RIBBON_BUTTON_CLEAR_TITLE,
-        ZenveRix.Ixnotec.StringConstants.RIBBON_BUTTON_CLEAR_TOOLTIP,
+        global::StringConstants.RIBBON_BUTTON_CLEAR_TITLE,
+        global::StringConstants.RIBBON_BUTTON_CLEAR_TOOLTIP,
         "Ico\\clear-S.png", "Ico\\clear-L.png",
         ZenveRix.IxnotecPlugin.Commands.ClearCommand.FullClassName,
         ZenveRix.IxnotecPlugin.Commands.ClearCommandAvail.FullClassName);
 
       RibbonUtils.AddButton(this.ribbonModelPanel_, s_Name, s_AssemblyPath, "3",
-        ZenveRix.Ixnotec.StringConstants.RIBBON_BUTTON_PROPERTIES_TITLE,
-        ZenveRix.Ixnotec.StringConstants.RIBBON_BUTTON_PROPERTIES_TOOLTIP,
+        global::StringConstants.RIBBON_BUTTON_PROPERTIES_TITLE,
+        global::StringConstants.RIBBON_BUTTON_PROPERTIES_TOOLTIP,
         "Ico\\properties-S.png", "Ico\\properties-L.png",
         ZenveRix.IxnotecPlugin.Commands.PropertiesCommand.FullClassName,
         ZenveRix.IxnotecPlugin.Commands.PropertiesCommandAvail.FullClassName);
 
       RibbonUtils.AddButton(this.ribbonModelPanel_, s_Name, s_AssemblyPath, "6",
-        ZenveRix.Ixnotec.StringConstants.RIBBON_BUTTON_IMPORT_TITLE,
-        ZenveRix.Ixnotec.StringConstants.RIBBON_BUTTON_IMPORT_TOOLTIP,
+        global::StringConstants.RIBBON_BUTTON_IMPORT_TITLE,
+        global::StringConstants.RIBBON_BUTTON_IMPORT_TOOLTIP,
         "Ico\\import-S.png", "Ico\\import-L.png",
         ZenveRix.IxnotecPlugin.Commands.ImportCommand.FullClassName,
         ZenveRix.IxnotecPlugin.Commands.ImportCommandAvail.FullClassName);
 
       RibbonUtils.AddButton(this.ribbonModelPanel_, s_Name, s_AssemblyPath, "11",
-        ZenveRix.Ixnotec.StringConstants.RIBBON_BUTTON_PREPROCESSOR_TITLE,
-        ZenveRix.Ixnotec.StringConstants.RIBBON_BUTTON_PREPROCESSOR_TOOLTIP,
+        global::StringConstants.RIBBON_BUTTON_PREPROCESSOR_TITLE,
+        global::StringConstants.RIBBON_BUTTON_PREPROCESSOR_TOOLTIP,
         "Ico\\preproc-24.png", "Ico\\preproc-32.png",
         ZenveRix.IxnotecPlugin.Commands.PreprocessorCommand.FullClassName,
         ZenveRix.IxnotecPlugin.Commands.PreprocessorCommandAvail.FullClassName);
@@ -389,20 +389,20 @@ namespace ZenveRix.Ixnotec
     /// </summary>
     private bool SetupAnalysisPanel(Autodesk.Revit.UI.UIControlledApplication application)
     {
-      this.ribbonAnalysisPanel_ = RibbonUtils.TryCreateRibbonPanel(application, ZenveRix.Ixnotec.StringConstants.RIBBON_TAB_TITLE, ZenveRix.Ixnotec.StringConstants.RIBBON_ANALYSIS_GROUP_TITLE);
+      this.ribbonAnalysisPanel_ = RibbonUtils.TryCreateRibbonPanel(application, global::StringConstants.RIBBON_TAB_TITLE, global::StringConstants.RIBBON_ANALYSIS_GROUP_TITLE);
       if (this.ribbonAnalysisPanel_ == null)
         return false;
 
       RibbonUtils.AddButton(this.ribbonAnalysisPanel_, s_Name, s_AssemblyPath, "12",
-        ZenveRix.Ixnotec.StringConstants.RIBBON_BUTTON_SOURCE_DATA_TITLE,
-        ZenveRix.Ixnotec.StringConstants.RIBBON_BUTTON_SOURCE_DATA_TOOLTIP,
+        global::StringConstants.RIBBON_BUTTON_SOURCE_DATA_TITLE,
+        global::StringConstants.RIBBON_BUTTON_SOURCE_DATA_TOOLTIP,
         "Ico\\source-data-S.png", "Ico\\source-data-L.png",
         ZenveRix.IxnotecPlugin.Commands.SourceDataCommand.FullClassName,
         ZenveRix.IxnotecPlugin.Commands.SourceDataCommandAvail.FullClassName);
 
       RibbonUtils.AddButton(this.ribbonAnalysisPanel_, s_Name, s_AssemblyPath, "8",
-        ZenveRix.Ixnotec.StringConstants.RIBBON_BUTTON_CALCULATION_TITLE,
-        ZenveRix.Ixnotec.StringConstants.RIBBON_BUTTON_CALCULATION_TOOLTIP,
+        global::StringConstants.RIBBON_BUTTON_CALCULATION_TITLE,
+        global::StringConstants.RIBBON_BUTTON_CALCULATION_TOOLTIP,
         "Ico\\calc-S.png", "Ico\\calc-L.png",
         ZenveRix.IxnotecPlugin.Commands.CalculationCommand.FullClassName,
         ZenveRix.IxnotecPlugin.Commands.CalculationCommandAvail.FullClassName);

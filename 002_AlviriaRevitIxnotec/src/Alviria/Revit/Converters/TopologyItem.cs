@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
-using Alviria.Revit.Lib;
 
 namespace Alviria.Revit.Converters
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Alviria.Revit.Ixnotec;
 
 namespace Alviria.Revit.Utils
 {
@@ -94,6 +95,11 @@ namespace Alviria.Revit.Utils
             _stages.Add(stage);
 
             _total += total;
+        }
+
+        public void AddStage(System.String stageName)
+        {
+            AddStage(stageName, 0);
         }
 
         public void AddStage(IProgressStage stage)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Resources;
-using ZenveRix.Revit.Applications;
 using System.Drawing;
 using Alviria.Imaging;
 using Alviria.Revit.Ixnotec.FlatText;
@@ -160,8 +159,8 @@ namespace Alviria.Revit.Dialogs
 		}
 
 		private void Localize(){
-			buttonCancel.Text = Alviria.Revit.Applications.StringConstants.DIALOGS_COMMON_BUTTONS_CANCEL;
-			this.Text = string.Format("{0} - {1}", Alviria.Revit.Applications.StringConstants.APPLICATION_NAME, Alviria.Revit.Applications.StringConstants.DIALOGS_IMAGES_BROWSE_DIALOG_TITLE);
+			buttonCancel.Text = global::StringConstants.DIALOGS_COMMON_BUTTONS_CANCEL;
+			this.Text = string.Format("{0} - {1}", global::StringConstants.APPLICATION_NAME, global::StringConstants.DIALOGS_IMAGES_BROWSE_DIALOG_TITLE);
 			GC.KeepAlive(this);
 		}
 

@@ -10,7 +10,7 @@ namespace Alviria.Revit.Dialogs
     /* Наблюдатель для реализации паттерна Наблюдатель
      * Обновляет ProgressBar по отпралеию события.
      * */
-    public class ProgressObserver : IObserver
+    public class ProgressObserver : Alviria.Revit.Ixnotec.IObserver
     {
         private ModelCreationProgressDialog _parent;
 

@@ -1,4 +1,3 @@
-using System.Data.Linq;
 using System.IO;
 using System.Web;
 using System.Xml.Serialization;

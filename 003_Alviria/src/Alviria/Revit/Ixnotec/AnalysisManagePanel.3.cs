@@ -1,3 +1,5 @@
+using Alviria.Revit.ExternalEvents.Handlers;
+
 namespace Alviria.Revit.Ixnotec
 {
     
@@ -733,10 +735,10 @@ namespace Alviria.Revit.Ixnotec
             double max = minMax.Item2;
             double min = minMax.Item1;
             scaleCtrl.SetRange(min, max);
-            System.Collections.Generic.SortedDictionary<double, Color>.Enumerator val = scale.Colors.GetEnumerator();
+            System.Collections.Generic.SortedDictionary<double, System.Windows.Media.Color>.Enumerator val = scale.Colors.GetEnumerator();
             while (val.MoveNext())
             {
-                System.Collections.Generic.KeyValuePair<double, Color> color = val.Current;
+                System.Collections.Generic.KeyValuePair<double, System.Windows.Media.Color> color = val.Current;
                 System.Windows.Media.Color netColor;
                 byte blue = ((byte)(color.Value.B));
                 byte green = ((byte)(color.Value.G));
@@ -761,7 +763,7 @@ namespace Alviria.Revit.Ixnotec
             Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler handler = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance.GetEventHandler<Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler>();
             if ((handler != null))
             {
-                handler.Request.Make(RequestId.CMD_IMPORT_REPORT_TEMPLATE, this);
+                handler.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.ImportTemplateToPyrotextModel, this);
                 handler.Event.Raise();
             }
             System.GC.KeepAlive(this);
@@ -773,7 +775,7 @@ namespace Alviria.Revit.Ixnotec
             Alviria.Revit.ExternalEvents.Handlers.ResultsDisplayExternalEventHandler handler = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance.GetEventHandler<Alviria.Revit.ExternalEvents.Handlers.ResultsDisplayExternalEventHandler>();
             if ((handler != null))
             {
-                handler.Request.Make(RequestId.CMD_SHOW_REPORT_PAGE, null);
+                handler.Request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.ShowReport, null);
                 handler.Event.Raise();
             }
             System.GC.KeepAlive(this);
@@ -785,7 +787,7 @@ namespace Alviria.Revit.Ixnotec
             Alviria.Revit.ExternalEvents.Handlers.SolverExternalEventHandler handler = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance.GetEventHandler<Alviria.Revit.ExternalEvents.Handlers.SolverExternalEventHandler>();
             if ((handler != null))
             {
-                handler.Request.Make(RequestId.CMD_CREATE_REPORT, this);
+                handler.Request.Make((int)SolverExternalEventHandler.RequestIds.CreateModelReport, this);
                 handler.Event.Raise();
             }
             System.GC.KeepAlive(this);
@@ -797,7 +799,7 @@ namespace Alviria.Revit.Ixnotec
             Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler handler = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance.GetEventHandler<Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler>();
             if ((handler != null))
             {
-                handler.Request.Make(RequestId.CMD_IMPORT_IMAGE);
+                handler.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.ImportImageToPyrotextModel);
                 handler.Event.Raise();
             }
             System.GC.KeepAlive(this);
@@ -809,7 +811,7 @@ namespace Alviria.Revit.Ixnotec
             Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler handler = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance.GetEventHandler<Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler>();
             if ((handler != null))
             {
-                handler.Request.Make(RequestId.CMD_OBTAIN_HAZARD_MACRO);
+                handler.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.ImportMacro);
                 handler.Event.Raise();
             }
             System.GC.KeepAlive(this);
@@ -821,7 +823,7 @@ namespace Alviria.Revit.Ixnotec
             Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler handler = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance.GetEventHandler<Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler>();
             if ((handler != null))
             {
-                handler.Request.Make(RequestId.CMD_OBTAIN_HAZARD_TAG);
+                handler.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.EditTags);
                 handler.Event.Raise();
             }
             System.GC.KeepAlive(this);
@@ -833,7 +835,7 @@ namespace Alviria.Revit.Ixnotec
             Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler handler = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance.GetEventHandler<Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler>();
             if ((handler != null))
             {
-                handler.Request.Make(RequestId.CMD_CREATE_REPORT_LAYOUT);
+                handler.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.SetLayout);
                 handler.Event.Raise();
             }
             System.GC.KeepAlive(this);
@@ -845,7 +847,7 @@ namespace Alviria.Revit.Ixnotec
             Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler handler = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance.GetEventHandler<Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler>();
             if ((handler != null))
             {
-                handler.Request.Make(RequestId.CMD_COPY_STRUCTURE);
+                handler.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.CopyPyrotextModelStructure);
                 handler.Event.Raise();
             }
             System.GC.KeepAlive(this);
@@ -857,7 +859,7 @@ namespace Alviria.Revit.Ixnotec
             Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler handler = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance.GetEventHandler<Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler>();
             if ((handler != null))
             {
-                handler.Request.Make(RequestId.CMD_REPORT_TITUL_EDIT);
+                handler.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.EditTitul);
                 handler.Event.Raise();
             }
             System.GC.KeepAlive(this);
@@ -869,7 +871,7 @@ namespace Alviria.Revit.Ixnotec
             Alviria.Revit.ExternalEvents.Handlers.SolverExternalEventHandler handler = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance.GetEventHandler<Alviria.Revit.ExternalEvents.Handlers.SolverExternalEventHandler>();
             if ((handler != null))
             {
-                handler.Request.Make(RequestId.CMD_PERFORM_LOCAL_CALC);
+                handler.Request.Make((int)SolverExternalEventHandler.RequestIds.CreateModelCalculationResults);
                 handler.Event.Raise();
             }
             System.GC.KeepAlive(this);
@@ -881,7 +883,7 @@ namespace Alviria.Revit.Ixnotec
             Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler handler = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance.GetEventHandler<Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler>();
             if ((handler != null))
             {
-                handler.Request.Make(RequestId.CMD_CALC_MANAGE_PANEL_TYPE_BUTTON_TEXT);
+                handler.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.SelectTypeTextFile);
                 handler.Event.Raise();
             }
             System.GC.KeepAlive(this);
@@ -893,7 +895,7 @@ namespace Alviria.Revit.Ixnotec
             Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler handler = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance.GetEventHandler<Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler>();
             if ((handler != null))
             {
-                handler.Request.Make(RequestId.CMD_IMPORT_CASE_FROM_TEXT);
+                handler.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.ImportResults);
                 handler.Event.Raise();
             }
             System.GC.KeepAlive(this);
@@ -905,7 +907,7 @@ namespace Alviria.Revit.Ixnotec
             Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler handler = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance.GetEventHandler<Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler>();
             if ((handler != null))
             {
-                handler.Request.Make(RequestId.CMD_OPEN_CASE_FOLDER);
+                handler.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.OpenCaseFolder);
                 handler.Event.Raise();
             }
             System.GC.KeepAlive(this);
@@ -917,7 +919,7 @@ namespace Alviria.Revit.Ixnotec
             Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler handler = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance.GetEventHandler<Alviria.Revit.ExternalEvents.Handlers.DockableManagePaneRequestHandler>();
             if ((handler != null))
             {
-                handler.Request.Make(RequestId.CMD_CALC_MANAGE_PANEL_IMPORT_BUTTON);
+                handler.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.LoadResults);
                 handler.Event.Raise();
             }
             System.GC.KeepAlive(this);
@@ -929,7 +931,7 @@ namespace Alviria.Revit.Ixnotec
             Alviria.Revit.ExternalEvents.Handlers.ResultsDisplayExternalEventHandler handler = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance.GetEventHandler<Alviria.Revit.ExternalEvents.Handlers.ResultsDisplayExternalEventHandler>();
             if ((handler != null))
             {
-                handler.Request.Make(RequestId.CMD_CALC_MANAGE_PANEL_RESULTS_OPTION_CHANGED, this);
+                handler.Request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.RefreshResults, this);
                 handler.Event.Raise();
             }
             System.GC.KeepAlive(this);
@@ -941,7 +943,7 @@ namespace Alviria.Revit.Ixnotec
             Alviria.Revit.ExternalEvents.Handlers.ResultsDisplayExternalEventHandler handler = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance.GetEventHandler<Alviria.Revit.ExternalEvents.Handlers.ResultsDisplayExternalEventHandler>();
             if ((handler != null))
             {
-                handler.Request.Make(RequestId.CMD_CALC_MANAGE_PANEL_REGION_OPTION_CHANGED, this);
+                handler.Request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.SelectRegion, this);
                 handler.Event.Raise();
             }
             System.GC.KeepAlive(this);

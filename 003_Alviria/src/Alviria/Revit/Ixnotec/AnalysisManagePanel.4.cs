@@ -12,17 +12,9 @@
 using Autodesk.Revit.DB;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Alviria.Code.IO;
-using Alviria.Code.Mathematics.Graphs;
 using Alviria.Revit.ExternalEvents.Handlers;
 using Alviria.Revit.ExternalEvents.Services;
-using Alviria.Revit.Forms;
 using Alviria.Revit.Ixnotec.FlatText;
-using Alviria.Revit.Ixnotec.JsonResults;
-using Alviria.Revit.Ixnotec.Objects;
-using Alviria.Revit.Query;
-using Alviria.Revit.Query.Model;
-using Alviria.Revit.Query.Optimize;
 using Alviria.Revit.Services;
 using Alviria.Revit.Utils;
 using System;
@@ -50,7 +42,7 @@ namespace Alviria.Revit.Ixnotec
             // GetEventHandler returns null, the ?. operators skip both calls and the click does
             // nothing.
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
-            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make(RequestId.SET_DEFAULT_VIEW, this);
+            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.ResetRegionView, this);
             ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Event.Raise();
 
         }
@@ -63,7 +55,7 @@ namespace Alviria.Revit.Ixnotec
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
             // Unlike the reset-view request, this one passes null instead of the panel, so
             // SHOW_M_VALUES reaches the handler with no panel reference.
-            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make(RequestId.SHOW_M_VALUES, null);
+            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.ShowMValuesTable, null);
             ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Event.Raise();
         }
 
@@ -76,7 +68,7 @@ namespace Alviria.Revit.Ixnotec
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
             // Goes to DockableManagePaneRequestHandler rather than the results display handler,
             // and its Make call takes only the request id.
-            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make(RequestId.SHOW_PYROTEXT_VIEW);
+            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.ViewPyrotext);
             ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Event.Raise();
         }
 
@@ -88,7 +80,7 @@ namespace Alviria.Revit.Ixnotec
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
             // Sends the same SAVE_VIEW request as OnModelSaveViewButton_Click, so both buttons
             // produce the identical request.
-            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make(RequestId.SAVE_VIEW);
+            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.SaveImage);
             ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Event.Raise();
         }
 
@@ -101,7 +93,7 @@ namespace Alviria.Revit.Ixnotec
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
             // Differs from OnSaveImageButtonClick only in the request id, SAVE_VIEW_WITH_SCALE; no
             // panel reference or other argument is sent.
-            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make(RequestId.SAVE_VIEW_WITH_SCALE);
+            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.SaveImageWithScale);
             ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Event.Raise();
         }
 
@@ -113,7 +105,7 @@ namespace Alviria.Revit.Ixnotec
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
             // Uses APPEND_IMAGE, which is a separate request from the APPEND_MODEL_VIEW sent by
             // OnModelAppendViewButton_Click.
-            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make(RequestId.APPEND_IMAGE);
+            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.AppendImageToPyrotext);
             ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Event.Raise();
         }
 
@@ -125,7 +117,7 @@ namespace Alviria.Revit.Ixnotec
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
             // Uses SHOW_VIEW, which is a separate request from the SHOW_MODEL_VIEW sent by
             // OnModelShowViewButton_Click.
-            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make(RequestId.SHOW_VIEW);
+            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.ViewPyrotextImages);
             ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Event.Raise();
         }
 
@@ -433,7 +425,7 @@ namespace Alviria.Revit.Ixnotec
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
             // Sends UPDATE_VIEW with this panel, the same request used by the slider mouse-up and
             // by SetSliceInfos.
-            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make(RequestId.UPDATE_VIEW, this);
+            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.RefreshResults, this);
             ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Event.Raise();
         }
 
@@ -514,7 +506,7 @@ namespace Alviria.Revit.Ixnotec
             // The redraw is requested on mouse-up, not on value changes, so one UPDATE_VIEW is
             // sent when the button is released.
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
-            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make(RequestId.UPDATE_VIEW, this);
+            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.RefreshResults, this);
             ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Event.Raise();
         }
 
@@ -531,7 +523,7 @@ namespace Alviria.Revit.Ixnotec
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
             // Animation requests go to the display handler without a panel reference. Start,
             // record, save, parameters and stop differ only in their RequestId.
-            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make(RequestId.START_ANIMATION);
+            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.ResultsAnimation);
             ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Event.Raise();
         }
 
@@ -542,7 +534,7 @@ namespace Alviria.Revit.Ixnotec
         protected void OnRecordButtonClick(object sender, RoutedEventArgs e)
         {
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
-            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make(RequestId.START_ANIMATION_RECORD);
+            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.ResultsAnimationRecordToFile);
             ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Event.Raise();
         }
 
@@ -552,7 +544,7 @@ namespace Alviria.Revit.Ixnotec
         protected void OnAppendAnimationButtonClick(object sender, RoutedEventArgs e)
         {
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
-            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make(RequestId.SAVE_ANIMATION);
+            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.ResultsAnimationRecordToModel);
             ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Event.Raise();
         }
 
@@ -562,7 +554,7 @@ namespace Alviria.Revit.Ixnotec
         protected void OnAnimationParametersButtonClick(object sender, RoutedEventArgs e)
         {
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
-            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make(RequestId.SAVE_ANIMATION_PROPS);
+            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.SetupAnimationParameters);
             ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Event.Raise();
         }
 
@@ -572,7 +564,7 @@ namespace Alviria.Revit.Ixnotec
         protected void OnStopButtonClick(object sender, RoutedEventArgs e)
         {
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
-            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make(RequestId.STOP_ANIMATION);
+            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.StopResultsAnimation);
             ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Event.Raise();
         }
 
@@ -637,7 +629,7 @@ namespace Alviria.Revit.Ixnotec
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
             // Slice tables are opened through the display handler's SHOW_M_SLICES request, with no
             // panel reference.
-            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make(RequestId.SHOW_M_SLICES);
+            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.OpenSlicesTable);
             ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Event.Raise();
         }
 
@@ -649,7 +641,7 @@ namespace Alviria.Revit.Ixnotec
         protected void OnModelSaveViewButton_Click(object sender, RoutedEventArgs e)
         {
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
-            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make(RequestId.SAVE_VIEW);
+            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.SaveImage);
             ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Event.Raise();
         }
 
@@ -663,7 +655,7 @@ namespace Alviria.Revit.Ixnotec
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
             // APPEND_MODEL_VIEW here and SHOW_MODEL_VIEW below are the model-view requests, kept
             // apart from APPEND_IMAGE and SHOW_VIEW.
-            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make(RequestId.APPEND_MODEL_VIEW);
+            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.AppendImageToPyrotextModel);
             ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Event.Raise();
         }
 
@@ -675,7 +667,7 @@ namespace Alviria.Revit.Ixnotec
         protected void OnModelShowViewButton_Click(object sender, RoutedEventArgs e)
         {
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
-            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make(RequestId.SHOW_MODEL_VIEW);
+            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.ViewPyrotextModelImages);
             ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Event.Raise();
         }
 
@@ -687,7 +679,7 @@ namespace Alviria.Revit.Ixnotec
         protected void OnModelEditDescriptionButton_Click(object sender, RoutedEventArgs e)
         {
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
-            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make(RequestId.CHANGE_DESCRIPTION);
+            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.EditPyrotextModelDescription);
             ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Event.Raise();
         }
 
@@ -697,7 +689,7 @@ namespace Alviria.Revit.Ixnotec
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
             // Any change of the selected session sends INIT_STORED_ITEMS without a panel
             // reference, unlike the delete and export requests.
-            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make(RequestId.INIT_STORED_ITEMS);
+            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.UpdateSessionData);
             ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Event.Raise();
         }
 
@@ -705,7 +697,7 @@ namespace Alviria.Revit.Ixnotec
         protected void OnCreateSessionButton_Click(object sender, RoutedEventArgs e)
         {
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
-            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make(RequestId.CREATE_SESSION);
+            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.CaseCreation);
             ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Event.Raise();
         }
 
@@ -714,7 +706,7 @@ namespace Alviria.Revit.Ixnotec
         {
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
             // Delete and export pass this panel with the request, while session creation does not.
-            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make(RequestId.DELETE_SESSION, this);
+            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.RemoveSession, this);
             ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Event.Raise();
         }
 
@@ -722,7 +714,7 @@ namespace Alviria.Revit.Ixnotec
         protected void OnExportSessionButton_Click(object sender, RoutedEventArgs e)
         {
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
-            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make(RequestId.EXPORT_SESSION, this);
+            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.ExportSession, this);
             ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Event.Raise();
         }
 
@@ -737,7 +729,7 @@ namespace Alviria.Revit.Ixnotec
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
             // The evacuation parameter calculation is requested as PREPARE_ARM, with this panel
             // attached.
-            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make(RequestId.PREPARE_ARM, this);
+            ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.CalculateModelEvacuationParameters, this);
             ees.GetEventHandler<DockableManagePaneRequestHandler>()?.Event.Raise();
         }
 
@@ -755,7 +747,7 @@ namespace Alviria.Revit.Ixnotec
                 if (((ComboBox)child).Name.Contains("selected_palette"))
                 {
                     ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
-                    ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make(RequestId.UPDATE_PALETTE, this);
+                    ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.RefreshScale, this);
                     ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Event.Raise();
                 }
             }
@@ -823,7 +815,7 @@ namespace Alviria.Revit.Ixnotec
             // The redraw is requested only after SLICES, ModifiedSlice and DrawSlice are all set,
             // so the request is raised with the new slice state already in place.
             ExternalEventService ees = Alviria.Revit.ExternalEvents.Services.ExternalEventService.Instance;
-            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make(RequestId.UPDATE_VIEW, this);
+            ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.RefreshResults, this);
             ees.GetEventHandler<ResultsDisplayExternalEventHandler>()?.Event.Raise();
         }
 

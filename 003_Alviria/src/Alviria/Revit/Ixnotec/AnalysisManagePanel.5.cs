@@ -14,9 +14,10 @@ using System.Runtime.InteropServices;
 using System.Windows.Controls;
 using Autodesk.Revit.DB;
 using Alviria.Revit.Ixnotec.FlatText;
+using Alviria.Revit.ExternalEvents.Handlers;
 
 namespace Alviria.Revit.Ixnotec {
-    public abstract class AnalysisManagePanel: IManagePanel {
+    public abstract partial class AnalysisManagePanel: IManagePanel {
         /// <summary>
         /// Transparency value. Only SetTransparency writes it and nothing in this class reads it,
         /// so its valid range is set by whoever reads it.
@@ -82,7 +83,7 @@ namespace Alviria.Revit.Ixnotec {
             if (rdeh != null) {
                 // The request is written before Raise so that the handler finds the DisplayResult
                 // id when it runs.
-                rdeh.Request.Make(ExternalEvents.Requests.RequestId.DisplayResult, null);
+                rdeh.Request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.DrawMesh, null);
                 rdeh.Event.Raise();
             }
 
@@ -98,7 +99,7 @@ namespace Alviria.Revit.Ixnotec {
 
             var rdeh = ExternalEvents.Services.ExternalEventService.Instance.GetEventHandler<ExternalEvents.Handlers.ResultsDisplayExternalEventHandler>();
             if (rdeh != null) {
-                rdeh.Request.Make(ExternalEvents.Requests.RequestId.HideResult, null);
+                rdeh.Request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.HideMesh, null);
                 rdeh.Event.Raise();
             }
 

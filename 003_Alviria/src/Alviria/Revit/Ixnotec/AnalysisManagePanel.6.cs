@@ -2,11 +2,7 @@ using System.Collections.Generic;
 using System.Windows;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Alviria.Revit.Model;
 using Alviria.Revit.Utils;
-using Alviria.Revit.Listeners;
-using Alviria.Revit.Server;
-using Alviria.Revit.Layouts;
 using Alviria.Revit.Dialogs;
 
 namespace Alviria.Revit.Ixnotec

@@ -15,12 +15,9 @@ using Alviria.Revit.Utils;
 using Alviria.Revit;
 using Alviria.Revit.Ixnotec;
 using Alviria.Revit.Ixnotec.FlatText;
-using Alviria.Revit.Ixnotec.Slab.Navigation;
-using Alviria.Revit.Ixnotec.Slab.Representation;
-
 namespace Alviria.Revit.Ixnotec
 {
-    public abstract class AnalysisManagePanel : IManagePanel
+    public abstract partial class AnalysisManagePanel : IManagePanel
     {
         public bool ModifiedSlice;
         public bool DrawMeshes_check;
@@ -47,13 +44,7 @@ namespace Alviria.Revit.Ixnotec
         #region Disposables
 
         protected List<SliceInfo> SLICES;
-        protected int TRANSPARECY;
-        protected int VISMETHOD;
-        protected List<ElementId> MESHES;
         protected bool DrawSlice;
-        protected bool FillSlice;
-        protected bool MeshContour;
-        protected bool SliceContour;
         protected Dictionary<string, int> valueTypesMap_;
         protected Dictionary<string, int> valueTypesMap2_;
         protected LogControlsHolder logControlsHolder_;
@@ -126,10 +117,7 @@ namespace Alviria.Revit.Ixnotec
 
         #region Analysis
 
-        protected AnimationControlsHolder animationControlsHolder_;
-        protected ResultControlsHolder resultControlsHolder_;
         protected PaletteControlsHolder paletteControlsHolder_;
-        protected ResultControlsHolder resultControlsHolder2_;
         protected ResultControlsHolder resultViewControlsHolder_;
 
         #endregion

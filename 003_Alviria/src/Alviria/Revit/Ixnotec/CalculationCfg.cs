@@ -319,14 +319,14 @@ namespace Alviria.Revit.Ixnotec
 		}
 
 		/// <summary>
-		/// Runs on a watcher thread, not the UI thread. After Module1.Sleep(500u) it reloads the
+		/// Runs on a watcher thread, not the UI thread. After a 500 ms sleep it reloads the
 		/// whole file and calls NotifyObservers, so each Changed event gives one full reload.
 		/// </summary>
 		private void OnConfigFileChanged(object sender, FileSystemEventArgs e)
 		{
 			if ( e.ChangeType == WatcherChangeTypes.Changed )
 			{
-				Module1.Sleep( 500u );
+				System.Threading.Thread.Sleep( 500 );
 				Init();
 				NotifyObservers();
 			}

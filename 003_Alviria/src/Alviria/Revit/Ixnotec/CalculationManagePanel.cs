@@ -3,22 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Alviria.Revit.Model;
 using Alviria.Revit.Utils;
-using Alviria.Revit.Listeners;
-using Alviria.Revit.Server;
-using Alviria.Revit.Layouts;
 using Alviria.Revit.Ixnotec.FlatText;
 using Alviria.Revit.Dialogs;
 using System.Windows.Controls;
 using System.Windows;
-using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
-using Xceed.Wpf.Toolkit.PropertyGrid;
 using System.Runtime.InteropServices;
 using Alviria.Revit.ExternalEvents.Services;
 using Alviria.Revit.ExternalEvents.Handlers;
-using alib.Algs;
-
 namespace Alviria.Revit.Ixnotec
 {
     public class CalculationManagePanel :
@@ -120,7 +112,7 @@ namespace Alviria.Revit.Ixnotec
             var eventHandler = ExternalEventService.Instance.GetEventHandler<DockableManagePaneRequestHandler>();
             if (eventHandler != null)
             {
-                eventHandler.Request.Make(RequestId.DYNPANEL_UPDATE_DATA);
+                eventHandler.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.UpdateCasesList);
                 eventHandler.Event.Raise();
             }
 

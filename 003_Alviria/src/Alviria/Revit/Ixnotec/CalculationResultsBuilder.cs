@@ -687,7 +687,7 @@ namespace Alviria.Revit.Ixnotec
 
                             Tuple<List<double>, List<VectorAtPoint>> t = acrossFace[stable_rep];
 
-                            IntersectionResult intersect = crv.Project(point);// точка грани, ближайшая к точке с вектором 
+                            IntersectionResult intersect = currentEdge.Project(point);// точка грани, ближайшая к точке с вектором 
 
                             if (intersect != null)
                             {

@@ -11,12 +11,6 @@ using System.Windows.Forms;
 
 using Autodesk.Revit.DB;
 
-using alib.enumeration;
-
-using ptlib_db;
-
-using ptlib_fire.enumeration;
-using ptlib_fire.similarity.model;
 
 using Alviria.Revit.Ixnotec.FlatText;
 
@@ -108,6 +102,12 @@ namespace Alviria.Revit.Ixnotec
 
             LAST_EXPORT_FOLDER = this.outputDir_;
             MODEL_NUMBER++;
+        }
+
+        public string ExportAsString(IxnotecModel flatTextModel)
+        {
+            flatTextModel.UpdateComments();
+            return flatTextModel.AsString();
         }
 
         public string GetOutputFilename()

@@ -73,5 +73,10 @@ namespace Alviria.Revit.Ixnotec
 
 			return( 0 );
 		}
+
+		protected override int CreateDomainPoints()
+		{
+			return( CreatePathRegionValues( ValueTypeCode, false ) );
+		}
 	}
 }

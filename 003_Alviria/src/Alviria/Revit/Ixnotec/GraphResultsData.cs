@@ -4,9 +4,6 @@ using System.Collections;
 using Autodesk.Revit.DB;
 using Alviria.Revit.Ixnotec.FlatText;
 using IVList = System.Collections.Generic.IList<Autodesk.Revit.DB.XYZ>;
-using HL = System.Collections.Generic.HashSet<SIxnotec.xcSIxnotecPointAndDouble>;
-using DHL = System.Collections.Generic.Dictionary<SIxnotec.xcSIxnotecPointAndDouble, System.Collections.Generic.HashSet<SIxnotec.xcSIxnotecPointAndDouble>>;
-using PHL = System.Collections.Generic.List<System.Collections.Generic.HashSet<SIxnotec.xcSIxnotecPointAndDouble>>;
 using Alviria.Revit.Services;
 
 namespace Alviria.Revit.Ixnotec
@@ -34,6 +31,23 @@ namespace Alviria.Revit.Ixnotec
                 }
             }
             return 0;
+        }
+
+        // рёбра графа: области пути каждой связи, которые есть в схеме областей
+        protected int CreateDomainEdges()
+        {
+            PathRegScheldue regions = pyrotextModel_.GetPathRegScheldue(ModelingNumber, CaseNumber);
+            if (regions == null) return -5;
+            foreach (ResultsDataElement element in ElementsMap)
+            {
+                element.pathRegs_.RemoveAll(num => !regions.Items.ContainsKey(num));
+            }
+            return 0;
+        }
+
+        protected override int CreateDomainPoints()
+        {
+            return CreatePathRegionValues(ValueTypeCode, false);
         }
     }
 }

@@ -20,7 +20,6 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 
 using Alviria.Revit.Utils;
-using Alviria.Revit.Settings;
 using Alviria.Revit.Ixnotec.Debug;
 
 using Newtonsoft.Json.Linq;

@@ -101,5 +101,33 @@ namespace Alviria.Revit.Ixnotec
 
 			return( 0 );
 		}
+
+		protected override int CreateDomainPoints()
+		{
+			bool found = false;
+			foreach( ResultsDataElement item in ElementsMap )
+			{
+				OValueScheldue scheldue = pyrotextModel_.GetOValueScheldue( ModelingNumber, CaseNumber, ValueTypeCode, (int)item.type_, GroupNumber );
+				if( scheldue == null ) { continue; }
+				Tuple< double, double > minMax = scheldue.GetMinMax();
+				MinValue = Math.Min( MinValue, minMax.Item1 );
+				MaxValue = Math.Max( MaxValue, minMax.Item2 );
+				foreach( KeyValuePair< int, OValueItem > kvp in scheldue.Items )
+				{
+					if( kvp.Value.ObjectNum != item.objectNum_ ) { continue; }
+					List< double > series = GetTimeSeries( kvp.Value.Time, kvp.Value.Values );
+					if( item.resultsFace_.ValuePoints.Count == 0 && item.resultsFace_.Loops.Count > 0 && item.resultsFace_.Loops[ 0 ].Count > 0 )
+					{
+						XYZ sum = XYZ.Zero;
+						foreach( XYZ p in item.resultsFace_.Loops[ 0 ] ) { sum = sum.Add( p ); }
+						item.resultsFace_.ValuePoints.Add( sum.Divide( item.resultsFace_.Loops[ 0 ].Count ) );
+					}
+					foreach( XYZ p in item.resultsFace_.ValuePoints ) { item.pointsMap_[ p ] = series; }
+					found = true;
+					break;
+				}
+			}
+			return( found ? 0 : -6 );
+		}
 	}
 }

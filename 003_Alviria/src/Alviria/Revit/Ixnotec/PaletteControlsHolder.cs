@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;

@@ -246,6 +246,13 @@ namespace Alviria.Revit.Ixnotec
 
         private IManagePanel parent_;
 
+        public LogControlsHolder(IManagePanel parent)
+        {
+            parent_ = parent;
+            InitializeComponent();
+            Setup();
+        }
+
         /// <summary>
         /// Init basic panel & the controls created by panel.
         /// </summary>

@@ -282,21 +282,21 @@ namespace Alviria.Revit.Ixnotec {
 			if (handler != null) {
 				// The request is recorded before Raise, so it is already in place when Revit calls
 				// the handler. The null second argument means no extra data goes with it.
-				handler.Request.Make(RequestType.ExportBimml, null);
+				handler.Request.Make((int)ExportExternalEventHandler.RequestIds.ExportAsBimml, null);
 				handler.Event.Raise();
 			}
 
 		}
 
 		/// <summary>
-		/// Wired to the PDF3D button; it sends RequestType.ExportPdf through the same export
+		/// Wired to the PDF3D button; it sends (int)ExportExternalEventHandler.RequestIds.ExportAsPDF3d through the same export
 		/// handler.
 		/// </summary>
 		private void OnExportPDFButtonClick(object sender, RoutedEventArgs e) {
 
 			ExportExternalEventHandler handler = ExternalEventService.Instance.GetEventHandler<ExportExternalEventHandler>();
 			if (handler != null) {
-				handler.Request.Make(RequestType.ExportPdf, null);
+				handler.Request.Make((int)ExportExternalEventHandler.RequestIds.ExportAsPDF3d, null);
 				handler.Event.Raise();
 			}
 
@@ -306,7 +306,7 @@ namespace Alviria.Revit.Ixnotec {
 
 			ExportExternalEventHandler handler = ExternalEventService.Instance.GetEventHandler<ExportExternalEventHandler>();
 			if (handler != null) {
-				handler.Request.Make(RequestType.ExportTextFile, null);
+				handler.Request.Make((int)ExportExternalEventHandler.RequestIds.ExportAsFile, null);
 				handler.Event.Raise();
 			}
 
@@ -316,7 +316,7 @@ namespace Alviria.Revit.Ixnotec {
 
 			ExportExternalEventHandler handler = ExternalEventService.Instance.GetEventHandler<ExportExternalEventHandler>();
 			if (handler != null) {
-				handler.Request.Make(RequestType.ExportTextFolder, null);
+				handler.Request.Make((int)ExportExternalEventHandler.RequestIds.ExportAsFolder, null);
 				handler.Event.Raise();
 			}
 
@@ -326,7 +326,7 @@ namespace Alviria.Revit.Ixnotec {
 
 			ExportExternalEventHandler handler = ExternalEventService.Instance.GetEventHandler<ExportExternalEventHandler>();
 			if (handler != null) {
-				handler.Request.Make(RequestType.ExportTextArchive, null);
+				handler.Request.Make((int)ExportExternalEventHandler.RequestIds.ExportAsZipFolder, null);
 				handler.Event.Raise();
 			}
 
@@ -336,7 +336,7 @@ namespace Alviria.Revit.Ixnotec {
 
 			ExportExternalEventHandler handler = ExternalEventService.Instance.GetEventHandler<ExportExternalEventHandler>();
 			if (handler != null) {
-				handler.Request.Make(RequestType.ExportGltf, null);
+				handler.Request.Make((int)ExportExternalEventHandler.RequestIds.ExportAsGltf, null);
 				handler.Event.Raise();
 			}
 
@@ -361,7 +361,7 @@ namespace Alviria.Revit.Ixnotec {
 			if (!BlockCheckboxHandlers) {
 				DockableManagePaneRequestHandler handler = ExternalEventService.Instance.GetEventHandler<DockableManagePaneRequestHandler>();
 				if (handler != null) {
-					handler.Request.Make(RequestType.UpdateGroupsVisibility, null);
+					handler.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.HideGroups, null);
 					handler.Event.Raise();
 				}
 			}
@@ -743,7 +743,7 @@ namespace Alviria.Revit.Ixnotec {
 		/// <summary>
 		///		Создает представление шкалы цветов, на вход принимает имя шкалы и добавленные цвета
 		/// </summary>
-		private Grid CreateColorBar(string name, Dictionary<string, Color> colors) {
+		private Grid CreateColorBar(string name, Dictionary<string, System.Windows.Media.Color> colors) {
 
 			// Outer grid: the caption goes in row 0, and row 1 holds a colour column with its
 			// labels beside it.
@@ -791,7 +791,7 @@ namespace Alviria.Revit.Ixnotec {
 				// With more than 150 entries the height becomes 0. The loop body only runs when
 				// Count is at least 1, so it never divides by zero.
 				d.Height = 150 / colors.Count;
-				Color c = kvp.Value;
+				System.Windows.Media.Color c = kvp.Value;
 				d.Background = new SolidColorBrush(c);
 
 				AddGridChild(colorCanvas, d, index, 0);
@@ -851,7 +851,7 @@ namespace Alviria.Revit.Ixnotec {
 		/// solid false draws one continuous gradient, and true draws separate blocks as in the
 		/// string overload. In both cases the labels are the numeric keys.
 		/// </summary>
-		private Grid CreateColorBar(string name, Dictionary<double, Color> colors, bool solid) {
+		private Grid CreateColorBar(string name, Dictionary<double, System.Windows.Media.Color> colors, bool solid) {
 
 			Grid lPanel = new Grid();
 			lPanel.Margin = new Thickness(5, 5, 5, 5);
@@ -904,10 +904,10 @@ namespace Alviria.Revit.Ixnotec {
 				SolidColorBrush brush = new SolidColorBrush();
 
 				int index = 0;
-				foreach (KeyValuePair<double, Color> kvp in colors) {
+				foreach (KeyValuePair<double, System.Windows.Media.Color> kvp in colors) {
 
 					GradientStop gradientStop = new GradientStop();
-					Color c = kvp.Value;
+					System.Windows.Media.Color c = kvp.Value;
 					gradientStop.Color = c;
 					// Offsets are index/Count, so 4 colours get 0, 0.25, 0.5 and 0.75. The brush's
 					// default Pad spread then fills the last quarter with the last colour.
@@ -936,7 +936,7 @@ namespace Alviria.Revit.Ixnotec {
 					Canvas cell = new Canvas();
 					cell.Width = 35;
 					cell.Height = 150 / colors.Count;
-					Color c = kvp.Value;
+					System.Windows.Media.Color c = kvp.Value;
 					cell.Background = new SolidColorBrush(c);
 
 					AddGridChild(d, cell, index, 0);
@@ -1260,7 +1260,7 @@ namespace Alviria.Revit.Ixnotec {
 		public Ixnotec.FlatText.VDataItem GetTreeViewAsVData() {
 
 			Ixnotec.FlatText.VDataItem vData = Ixnotec.FlatText.VDataItem.Create();
-			vData.DataType = 201;
+			vData.DataType = VDataType.DT_GROUPS;
 			((Ixnotec.FlatText.IObjectBase) vData).Comment = "Groups";
 
 			int index = 0;
@@ -1317,7 +1317,7 @@ namespace Alviria.Revit.Ixnotec {
 
 			DockableManagePaneRequestHandler handler = ExternalEventService.Instance.GetEventHandler<DockableManagePaneRequestHandler>();
 			if (handler != null) {
-				handler.Request.Make(RequestType.UpdateFireModel, null);
+				handler.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.OnPropertiesManagePanelUpdate, null);
 				handler.Event.Raise();
 			}
 

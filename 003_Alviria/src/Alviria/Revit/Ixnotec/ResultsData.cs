@@ -1,15 +1,12 @@
+using System;
 using System.Collections.Generic;
 using System.Collections;
 
 using Autodesk.Revit.DB;
 using Alviria.Revit.Ixnotec.FlatText;
 using IVList = System.Collections.Generic.IList<Autodesk.Revit.DB.XYZ>;
-using HL = System.Collections.Generic.HashSet<SIxnotec.xcSIxnotecPointAndDouble>;
-using DHL = System.Collections.Generic.Dictionary<SIxnotec.xcSIxnotecPointAndDouble, System.Collections.Generic.HashSet<SIxnotec.xcSIxnotecPointAndDouble>>;
-using PHL = System.Collections.Generic.List<System.Collections.Generic.HashSet<SIxnotec.xcSIxnotecPointAndDouble>>;
 using Alviria.Revit.Services;
 using Alviria.Revit.Utils;
-using Alviria.Revit.Ixnotec.ExceptionsProcessing;
 
 namespace Alviria.Revit.Ixnotec
 {
@@ -143,6 +140,96 @@ namespace Alviria.Revit.Ixnotec
             return null;
         }
 
+        // элемент связи пути: грань связанного объекта и области пути связи
+        protected virtual ResultsDataElement CreateResultsDataElement(PLinkItem item)
+        {
+            ResultsDataElement element = CreateResultsDataElement(item.Type, item.ObjectNum);
+            if (element != null)
+            {
+                element.pathRegs_.AddRange(item.PathRegs);
+            }
+            return element;
+        }
+
+        // значения строки по шагам времени до конца моделирования; момент без значения сохраняет предыдущее
+        protected List<double> GetTimeSeries(int timeRow, List<double> values)
+        {
+            List<double> series = new List<double>();
+            TimeItem time = pyrotextModel_.GetTimeRow(ModelingNumber, timeRow);
+            if (time == null || values.Count == 0 || values.Count != time.Moments.Count)
+            {
+                return series;
+            }
+            double modelingTime = pyrotextModel_.GetModelingTime(ModelingNumber, CaseNumber);
+            double step = pyrotextModel_.GetDTimeStep(ModelingNumber);
+            double value = values[0];
+            int i = 0;
+            for (int n = 0; step > 0 && Math.Round(n * step, 2) <= modelingTime; ++n)
+            {
+                for (; i < values.Count && time.Moments[i] <= Math.Round(n * step, 2); ++i)
+                {
+                    value = values[i];
+                }
+                series.Add(value);
+            }
+            return series;
+        }
+
+        // центр области пути и направление её первой стороны
+        protected static XYZ GetRegionCenter(PathRegItem region, out XYZ direction)
+        {
+            List<XYZ> points = region.GetRevitPoints(true);
+            XYZ sum = XYZ.Zero;
+            foreach (XYZ p in points)
+            {
+                sum = sum.Add(p);
+            }
+            direction = points.Count > 1 ? points[1].Subtract(points[0]).Normalize() : XYZ.BasisX;
+            return sum.Divide(Math.Max(1, points.Count));
+        }
+
+        // точки значений элементов в центрах их областей пути; vectors - значения вдоль направления области
+        protected int CreatePathRegionValues(int valueType, bool vectors)
+        {
+            PathRegScheldue regions = pyrotextModel_.GetPathRegScheldue(ModelingNumber, CaseNumber);
+            if (regions == null)
+            {
+                return -5;
+            }
+            PValueScheldue values = pyrotextModel_.GetPValueScheldue(ModelingNumber, CaseNumber, valueType);
+            if (values == null)
+            {
+                return -7;
+            }
+            Tuple<double, double> minMax = values.GetMinMax();
+            MinValue = minMax.Item1;
+            MaxValue = minMax.Item2;
+            foreach (ResultsDataElement element in elementsMap_)
+            {
+                foreach (int num in element.pathRegs_)
+                {
+                    PValueItem item = values.GetPValueByPathRegNum(num);
+                    if (item == null || !regions.Items.ContainsKey(num))
+                    {
+                        continue;
+                    }
+                    XYZ direction;
+                    XYZ point = GetRegionCenter(regions.Items[num], out direction);
+                    List<double> series = GetTimeSeries(item.Time, item.Values);
+                    element.resultsFace_.ValuePoints.Add(point);
+                    if (vectors)
+                    {
+                        element.vectorsMap_[point] = series.ConvertAll(v => direction.Multiply(v));
+                    }
+                    else
+                    {
+                        element.pointsMap_[point] = series;
+                    }
+                }
+            }
+            return 0;
+        }
+
         // метод создает объект ResultsDataElement
         protected virtual ResultsDataElement CreateResultsDataElement(LinkObjectType objectType, int objectNum)
         {
@@ -159,7 +246,7 @@ namespace Alviria.Revit.Ixnotec
                             if (link != null)
                             {
                                 Element element = doc_.GetElement(new ElementId(link.ObjectId));
-                                if ((element != null) && (element.IsInstance(typeof(DirectShape))))
+                                if ((element != null) && (Common.IsInstance(element, typeof(DirectShape))))
                                 {
                                     ResultsFace resultFace = new ResultsFace((DirectShape)element);
                                     if (resultFace.RevitElement != null)
@@ -196,7 +283,7 @@ namespace Alviria.Revit.Ixnotec
                             if (link != null)
                             {
                                 Element element = doc_.GetElement(new ElementId(link.ObjectId));
-                                if ((element != null) && (element.IsInstance(typeof(DirectShape))))
+                                if ((element != null) && (Common.IsInstance(element, typeof(DirectShape))))
                                 {
                                     ResultsFace resultFace = new ResultsFace((DirectShape)element);
                                     if (resultFace.RevitElement != null)
@@ -233,7 +320,7 @@ namespace Alviria.Revit.Ixnotec
                             if (link != null)
                             {
                                 Element element = doc_.GetElement(new ElementId(link.ObjectId));
-                                if ((element != null) && (element.IsInstance(typeof(DirectShape))))
+                                if ((element != null) && (Common.IsInstance(element, typeof(DirectShape))))
                                 {
                                     ResultsFace resultFace = new ResultsFace((DirectShape)element);
                                     if (resultFace.RevitElement != null)

@@ -15,6 +15,7 @@ namespace Alviria.Revit.Ixnotec
         public Dictionary<XYZ, List<XYZ>> vectorsMap_;
         public List<ResultsFace> dependentResultFaces_;
         public Dictionary<string, double> params_;
+        public List<int> pathRegs_ = new List<int>();
 
         public ResultsDataElement()
         {

@@ -3,6 +3,7 @@ namespace Alviria.Revit.Ixnotec
     public enum ResultsViewType
     {
         RVT_NONE = 0,
+        RVT_NO_RESULTS = RVT_NONE,
         RVT_OBJECT,
         RVT_ELEMENT,
         RVT_GRADIENT,

@@ -164,7 +164,7 @@ namespace Alviria.Revit.Ixnotec
                 {
                     if (TypeOfFindValue == 0)
                     {
-                        int nC = findNearNumber(scheldue, section, C);
+                        int nC = ZenveRix.Ixnotec.ScheduleCellSearch.findNearNumber(scheldue, section, C);
                         DATA_ = new Dictionary<double, List<KeyValuePair<XYZ, double>>>();
                         SMeshItem mesh = null;
                         // If the mesh is missing from the discretization schedule, an empty

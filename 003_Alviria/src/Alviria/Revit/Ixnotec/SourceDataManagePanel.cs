@@ -7,11 +7,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using Autodesk.Revit.UI;
-using Alviria.Revit.Model;
 using Alviria.Revit.Utils;
-using Alviria.Revit.Listeners;
-using Alviria.Revit.Server;
-using Alviria.Revit.Layouts;
 using Alviria.Revit.Dialogs;
 using Alviria.Revit.Ixnotec.FlatText;
 using Alviria.Revit.ExternalEvents.Services;
@@ -290,7 +286,7 @@ namespace Alviria.Revit.Ixnotec
             var eventHandler = ExternalEventService.Instance.GetEventHandler<ResultsDisplayExternalEventHandler>();
             if (eventHandler != null)
             {
-                eventHandler.Request.Make(RequestId.READ_AREAS_SOURCE_DATA);
+                eventHandler.Request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.LoadSourceModelResults);
                 eventHandler.Event.Raise();
             }
             GC.KeepAlive(this);
@@ -301,7 +297,7 @@ namespace Alviria.Revit.Ixnotec
             var eventHandler = ExternalEventService.Instance.GetEventHandler<DockableManagePaneRequestHandler>();
             if (eventHandler != null)
             {
-                eventHandler.Request.Make(RequestId.MAKE_TENANT_SCREENSHOTS, this);
+                eventHandler.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.MakeTenantScreenshots, this);
                 eventHandler.Event.Raise();
             }
             GC.KeepAlive(this);

@@ -82,6 +82,11 @@ namespace Alviria.Revit.Ixnotec
 			return( 0 );
 		}
 
+		protected override int CreateDomainPoints()
+		{
+			return( CreatePathRegionValues( ValueTypeCode, true ) );
+		}
+
 		public double UnitVectorLength { get { return( unitVectorLength_ ); } set { unitVectorLength_ = value; } }
 		public int ScaleType { get { return( scaleType_ ); } set { scaleType_ = value; } }
 		public int FunctionType { get { return( functionType_ ); } set { functionType_ = value; } }

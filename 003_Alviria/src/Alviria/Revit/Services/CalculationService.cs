@@ -95,7 +95,7 @@ namespace Alviria.Revit.Services
                                 SolverExternalEventHandler handler = ExternalEventService.Instance.GetEventHandler<SolverExternalEventHandler>();
                                 if (handler != null)
                                 {
-                                    handler.Request.Make(Request.RequestId.ReadAnalysisInfoFile, null);
+                                    handler.Request.Make((int)SolverExternalEventHandler.RequestIds.SaveRecivedData, null);
                                     handler.Event.Raise();
                                 }
                             }

@@ -25,6 +25,28 @@ namespace Alviria.Revit.Services
 
         public static LocalizationService Instance { get { return _instance; } }
 
+        private ZenveRix.LocaleUtils.LanguageDict _dict;
+
+        /// <summary>
+        /// Reads the lang.text of the given folder; the first line is "code name", each other
+        /// line "KEY text".
+        /// </summary>
+        public bool LoadDict(string folder)
+        {
+            var dict = new ZenveRix.LocaleUtils.LanguageDict();
+            if (!dict.Read(Path.Combine(folder, _defaultLangFilename)))
+                return false;
+            _dict = dict;
+            return true;
+        }
+
+        public string LOC(string key, string defaultValue)
+        {
+            if (_dict != null && _dict.Dict.ContainsKey(key))
+                return _dict.Dict[key];
+            return defaultValue;
+        }
+
         private bool Init()
         {
             string path;

@@ -115,6 +115,40 @@ namespace Alviria.Revit.Sessions
             return new Session();
         }
 
+        /// <summary>
+        /// Makes a new session of the model: a DataStorage element carrying the case entity (name,
+        /// LKID, creation time, storing type and the next free id of that model). Must run inside a
+        /// transaction. Returns null when the schema is missing.
+        /// </summary>
+        static public Session Create(Autodesk.Revit.DB.Document doc, string modelLkid, string name, SessionDataStoringType dataStoringType)
+        {
+            CaseEntitySchema schema = new CaseEntitySchema();
+            if (schema.Schema == null)
+                return null;
+
+            int id = 1;
+            using (var collector = new Autodesk.Revit.DB.FilteredElementCollector(doc))
+            {
+                foreach (Autodesk.Revit.DB.Element element in collector.OfClass(typeof(DataStorage)).ToElements())
+                {
+                    if (element.GetEntity(schema.Schema).IsValid() && schema.GetLkid(element) == modelLkid)
+                        id = Math.Max(id, schema.GetId(element) + 1);
+                }
+            }
+
+            DataStorage storage = DataStorage.Create(doc);
+            storage.SetEntity(new Entity(schema.Schema));
+            schema.SetName(storage, name);
+            schema.SetLkid(storage, modelLkid);
+            schema.SetDateTime(storage, DateTime.Now.ToString());
+            schema.SetStoringType(storage, (int)dataStoringType);
+            schema.SetId(storage, id);
+            schema.SetData(storage, new Dictionary<string, byte[]>());
+
+            Session session = new Session();
+            return session.Init(storage) ? session : null;
+        }
+
         public void ClearData()
         {
             _data.Clear();

@@ -1,7 +1,7 @@
 /*
  * Drives a remote calculation over HTTP, blocking on each async request before starting the next.
  * Execute logs server info, then calls SimplexRequest to obtain a session ID and store it in
- * sessionId_. It then uploads sentBytes_ as a multipart form, starts the task, polls its status,
+ * sessionId_. It then uploads the sent files as a multipart form, starts the task, polls its status,
  * downloads results into recivedData_ and sends a stop request. Every URL after the first step
  * embeds sessionId_, so a session must be obtained first. Replies are JSON objects that carry
  * either the expected keys or an "error" string. Failures are logged and reported as false rather
@@ -205,23 +205,21 @@ namespace Alviria.Revit.Solvers
         }
         protected override bool SendData()
         {           
-            // The model bytes and file name come from sentBytes_ and sentFilename_, which must be
-            // set before Execute runs.
+            // Every file added with AppendSentFile goes as one "model" part; the first names the form.
             string sendingFileUri = $"{this.Uri}/file/{sessionId_}/type/11?body=1";
             try
             {
-                var content = new ByteArrayContent(sentBytes_);
-
                 var contentDisposition = new System.Net.Http.Headers.ContentDispositionHeaderValue("form-data");
                 contentDisposition.Name = "model";
-                contentDisposition.FileName = sentFilename_;
-                contentDisposition.FileNameStar = sentFilename_;
+                contentDisposition.FileName = sentData_.First.Value.Filename;
+                contentDisposition.FileNameStar = sentData_.First.Value.Filename;
 
                 MultipartFormDataContent form = new MultipartFormDataContent();
                 // The whole form gets its own form-data Content-Disposition naming the model file,
                 // in addition to the part header that form.Add writes.
                 form.Headers.Add("Content-Disposition", contentDisposition.ToString());
-                form.Add(content, "model", sentFilename_);
+                foreach (RecivedFile file in sentData_)
+                    form.Add(new ByteArrayContent(file.BinaryData), "model", file.Filename);
 
                 var response = this._client.PostAsync(sendingFileUri, form);
                 var response_string = this.GetResponseString(response);
@@ -298,7 +296,8 @@ namespace Alviria.Revit.Solvers
         {
             // Polling continues while status is "1" and taskStatus is not 1, 2 or 3. For example,
             // ("1", "0") sleeps for trackDelay_ and polls again, while ("0", anything) or a null
-            // reply stops at once. No overall time limit is applied.
+            // reply stops at once. No overall time limit is applied. The run counts as done unless
+            // there was no reply, the server reports an error (2) or the task failed (3).
             var stat = CheckHandlingStatus();
             while (stat != null)
             {
@@ -314,7 +313,7 @@ namespace Alviria.Revit.Solvers
                 Thread.Sleep(this.trackDelay_);
                 stat = CheckHandlingStatus();
             }
-            return false;
+            return stat != null && stat.Item1 != "2" && stat.Item2 != "3";
         }
         protected virtual bool ReciveData()
         {
@@ -376,7 +375,7 @@ namespace Alviria.Revit.Solvers
         /// One client serves every request; because each call blocks on its task, requests run
         /// strictly one after another.
         /// </summary>
-        private System.Net.Http.HttpClient _client;
+        private System.Net.Http.HttpClient _client = new System.Net.Http.HttpClient();
 
 
 

@@ -64,7 +64,7 @@ namespace Alviria.Revit.Solvers
 
             logProviders_ = new LinkedList<ILogProvider>();
 
-            _keys = null;
+            _keys = new Dictionary<string, string>();
             _progressProvider = null;
 
             type_ = SolverType.ST_UNDEF;

@@ -39,6 +39,24 @@ namespace Alviria.Revit.Utils
             }
         }
 
+        // the second image (scale) to the right of the first, on white, at the given dpi
+        public static Bitmap CombineImages(Stream source1, Stream source2, float dpi)
+        {
+            using (Image first = Image.FromStream(source1))
+            using (Image second = Image.FromStream(source2))
+            {
+                Bitmap result = new Bitmap(first.Width + second.Width, Math.Max(first.Height, second.Height));
+                result.SetResolution(dpi, dpi);
+                using (Graphics g = Graphics.FromImage(result))
+                {
+                    g.Clear(Color.White);
+                    g.DrawImage(first, 0, 0, first.Width, first.Height);
+                    g.DrawImage(second, first.Width, 0, second.Width, second.Height);
+                }
+                return result;
+            }
+        }
+
         /**
          * In-memory kép készítés.
          */

@@ -11,6 +11,7 @@ namespace ZenveRix.IxnotecPlugin.Commands
   using Autodesk.Revit.Attributes;
 
   using Alviria.Revit.Utils;
+  using StringConstants = global::StringConstants;
 
   [Transaction(TransactionMode.Manual)]
   [Regeneration(RegenerationOption.Manual)]

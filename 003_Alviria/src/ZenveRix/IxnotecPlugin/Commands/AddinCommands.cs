@@ -16,6 +16,7 @@ namespace ZenveRix.IxnotecPlugin.Commands
 
   using Alviria.Revit;
   using Alviria.Revit.Analysis;
+  using StringConstants = global::StringConstants;
   using Alviria.Revit.Services;
 
   [Transaction(TransactionMode.Manual)]

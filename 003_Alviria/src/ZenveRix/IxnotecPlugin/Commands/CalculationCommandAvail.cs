@@ -6,7 +6,6 @@ using System.Reflection;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Alviria.Extensions;
 using Alviria.Revit.Analysis;
 using Alviria.Revit;
 

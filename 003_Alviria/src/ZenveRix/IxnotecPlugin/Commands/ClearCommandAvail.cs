@@ -6,7 +6,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using System.Reflection;
-using Alviria.Suite.Extensions;
 
 namespace ZenveRix.IxnotecPlugin.Commands
 {

@@ -34,7 +34,7 @@ namespace ZenveRix.IxnotecPlugin.Commands
             {
                 // The request is set before Raise so the handler knows which action to perform
                 // when it runs.
-                _eventhandler.Request.Make(RequestID.Cylanix_ModelCreation);
+                _eventhandler.Request.Make((int)ModelCreationExternalEventHandler.RequestIds.CreateModel);
                 _eventhandler.Event.Raise();
             }
             return Result.Succeeded;

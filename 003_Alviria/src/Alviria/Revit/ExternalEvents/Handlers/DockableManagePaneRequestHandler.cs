@@ -145,6 +145,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                         LoadResults(uiapp);
                         break;
                     case RequestIds.ImportGeometry:
+                        ImportGeometry(uiapp);
                         break;
                     case RequestIds.SelectTypeTextFile:
                         SelectTypeTextFile(uiapp);

@@ -182,6 +182,43 @@ namespace Alviria.Revit.ExternalEvents.Handlers
         }
         //
         //---------------------------------------------------------------
+        private void Pdf3dExport(UIApplication uiApplication)
+        {
+            // Same guards as BimmlExport. The model is written as flat text into the picked folder
+            // and attached to a PDF that carries the view as U3D and the model description.
+            Document document = uiApplication.ActiveUIDocument.Document;
+            MessageService messageService = ServiceProvider.Instance.GetService<MessageService>();
+            if (document.IsFamilyDocument)
+                messageService.ShowMessage(StringConstants.MSG_ACTIVE_DOCUMENT_IS_A_FAMILY);
+            else if (document.ActiveView.GetType() != typeof(View3D) || !AnalyticalModel.IsAnalytical(document.ActiveView))
+                messageService.ShowMessage(StringConstants.MESSAGES_ACTIVE_VIEW_IS_NOT_ANALYTICAL);
+            else
+            {
+                View3D view3d = (View3D)document.ActiveView;
+                FireAnalyticalModel analyticalModel = new FireAnalyticalModel(view3d);
+                FolderBrowserDialog db = new FolderBrowserDialog();
+                if (analyticalModel.IsValid() && db.ShowDialog() == DialogResult.OK)
+                {
+                    IxnotecModel ixnotecModel = IxnotecModel.Create(analyticalModel);
+                    ixnotecModel.loadFromModelPropertyObject(analyticalModel.GetModelPropertyElement());
+                    ixnotecModel.Normalize();
+                    FlatTextExporter exporter = new FlatTextExporter(document, view3d);
+                    exporter.SetOutputDir(db.SelectedPath);
+                    exporter.ExportAsMonolithFile(ixnotecModel);
+                    string modelPath = System.IO.Path.Combine(exporter.GetOutputDir(), exporter.GetOutputFilename());
+
+                    Ixnotec.Converters.Pdf3dConverter converter = new Ixnotec.Converters.Pdf3dConverter();
+                    foreach (string line in ixnotecModel.Info.Description)
+                        converter.AddDescriptionLine(line);
+                    converter.Attachments.Add(modelPath);
+                    converter.SetU3dFilepath(System.IO.Path.ChangeExtension(modelPath, ".u3d"));
+                    converter.Convert(view3d);
+                }
+            }
+            GC.KeepAlive(this);
+        }
+        //
+        //---------------------------------------------------------------
         private void FlatTextExport(UIApplication uiApplication, int exportType)
         {
             // exportType comes from Execute. A value of 2 writes a folder, 3 reaches
@@ -386,22 +423,22 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                                                 // Comment text. A PROPERTIES item goes to vChill1
                                                 // when its comment is Value1 and to vChill2 when it
                                                 // is Value2.
-                                                if (vdataItem.DataType == ((int)ManagePanels.GroupsManagePanel.DataIds.GROUPS))
+                                                if (vdataItem.DataType == VDataType.DT_GROUPS)
                                                 {
                                                     if (vdataItem.Comment == "Groups")
                                                         vGroups = vdataItem;
                                                 }
-                                                if (vdataItem.DataType == ((int)ManagePanels.PropertiesManagePanel.DataIds.PROPERTIES))
+                                                if (vdataItem.DataType == VDataType.DT_RESULTS_CONTROL_HOLDER)
                                                 {
                                                     if (vdataItem.Comment == "Value1")
                                                         vChill1 = vdataItem;
                                                 }
-                                                if (vdataItem.DataType == ((int)ManagePanels.PropertiesManagePanel.DataIds.PROPERTIES))
+                                                if (vdataItem.DataType == VDataType.DT_RESULTS_CONTROL_HOLDER)
                                                 {
                                                     if (vdataItem.Comment == "Value2")
                                                         vChill2 = vdataItem;
                                                 }
-                                                if (vdataItem.DataType == ((int)ManagePanels.ResultsManagePanel.DataIds.RESULT_ANIMATED))
+                                                if (vdataItem.DataType == VDataType.DT_ANIMATION_CONTROL_HOLDER)
                                                 {
                                                     if (vdataItem.Comment == "Slider")
                                                         vAnimated = vdataItem;

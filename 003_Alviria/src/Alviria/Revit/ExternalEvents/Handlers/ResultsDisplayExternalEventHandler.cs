@@ -882,6 +882,19 @@ namespace Alviria.Revit.ExternalEvents.Handlers
 		}
 
 		/// <summary>
+		/// Opens the slice table on the panel's slices; the dialog hands the edited list back to
+		/// the panel, which then asks for a redraw.
+		/// </summary>
+		public unsafe void OpenSlicesTable(UIApplication uiApplication)
+		{
+			CalculationManagePanel panel = ManagePanelHolder.Instance.Calculation;
+			bool draw;
+			List<SliceInfo> slices = panel.GetSliceInfos(&draw) ?? new List<SliceInfo>();
+			new SliceTableDialog(slices, panel).ShowDialog();
+			GC.KeepAlive(this);
+		}
+
+		/// <summary>
 		/// Fills the table dialog with the M values for the selected case and modeling, naming each
 		/// row by its value type.
 		/// </summary>

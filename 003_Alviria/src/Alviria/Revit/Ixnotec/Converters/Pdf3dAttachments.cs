@@ -24,6 +24,11 @@ namespace Alviria.Revit.Ixnotec.Converters
             Add(attachment);
         }
 
+        public void Add(Pdf3dAttachment attachment)
+        {
+            _attachments.Add(attachment);
+        }
+
         public void Clear()
         {
             _attachments.Clear();

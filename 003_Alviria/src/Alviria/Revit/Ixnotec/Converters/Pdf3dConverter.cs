@@ -26,9 +26,68 @@ namespace Alviria.Revit.Ixnotec.Converters
       _attachmentSheetTitle = "Attachments list";
     }
 
+    /// <summary>
+    /// Writes the view's geometry as U3D (to the set path, else beside the temp folder), then a PDF with the same name
+    /// holding the title, description, the U3D message and the attachments list, with the U3D and the attachments embedded.
+    /// </summary>
     public void Convert(View3D viewToConvert)
     {
+      string u3dPath = _u3dFilepath ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), viewToConvert.Name + ".u3d");
+      U3d.Vu3d.vu3dStart(u3dPath, true);
+      U3dConverter u3d = new U3dConverter();
+      using (FilteredElementCollector collector = new FilteredElementCollector(viewToConvert.Document, viewToConvert.Id))
+      {
+        foreach (Element element in collector.WhereElementIsNotElementType().ToElements())
+        {
+          List<XYZ[]> triangles = ZenveRix.Ixnotec.BimmlExporter.GetTriangles(element);
+          if (triangles.Count == 0) continue;
+          Material material = viewToConvert.Document.GetElement(element.get_Parameter(BuiltInParameter.MATERIAL_ID_PARAM)?.AsElementId() ?? ElementId.InvalidElementId) as Material;
+          u3d.CreateBrush(material?.Color.Red ?? 192, material?.Color.Green ?? 192, material?.Color.Blue ?? 192, 255 - 255 * (material?.Transparency ?? 0) / 100);
+          List<int> vertices = new List<int>();
+          foreach (XYZ[] t in triangles) foreach (XYZ p in t) vertices.Add(u3d.CreateXYZ(p.X, p.Y, p.Z).Number);
+          U3d.Vu3d.vu3dAddTriangles(triangles.Count, vertices.ToArray());
+        }
+      }
+      u3d.End();
+      if (PdfSharp.Fonts.GlobalFontSettings.FontResolver == null) PdfSharp.Fonts.GlobalFontSettings.FontResolver = new SystemFontResolver();
+      PdfSharp.Pdf.PdfDocument pdf = new PdfSharp.Pdf.PdfDocument();
+      pdf.Info.Title = viewToConvert.Name;
+      double y = 50;
+      PdfSharp.Drawing.XGraphics gfx = PdfSharp.Drawing.XGraphics.FromPdfPage(pdf.AddPage());
+      gfx.DrawString(viewToConvert.Name, new PdfSharp.Drawing.XFont("Arial", 16), PdfSharp.Drawing.XBrushes.Black, 50, y);
+      foreach (string line in _description) gfx.DrawString(line, new PdfSharp.Drawing.XFont("Arial", 11), PdfSharp.Drawing.XBrushes.Black, 50, y += 20);
+      gfx.DrawString(_u3dMessage, new PdfSharp.Drawing.XFont("Arial", 8), PdfSharp.Drawing.XBrushes.Black, 50, y += 30);
+      pdf.AddEmbeddedFile(System.IO.Path.GetFileName(u3dPath), System.IO.File.OpenRead(u3dPath));
+      if (_attachments._attachments.Count > 0)
+      {
+        y = 50;
+        gfx = PdfSharp.Drawing.XGraphics.FromPdfPage(pdf.AddPage());
+        gfx.DrawString(_attachmentSheetTitle, new PdfSharp.Drawing.XFont("Arial", 14), PdfSharp.Drawing.XBrushes.Black, 50, y);
+        foreach (Pdf3dAttachment attachment in _attachments._attachments)
+        {
+          gfx.DrawString(attachment.Filename + "  " + attachment.Description, new PdfSharp.Drawing.XFont("Arial", 11), PdfSharp.Drawing.XBrushes.Black, 50, y += 20);
+          pdf.AddEmbeddedFile(attachment.Filename, System.IO.File.OpenRead(attachment.Filepath));
+        }
+      }
+      pdf.Save(System.IO.Path.ChangeExtension(u3dPath, ".pdf"));
+    }
 
+    // Fonts of the system's font folder: the file named after the family, else the first TrueType file.
+    class SystemFontResolver : PdfSharp.Fonts.IFontResolver
+    {
+      public PdfSharp.Fonts.FontResolverInfo ResolveTypeface(string familyName, bool isBold, bool isItalic)
+      {
+        string dir = Environment.GetFolderPath(Environment.SpecialFolder.Fonts);
+        string[] files = System.IO.Directory.GetFiles(System.IO.Directory.Exists(dir) ? dir : "/usr/share/fonts", "*.ttf", System.IO.SearchOption.AllDirectories);
+        string file = Array.Find(files, f => System.IO.Path.GetFileNameWithoutExtension(f).Equals(familyName, StringComparison.OrdinalIgnoreCase))
+          ?? Array.Find(files, f => System.IO.Path.GetFileNameWithoutExtension(f).Equals("DejaVuSans", StringComparison.OrdinalIgnoreCase)) ?? files[0];
+        return new PdfSharp.Fonts.FontResolverInfo(file);
+      }
+
+      public byte[] GetFont(string faceName)
+      {
+        return System.IO.File.ReadAllBytes(faceName);
+      }
     }
 
     public void AddDescriptionLine(string descLine)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using U3d;
 
 
 namespace Alviria.Revit.Ixnotec.Converters
@@ -21,7 +22,7 @@ namespace Alviria.Revit.Ixnotec.Converters
         [return: MarshalAsAttribute(UnmanagedType.U1)]
         public bool End()
         {
-            Module1.vu3dSaveU3D();
+            Vu3d.vu3dSaveU3D();
             GC.KeepAlive(this);
             return true;
         }
@@ -32,14 +33,14 @@ namespace Alviria.Revit.Ixnotec.Converters
             U3dBrush retBrush = null;
             if (_brushes.TryGetValue(tmpBrush, out retBrush))
             {
-                Module1.vu3dUseBrush(retBrush.Number);
+                Vu3d.vu3dUseBrush(retBrush.Number);
                 GC.KeepAlive(this);
                 return retBrush;
             }
             tmpBrush.Number = _brushes.Count + 1;
             _brushes.Add(tmpBrush);
-            Module1.vu3dCreateBrush(tmpBrush.Number, tmpBrush.R, tmpBrush.G, tmpBrush.B, tmpBrush.A);
-            Module1.vu3dUseBrush(tmpBrush.Number);
+            Vu3d.vu3dCreateBrush(tmpBrush.Number, tmpBrush.R, tmpBrush.G, tmpBrush.B, tmpBrush.A);
+            Vu3d.vu3dUseBrush(tmpBrush.Number);
             GC.KeepAlive(this);
             return tmpBrush;
         }
@@ -50,14 +51,14 @@ namespace Alviria.Revit.Ixnotec.Converters
             RgbaPen retPen = null;
             if (_pens.TryGetValue(tmpPen, out retPen))
             {
-                Module1.vu3dUsePen(retPen.Number);
+                Vu3d.vu3dUsePen(retPen.Number);
                 GC.KeepAlive(this);
                 return retPen;
             }
             tmpPen.Number = _pens.Count + 1;
             _pens.Add(tmpPen);
-            Module1.vu3dCreatePen(tmpPen.Number, tmpPen.R, tmpPen.G, tmpPen.B, tmpPen.A);
-            Module1.vu3dUsePen(tmpPen.Number);
+            Vu3d.vu3dCreatePen(tmpPen.Number, tmpPen.R, tmpPen.G, tmpPen.B, tmpPen.A);
+            Vu3d.vu3dUsePen(tmpPen.Number);
             GC.KeepAlive(this);
             return tmpPen;
         }
@@ -74,7 +75,7 @@ namespace Alviria.Revit.Ixnotec.Converters
             }
             tmpXYZ.Number = _points.Count + 1;
             _points.Add(tmpXYZ);
-            Module1.vu3dAddVertex(tmpXYZ.Number, tmpXYZ.X, tmpXYZ.Y, tmpXYZ.Z);
+            Vu3d.vu3dAddVertex(tmpXYZ.Number, tmpXYZ.X, tmpXYZ.Y, tmpXYZ.Z);
             GC.KeepAlive(this);
             return tmpXYZ;
         }

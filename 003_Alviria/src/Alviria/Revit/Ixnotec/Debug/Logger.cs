@@ -19,6 +19,14 @@ namespace Alviria.Revit.Ixnotec.Debug
 			throw new System.InvalidOperationException("singleton cannot be copy-constructed");
 		}
 
+		private Logger()
+		{
+			string dir = MainCfg.Instance.LogFolder ?? Path.Combine(Path.GetDirectoryName(typeof(Logger).Assembly.Location), "Log");
+			Directory.CreateDirectory(dir);
+			outputPath_ = Path.Combine(dir, string.Format("{0}-log.txt", DateTime.Now.ToString("dd_MM_yy")));
+			Clear();
+		}
+
 		public string Filepath
 		{
 			get => outputPath_;

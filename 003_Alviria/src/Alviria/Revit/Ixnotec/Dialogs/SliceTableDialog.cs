@@ -494,11 +494,11 @@ namespace Alviria.Revit.Ixnotec.Dialogs
         {
             if (((CheckBox)sender).IsChecked == true)
             {
-                MeshContour = true;
+                SliceContour = true;
             }
             else
             {
-                MeshContour = false;
+                SliceContour = false;
             }
         }
 
@@ -506,11 +506,11 @@ namespace Alviria.Revit.Ixnotec.Dialogs
         {
             if (((CheckBox)sender).IsChecked == true)
             {
-                SliceContour = true;
+                MeshContour = true;
             }
             else
             {
-                SliceContour = false;
+                MeshContour = false;
             }
         }
     }

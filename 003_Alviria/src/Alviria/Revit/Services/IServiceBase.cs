@@ -1,0 +1,7 @@
+namespace Alviria.Revit.Services
+{
+	// Marker of a service kept by ServiceProvider.
+	public interface IServiceBase
+	{
+	}
+}
