@@ -20,7 +20,7 @@ namespace RoomSplitter
 
 	public unsafe struct LightClassificators { public CRoomTypeMasks masks; }
 
-	// A flat: its rooms (indices into the graph), outer contour of its rooms' points, floor elevation and height.
+	// A flat: its rooms (room ids), outer contour of its rooms' points, floor elevation and height.
 	public unsafe struct CGroup { public int* rooms; public int roomCount; public CPoint* points; public int pointCount; public double elevation; public double height; }
 
 	public unsafe struct LevelObjectsGraph { public CRoom* rooms; public int roomCount; public int* links; public int linkCount; public CGroup* groups; public int groupCount; }
@@ -114,7 +114,7 @@ namespace RoomSplitter
 				for (int k = 0; k < members.Count; k++)
 				{
 					CRoom* r = g->rooms + members[k];
-					grp->rooms[k] = members[k];
+					grp->rooms[k] = r->id;
 					points += r->pointCount;
 					grp->elevation = Math.Min(grp->elevation, r->elevation);
 					grp->height = Math.Max(grp->height, r->height);

@@ -12,7 +12,7 @@ namespace Autodesk.Revit.DB
 		public GeometryElement get_Geometry(Options options)
 		{
 			var s = Shape();
-			return s == null ? null : new GeometryElement(s);
+			return s == null ? null : new GeometryElement(s).WithOwner(this);
 		}
 		public BoundingBoxXYZ get_BoundingBox(View view) => Shape() == null ? null : new GeometryElement(Shape()).GetBoundingBox();
 		public ICollection<ElementId> GetGeneratingElementIds(GeometryObject geometryObject) => Generators(geometryObject);

@@ -30,7 +30,9 @@ namespace Autodesk.Revit.DB
 		}
 		public string Number { get; set; } = "";
 		public Level Level => Document.GetElement(LevelId) as Level;
-		internal double Bottom => Level?.Elevation ?? 0;
+		/// <summary>Offset of the bottom from the level (the top stays put).</summary>
+		public double BaseOffset { get; set; }
+		internal double Bottom => (Level?.Elevation ?? 0) + BaseOffset;
 		internal List<List<XYZ>> Polygons => Boundary.Select(l => Shapes.Points(l.Select(s => s.GetCurve()))).ToList();
 		public double Area { get { var p = Polygons; return p.Count == 0 ? 0 : Math.Abs(Shapes.Area(p[0])) - p.Skip(1).Sum(h => Math.Abs(Shapes.Area(h))); } }
 		public double Perimeter => Boundary.SelectMany(l => l).Sum(s => s.GetCurve().Length);
@@ -106,7 +108,10 @@ namespace Autodesk.Revit.DB.Architecture
 		}
 		public double UnboundedHeight { get; set; }
 		public Level UpperLimit { get; set; }
-		internal override double ShapeHeight => UpperLimit == null ? UnboundedHeight : UpperLimit.Elevation - Bottom;
+		internal override double ShapeHeight => (UpperLimit?.Elevation ?? (Level?.Elevation ?? 0) + UnboundedHeight) - Bottom;
+		protected override Parameter BuiltInParameterFor(BuiltInParameter bip) =>
+			bip == BuiltInParameter.ROOM_LOWER_OFFSET ? Bind("Base Offset", StorageType.Double, bip, () => BaseOffset, v => BaseOffset = (double)v)
+			: bip == BuiltInParameter.ROOM_NUMBER ? Bind("Number", StorageType.String, bip, () => Number, v => Number = (string)v) : base.BuiltInParameterFor(bip);
 		public double Volume => Area * ShapeHeight;
 		public GeometryElement ClosedShell => get_Geometry(new Options());
 		public bool IsPointInRoom(XYZ p)

@@ -29,17 +29,18 @@ namespace Autodesk.Revit.DB
 	public class TessellatedShapeBuilder
 	{
 		readonly List<List<TessellatedFace>> sets = new List<List<TessellatedFace>>();
+		readonly HashSet<List<TessellatedFace>> shells = new HashSet<List<TessellatedFace>>();
 		List<TessellatedFace> open;
 		TessellatedShapeBuilderResult result;
 		public TessellatedShapeBuilderTarget Target { get; set; } = TessellatedShapeBuilderTarget.AnyGeometry;
 		public TessellatedShapeBuilderFallback Fallback { get; set; } = TessellatedShapeBuilderFallback.Mesh;
 		public ElementId GraphicsStyleId { get; set; } = ElementId.InvalidElementId;
 		public bool IsFaceSetOpen => open != null;
-		public void OpenConnectedFaceSet(bool isSolid) { if (open != null) throw new InvalidOperationException("A face set is already open."); open = new List<TessellatedFace>(); }
+		public void OpenConnectedFaceSet(bool isSolid) { if (open != null) throw new InvalidOperationException("A face set is already open."); open = new List<TessellatedFace>(); if (!isSolid) shells.Add(open); }
 		public void CloseConnectedFaceSet() { if (open == null) throw new InvalidOperationException("No face set is open."); sets.Add(open); open = null; }
 		public bool DoesFaceHaveEnoughLoopsAndVertices(TessellatedFace f) => f.Loops.Count > 0 && f.Loops.All(l => l.Count >= 3);
 		public void AddFace(TessellatedFace f) { if (open == null) throw new InvalidOperationException("No face set is open."); open.Add(f); }
-		public void Clear() { sets.Clear(); open = null; result = null; }
+		public void Clear() { sets.Clear(); shells.Clear(); open = null; result = null; }
 		public void Build()
 		{
 			var objs = new List<GeometryObject>(); bool invalid = false; var outcome = TessellatedShapeBuilderOutcome.Nothing;
@@ -55,7 +56,8 @@ namespace Autodesk.Revit.DB
 				double area = faces.Sum(f => f.Area);
 				var sum = faces.Cast<PlanarFace>().Aggregate(XYZ.Zero, (s, f) => s + f.FaceNormal * f.Area);
 				bool closed = faces.Count >= 4 && sum.GetLength() < 1e-6 * Math.Max(1, area);
-				if (closed && Target != TessellatedShapeBuilderTarget.Mesh) { objs.Add(new Solid(faces)); outcome = TessellatedShapeBuilderOutcome.Solid; continue; }
+				// a set opened as not solid comes back as an open shell
+				if ((closed || shells.Contains(set)) && faces.Count > 0 && Target != TessellatedShapeBuilderTarget.Mesh) { objs.Add(new Solid(faces)); outcome = TessellatedShapeBuilderOutcome.Solid; continue; }
 				if (Target == TessellatedShapeBuilderTarget.Solid && Fallback == TessellatedShapeBuilderFallback.Abort) { invalid = true; continue; }
 				var v = new List<XYZ>(); var t = new List<int[]>();
 				foreach (var m in faces.Select(f => f.Triangulate()))

@@ -157,6 +157,25 @@ namespace Alviria.Revit.Analysis
 			SetMaterial();
 		}
 
+		// A flat found by the room splitter: its floor along the flat's contour, its rooms, level and number on the level.
+		public unsafe AnalyticalFlat(RoomSplitter.CGroup* flat, AnalyticalModel owner, ElementId levelId, int levelNum, int flatNum)
+		{
+			m_AnalyticalType = AnalyticalObjectType.AOT_Flat;
+			m_Document = owner.ParentView.Document;
+			_owner = owner;
+			levelId_ = levelId;
+			name_ = string.Format("{0}.{1}", levelNum, flatNum);
+			for (int i = 0; i < flat->roomCount; i++)
+				revitRoomIds_.Add(new ElementId(flat->rooms[i]));
+			SetMaterial();
+			List<XYZ> contour = new List<XYZ>();
+			for (int i = 0; i < flat->pointCount; i++)
+				contour.Add(new XYZ(flat->points[i].x, flat->points[i].y, flat->points[i].z));
+			List<GeometryObject> geometry = AnalyticalGeometryUtils.LoopToValidDirectShapeGeometry(contour, m_MaterialId);
+			if (geometry.Count > 0)
+				CreateDirectShape(geometry);
+		}
+
 		protected AnalyticalFlat()
 		{
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Autodesk.Revit.DB;
 
 namespace Alviria.Revit.Analysis
@@ -111,6 +112,16 @@ namespace Alviria.Revit.Analysis
 
     private void DefineGeometryProperties()
     {
+    }
+
+    // The flat's contour raised by the flat's height (relative type: scaled by heightScale).
+    private unsafe List<GeometryObject> CreateAnalyticalGeometry(RoomSplitter.CGroup* flat, double heightScale, int heightType)
+    {
+      double height = heightType == 1 ? flat->height * heightScale : flat->height;
+      var contour = new List<XYZ>();
+      for (int i = 0; i < flat->pointCount; i++)
+        contour.Add(new XYZ(flat->points[i].x, flat->points[i].y, flat->points[i].z + height));
+      return AnalyticalGeometryUtils.LoopToValidDirectShapeGeometry(contour, m_MaterialId);
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Autodesk.Revit.DB;
 
 namespace Alviria.Revit.Analysis
@@ -111,6 +112,19 @@ namespace Alviria.Revit.Analysis
 
     private void DefineGeometryProperties()
     {
+    }
+
+    // Walls along the flat's contour, of the flat's height (relative type: scaled by heightScale).
+    private unsafe List<GeometryObject> CreateAnalyticalGeometry(RoomSplitter.CGroup* flat, double heightScale, int heightType)
+    {
+      var geometry = new List<GeometryObject>();
+      double height = heightType == 1 ? flat->height * heightScale : flat->height;
+      for (int i = 0; i < flat->pointCount; i++)
+      {
+        RoomSplitter.CPoint a = flat->points[i], b = flat->points[(i + 1) % flat->pointCount];
+        geometry.AddRange(AnalyticalGeometryUtils.LoopToValidDirectShapeGeometry(new List<XYZ> { new XYZ(a.x, a.y, a.z), new XYZ(b.x, b.y, b.z), new XYZ(b.x, b.y, b.z + height), new XYZ(a.x, a.y, a.z + height) }, m_MaterialId));
+      }
+      return geometry;
     }
 
     /// <summary>

@@ -1263,5 +1263,12 @@ namespace Alviria.Revit.Analysis
 			}
 			return list;
 		}
+		// Direction the instance looks out to: away from the room it lights (by the masks for the ordinary room type 0), else its facing.
+		public static unsafe XYZ GetFamilyInstanceDirection(FamilyInstance familyInstance, RoomSplitter.CRoomTypeMasks* roomTypeMasks)
+		{
+			bool lit = roomTypeMasks == null || (RoomSplitter.Splitter.GetMask(roomTypeMasks, 0) & 3) != 0;
+			bool fromSide = lit && familyInstance.FromRoom != null, toSide = lit && familyInstance.ToRoom != null;
+			return toSide && !fromSide ? familyInstance.FacingOrientation.Negate() : familyInstance.FacingOrientation;
+		}
 	}
 }

@@ -289,6 +289,62 @@ namespace Alviria.Revit.Analysis
             ceilingId_ = ceilingId;
         }
 
+        public void SetRoomsGroupId(ElementId roomsGroupId)
+        {
+            roomGroupId_ = roomsGroupId;
+        }
+
+        // Faces of the room's solid of one kind (floor, ceiling, sides), in the solid's order.
+        internal static List<Face> GetSubfaces(SpatialElementGeometryResults spatialElementGeometryResults, SubfaceType subfaceType)
+        {
+            List<Face> faces = new List<Face>();
+            Solid solid = spatialElementGeometryResults.GetGeometry();
+            if (solid != null)
+                foreach (Face face in solid.Faces)
+                    if (spatialElementGeometryResults.GetBoundaryFaceInfo(face).Any(s => s.SubfaceType == subfaceType))
+                        faces.Add(face);
+            return faces;
+        }
+
+        // The room as its floor (or its sides / ceiling, by the geometry type).
+        protected List<GeometryObject> CreateAnalyticalGeometry(SpatialElementGeometryResults spatialElementGeometryResults)
+        {
+            List<GeometryObject> geometry = new List<GeometryObject>();
+            SubfaceType subfaceType = roomGeometryType_ == 1 ? SubfaceType.Side : roomGeometryType_ == 2 ? SubfaceType.Top : SubfaceType.Bottom;
+            foreach (Face face in GetSubfaces(spatialElementGeometryResults, subfaceType))
+                geometry.AddRange(AnalyticalGeometryUtils.FaceToValidDirectShapeGeometry(face, m_MaterialId, false));
+            return geometry;
+        }
+
+        // Name, number, classifier code, sizes, floor elevation, plan extent and bounding elements of the room.
+        protected void DefineProperties(SpatialElementGeometryResults spatialElementGeometryResults)
+        {
+            SpatialElement room = GetParentSpatialElement();
+            Solid solid = spatialElementGeometryResults.GetGeometry();
+            if (room == null || solid == null)
+                return;
+            name_ = room.Name ?? String.Empty;
+            number_ = room.Number ?? String.Empty;
+            area_ = room.Area;
+            perimetr_ = room.Perimeter;
+            volume_ = solid.Volume;
+            BoundingBoxXYZ box = solid.GetBoundingBox();
+            elevation_ = box.Min.Z;
+            roomMidHeight_ = area_ > 0 ? volume_ / area_ : box.Max.Z - box.Min.Z;
+            origin1_ = box.Min;
+            origin2_ = new XYZ(box.Max.X, box.Max.Y, box.Min.Z);
+            foreach (Face face in solid.Faces)
+                foreach (SpatialElementBoundarySubface subface in spatialElementGeometryResults.GetBoundaryFaceInfo(face))
+                {
+                    ElementId id = subface.SpatialBoundaryElement.HostElementId;
+                    if (id != ElementId.InvalidElementId && !generatingElementIds_.Contains(id))
+                        generatingElementIds_.Add(id);
+                }
+            var mapping = Alviria.Revit.Services.ServiceProvider.Instance.GetService<Alviria.Revit.Services.MappingService>();
+            if (mapping != null && mapping.IsValid())
+                code_ = mapping.GetCode(mapping.GetClaccificatorCodeId(name_));
+        }
+
         /// <summary>
         /// Обновить значения параметров DirectShape в соответствии со значениями параметров
         /// кэшированного объекта

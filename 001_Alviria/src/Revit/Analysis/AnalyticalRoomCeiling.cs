@@ -161,6 +161,24 @@ namespace Alviria.Revit.Analysis
         {
         }
 
+        // The ceiling: the top faces of the room's solid; its elevation is their highest point.
+        private List<GeometryObject> CreateAnalyticalGeometry(SpatialElementGeometryResults spatialElementGeometryResults)
+        {
+            List<GeometryObject> geometry = new List<GeometryObject>();
+            List<Face> faces = AnalyticalRoom.GetSubfaces(spatialElementGeometryResults, SubfaceType.Top);
+            double top = double.MinValue;
+            foreach (Face face in faces)
+            {
+                geometry.AddRange(AnalyticalGeometryUtils.FaceToValidDirectShapeGeometry(face, m_MaterialId, false));
+                foreach (CurveLoop loop in face.GetEdgesAsCurveLoops())
+                    foreach (Curve curve in loop)
+                        top = Math.Max(top, curve.GetEndPoint(0).Z);
+            }
+            if (faces.Count > 0)
+                elevation_ = top;
+            return geometry;
+        }
+
 
         /// <summary>
         /// Zwraca obiekt nadrzędny sufitu.

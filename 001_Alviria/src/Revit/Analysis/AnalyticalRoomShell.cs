@@ -356,6 +356,14 @@ namespace Alviria.Revit.Analysis
             GC.KeepAlive(this);
         }
         #endregion
+        // Side faces of the room's solid (the shell), numbered in the solid's order.
+        private Dictionary<int, Face> GetOrderedFaces(SpatialElementGeometryResults spatialElementGeometryResults)
+        {
+            Dictionary<int, Face> faces = new Dictionary<int, Face>();
+            foreach (Face face in AnalyticalRoom.GetSubfaces(spatialElementGeometryResults, SubfaceType.Side))
+                faces.Add(faces.Count, face);
+            return faces;
+        }
         #region GetParentSpatialElement()
         /// <since>3.4.2.8</since>
         /// <summary>

@@ -34,7 +34,7 @@ namespace Alviria.Revit.Analysis
 			{
 				RoomSplitter.LevelObjectsGraph* graph = ptr;
 				Module1.DestroyLevelObjectsGraph(graph);
-				Module1.delete((void*)graph, 344uL);
+				RoomSplitter.Splitter.Free(graph);
 				s_LevelObjectsGraph = null;
 			}
 		}

@@ -43,7 +43,7 @@ namespace Alviria.Revit.Analysis
 
             ElementId materialId = ElementId.InvalidElementId;
 
-            AnalyticalModelMaterial outlineMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(doc, (int)AnalyticalObjectType.Surface);
+            AnalyticalModelMaterial outlineMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(doc, (int)AnalyticalObjectType.AOT_Opening);
 
             if (outlineMaterial != null)
             {
@@ -277,7 +277,7 @@ namespace Alviria.Revit.Analysis
 
                     ElementId materialId = ElementId.InvalidElementId;
 
-                    AnalyticalModelMaterial outlineMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(parentOpening.Document, (int)AnalyticalObjectType.Surface);
+                    AnalyticalModelMaterial outlineMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(parentOpening.Document, (int)AnalyticalObjectType.AOT_Opening);
 
                     if (outlineMaterial != null)
                     {

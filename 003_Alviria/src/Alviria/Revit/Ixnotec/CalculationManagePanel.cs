@@ -119,6 +119,20 @@ namespace Alviria.Revit.Ixnotec
             GC.KeepAlive(this);
         }
 
+        // Shows the data of the selected session (none: the fields are cleared).
+        public void UpdateData(Alviria.Revit.Sessions.Session session)
+        {
+            if (session == null)
+            {
+                m_DataTimeTbx.Text = m_DataSizeTbx.Text = m_DataStoringTypeTbx.Text = m_LkidTbx.Text = string.Empty;
+                return;
+            }
+            SetCaseCreationDateTime(session.CreationDateTime != null ? session.CreationDateTime.ToString() : string.Empty);
+            SetCaseDataSize(session.DataSize.ToString());
+            SetCaseDataStoringType((int)session.DataStoringType);
+            SetCaseModelLkid(session.ModelLKID);
+        }
+
         /// <summary>
         /// Выбрать нужную команду расчета
         /// </summary>

@@ -794,8 +794,8 @@ namespace Alviria.Revit.Ixnotec
         private void UseDefaultScale()
         {
             AnalysisDisplayColorSettings settings = colorSettings_ = new AnalysisDisplayColorSettings();
-            settings.MinColor = new Color(0,0,0xFF);
-            settings.MaxColor = new Color(0xFF,0,0);
+            settings.MinColor = new Autodesk.Revit.DB.Color(0,0,0xFF);
+            settings.MaxColor = new Autodesk.Revit.DB.Color(0xFF,0,0);
             GC.KeepAlive(this);
         }
     }

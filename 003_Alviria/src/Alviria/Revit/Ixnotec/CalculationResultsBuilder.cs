@@ -911,7 +911,7 @@ namespace Alviria.Revit.Ixnotec
 
                 int i = 0;
 
-                foreach (KeyValuePair<double, System.Drawing.Color> val in curScale.Colors)
+                foreach (KeyValuePair<double, System.Windows.Media.Color> val in curScale.Colors)
                 {
                     if (i == 0)
                     {

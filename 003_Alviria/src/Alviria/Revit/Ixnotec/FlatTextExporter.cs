@@ -10,6 +10,7 @@ using System.IO;
 using System.Windows.Forms;
 
 using Autodesk.Revit.DB;
+using View = Autodesk.Revit.DB.View;
 
 
 using Alviria.Revit.Ixnotec.FlatText;

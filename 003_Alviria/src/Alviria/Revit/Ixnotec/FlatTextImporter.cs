@@ -42,7 +42,7 @@ namespace Alviria.Revit.Ixnotec
                 foreach (GCompItem gcomp in model.GComps.Items.Values) gcomp.ToRevitObject(analyticalModel);
                 foreach (Pass pass in model.Passes.Items.Values) pass.ToRevitObject(analyticalModel, false);
                 foreach (VentVItem vent in model.VentsV.Items.Values) vent.ToRevitObject(analyticalModel, false);
-                foreach (VentH vent in model.VentsH.Items.Values) vent.ToRevitObject(analyticalModel, false);
+                foreach (VentHItem vent in model.VentsH.Items.Values) vent.ToRevitObject(analyticalModel, false);
                 foreach (Stair stair in model.Stairs.Items.Values) stair.ToRevitObject(analyticalModel);
                 model.saveToModelPropertyObject(analyticalModel.GetModelPropertyElement());
                 transaction.Commit();

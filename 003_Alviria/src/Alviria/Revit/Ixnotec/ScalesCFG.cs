@@ -94,6 +94,7 @@ namespace Alviria.Revit.Ixnotec
         private ScalesCfg()
         {
             scales_ = new List<Scale>();
+            Init();
         }
 
         public AnalysisDisplayColorSettings CreateColorSettings(string paletteName, Tuple<double, double> minMax)
@@ -163,8 +164,14 @@ namespace Alviria.Revit.Ixnotec
         }
 
 #pragma warning disable CA1822
+        // Reads the palettes from scales_cfg.txt beside the assembly: a JSON list of scales (property names as keys,
+        // Colors: relative position 0..1 -> "#RRGGBB"); a scale without Index gets its place in the list.
         public void Init()
         {
+            string file = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(ScalesCfg).Assembly.Location), "scales_cfg.txt");
+            scales_ = (System.IO.File.Exists(file) ? Newtonsoft.Json.JsonConvert.DeserializeObject<List<Scale>>(System.IO.File.ReadAllText(file)) : null) ?? new List<Scale>();
+            for (int i = 0; i < scales_.Count; i++)
+                if (scales_[i].Index < 0) scales_[i].Index = i;
         }
 #pragma warning restore CA1822
 

@@ -49,7 +49,7 @@ namespace Alviria.Revit.Utils
                 result.SetResolution(dpi, dpi);
                 using (Graphics g = Graphics.FromImage(result))
                 {
-                    g.Clear(Color.White);
+                    g.Clear(System.Drawing.Color.White);
                     g.DrawImage(first, 0, 0, first.Width, first.Height);
                     g.DrawImage(second, first.Width, 0, second.Width, second.Height);
                 }

@@ -277,5 +277,23 @@ namespace ZenveRix.Ixnotec.DesignParameters
         {
             return this.fileContent_;
         }
+
+        // The mapping file holds lines "code;pattern;scenarios" as the mapping folder's classifiers do ("//" comments);
+        // the scenario groups of a code are parsed like an element comment.
+        private void ReadClassificatorFile(string path)
+        {
+            if (!File.Exists(path))
+                return;
+            this.fileContent_ = File.ReadAllText(path);
+            foreach (string raw in this.fileContent_.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] parts = raw.Trim().Split(new[] { ';' }, 3);
+                if (raw.Trim().StartsWith("//") || parts.Length < 3 || parts[0].Trim().Length == 0)
+                    continue;
+                try { this.typesMap_[parts[0].Trim()] = this.ParseCommentString(parts[2]); }
+                catch (Exception) { }
+            }
+            this.scenarioCount_ = this.scenarioNums_.Count;
+        }
     }
 }

@@ -7,6 +7,7 @@
 using System.Reflection;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.UI;
+using Autodesk.Revit.DB;
 using Alviria.Revit.ExternalEvents.Handlers;
 using Alviria.Revit.ExternalEvents.Services;
 

@@ -107,7 +107,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
             // Dispatcher.Invoke runs the delegate synchronously on the dispatcher's thread and
             // returns its result. The "as" cast yields null unless this instance is a
             // DispatcherObject through its base class, so the call depends on that base.
-            object result = (this as System.Windows.Threading.DispatcherObject).Dispatcher.Invoke(d, argv);
+            object result = (((object)this as System.Windows.Threading.DispatcherObject)?.Dispatcher ?? System.Windows.Threading.Dispatcher.CurrentDispatcher).Invoke(d, argv);
             // Keeps this handler reachable until the dispatched call has returned.
             GC.KeepAlive(this);
 

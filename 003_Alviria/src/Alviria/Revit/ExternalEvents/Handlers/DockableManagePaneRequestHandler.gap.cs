@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
+using View = Autodesk.Revit.DB.View;
 using Autodesk.Revit.UI;
 using Alviria.Revit.Analysis;
 using Alviria.Revit.Dialogs;
