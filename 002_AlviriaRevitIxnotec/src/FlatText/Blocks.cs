@@ -82,7 +82,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     _thickness = double.Parse(words[idx], NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));
                     idx++;
 
-                    int count = 0;
+                    int count = words.Length - idx;
                     for (int i = 0; i < count; ++i)
                     {
                         double param = double.Parse(words[idx], NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));
@@ -355,7 +355,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     _height = double.Parse(words[idx], NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));
                     idx++;
 
-                    int count = 0;
+                    int count = words.Length - idx;
                     for (int i = 0; i < count; ++i)
                     {
                         double param = double.Parse(words[idx], NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));
@@ -596,7 +596,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             string[] words = input.Split(new string[] { " ", "\t" }, StringSplitOptions.RemoveEmptyEntries);
 
             //Just not blank
-            if (words.Length > 2)
+            if (words.Length > 1)
             {
                 try
                 {
@@ -609,7 +609,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     _type = (VolumeSymbol) int.Parse(words[idx]);
                     idx++;
 
-                    int count = 0;
+                    int count = words.Length - idx;
                     for (int i = 0; i < count; ++i)
                     {
                         double param = double.Parse(words[idx], NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));

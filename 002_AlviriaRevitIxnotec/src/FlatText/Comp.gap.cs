@@ -21,12 +21,12 @@ namespace Alviria.Revit.Ixnotec.FlatText
             Func<IEnumerable<int>, XYZ, IList<XYZ>> loop = (nums, shift) => nums.Select(n => pm.Points.Items[n].ToRevitObject() + shift).ToList();
 
             var floor = new List<IList<XYZ>> { loop(Contour, XYZ.Zero) };
-            floor.AddRange(FloorHoles.Select(h => loop(h, XYZ.Zero)));
+            floor.AddRange(FloorHoles.Where(h => h.Count > 2).Select(h => loop(h, XYZ.Zero)));
             var room = new FireAnalyticalModelRoom(floor, height, owner);
             if (HasCeiling)
             {
                 var top = new List<IList<XYZ>> { loop(Contour, XYZ.BasisZ * height) };
-                top.AddRange(CeilingHoles.Select(h => loop(h, XYZ.BasisZ * height)));
+                top.AddRange(CeilingHoles.Where(h => h.Count > 2).Select(h => loop(h, XYZ.BasisZ * height)));
                 var ceiling = new FireAnalyticalModelRoomCeiling(top, owner);
                 ceiling.SetAnalyticalRoomId(room.Id);
                 room.SetCeilingId(ceiling.Id);
@@ -44,6 +44,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
             room.Representation.Name = string.Format("({1}) {0}", StringConstants.FLAT_TEXT_MODEL_OBJECT_TYPE_COMP, Number);
             room.UpdateEntity();
             room.SetComment(Comment);
+            ResultsFace.InitSchema();
+            var face = new Autodesk.Revit.DB.ExtensibleStorage.Entity(ResultsFace.s_ResultsFaceEntitySchema);
+            face.Set<bool>("generated", false);
+            face.Set<IList<byte>>("values_storage", new List<byte>());
+            room.Representation.SetEntity(face);
             var link = pm.GetLink(this);
             if (link != null)
                 link.ObjectId = room.Id.IntegerValue;

@@ -35,7 +35,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
     public enum JobDumpType { JDT_AVERAGE_RESULTS = 0 }
     public enum TSpanType { TST_ALL_TIME = 0 }
     public enum TitulItemType { FT_TTT_UNKNOWN = 0, FT_TTT_ID = 1, FT_TTT_NAME = 2, FT_TTT_VERSION = 3 }
-    public enum LayoutElementType { FT_LET_FLOOR = 0, FT_LET_FUNCTIONAL_PART = 1 }
+    public enum LayoutElementType { FT_LET_FLOOR = 0, FT_LET_SECTION = 1, FT_LET_FIRE_COMPARTMENT = 2, FT_LET_FUNCTIONAL_PART = 3 }
     public enum LayoutElementDefinitionType { FT_LEDT_DIMENSIONS = 0, FT_LEDT_GROUP = 1 }
     public enum ObstTypeSymbol { OTS_RECT_PRISM_CENTER = 0, OTS_RECT_PRISM_BOTTOM_LEFT_CORNER = 1, OTS_ARBITRARY_PRISM = 2 }
     public enum FGraphItemEdgeDirection { TGED_UNIDIRECTIONAL = 0 }

@@ -418,7 +418,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         newItem.Parent = this;
                         if (newItem.Parse(readString.Trim()))
                         {
-                            mItems.Add(newItem.Number, newItem);
+                            mItems[newItem.ElementNumber] = newItem;
                         }
                     }
                 }

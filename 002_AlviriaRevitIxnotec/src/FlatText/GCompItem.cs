@@ -910,7 +910,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                             {
                                 foreach (XYZ pt in curve.Tessellate())
                                 {
-                                    indPoint = pm.AddPoint(pt);
+                                    indPoint = pm.AddPoint(new XYZ(pt.X, pt.Y, solidZone.GetBoundingBox().Min.Z)); // the floor contour (at the room's bottom)
                                     if (!hole.Contains(indPoint))
                                     {
                                         hole.Add(indPoint);

@@ -117,7 +117,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 var nameStartIndex = tempVal.IndexOf("\"") + 1;
                 var temp1 = tempVal.Substring(nameStartIndex);
 
-                this._name = temp1.Substring(0, temp1.IndexOf("\"")).Trim();
+                this._name = temp1.Substring(0, temp1.IndexOf("\""));
 
                 var temp2 = input;
                 var valTemp = temp2;

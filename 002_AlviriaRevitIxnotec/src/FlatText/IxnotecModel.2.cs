@@ -74,6 +74,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
             ret = ret + dzg.AsString();
             ret = ret + dzh.AsString();
             ret = ret + dzi.AsString();
+            ret = ret + dzj.AsString();
+            ret = ret + dzk.AsString();
             ret = ret + dzl.AsString();
             ret = ret + dzm.AsString();
             ret = ret + dzn.AsString();
@@ -238,6 +240,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
             dzg.WriteAsFile(folderPath);
             dzh.WriteAsFile(folderPath);
             dzi.WriteAsFile(folderPath);
+            dzj.WriteAsFile(folderPath);
+            dzk.WriteAsFile(folderPath);
             dzl.WriteAsFile(folderPath);
             dzm.WriteAsFile(folderPath);
             dzn.WriteAsFile(folderPath);

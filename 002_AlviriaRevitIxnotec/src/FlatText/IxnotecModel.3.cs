@@ -19,7 +19,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
       foreach (var keyValue in blocks)
       {
         key = keyValue.Key.ToLower();
-        if (key.Contains("@a-point"))
+        if (key.StartsWith("@a-info"))
+           dwy.Parse(keyValue.Key + "\r\n" + keyValue.Value);
+        else if (key.StartsWith("@_datatype"))
+           dwz.Parse(keyValue.Key + "\r\n" + keyValue.Value);
+        else if (key.Contains("@a-point"))
            dxa.Parse(keyValue.Value); 
         else if (key.Contains("@a-levaxis"))
            dxb.Parse(keyValue.Value); 
@@ -187,6 +191,14 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.ParseName(key);
           item.Parse(keyValue.Value);
           dzp.Add(item);
+        }
+        else if (key.Contains("mfdata"))
+        {
+          MFDataScheldue item = MFDataScheldue.Create();
+          item.Parent = this;
+          item.ParseName(key);
+          item.Parse(keyValue.Value);
+          dzw.Add(item);
         }
         else if (key.Contains("@a-doc"))
         {
@@ -380,7 +392,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
           key = Path.GetFileNameWithoutExtension(file).ToLower();
           if (!key.StartsWith("@"))
             key = "@" + key;
-          dict.Add(key, File.ReadAllText(file).Trim());
+          string text = File.ReadAllText(file).Trim();
+          if (text.StartsWith("@"))
+            foreach (var block in ExtractDataBlocks(text)) dict[block.Key] = block.Value;
+          else
+            dict.Add(key, text);
         }
         GC.KeepAlive(this);
         return Parse(dict);

@@ -32,7 +32,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         {
             String str	= null;
 
-            str		= String.Format("{0} {1} {2} ", Number, (Int32)type, objectNum);
+            str		= String.Format("{0} {1} ", (Int32)type, objectNum);
 
             int i = 0;
             foreach(KeyValuePair<LinkObjectType, List<int>> kv in neighbours)

@@ -48,7 +48,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         public override string AsString()
         {
             string result = null;
-            result = string.Format("{0} ", _existing ? 1 : 0);
+            result = string.Format("{0} ", Number);
             foreach (int num in _obstCaseNums)
             {
                 string line = string.Format("{0} ", num);

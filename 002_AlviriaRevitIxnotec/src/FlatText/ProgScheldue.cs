@@ -55,7 +55,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             ParseNameComment(ref input);
 
             string[] split	= input.Split(separator: new string[] { " ", "\t" }, options: StringSplitOptions.RemoveEmptyEntries);
-            if (split.Length >= 4)
+            if (split.Length >= 3)
             {
                 try
                 {

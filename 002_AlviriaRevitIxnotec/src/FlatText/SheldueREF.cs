@@ -142,6 +142,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         this.valueTypes.Add(int.Parse(args[a]));
                         a++;
                     }
+                    a++; // the 0 after the value types
 
                     this.volumeType = (VolumeCalculationType)int.Parse(args[a]); a++;
                     this.timeType = (TimeCalculationType)int.Parse(args[a]); a++;

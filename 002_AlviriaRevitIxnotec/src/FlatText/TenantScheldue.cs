@@ -77,7 +77,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
                     if (newItem.Parse(line.Trim()))
                     {
-                        this.items.Add(newItem.TenTypeNum, newItem);
+                        this.items.Add(newItem.Number, newItem);
                     }
                 }
                 line = sr.ReadLine();

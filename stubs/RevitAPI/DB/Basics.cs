@@ -15,12 +15,43 @@ namespace Autodesk.Revit.DB
 		public Family(Document doc, string name, BuiltInCategory category) : base(doc) { Name = name; FamilyCategory = doc.GetCategory(category); }
 		internal Category FamilyCategory { get; }
 		/// <summary>The family's own document (its definition elements), opened by Document.EditFamily.</summary>
-		internal Document FamilyDocument => familyDocument ?? (familyDocument = new Document(Name) { IsFamilyDocument = true });
+		internal Document FamilyDocument => familyDocument ?? (familyDocument = CreateFamilyDocument());
+		// a door family holds its panel (a box 50 mm thick in the wall's middle, sized by its first type), in family coordinates
+		Document CreateFamilyDocument()
+		{
+			var fd = new Document(Name) { IsFamilyDocument = true };
+			var s = Document.AllElements.OfType<FamilySymbol>().FirstOrDefault(f => f.Family == this);
+			if (s != null && FamilyCategory?.BuiltInCategory == BuiltInCategory.OST_Doors)
+				new FamilyGeometry(fd, BuiltInCategory.OST_DoorsPanel, Shapes.Box(new XYZ(-s.Width / 2, -0.082, 0), XYZ.BasisX, s.Width, XYZ.BasisY, 0.164, XYZ.BasisZ, s.Height));
+			return fd;
+		}
+	}
+	/// <summary>A solid of a family's definition (e.g. a door panel) in a family document.</summary>
+	internal class FamilyGeometry : Element
+	{
+		readonly Solid solid;
+		internal FamilyGeometry(Document fd, BuiltInCategory category, Solid s) : base(fd) { Category = fd.GetCategory(category); solid = s; }
+		internal override IList<GeometryObject> Shape() => new List<GeometryObject> { solid };
 	}
 	public class FamilySymbol : ElementType
 	{
-		public FamilySymbol(Family family, string name, double width, double height) : base(family.Document, name) { Family = family; Category = family.FamilyCategory; Width = width; Height = height; }
+		public FamilySymbol(Family family, string name, double width, double height) : base(family.Document, name)
+		{
+			Family = family; Category = family.FamilyCategory; Width = width; Height = height;
+			if (Category?.BuiltInCategory == BuiltInCategory.OST_Windows) GlassMaterialId = GlassMaterial(Document);
+		}
 		public Family Family { get; }
+		/// <summary>A window's glazing material (a material whose appearance has a glazing reflectance); invalid for other types.</summary>
+		internal ElementId GlassMaterialId { get; } = ElementId.InvalidElementId;
+		static ElementId GlassMaterial(Document doc)
+		{
+			var m = doc.AllElements.OfType<Material>().FirstOrDefault(x => x.Name == "Glass");
+			if (m != null) return m.Id;
+			m = (Material)doc.GetElement(Material.Create(doc, "Glass"));
+			m.AppearanceAssetId = new AppearanceAssetElement(doc, "Glass", new Visual.Asset("Glass", new[] { new Visual.AssetProperty("glazing_reflectance", 0.08) })).Id;
+			m.Transparency = 80;
+			return m.Id;
+		}
 		/// <summary>Rough opening size (feet).</summary>
 		public double Width { get; set; }
 		public double Height { get; set; }

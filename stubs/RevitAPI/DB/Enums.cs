@@ -7,7 +7,7 @@ namespace Autodesk.Revit.DB
 		OST_Rooms, OST_SWallRectOpening, OST_Stairs, OST_Walls, OST_WindowsGlassProjection, OST_Levels, OST_Views,
 		OST_Materials, OST_IOSModelGroups, OST_StairsRuns, OST_StairsLandings, OST_Phases, OST_ProjectInformation,
 		// values the add-in also compares as raw numbers
-		OST_Doors = -2000023, OST_Windows = -2000014, OST_RoomSeparationLines = -2000066
+		OST_Doors = -2000023, OST_DoorsPanel = -2000025, OST_Windows = -2000014, OST_RoomSeparationLines = -2000066
 	}
 	public enum BuiltInParameter
 	{

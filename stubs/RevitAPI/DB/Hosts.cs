@@ -166,12 +166,14 @@ namespace Autodesk.Revit.DB
 		public Room Room => RoomAt(0, null);
 		public Room get_ToRoom(Phase phase) => RoomAt(1, phase?.Id);
 		public Room get_FromRoom(Phase phase) => RoomAt(-1, phase?.Id);
-		/// <summary>The symbol's box (width x wall depth x height), local to the instance.</summary>
+		/// <summary>The symbol's box (width x wall depth x height), local to the instance; a window adds its glass pane (10 mm, 50 mm in from the box).</summary>
 		internal override IList<GeometryObject> Shape()
 		{
 			if (Symbol == null) return null;
-			var local = Shapes.Box(new XYZ(-Symbol.Width / 2, -Depth / 2, 0), XYZ.BasisX, Symbol.Width, XYZ.BasisY, Depth, XYZ.BasisZ, Symbol.Height);
-			return new List<GeometryObject> { new GeometryInstance(new GeometryElement(new[] { local }), GetTotalTransform()) };
+			var local = new List<GeometryObject> { Shapes.Box(new XYZ(-Symbol.Width / 2, -Depth / 2, 0), XYZ.BasisX, Symbol.Width, XYZ.BasisY, Depth, XYZ.BasisZ, Symbol.Height) };
+			if (Symbol.GlassMaterialId != ElementId.InvalidElementId)
+				local.Add(Shapes.Box(new XYZ(-Symbol.Width / 2 + 0.164, -0.016, 0.164), XYZ.BasisX, Symbol.Width - 0.328, XYZ.BasisY, 0.033, XYZ.BasisZ, Symbol.Height - 0.328, Symbol.GlassMaterialId));
+			return new List<GeometryObject> { new GeometryInstance(new GeometryElement(local), GetTotalTransform()) };
 		}
 		protected override Parameter BuiltInParameterFor(BuiltInParameter bip) => bip == BuiltInParameter.DOOR_WIDTH || bip == BuiltInParameter.DOOR_HEIGHT || bip == BuiltInParameter.WINDOW_WIDTH || bip == BuiltInParameter.WINDOW_HEIGHT
 			? Symbol?.get_Parameter(bip) : base.BuiltInParameterFor(bip);

@@ -69,7 +69,7 @@ namespace Autodesk.Revit.DB
 		static Solid Subtract(Solid a, Solid b)
 		{
 			var pieces = new List<Face>(); var rest = a;
-			foreach (var (o, n) in Cutter(b)) { pieces.AddRange(Clip(rest, o, -n).FaceList); rest = Clip(rest, o, n); }
+			foreach (var (o, n) in Cutter(b)) { var piece = Clip(rest, o, -n); if (piece.BoxPoints().Any(p => (p - o).DotProduct(n) > 1e-9)) pieces.AddRange(piece.FaceList); rest = Clip(rest, o, n); }
 			return new Solid(pieces);
 		}
 		static List<(XYZ, XYZ)> Cutter(Solid b)

@@ -30,6 +30,10 @@ namespace Autodesk.Revit.DB
 	public abstract partial class GeometryObject
 	{
 		public Reference Reference { get; internal set; }
+		// like the host's: two reads of an element's geometry give equal objects for the same face or edge
+		string Key => Reference == null ? null : GetType().Name + Reference.UniqueId + "/" + Reference.Index;
+		public override bool Equals(object o) => ReferenceEquals(this, o) || (Key != null && o is GeometryObject g && Key == g.Key);
+		public override int GetHashCode() => Key?.GetHashCode() ?? base.GetHashCode();
 	}
 
 	public partial class GeometryElement

@@ -45,6 +45,9 @@ namespace Alviria.Revit.Analysis
       {
       }
 
+      parameters_ = new FireModelParameters();
+      if (!IsValid())
+        return;
       //перезаполняем парамтеры модели
       InitParameters(view);
       //создаем аналитику из существующей модели
@@ -239,6 +242,7 @@ namespace Alviria.Revit.Analysis
       if (model.Representation != null)
       {
         model.CreateEntity();
+        model.CreateAnalyticalMaterials();
 
         bool unusualDoorsGeometry = @params.UnusualDoorsGeometry;
         model.SetBoolProperty("UnusualDoorsGeometry", unusualDoorsGeometry);

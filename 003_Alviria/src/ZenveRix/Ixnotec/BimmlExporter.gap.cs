@@ -14,8 +14,8 @@ namespace ZenveRix.Ixnotec
         private BimMLModel bimml_;
 
         /// <summary>
-        /// Writes every valid analytical element of the model, one BimML object each, into
-        /// &lt;output folder&gt;/&lt;view name&gt;.bimml.
+        /// Writes the model into &lt;output folder&gt;/&lt;view name&gt;.bimml: its levels, every analytical element as one
+        /// BimML object (level, faces, properties) and its groups with their member objects.
         /// </summary>
         public void Export(FireAnalyticalModel analyticalModel)
         {
@@ -24,13 +24,45 @@ namespace ZenveRix.Ixnotec
             document_ = view_.Document;
             using (BimMLModel model = bimml_ = new BimMLModel(view_.Name))
             {
+                Dictionary<ElementId, int> levels = new Dictionary<ElementId, int>();
+                int number = 0;
+                foreach (Tuple<double, AnalyticalModelLevel> level in analyticalModel.GetAnalyticalLevelsMap())
+                {
+                    model.AddLevel(++number, level.Item2.Name, level.Item1);
+                    foreach (ElementId id in level.Item2.Members.Keys) levels[id] = number;
+                }
+                Dictionary<ElementId, IntPtr> objects = new Dictionary<ElementId, IntPtr>();
                 foreach (KeyValuePair<ElementId, AnalyticalModelElementBase> kvp in analyticalModel.GetElements())
                 {
-                    Object_WithGeometry* obj = model.CreateObject(kvp.Value.Representation?.Name, kvp.Value.AnalyticalType.ToString());
+                    Object_WithGeometry* obj = model.CreateObject(kvp.Value.Representation?.Name, kvp.Value.AnalyticalType.ToString(), levels.TryGetValue(kvp.Key, out int n) ? n : 0);
+                    objects[kvp.Key] = (IntPtr)obj;
                     CreateGeometry(obj, kvp.Value);
+                    if (!((IAnalyticalModelElement)kvp.Value).IsValid) continue;
+                    SetProperties(obj, kvp.Value.GetBoolProperties());
+                    SetProperties(obj, kvp.Value.GetIntProperties());
+                    SetProperties(obj, kvp.Value.GetDoubleProperties());
+                    SetProperties(obj, kvp.Value.GetStringProperties());
                 }
+                foreach (AnalyticalModelElementReferenceGroup group in analyticalModel.GetGroups().Values)
+                    AddGroup(group, -1, objects);
                 model.Save(Path.Combine(outputDir_, view_.Name + ".bimml"));
             }
+        }
+
+        // the group, its member objects and its subgroups
+        private void AddGroup(AnalyticalModelElementReferenceGroup group, int parent, Dictionary<ElementId, IntPtr> objects)
+        {
+            int g = bimml_.CreateGroup(group.Name, group.AnalyticalType.ToString(), parent);
+            foreach (ElementId id in group.Members.Keys)
+                if (objects.TryGetValue(id, out IntPtr obj)) bimml_.AddObjectToGroup(g, (Object_WithGeometry*)obj);
+            foreach (AnalyticalModelElementReferenceGroup sub in group.SubGroups.Values)
+                AddGroup(sub, g, objects);
+        }
+
+        private void SetProperties<T>(Object_WithGeometry* @object, Dictionary<string, T> values)
+        {
+            if (values != null)
+                foreach (KeyValuePair<string, T> p in values) bimml_.SetProperty(@object, p.Key, p.Value);
         }
 
         /// <summary>
@@ -66,27 +98,31 @@ namespace ZenveRix.Ixnotec
         }
 
         /// <summary>
-        /// Puts the triangulated faces of the element's geometry (model units) on the BimML object.
+        /// Puts the faces of the element's geometry (model units), triangulated, on the BimML object.
         /// </summary>
         private unsafe void CreateGeometry(Object_WithGeometry* @object, Element element)
         {
             if (element == null) return;
-            foreach (XYZ[] t in GetTriangles(element))
-            {
-                bimml_.AddTriangle(@object, new[] { t[0].X, t[0].Y, t[0].Z }, new[] { t[1].X, t[1].Y, t[1].Z }, new[] { t[2].X, t[2].Y, t[2].Z });
-            }
+            foreach (List<XYZ[]> face in GetFaces(element))
+                bimml_.AddFace(@object, face.ConvertAll(t => Array.ConvertAll(t, p => new[] { p.X, p.Y, p.Z })));
         }
 
         // triangles of the faces of every solid of the element, instances included
         internal static List<XYZ[]> GetTriangles(Element element)
         {
-            List<XYZ[]> result = new List<XYZ[]>();
+            return GetFaces(element).SelectMany(f => f).ToList();
+        }
+
+        // the triangles of each face
+        private static List<List<XYZ[]>> GetFaces(Element element)
+        {
+            List<List<XYZ[]>> result = new List<List<XYZ[]>>();
             GeometryElement geometry = element.get_Geometry(new Options());
             if (geometry != null) AddTriangles(geometry, result);
             return result;
         }
 
-        private static void AddTriangles(IEnumerable<GeometryObject> geometry, List<XYZ[]> result)
+        private static void AddTriangles(IEnumerable<GeometryObject> geometry, List<List<XYZ[]>> result)
         {
             foreach (GeometryObject obj in geometry)
             {
@@ -99,10 +135,12 @@ namespace ZenveRix.Ixnotec
                     foreach (Face face in solid.Faces)
                     {
                         Mesh mesh = face.Triangulate();
+                        List<XYZ[]> triangles = new List<XYZ[]>();
+                        result.Add(triangles);
                         for (int i = 0; i < mesh.NumTriangles; i++)
                         {
                             MeshTriangle triangle = mesh.get_Triangle(i);
-                            result.Add(new[] { triangle.get_Vertex(0), triangle.get_Vertex(1), triangle.get_Vertex(2) });
+                            triangles.Add(new[] { triangle.get_Vertex(0), triangle.get_Vertex(1), triangle.get_Vertex(2) });
                         }
                     }
                 }

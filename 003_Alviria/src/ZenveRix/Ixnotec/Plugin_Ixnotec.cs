@@ -265,7 +265,7 @@ namespace ZenveRix.Ixnotec
                     // element id. An id listed under two links is added once, and ids with no
                     // element in the document are dropped. For example, the ids {7, 7, 99}, where
                     // 99 has no element, give the list [7].
-                    ElementId directShapeId = new ElementId(model.GetLink(objectId, link.Key).ObjectId);
+                    ElementId directShapeId = new ElementId(model.GetLink(objectId, link.Key)?.ObjectId ?? -1);
                     // Element must exists in Revit document.
                     if ((document.GetElement(directShapeId) != null) && (directShapeElementList.Contains(directShapeId) == false))
                       directShapeElementList.Add(directShapeId);

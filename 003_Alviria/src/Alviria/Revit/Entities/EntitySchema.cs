@@ -26,7 +26,8 @@ namespace Alviria.Revit.Entities
         public CaseEntitySchema()
         {
             _guid = new Guid("{A0402E51-58D1-4C2F-95FD-21F9A9D5B499}");
-            Build();
+            if (Schema == null)
+                Build();
         }
 
         public void Build()

@@ -38,12 +38,16 @@ namespace Alviria.Revit.Ixnotec
                     transaction.RollBack();
                     return false;
                 }
+                analyticalModel.CreateAnalyticalGroups();
                 foreach (Comp comp in model.Comps.Items.Values) comp.ToRevitObject(analyticalModel);
                 foreach (GCompItem gcomp in model.GComps.Items.Values) gcomp.ToRevitObject(analyticalModel);
                 foreach (Pass pass in model.Passes.Items.Values) pass.ToRevitObject(analyticalModel, false);
                 foreach (VentVItem vent in model.VentsV.Items.Values) vent.ToRevitObject(analyticalModel, false);
                 foreach (VentHItem vent in model.VentsH.Items.Values) vent.ToRevitObject(analyticalModel, false);
                 foreach (Stair stair in model.Stairs.Items.Values) stair.ToRevitObject(analyticalModel);
+                foreach (Railing railing in model.Railings.Items.Values) railing.ToRevitObject(analyticalModel);
+                analyticalModel.CreatePropertyObject();
+                analyticalModel.CreateCropBoxObject(5.0, 5.0, 5.0);
                 model.saveToModelPropertyObject(analyticalModel.GetModelPropertyElement());
                 transaction.Commit();
             }

@@ -72,7 +72,7 @@ namespace Alviria.Revit.Services
                     {
                         if (Common.IsInstance(argsArr[0], typeof(SolverBase)) == true)
                         { 
-                            LinkedList<RecivedFile> list = ((SolverBase)(argsArr[0])).GetRecivedFiles();
+                            LinkedList<RecivedFile> list = ((SolverBase)(argsArr[0])).GetRecivedFiles() ?? new LinkedList<RecivedFile>();
                             foreach (RecivedFile file in list)
                             {
                                 string filename = file.Filename;

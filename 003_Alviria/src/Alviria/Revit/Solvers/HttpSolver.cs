@@ -134,6 +134,9 @@ namespace Alviria.Revit.Solvers
                         {
                             ReciveData();
                         }
+                        // The server's log of the run (type 31) goes to the log providers, so a failed run is reported.
+                        try { this.Log(GetResponseString(this._client.GetAsync($"{Uri}/file/{sessionId_}/type/31"))); }
+                        catch (Exception ex) { this.Log(ex.Message); }
                         // A stop request is sent whenever the start request succeeded, whether or
                         // not tracking or the download did.
                         StopRequest();
@@ -325,7 +328,7 @@ namespace Alviria.Revit.Solvers
             {
                 var response = this._client.GetAsync(recivingFileUri);
 
-                if (response.Result != null)
+                if (response.Result != null && response.Result.IsSuccessStatusCode)
                 {
                     if (response.Result.Content != null)
                     {
@@ -342,7 +345,7 @@ namespace Alviria.Revit.Solvers
                             {
                                 if (response.Result.Content.Headers.ContentDisposition != null)
                                 {
-                                    recivedFile_.Filename = response.Result.Content.Headers.ContentDisposition.FileName;
+                                    recivedFile_.Filename = response.Result.Content.Headers.ContentDisposition.FileName.Trim('"');
                                 }
                             }
 

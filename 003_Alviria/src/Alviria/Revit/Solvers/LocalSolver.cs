@@ -69,6 +69,8 @@ namespace Alviria.Revit.Solvers
                 if (SendData() && StartRequest())
                 {
                     done = Track() && ReciveData();
+                    try { this.Log(_client.GetStringAsync($"{_uri}/file/{sessionId_}/type/31").Result); }
+                    catch (Exception ex) { this.Log(ex.Message); }
                     Request($"/stop/{sessionId_}?Reason=1");
                 }
             }

@@ -68,7 +68,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                         case (int)RequestIds.ExportAsFolder: FlatTextExport(uiapp, 2); break;
                         case (int)RequestIds.ExportAsZipFolder: FlatTextExport(uiapp, 3); break;
                         case (int)RequestIds.ExportAsBimml: BimmlExport(uiapp); break;
-                        case (int)RequestIds.ExportResultsAsFolder: break;
+                        case (int)RequestIds.ExportResultsAsFolder: FlatTextResultsExport(uiapp, 2); break;
                         case (int)RequestIds.ExportAsGltf: GltfExport(uiapp); break;
                         case (int)RequestIds.ExportAsPDF3d: Pdf3dExport(uiapp); break;
                         default:
@@ -493,7 +493,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                                         // The image width comes from AnimationCfg, and the render
                                         // of the view's document is written under the name built
                                         // above.
-                                        ImageUtils.ExportViewAsImage(view3d.Document, outputFilename, imageWidth);
+                                        ImageUtils.ExportViewAsImage(view3d.Document, outputFilename, imageWidth, null);
                                     }
                                 }
                             }
@@ -509,6 +509,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                                         if (aScheldue.Content != null && aScheldue.Content.Length > 0)
                                         {
                                             String outputFilename = System.IO.Path.Combine(outputDir, aScheldue.GetDataFilename());
+                                            File.WriteAllBytes(outputFilename, aScheldue.Content);
                                         }
                                     }
                                 }

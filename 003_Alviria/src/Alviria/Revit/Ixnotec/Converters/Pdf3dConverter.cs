@@ -57,7 +57,7 @@ namespace Alviria.Revit.Ixnotec.Converters
       gfx.DrawString(viewToConvert.Name, new PdfSharp.Drawing.XFont("Arial", 16), PdfSharp.Drawing.XBrushes.Black, 50, y);
       foreach (string line in _description) gfx.DrawString(line, new PdfSharp.Drawing.XFont("Arial", 11), PdfSharp.Drawing.XBrushes.Black, 50, y += 20);
       gfx.DrawString(_u3dMessage, new PdfSharp.Drawing.XFont("Arial", 8), PdfSharp.Drawing.XBrushes.Black, 50, y += 30);
-      pdf.AddEmbeddedFile(System.IO.Path.GetFileName(u3dPath), System.IO.File.OpenRead(u3dPath));
+      pdf.AddEmbeddedFile(System.IO.Path.GetFileName(u3dPath), new System.IO.MemoryStream(System.IO.File.ReadAllBytes(u3dPath)));
       if (_attachments._attachments.Count > 0)
       {
         y = 50;
@@ -66,7 +66,7 @@ namespace Alviria.Revit.Ixnotec.Converters
         foreach (Pdf3dAttachment attachment in _attachments._attachments)
         {
           gfx.DrawString(attachment.Filename + "  " + attachment.Description, new PdfSharp.Drawing.XFont("Arial", 11), PdfSharp.Drawing.XBrushes.Black, 50, y += 20);
-          pdf.AddEmbeddedFile(attachment.Filename, System.IO.File.OpenRead(attachment.Filepath));
+          pdf.AddEmbeddedFile(attachment.Filename, new System.IO.MemoryStream(System.IO.File.ReadAllBytes(attachment.Filepath)));
         }
       }
       pdf.Save(System.IO.Path.ChangeExtension(u3dPath, ".pdf"));
