@@ -38,7 +38,6 @@ namespace Alviria.Tests
 			Alviria.Revit.Utils.Configuration.Init(Path.Combine(Dir, "cfg.txt"));
 			typeof(ZenveRix.Ixnotec.Plugin_Ixnotec).GetMethod("RegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new ZenveRix.Ixnotec.Plugin_Ixnotec(), null);
 			AnalyticalModelElementBase.InitSchema();
-			ThreadPool.SetMinThreads(64, 64); // the solver blocks a pool thread on each request while the requests complete on others
 		}
 
 		// as from the host's UI thread (default task scheduler, a context of its own): the service runs the solver on a task and saves on that context
@@ -176,7 +175,7 @@ namespace Alviria.Tests
 			Assert.All(temperature.Items.Values, row => Assert.Equal(Expected60, row.Values[6], 2));
 		}
 
-		[Fact(Skip = "passes alone (dotnet test --filter CalculationTests); in the whole suite the solver's first request to the engine never completes: cause not found yet")]
+		[Fact]
 		public void Calculate_OverHttp_BringsResultsOfTheModelIntoTheSession()
 		{
 			var m = CreatedModel();
@@ -205,7 +204,7 @@ namespace Alviria.Tests
 			}
 		}
 
-		[Fact(Skip = "passes alone (dotnet test --filter CalculationTests); in the whole suite the solver's first request to the engine never completes: cause not found yet")]
+		[Fact]
 		public void Calculate_WithTheLocalEngine_BringsResultsIntoTheSession()
 		{
 			var m = CreatedModel();
@@ -224,7 +223,7 @@ namespace Alviria.Tests
 			});
 		}
 
-		[Fact(Skip = "passes alone (dotnet test --filter CalculationTests); in the whole suite the solver's first request to the engine never completes: cause not found yet")]
+		[Fact]
 		public void Calculate_UnreachableServerAndErrorAnswers_AreLoggedNotThrown()
 		{
 			var m = CreatedModel();
@@ -252,7 +251,7 @@ namespace Alviria.Tests
 			});
 		}
 
-		[Fact(Skip = "passes alone (dotnet test --filter CalculationTests); in the whole suite the solver's first request to the engine never completes: cause not found yet")]
+		[Fact]
 		public void Report_WithDefaultAndCustomTemplate_IsReceivedIntoTheSessionAndShown()
 		{
 			var m = CreatedModel();
