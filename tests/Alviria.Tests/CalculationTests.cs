@@ -325,6 +325,14 @@ namespace Alviria.Tests
 			try { Dialogs.Run(() => pane.GetMethod("ExportSession").Invoke(Activator.CreateInstance(pane, true), new object[] { TestBuilding.UIApplication(m.doc) }), target); }
 			finally { SessionManager.Instance.CloseSession(); }
 			Assert.Equal(new byte[] { 1, 2 }, File.ReadAllBytes(Path.Combine(target, "a.txt")));
+			// remove (the pane request names the case from the pane): folder and storage go, then the pane's list is updated (read)
+			t = new Transaction(m.doc, "remove");
+			t.Start();
+			Record.Exception(() => SessionManager.Instance.RemoveSession(m.doc, m.ix.LKID, disk.Id));
+			t.Commit();
+			Assert.False(Directory.Exists(disk.Directory));
+			Assert.False(disk.DataStorage.IsValidObject);
+			Assert.Equal(new List<int> { project.Id }, SessionManager.Instance.GetSessionIds(m.ix.LKID).Where(id => id >= project.Id).ToList());
 		}
 	}
 }
