@@ -146,5 +146,85 @@ namespace Alviria.Tests
 			Drive<Alviria.Revit.Dialogs.SetupAnimationDialog>(() => handler.SetupAnimationParameters(app), d => { d.WidthComboBox.SelectedIndex = 1; d.FrameDelayBox.Value = 500; return System.Windows.Forms.DialogResult.Cancel; });
 			Assert.Equal(((object)400, (object)false, (object)250), cfg());
 		}
+
+		// RefreshResults' second layer (a vector view type): drawn after the first layer without clearing it, its schema scaled by the
+		// configured coefficient (MainCfg.AdditionalValueCoef).
+		[Fact]
+		public void RefreshResults_SecondLayerVectorsDrawnBesideTheFirst()
+		{
+			Results(out Document doc, out IxnotecModel results);
+			int comp = results.Comps.Items.Keys.Max();
+			Assert.Equal(0, new ResultsDataCreator().CreateResultsData(doc, results, 1, 1, 1, 1, (int)ResultsViewType.RVT_OBJECT, -1));
+			ElementId face = new ElementId(results.GetLink(comp, LinkObjectType.OBJ_COMP).ObjectId);
+			ScalarValuePoint point = ServiceProvider.Instance.GetService<ResultsDisplayService>().GetResults(doc.ActiveView.Id).GetStorage(face).GetScalarValue(1, 1, 1).GetValuePoints().Single();
+			XYZ at = new XYZ(point.X, point.Y, point.Z), vector = new XYZ(1, 2, 0);
+			var first = new CalculationResults();
+			first.SetName("T-1");
+			first.SetDataType((int)ResultsViewType.RVT_OBJECT);
+			first.SetScalarsMap(new Dictionary<int, List<Tuple<XYZ, double>>> { [face.IntegerValue] = new List<Tuple<XYZ, double>> { Tuple.Create(at, 5.0) } });
+			var second = new CalculationResults();
+			second.SetName("V-2");
+			second.SetDataType((int)ResultsViewType.RVT_VECTOR_FIELD);
+			second.SetVectorsMap(new Dictionary<int, List<Tuple<XYZ, XYZ>>> { [face.IntegerValue] = new List<Tuple<XYZ, XYZ>> { Tuple.Create(at, vector) } });
+			var builder = new CalculationResultsBuilder();
+			var builder2 = new CalculationResultsBuilder { ScaleCoef = 2.5 };
+			Assert.True(builder.SetView(doc.ActiveView) && builder2.SetView(doc.ActiveView));
+			using (var t = new Transaction(doc, "ResultsBuild"))
+			{
+				t.Start();
+				builder.Clear();
+				builder.Build(first, (int)ResultsViewType.RVT_OBJECT);
+				builder2.Build(second, (int)ResultsViewType.RVT_VECTOR_FIELD);
+				t.Commit();
+			}
+			SpatialFieldManager sfm = Display(doc);
+			var drawn = sfm.Primitives.Values.SelectMany(p => p.Results).ToList();
+			Assert.Contains(drawn, r => r.Value.Item2.Values != null && r.Value.Item2.Values.Any(v => v.Values.Contains(5.0)));
+			var vectors = drawn.Where(r => r.Value.Item2.Vectors != null).ToList();
+			Assert.NotEmpty(vectors);
+			Assert.All(vectors, r => Assert.True(r.Value.Item2.Vectors.All(v => v.Vectors.Single().IsAlmostEqualTo(vector)) && sfm.GetResultSchema(r.Key).Scale == 2.5));
+		}
+
+		// Load source model results (4013) wants an analytical 3D view: another view type gets the message, a plain 3D view nothing.
+		// On the analytical view it hands the prepared model to the Source data pane (WPF): followed by reading.
+		[Fact]
+		public void LoadSourceModelResults_WantsAnAnalytical3DView()
+		{
+			Document doc = TestBuilding.Create();
+			UIApplication app = TestBuilding.UIApplication(doc);
+			Assert.Empty(Dialogs.Run(() => Handler().LoadSourceModelResults(app)));
+			doc.ActiveView = new View(doc, ViewType.FloorPlan);
+			string text = (string)typeof(MainCfg).Assembly.GetType("StringConstants").GetField("MESSAGES_ACTIVE_VIEW_IS_NOT_ANALYTICAL").GetValue(null);
+			Assert.EndsWith(text, Dialogs.Run(() => Handler().LoadSourceModelResults(app)).Single());
+		}
+
+		// Execute: without an active document the request stays queued; ids without a method (RefreshResults2, unknown ones) and a step
+		// that fails are reported in a message, not thrown to the host; panel requests from no panel and a report request whose work
+		// folder holds no report file (name with "report" and .html/.pdf) do nothing.
+		[Fact]
+		public void Execute_RoutesRequestsAndReportsUnknownIdsAndFailures()
+		{
+			var handler = Handler();
+			var request = new Alviria.Revit.ExternalEvents.Requests.Request();
+			typeof(IExternalEventHandlerBase).GetField("_request", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(handler, request);
+			UIApplication app = TestBuilding.UIApplication(TestBuilding.Create());
+			Func<int, object, List<string>> run = (id, sender) => { request.Make(id, sender); return Dialogs.Run(() => handler.Execute(app)); };
+			request.Make((int)ResultsDisplayExternalEventHandler.RequestIds.RefreshScale);
+			Assert.Empty(Dialogs.Run(() => handler.Execute(new UIApplication(new Autodesk.Revit.ApplicationServices.Application("2024")))));
+			Assert.Equal((int)ResultsDisplayExternalEventHandler.RequestIds.RefreshScale, request.Take());
+			Assert.All(new[] { (int)ResultsDisplayExternalEventHandler.RequestIds.RefreshResults2, 3999, 4016 }, id => Assert.Contains("EUR001:\r\nUnknown request", run(id, null).Single()));
+			Assert.Single(run((int)ResultsDisplayExternalEventHandler.RequestIds.DrawMesh, null)); // the Calculation pane is missing here
+			foreach (var id in new[] { ResultsDisplayExternalEventHandler.RequestIds.RefreshResults, ResultsDisplayExternalEventHandler.RequestIds.SelectRegion, ResultsDisplayExternalEventHandler.RequestIds.ResetRegionView, ResultsDisplayExternalEventHandler.RequestIds.RefreshScale })
+				Assert.Empty(run((int)id, "not a panel"));
+			string work = Path.Combine(Path.GetTempPath(), "report-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(work, "out"));
+			File.WriteAllText(Path.Combine(work, "report.txt"), "");
+			File.WriteAllText(Path.Combine(work, "out", "summary.html"), "");
+			CalculationService calculation = ServiceProvider.Instance.GetService<CalculationService>();
+			string previous = calculation.GetWorkDirectory();
+			calculation.SetWorkDirectory(work);
+			try { Assert.Empty(run((int)ResultsDisplayExternalEventHandler.RequestIds.ShowReport, null)); }
+			finally { if (previous != null) calculation.SetWorkDirectory(previous); }
+		}
 	}
 }
