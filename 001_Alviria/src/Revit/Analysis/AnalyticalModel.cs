@@ -530,6 +530,22 @@ namespace Alviria.Revit.Analysis
         }
 
         /// <summary>
+        /// The view's analytical shapes (DirectShapes made for this view) with their object types, for the models' InitObjects.
+        /// </summary>
+        protected IEnumerable<(DirectShape, AnalyticalObjectType)> AnalyticalShapes(View3D view)
+        {
+            using (FilteredElementCollector collector = new FilteredElementCollector(view.Document, view.Id))
+                foreach (Element element in collector.OfClass(typeof(DirectShape)).WhereElementIsNotElementType().ToElements())
+                {
+                    DirectShape ds = (DirectShape)element;
+                    int? targetView = AnalyticalModelElementBase.GetIntProperty(ds, "TargetView");
+                    int? type = AnalyticalModelElementBase.GetIntProperty(ds, "ObjectType");
+                    if (targetView.HasValue && targetView.Value == view.Id.IntegerValue && type.HasValue)
+                        yield return (ds, (AnalyticalObjectType)type.Value);
+                }
+        }
+
+        /// <summary>
         /// Скрывает все элементы нe входящие в модель на всех видах проекта
         /// </summary>
         public void HideObjectsFromAnotherViews()

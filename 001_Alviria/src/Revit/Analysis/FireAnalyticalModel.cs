@@ -390,16 +390,10 @@ namespace Alviria.Revit.Analysis
     }
     private void InitObjects(View3D view)
     {
-      using (FilteredElementCollector col = new FilteredElementCollector(view.Document, view.Id))
-        foreach (Element element in col.OfClass(typeof(DirectShape)).WhereElementIsNotElementType().ToElements())
+      foreach (var (ds, type) in AnalyticalShapes(view))
         {
-          DirectShape ds = (DirectShape)element;
-          int? targetView = AnalyticalModelElementBase.GetIntProperty(ds, "TargetView");
-          int? type = AnalyticalModelElementBase.GetIntProperty(ds, "ObjectType");
-          if (!targetView.HasValue || targetView.Value != view.Id.IntegerValue || !type.HasValue)
-            continue;
           AnalyticalModelElementBase o = null;
-          switch ((AnalyticalObjectType)type.Value)
+          switch (type)
           {
             case AnalyticalObjectType.AOT_Room: o = new FireAnalyticalModelRoom(ds, this); break;
             case AnalyticalObjectType.AOT_RoomShell: o = new FireAnalyticalModelRoomShell(ds, this); break;

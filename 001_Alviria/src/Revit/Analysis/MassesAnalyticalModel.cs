@@ -322,32 +322,24 @@ namespace Alviria.Revit.Analysis
 
         private void InitObjects(View3D view)
         {
-            using (FilteredElementCollector collector = new FilteredElementCollector(view.Document, view.Id))
+            foreach (var (ds, type) in AnalyticalShapes(view))
             {
-                foreach (Element element in collector.OfClass(typeof(DirectShape)).WhereElementIsNotElementType().ToElements())
+                AnalyticalModelElementBase o = null;
+                switch (type)
                 {
-                    DirectShape ds = (DirectShape)element;
-                    int? targetView = AnalyticalModelElementBase.GetIntProperty(ds, "TargetView");
-                    int? type = AnalyticalModelElementBase.GetIntProperty(ds, "ObjectType");
-                    if (!targetView.HasValue || targetView.Value != view.Id.IntegerValue || !type.HasValue)
-                        continue;
-                    AnalyticalModelElementBase o = null;
-                    switch ((AnalyticalObjectType)type.Value)
-                    {
-                        case AnalyticalObjectType.AOT_Door: o = new MassesAnalyticalModelDoor(ds, this); break;
-                        case AnalyticalObjectType.AOT_DoorFrame: o = new MassesAnalyticalModelDoorFrame(ds, this); break;
-                        case AnalyticalObjectType.AOT_Window: o = new MassesAnalyticalModelWindow(ds, this); break;
-                        case AnalyticalObjectType.AOT_WindowFrame: o = new MassesAnalyticalModelWindowFrame(ds, this); break;
-                        case AnalyticalObjectType.AOT_ExternalShellObject: o = new MassesAnalyticalModelExternalShellObject(ds, this); break;
-                        case AnalyticalObjectType.AOT_ShadingObject: o = new MassesAnalyticalShadingObject(ds, this); break;
-                        case AnalyticalObjectType.AOT_StairsRun: o = new MassesAnalyticalStairRun(ds, this); break;
-                        case AnalyticalObjectType.AOT_StairsLanding: o = new MassesAnalyticalStairLanding(ds, this); break;
-                    }
-                    if (o != null && o.IsValid && !elements_.ContainsKey(ds.Id))
-                    {
-                        elements_.Add(ds.Id, o);
-                        _database.Add(o);
-                    }
+                    case AnalyticalObjectType.AOT_Door: o = new MassesAnalyticalModelDoor(ds, this); break;
+                    case AnalyticalObjectType.AOT_DoorFrame: o = new MassesAnalyticalModelDoorFrame(ds, this); break;
+                    case AnalyticalObjectType.AOT_Window: o = new MassesAnalyticalModelWindow(ds, this); break;
+                    case AnalyticalObjectType.AOT_WindowFrame: o = new MassesAnalyticalModelWindowFrame(ds, this); break;
+                    case AnalyticalObjectType.AOT_ExternalShellObject: o = new MassesAnalyticalModelExternalShellObject(ds, this); break;
+                    case AnalyticalObjectType.AOT_ShadingObject: o = new MassesAnalyticalShadingObject(ds, this); break;
+                    case AnalyticalObjectType.AOT_StairsRun: o = new MassesAnalyticalStairRun(ds, this); break;
+                    case AnalyticalObjectType.AOT_StairsLanding: o = new MassesAnalyticalStairLanding(ds, this); break;
+                }
+                if (o != null && o.IsValid && !elements_.ContainsKey(ds.Id))
+                {
+                    elements_.Add(ds.Id, o);
+                    _database.Add(o);
                 }
             }
         }
