@@ -1810,6 +1810,16 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                                             }
                                         }
 
+                                        if (copyDataDialog.NeedCopyTemplatesData)
+                                        {
+                                            foreach (var template in sourceModel.Templates)
+                                            {
+                                                var newTemplate = TemplateScheldue.Create(template.Content, destinationModel);
+                                                newTemplate.Number = template.Number;
+                                                destinationModel.Templates.Add(newTemplate);
+                                            }
+                                        }
+
                                         if (copyDataDialog.NeedCopyMacrosData)
                                         {
                                             foreach (var mac in sourceModel.Macro.Items)
