@@ -231,6 +231,20 @@ namespace Alviria.Tests
 		}
 
 		[Fact]
+		public void ImportGeometry_TheChosenFlatTextFileBecomesAModel()
+		{
+			Model(out Document source);
+			var exporter = new FlatTextExporter(source, (View3D)source.ActiveView);
+			exporter.SetOutputDir(Path.GetDirectoryName(source.PathName));
+			exporter.ExportAsMonolithFile(Stored(source));
+			Document doc = TestBuilding.Create("Target");
+			UIApplication app = TestBuilding.UIApplication(doc);
+			Dialogs.Drive<Form>(() => Send(app, "ImportGeometry"), d => DialogResult.Cancel, Path.Combine(exporter.GetOutputDir(), exporter.GetOutputFilename()));
+			Assert.True(AnalyticalModel.IsAnalytical(doc.ActiveView));
+			Assert.Equal(Stored(source).Comps.Items.Count, Stored(doc).Comps.Items.Count);
+		}
+
+		[Fact]
 		public void Requests_OnAPlainViewOrWithoutADocument_ChangeNothing()
 		{
 			Document doc = TestBuilding.Create();
