@@ -35,9 +35,7 @@ namespace Alviria.Tests
 
 		static CalculationTests()
 		{
-			Alviria.Revit.Utils.Configuration.Init(Path.Combine(Dir, "cfg.txt"));
-			typeof(ZenveRix.Ixnotec.Plugin_Ixnotec).GetMethod("RegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new ZenveRix.Ixnotec.Plugin_Ixnotec(), null);
-			AnalyticalModelElementBase.InitSchema();
+			TestBuilding.StartAddin();
 		}
 
 		// as from the host's UI thread (default task scheduler, a context of its own): the service runs the solver on a task and saves on that context

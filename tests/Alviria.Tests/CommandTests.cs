@@ -23,12 +23,7 @@ namespace Alviria.Tests
 	{
 		static CommandTests()
 		{
-			// the start-up steps ahead of the licence check (OnStartup itself stops there)
-			string dir = MainCfg.Instance.AssemblyFolder;
-			Alviria.Revit.Utils.Configuration.Init(Path.Combine(dir, "cfg.txt"));
-			typeof(MainCfg).Assembly.GetType("StringConstants").GetMethod("Localize", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(string) }, null).Invoke(null, new object[] { dir });
-			typeof(ZenveRix.Ixnotec.Plugin_Ixnotec).GetMethod("RegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new ZenveRix.Ixnotec.Plugin_Ixnotec(), null);
-			AnalyticalModelElementBase.InitSchema();
+			TestBuilding.StartAddin();
 			// Mono fails the first compile of a method naming a pane type (WPF), then compiles it with only the pane's uses
 			// failing. Fail them here once (after the handlers, whose fields name panes, are made), so that every test sees
 			// the same: the pane request handler runs its steps, a new session is made and only its pane update fails.

@@ -25,11 +25,7 @@ namespace Alviria.Tests
 
 		static DockablePaneTests()
 		{
-			string dir = MainCfg.Instance.AssemblyFolder;
-			Alviria.Revit.Utils.Configuration.Init(Path.Combine(dir, "cfg.txt"));
-			typeof(MainCfg).Assembly.GetType("StringConstants").GetMethod("Localize", new[] { typeof(string) }).Invoke(null, new object[] { dir });
-			typeof(ZenveRix.Ixnotec.Plugin_Ixnotec).GetMethod("RegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new ZenveRix.Ixnotec.Plugin_Ixnotec(), null);
-			AnalyticalModelElementBase.InitSchema();
+			TestBuilding.StartAddin();
 		}
 
 		static string Str(string name) => (string)typeof(MainCfg).Assembly.GetType("StringConstants").GetField(name).GetValue(null);

@@ -21,11 +21,7 @@ namespace Alviria.Tests
 	{
 		static ResultsDisplayTests()
 		{
-			string dir = MainCfg.Instance.AssemblyFolder;
-			Alviria.Revit.Utils.Configuration.Init(Path.Combine(dir, "cfg.txt"));
-			typeof(MainCfg).Assembly.GetType("StringConstants").GetMethod("Localize", new[] { typeof(string) }).Invoke(null, new object[] { dir });
-			typeof(ZenveRix.Ixnotec.Plugin_Ixnotec).GetMethod("RegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new ZenveRix.Ixnotec.Plugin_Ixnotec(), null);
-			AnalyticalModelElementBase.InitSchema();
+			TestBuilding.StartAddin();
 		}
 
 		// The building's model (Create handler) and, in a folder laid out as a session's, the model and result blocks:

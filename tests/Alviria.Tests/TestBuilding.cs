@@ -1,5 +1,9 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using Alviria.Revit.Analysis;
+using Alviria.Revit.Ixnotec;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
@@ -12,6 +16,16 @@ namespace Alviria.Tests
 	public static class TestBuilding
 	{
 		public const double Thickness = 0.2, Height = 3.0;
+
+		// the add-in's start-up steps ahead of the licence check (OnStartup itself stops there): cfg, strings, services, case schema
+		public static void StartAddin()
+		{
+			string dir = MainCfg.Instance.AssemblyFolder;
+			Alviria.Revit.Utils.Configuration.Init(Path.Combine(dir, "cfg.txt"));
+			typeof(MainCfg).Assembly.GetType("StringConstants").GetMethod("Localize", new[] { typeof(string) }).Invoke(null, new object[] { dir });
+			typeof(ZenveRix.Ixnotec.Plugin_Ixnotec).GetMethod("RegisterServices", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new ZenveRix.Ixnotec.Plugin_Ixnotec(), null);
+			AnalyticalModelElementBase.InitSchema();
+		}
 
 		// metres to the API's internal feet
 		public static double M(double metres) => metres / 0.3048;
