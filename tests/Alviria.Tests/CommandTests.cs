@@ -108,7 +108,12 @@ namespace Alviria.Tests
 			Assert.Equal(2, model.GetAnalyticalRooms().Count);
 			IxnotecModel ix = Stored(view);
 			Assert.Equal(2, ix.Comps.Items.Count);
+			Assert.Single(ix.Passes.Items);  // the door
+			Assert.Single(ix.VentsV.Items);  // the window
 			Assert.Single(SessionManager.Instance.GetSessionIds(ix.LKID));
+			// every shape is the model's: hidden in the building's view, made on that view's phase
+			Assert.Empty(new FilteredElementCollector(doc, TestBuilding.View(doc).Id).OfClass(typeof(DirectShape)).ToElements());
+			Assert.All(Shapes(doc, view), e => Assert.Equal(TestBuilding.Phase(doc).Id, e.get_Parameter(BuiltInParameter.PHASE_CREATED).AsElementId()));
 		}
 
 		[Fact]
@@ -123,6 +128,8 @@ namespace Alviria.Tests
 			WpfOnly(boxes);
 			IxnotecModel ix = Stored(view);
 			Assert.Single(ix.Comps.Items);
+			Assert.Single(ix.Passes.Items);
+			Assert.Single(ix.VentsV.Items);
 			Assert.NotEqual(lkid, ix.LKID);
 			Assert.Single(SessionManager.Instance.GetSessionIds(ix.LKID));
 
@@ -194,7 +201,10 @@ namespace Alviria.Tests
 			View3D view = (View3D)doc.ActiveView;
 			Assert.True(AnalyticalModel.IsAnalytical(view));
 			Assert.Equal(2, new FireAnalyticalModel(view).GetAnalyticalRooms().Count);
-			Assert.Equal(2, Stored(view).Comps.Items.Count);
+			IxnotecModel imported = Stored(view);
+			Assert.Equal(2, imported.Comps.Items.Count);
+			Assert.Single(imported.Passes.Items);
+			Assert.Single(imported.VentsV.Items);
 		}
 
 		static List<string> ProjectGuids(Document doc)

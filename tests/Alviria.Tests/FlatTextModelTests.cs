@@ -144,6 +144,7 @@ namespace Alviria.Tests
 			model.UpdateLKID();
 			Assert.Equal(2, model.Comps.Items.Count);
 			Assert.Single(model.Passes.Items);
+			Assert.Single(model.VentsV.Items);
 			Assert.Equal(2, model.Stairs.Items.Count);                // run + landing
 			Pass door = model.Passes.Items[1];
 			Assert.Equal(2.1, model.PassTypes.Items[door.PassType].Height, 3);
@@ -153,6 +154,7 @@ namespace Alviria.Tests
 			Assert.True(model.PassCases.Items.ContainsKey(1));
 			model.Normalize();
 			Assert.Equal(4, door.Contour.Count);
+			Assert.Equal(2, model.VentsV.Items[1].Contour.Count(model.Comps.Items[1].Contour.Contains)); // the window keeps its points on room 1's wall
 
 			var shapes = new List<DirectShape>();
 			using (var t = new Transaction(doc, "objects"))

@@ -31,6 +31,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 ceiling.SetAnalyticalRoomId(room.Id);
                 room.SetCeilingId(ceiling.Id);
                 ceiling.UpdateEntity();
+                Register(owner, ceiling, AnalyticalModelElementReferenceGroup.GroupType.AG_RoomCeilings);
             }
             var walls = new List<Tuple<double, Line>>();
             IList<XYZ> outline = floor[0];
@@ -40,6 +41,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             shell.SetAnalyticalRoomId(room.Id);
             room.SetShellId(shell.Id);
             shell.UpdateEntity();
+            Register(owner, shell, AnalyticalModelElementReferenceGroup.GroupType.AG_RoomShells);
 
             room.Representation.Name = string.Format("({1}) {0}", StringConstants.FLAT_TEXT_MODEL_OBJECT_TYPE_COMP, Number);
             room.UpdateEntity();
@@ -49,12 +51,22 @@ namespace Alviria.Revit.Ixnotec.FlatText
             face.Set<bool>("generated", false);
             face.Set<IList<byte>>("values_storage", new List<byte>());
             room.Representation.SetEntity(face);
+            Register(owner, room, AnalyticalModelElementReferenceGroup.GroupType.AG_Rooms);
             var link = pm.GetLink(this);
             if (link != null)
                 link.ObjectId = room.Id.IntegerValue;
             else
                 pm.AddLink(this, room.Id.IntegerValue);
             return room.Representation;
+        }
+
+        // Adds the shape to the model and to its group, as the other objects' ToRevitObject do.
+        static void Register(FireAnalyticalModel owner, AnalyticalModelElementBase shape, AnalyticalModelElementReferenceGroup.GroupType type)
+        {
+            var group = owner.GetGroupByType(type);
+            owner.AddObject(shape, group);
+            if (group != null && group.DataStorage != null)
+                group.UpdateEntity();
         }
     }
 }

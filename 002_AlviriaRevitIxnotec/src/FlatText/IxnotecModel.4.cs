@@ -145,6 +145,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 _progress.AddStage(StringConstants.MODEL_CREATION_STAGES_DOORS_HANDLING, doorList.Count);
                 CreatePassesFromRevitDoors(document, doorList);
                 CreateCompartmentsFromRevitRooms(document);
+                CreateVentsV(document);
                 CreateStairsFromRevitStairs(document);
                 CreatePassesFromRevitRoomSeparators(document);
                 DefineTopology(document);

@@ -208,9 +208,12 @@ namespace Alviria.Revit.Ixnotec.FlatText
         }
         protected void CreateVentsV(Document document)
         {
-
-
-
+            InitializeVents();
+            // The rooms of the vent's level take its points into their loops, as DefineTopology does for the doors' passes.
+            foreach (VentVItem vent in dxc.Items.Values)
+                foreach (Comp comp in dxg.Items.Values)
+                    if (comp.Contour.Count > 0 && Math.Abs(Points.Items[comp.Contour[0]].Z - Points.Items[vent.Contour[0]].Z) < 0.01)
+                        comp.extendLoops(vent);
         }
         protected void DefineTopology(Document document)
         {

@@ -849,9 +849,7 @@ namespace Alviria.Revit.Analysis
                   {
                     if (((PlanarFace)f).FaceNormal.IsAlmostEqualTo(window.FacingOrientation))
                     {
-                      ElementId materialId = standardDoorMaterial != null ? standardDoorMaterial.Material.Id : ElementId.InvalidElementId;
-
-                      geometryList.AddRange(AnalyticalGeometryUtils.FaceToValidDirectShapeGeometry(f, materialId, false));
+                      geometryList.Add(f); // the window makes its own shape from its glass faces
                     }
                   }
                 }

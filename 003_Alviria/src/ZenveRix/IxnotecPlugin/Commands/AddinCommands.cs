@@ -135,7 +135,6 @@ namespace ZenveRix.IxnotecPlugin.Commands
               analyticalModel.HideObjectsFromAnotherViews();
 
               //------------------------------------------------------
-              analyticalModel.Activate(uiApp);
 
               // Plug-in custom logic
 
@@ -144,6 +143,9 @@ namespace ZenveRix.IxnotecPlugin.Commands
               // fails the command stops with Failed.
               if (!ixnotec.Initialize(analyticalModel, false))
                 return Result.Failed;
+
+              // The analytical view becomes active once Initialize has read the doors and windows visible in the parent view.
+              analyticalModel.Activate(uiApp);
 
               // Four description lines are appended in this order: creator with build version,
               // project title, creation time in the current culture's default format, and the

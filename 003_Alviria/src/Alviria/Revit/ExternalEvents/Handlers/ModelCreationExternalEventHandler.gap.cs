@@ -33,6 +33,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
             parameters.RoomsIntersectionVolumeTolerance = cfg.RoomVolumeIntersectionTolerance;
             parameters.OpeningsTolerance = cfg.DoorsMagneticTolerance;
             parameters.StairsTolerance = cfg.StairsMagneticTolerance;
+            parameters.CreationPhaseId = view.get_Parameter(BuiltInParameter.VIEW_PHASE).AsElementId().IntegerValue;
 
             Transaction transaction = new Transaction(document, string.Format("{0} - {1}", StringConstants.APPLICATION_NAME, StringConstants.DIALOGS_MODEL_CREATION_PROGRESS_TITLE));
             transaction.Start();
@@ -94,11 +95,11 @@ namespace Alviria.Revit.ExternalEvents.Handlers
             uiapp.ActiveUIDocument.ActiveView = parent;
             model.CreateAnalyticalObjects();
             model.HideObjectsFromAnotherViews();
-            model.Activate(uiapp);
 
             IxnotecModel ixnotec = IxnotecModel.Create();
             if (!ixnotec.Initialize(model, false))
                 return;
+            model.Activate(uiapp);
             ixnotec.Info.AppendDescriptionString(string.Format("{0}: {1} {2}", StringConstants.FLAT_TEXT_MODEL_INFO_CREATED_BY, StringConstants.APPLICATION_NAME, ZenveRix.Ixnotec.Plugin_Ixnotec.BuildVersion));
             ixnotec.Info.AppendDescriptionString(string.Format("{0}: {1}", StringConstants.FLAT_TEXT_MODEL_INFO_PROJECT_TITLE, document.Title));
             ixnotec.Info.AppendDescriptionString(string.Format("{0}: {1}", StringConstants.FLAT_TEXT_MODEL_INFO_CREATION_DATETIME, DateTime.Now.ToString()));
