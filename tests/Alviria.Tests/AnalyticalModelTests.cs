@@ -95,6 +95,7 @@ namespace Alviria.Tests
 					.Where(f => f is PlanarFace pf && pf.FaceNormal.IsAlmostEqualTo(w.Orientation)).Select(f => f.Reference));
 			p.ExternalShellObjectsMap[TestBuilding.Window(doc).Id] = new HashSet<Reference>();
 			p.ExternalShellObjectsMap[TestBuilding.Stairs(doc).Id] = new HashSet<Reference>();
+			TestBuilding.AddMass(doc);
 			MassesAnalyticalModel model;
 			using (Transaction t = new Transaction(doc, "create")) { t.Start(); model = MassesAnalyticalModel.CreateModel(doc, p); t.Commit(); }
 			Assert.True(model.CreateAnalyticalObjects());
@@ -102,6 +103,15 @@ namespace Alviria.Tests
 			Assert.Single(model.GetAnalyticalWindowFrames());
 			Assert.Single(model.GetAnalyticalStairRuns());
 			Assert.Equal(4, model.GetAnalyticalExternallShellObjects().Count);
+			AssertMassShape(model.GetAnalyticalShadingObjects().Single());
+		}
+
+		// the mass's shading object has the mass's size: 6 m wide, 10 m high
+		static void AssertMassShape(AnalyticalShadingObject shading)
+		{
+			BoundingBoxXYZ box = shading.DirectShape.get_BoundingBox(null);
+			Assert.Equal(TestBuilding.M(6), box.Max.X - box.Min.X, 6);
+			Assert.Equal(TestBuilding.M(10), box.Max.Z - box.Min.Z, 6);
 		}
 
 		[Fact]
@@ -110,12 +120,14 @@ namespace Alviria.Tests
 			Document doc = TestBuilding.Create();
 			View3D parent = TestBuilding.View(doc);
 			var p = new LightingModelParameters { ParentViewId = parent.Id, CreationPhaseId = TestBuilding.Phase(doc).Id.IntegerValue, Name = "Lighting" };
+			TestBuilding.AddMass(doc);
 			LightingAnalyticalModel model;
 			using (Transaction t = new Transaction(doc, "create")) { t.Start(); model = LightingAnalyticalModel.CreateModel(doc, p); t.Commit(); }
 			Assert.True(model.CreateAnalyticalObjects());
 			Assert.Equal(2, model.Get<LightingAnalyticalModelRoom>().Count);
 			Assert.Single(model.Get<LightingAnalyticalModelFlat>());
 			Assert.Single(model.Get<LightingAnalyticalModelWindow>());
+			AssertMassShape(model.Get<LightingAnalyticalShadingObject>().Single());
 		}
 
 		[Fact]

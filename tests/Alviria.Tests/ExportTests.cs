@@ -78,7 +78,8 @@ namespace Alviria.Tests
 			IxnotecModel read = IxnotecModel.Create();
 			Assert.True(read.Parse(File.ReadAllText(file)));
 			Assert.Equal(2, read.Comps.Items.Count);
-			Assert.Equal(stored.Passes.Items.Count, read.Passes.Items.Count);
+			Assert.Single(read.Passes.Items);  // the building's door
+			Assert.Single(read.VentsV.Items);  // and window
 			// the same text as a string and as bytes
 			var exporter = new FlatTextExporter(doc, doc.ActiveView);
 			Assert.Equal(File.ReadAllText(file), exporter.ExportAsString(read));
@@ -192,6 +193,14 @@ namespace Alviria.Tests
 			Assert.StartsWith("%PDF", pdf);
 			Assert.Contains("/EmbeddedFiles", pdf);
 			Assert.Contains(Path.GetFileName(Path.ChangeExtension(model, ".u3d")), pdf);
+			// the first page shows the U3D as a 3D annotation over the message
+			var page = PdfSharp.Pdf.IO.PdfReader.Open(Path.ChangeExtension(model, ".pdf"), PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import).Pages[0];
+			var annotation = (PdfSharp.Pdf.PdfDictionary)((PdfSharp.Pdf.Advanced.PdfReference)page.Elements.GetArray("/Annots").Elements[0]).Value;
+			Assert.Equal("/3D", annotation.Elements.GetName("/Subtype"));
+			var u3d = annotation.Elements.GetDictionary("/3DD");
+			Assert.Equal("/U3D", u3d.Elements.GetName("/Subtype"));
+			Assert.Equal(File.ReadAllBytes(Path.ChangeExtension(model, ".u3d")), u3d.Stream.UnfilteredValue);
+			Assert.True(annotation.Elements.GetRectangle("/Rect").Height > 300);
 		}
 
 		// the host's export in the flat-text format: one document group for each room's shapes and for each group of kind 2

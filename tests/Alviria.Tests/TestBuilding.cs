@@ -74,6 +74,10 @@ namespace Alviria.Tests
 			return doc;
 		}
 
+		// a mass 6 m wide and 10 m high, 5 m south of the building, on the base level
+		public static FamilyInstance AddMass(Document doc) =>
+			new FamilyInstance(doc, new FamilySymbol(new Family(doc, "Mass", BuiltInCategory.OST_Mass), "Mass 6 x 10", M(6), M(10)), P(3, -5), null, BaseLevel(doc));
+
 		static List<T> All<T>(Document doc) where T : Element => new FilteredElementCollector(doc).OfClass(typeof(T)).Cast<T>().OrderBy(e => e.Id.IntegerValue).ToList();
 		public static Level BaseLevel(Document doc) => All<Level>(doc).OrderBy(l => l.Elevation).First();
 		public static Level TopLevel(Document doc) => All<Level>(doc).OrderBy(l => l.Elevation).Last();

@@ -1,5 +1,6 @@
 using Autodesk.Revit.DB;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Alviria.Revit.Analysis
 {
@@ -19,7 +20,8 @@ namespace Alviria.Revit.Analysis
 				AnalyticalModelMaterial material = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(m_Document, 17);
 				ElementId materialId = ((material != null) ? material.Material.Id : ElementId.InvalidElementId);
 				List<GeometryObject> list = new List<GeometryObject>();
-				foreach (GeometryObject current in geometry)
+				// an instance of an unmodified family gives its solids inside a GeometryInstance
+				foreach (GeometryObject current in geometry.SelectMany(o => o is GeometryInstance instance ? instance.GetInstanceGeometry() : (IEnumerable<GeometryObject>)new[] { o }))
 				{
 					if (current.GetType() == typeof(Solid))
 					{

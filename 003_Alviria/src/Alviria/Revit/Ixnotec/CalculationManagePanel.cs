@@ -112,7 +112,7 @@ namespace Alviria.Revit.Ixnotec
             var eventHandler = ExternalEventService.Instance.GetEventHandler<DockableManagePaneRequestHandler>();
             if (eventHandler != null)
             {
-                eventHandler.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.UpdateCasesList);
+                eventHandler.Request.Make((int)DockableManagePaneRequestHandler.RequestIds.UpdateSessionData);
                 eventHandler.Event.Raise();
             }
 

@@ -14,7 +14,7 @@ namespace Alviria.Revit.Ixnotec
         private MeshCfg()
         {
             colors_ = new List<System.Windows.Media.Color>();
-            colors_.Add(System.Windows.Media.Color.FromArgb(179, 179, 179, 179));
+            colors_.Add(System.Windows.Media.Color.FromArgb(179, 179, 179, 0));
             autoCell_ = 0.25;
             delta_ = 0.25;
         }

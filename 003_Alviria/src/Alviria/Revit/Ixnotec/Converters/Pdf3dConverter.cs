@@ -53,10 +53,14 @@ namespace Alviria.Revit.Ixnotec.Converters
       PdfSharp.Pdf.PdfDocument pdf = new PdfSharp.Pdf.PdfDocument();
       pdf.Info.Title = viewToConvert.Name;
       double y = 50;
-      PdfSharp.Drawing.XGraphics gfx = PdfSharp.Drawing.XGraphics.FromPdfPage(pdf.AddPage());
+      PdfSharp.Pdf.PdfPage page = pdf.AddPage();
+      PdfSharp.Drawing.XGraphics gfx = PdfSharp.Drawing.XGraphics.FromPdfPage(page);
       gfx.DrawString(viewToConvert.Name, new PdfSharp.Drawing.XFont("Arial", 16), PdfSharp.Drawing.XBrushes.Black, 50, y);
       foreach (string line in _description) gfx.DrawString(line, new PdfSharp.Drawing.XFont("Arial", 11), PdfSharp.Drawing.XBrushes.Black, 50, y += 20);
       gfx.DrawString(_u3dMessage, new PdfSharp.Drawing.XFont("Arial", 8), PdfSharp.Drawing.XBrushes.Black, 50, y += 30);
+      // the 3D part covers the message (a reader without 3D shows the message), down to the bottom margin; PDF space runs bottom-up
+      PdfSharp.Pdf.PdfRectangle area = new PdfSharp.Pdf.PdfRectangle(new PdfSharp.Drawing.XPoint(50, 50), new PdfSharp.Drawing.XPoint(page.Width.Point - 50, page.Height.Point - y + 20));
+      page.Annotations.Add(new U3dAnnotation(pdf, System.IO.File.ReadAllBytes(u3dPath), area));
       pdf.AddEmbeddedFile(System.IO.Path.GetFileName(u3dPath), new System.IO.MemoryStream(System.IO.File.ReadAllBytes(u3dPath)));
       if (_attachments._attachments.Count > 0)
       {
@@ -70,6 +74,22 @@ namespace Alviria.Revit.Ixnotec.Converters
         }
       }
       pdf.Save(System.IO.Path.ChangeExtension(u3dPath, ".pdf"));
+    }
+
+    // A 3D annotation whose 3D stream (3DD) holds the U3D data.
+    class U3dAnnotation : PdfSharp.Pdf.Annotations.PdfAnnotation
+    {
+      public U3dAnnotation(PdfSharp.Pdf.PdfDocument pdf, byte[] u3d, PdfSharp.Pdf.PdfRectangle area) : base(pdf)
+      {
+        PdfSharp.Pdf.PdfDictionary stream = new PdfSharp.Pdf.PdfDictionary(pdf);
+        stream.Elements.SetName("/Type", "/3D");
+        stream.Elements.SetName("/Subtype", "/U3D");
+        stream.CreateStream(u3d);
+        pdf.Internals.AddObject(stream);
+        Elements.SetName("/Subtype", "/3D");
+        Elements.SetRectangle("/Rect", area);
+        Elements.SetReference("/3DD", stream);
+      }
     }
 
     // Fonts of the system's font folder: the file named after the family, else the first TrueType file.
