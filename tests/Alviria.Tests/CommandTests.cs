@@ -110,6 +110,9 @@ namespace Alviria.Tests
 			Assert.Equal(2, ix.Comps.Items.Count);
 			Assert.Single(ix.Passes.Items);  // the door
 			Assert.Single(ix.VentsV.Items);  // the window
+			// the rooms' level as a class with its group type and group, read back
+			OClassItem level = ix.OClasses.Items.Values.Single(c => c.Tag == TestBuilding.BaseLevel(doc).Id.IntegerValue);
+			Assert.Contains(ix.Groups.Items.Values, g => ix.GroupTypes.Items[g.GroupType].Class == level.Number);
 			Assert.Single(SessionManager.Instance.GetSessionIds(ix.LKID));
 			// every shape is the model's: hidden in the building's view, made on that view's phase
 			Assert.Empty(new FilteredElementCollector(doc, TestBuilding.View(doc).Id).OfClass(typeof(DirectShape)).ToElements());

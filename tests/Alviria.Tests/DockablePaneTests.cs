@@ -164,19 +164,13 @@ namespace Alviria.Tests
 		public void EvacuationParameters_ReportShowsTheModelCounts()
 		{
 			UIApplication app = Model(out Document doc);
-			// the created model has no level groups: one for the base level over both rooms, as a type-text file gives them
-			IxnotecModel m = Stored(doc);
-			Assert.Equal(2, m.Comps.Items.Count);
-			m.OClasses.Parse($"1 {TestBuilding.BaseLevel(doc).Id.IntegerValue} 1");  // class 1: the level's objects (1 = compartments)
-			m.GroupTypes.Parse("1 0 0 1 1");
-			m.Groups.Parse("1 1 1 2 \"Level0\"");                                   // of group type 1: compartments 1 and 2
-			m.saveToModelPropertyObject(Property(doc));
+			Assert.Equal(2, Stored(doc).Comps.Items.Count);
 			string text = null;
 			Dialogs.Drive<ModelParametersBrowserDialog>(() => Send(app, "CalculateModelEvacuationParameters"), d => { text = d.ParametersText; return DialogResult.OK; });
 			Assert.Contains("Project: " + doc.Title, text);
 			Assert.Contains("View: " + doc.ActiveView.Title, text);
 			Assert.Contains("Levels - 1\r\nScenarios - 0\r\nPedestrian groups - 0", text); // no evacuation cases
-			Assert.Contains("Total     40     40\r\nLevel0     40     40", text); // the rooms' floors, 5 x 4 m each
+			Assert.Contains("Total     40     40\r\nLevel 0     40     40", text); // the created level group: the rooms' floors, 5 x 4 m each
 		}
 
 		[Fact]

@@ -208,15 +208,16 @@ namespace Alviria.Tests
 		public void OnDocumentExporting_GroupsEachRoomAndEachKind2Group()
 		{
 			Model(out Document doc, out IxnotecModel stored);
+			string stair = stored.Groups.Items.Values.Single(g => stored.GroupTypes.Items[g.GroupType].Kind == 2).Name;  // Create's own kind-2 group: the stair's
 			GroupTypeItem kind2 = GroupTypeItem.Create(0, 2, 0), kind1 = GroupTypeItem.Create(0, 1, 0);
 			kind2.Number = 7; kind1.Number = 8;
 			kind2.ObjectTypes.Add(LinkObjectType.LOT_COMP); kind1.ObjectTypes.Add(LinkObjectType.LOT_COMP);
 			stored.GroupTypes.Items.Add(7, kind2); stored.GroupTypes.Items.Add(8, kind1);
 			GroupItem flat = GroupItem.Create(7), other = GroupItem.Create(8);
-			flat.Number = 1; flat.Name = "Flat"; other.Number = 2; other.Name = "Other";
+			flat.Number = 11; flat.Name = "Flat"; other.Number = 12; other.Name = "Other";
 			foreach (Comp comp in stored.Comps.Items.Values) { flat.AddMember(comp); other.AddMember(comp); }
 			flat.Objects[LinkObjectType.LOT_COMP].Add(99);   // no such object: left out
-			stored.Groups.Items.Add(1, flat); stored.Groups.Items.Add(2, other);
+			stored.Groups.Items.Add(11, flat); stored.Groups.Items.Add(12, other);
 			stored.saveToModelPropertyObject(Analytical(doc).GetModelPropertyElement());
 
 			List<Group> Groups() => new FilteredElementCollector(doc).OfClass(typeof(Group)).Cast<Group>().ToList();
@@ -224,7 +225,7 @@ namespace Alviria.Tests
 			plugin.OnDocumentExporting(null, new FileExportingEventArgs(doc, "x", ImportExportFileFormat.Unknown));
 			Assert.Empty(Groups());
 			plugin.OnDocumentExporting(null, new FileExportingEventArgs(doc, "x", ImportExportFileFormat.FlatText));
-			Assert.Equal(new[] { "(1) Room", "(2) Room", "Flat" }, Groups().Select(g => g.Name).OrderBy(n => n));
+			Assert.Equal(new[] { "(1) Room", "(2) Room", "Flat", stair }, Groups().Select(g => g.Name).OrderBy(n => n));
 			Group group = Groups().Single(g => g.Name == "Flat");
 			Assert.Equal(2, new FilteredElementCollector(doc).OfClass(typeof(DirectShape)).ToElements().Count(e => e.GroupId == group.Id));
 		}

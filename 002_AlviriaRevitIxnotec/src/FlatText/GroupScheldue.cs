@@ -213,7 +213,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         {
             base.ParseNameComment(ref input);
             string[] strparts = input.Split(new String[] { " ", "\t" }, StringSplitOptions.RemoveEmptyEntries);
-            if (strparts.Length > 2)
+            if (strparts.Length >= 2)
             {
                 try
                 {

@@ -47,7 +47,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         {
             base.ParseNameComment(ref input);
             string[] strparts = input.Split(new String[] { " ", "\t" }, StringSplitOptions.RemoveEmptyEntries);
-            if (strparts.Length > 4)
+            if (strparts.Length >= 4)
             {
                 try
                 {

@@ -33,7 +33,7 @@ namespace Autodesk.Revit.DB.Architecture
 	}
 	public abstract class StairsComponent : Element
 	{
-		protected StairsComponent(Stairs stairs) : base(stairs.Document) { StairsId = stairs.Id; LevelId = stairs.LevelId; Category = stairs.Category; }
+		protected StairsComponent(Stairs stairs) : base(stairs.Document) { StairsId = stairs.Id; LevelId = stairs.LevelId; Category = stairs.Document.GetCategory(this is StairsRun ? BuiltInCategory.OST_StairsRuns : BuiltInCategory.OST_StairsLandings); }
 		internal ElementId StairsId { get; }
 		public Stairs GetStairs() => (Stairs)Document.GetElement(StairsId);
 		/// <summary>Elevations relative to the stairs' base.</summary>

@@ -3,6 +3,8 @@ using System.IO;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Alviria.Revit.Analysis;
+using Alviria.Revit.Converters;
+using Alviria.Revit.Dialogs;
 using Alviria.Revit.Ixnotec;
 using Alviria.Revit.Ixnotec.FlatText;
 using Alviria.Revit.Services;
@@ -35,14 +37,39 @@ namespace Alviria.Revit.ExternalEvents.Handlers
             parameters.StairsTolerance = cfg.StairsMagneticTolerance;
             parameters.CreationPhaseId = view.get_Parameter(BuiltInParameter.VIEW_PHASE).AsElementId().IntegerValue;
 
-            Transaction transaction = new Transaction(document, string.Format("{0} - {1}", StringConstants.APPLICATION_NAME, StringConstants.DIALOGS_MODEL_CREATION_PROGRESS_TITLE));
-            transaction.Start();
-            FireAnalyticalModel model = FireAnalyticalModel.CreateModel(document, parameters);
-            transaction.Commit();
-
-            if (model != null && model.Representation != null)
-                Rebuild(uiapp, model, view);
+            ModelCreationProgressDialog dialog = new ModelCreationProgressDialog(0);
+            dialog.Show();
+            RevitToFlatTextConverter converter = new RevitToFlatTextConverter(document);
+            IxnotecModel ixnotec = converter.Convert(view, dialog.GetProgressProvider());
+            if (ixnotec != null)
+            {
+                AppendDescription(ixnotec, document, parameters.Name);
+                FireAnalyticalModel model = converter.Convert(ixnotec, parameters, dialog.GetProgressProvider());
+                model.Activate(uiapp);
+                OpenSession(document, ixnotec);
+            }
+            dialog.Close();
             GC.KeepAlive(this);
+        }
+
+        // The description lines of a new flat-text model and its new LKID.
+        private static void AppendDescription(IxnotecModel ixnotec, Document document, string title)
+        {
+            ixnotec.Info.AppendDescriptionString(string.Format("{0}: {1} {2}", StringConstants.FLAT_TEXT_MODEL_INFO_CREATED_BY, StringConstants.APPLICATION_NAME, ZenveRix.Ixnotec.Plugin_Ixnotec.BuildVersion));
+            ixnotec.Info.AppendDescriptionString(string.Format("{0}: {1}", StringConstants.FLAT_TEXT_MODEL_INFO_PROJECT_TITLE, document.Title));
+            ixnotec.Info.AppendDescriptionString(string.Format("{0}: {1}", StringConstants.FLAT_TEXT_MODEL_INFO_CREATION_DATETIME, DateTime.Now.ToString()));
+            ixnotec.Info.AppendDescriptionString(string.Format("{0}: {1}", StringConstants.FLAT_TEXT_MODEL_INFO_MODEL_TITLE, title));
+            ixnotec.UpdateLKID();
+        }
+
+        // Opens the model's session and selects it.
+        private static void OpenSession(Document document, IxnotecModel ixnotec)
+        {
+            Transaction transaction = new Transaction(document, string.Format("{0} - {1}", StringConstants.APPLICATION_NAME, StringConstants.TRANSACTIONS_CASE_CREATION));
+            transaction.Start();
+            int sessionId = SessionManager.Instance.CreateSession(document, ixnotec.LKID, StringConstants.APPLICATION_NAME, SessionDataStoringType.SDST_PROJECT);
+            SessionManager.Instance.SelectSession(ixnotec.LKID, sessionId);
+            transaction.Commit();
         }
 
         /// <summary>
@@ -100,11 +127,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
             if (!ixnotec.Initialize(model, false))
                 return;
             model.Activate(uiapp);
-            ixnotec.Info.AppendDescriptionString(string.Format("{0}: {1} {2}", StringConstants.FLAT_TEXT_MODEL_INFO_CREATED_BY, StringConstants.APPLICATION_NAME, ZenveRix.Ixnotec.Plugin_Ixnotec.BuildVersion));
-            ixnotec.Info.AppendDescriptionString(string.Format("{0}: {1}", StringConstants.FLAT_TEXT_MODEL_INFO_PROJECT_TITLE, document.Title));
-            ixnotec.Info.AppendDescriptionString(string.Format("{0}: {1}", StringConstants.FLAT_TEXT_MODEL_INFO_CREATION_DATETIME, DateTime.Now.ToString()));
-            ixnotec.Info.AppendDescriptionString(string.Format("{0}: {1}", StringConstants.FLAT_TEXT_MODEL_INFO_MODEL_TITLE, model.Representation.Title));
-            ixnotec.UpdateLKID();
+            AppendDescription(ixnotec, document, model.Representation.Title);
             model.Clear();
 
             Transaction transaction = new Transaction(document, "ObjectsCreation");
@@ -129,11 +152,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
             if (mapping)
                 mappingService.Release();
 
-            transaction = new Transaction(document, string.Format("{0} - {1}", StringConstants.APPLICATION_NAME, StringConstants.TRANSACTIONS_CASE_CREATION));
-            transaction.Start();
-            int sessionId = SessionManager.Instance.CreateSession(document, ixnotec.LKID, StringConstants.APPLICATION_NAME, SessionDataStoringType.SDST_PROJECT);
-            SessionManager.Instance.SelectSession(ixnotec.LKID, sessionId);
-            transaction.Commit();
+            OpenSession(document, ixnotec);
             GC.KeepAlive(this);
         }
     }
