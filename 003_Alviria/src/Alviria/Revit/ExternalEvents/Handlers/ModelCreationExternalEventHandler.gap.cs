@@ -15,8 +15,8 @@ namespace Alviria.Revit.ExternalEvents.Handlers
     public partial class ModelCreationExternalEventHandler
     {
         /// <summary>
-        /// 5000: makes a fire analytical view for the active plain 3D view, with the tolerances of
-        /// MainCfg, and builds its objects from that view.
+        /// 5000: turns the active plain 3D view into a flat-text model and a fire analytical view
+        /// (tolerances of MainCfg) with the converter, while the progress dialog shows its stages.
         /// </summary>
         private void CreateModel(UIApplication uiapp)
         {
