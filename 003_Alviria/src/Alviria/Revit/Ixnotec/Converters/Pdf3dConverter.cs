@@ -60,8 +60,9 @@ namespace Alviria.Revit.Ixnotec.Converters
       gfx.DrawString(_u3dMessage, new PdfSharp.Drawing.XFont("Arial", 8), PdfSharp.Drawing.XBrushes.Black, 50, y += 30);
       // the 3D part covers the message (a reader without 3D shows the message), down to the bottom margin; PDF space runs bottom-up
       PdfSharp.Pdf.PdfRectangle area = new PdfSharp.Pdf.PdfRectangle(new PdfSharp.Drawing.XPoint(50, 50), new PdfSharp.Drawing.XPoint(page.Width.Point - 50, page.Height.Point - y + 20));
-      page.Annotations.Add(new U3dAnnotation(pdf, System.IO.File.ReadAllBytes(u3dPath), area));
-      pdf.AddEmbeddedFile(System.IO.Path.GetFileName(u3dPath), new System.IO.MemoryStream(System.IO.File.ReadAllBytes(u3dPath)));
+      byte[] u3dData = System.IO.File.ReadAllBytes(u3dPath);
+      page.Annotations.Add(new U3dAnnotation(pdf, u3dData, area));
+      pdf.AddEmbeddedFile(System.IO.Path.GetFileName(u3dPath), new System.IO.MemoryStream(u3dData));
       if (_attachments._attachments.Count > 0)
       {
         y = 50;
