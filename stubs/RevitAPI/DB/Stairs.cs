@@ -33,7 +33,7 @@ namespace Autodesk.Revit.DB.Architecture
 	}
 	public abstract class StairsComponent : Element
 	{
-		protected StairsComponent(Stairs stairs) : base(stairs.Document) { StairsId = stairs.Id; LevelId = stairs.LevelId; Category = stairs.Document.GetCategory(this is StairsRun ? BuiltInCategory.OST_StairsRuns : BuiltInCategory.OST_StairsLandings); }
+		protected StairsComponent(Stairs stairs, BuiltInCategory category) : base(stairs.Document) { StairsId = stairs.Id; LevelId = stairs.LevelId; Category = stairs.Document.GetCategory(category); }
 		internal ElementId StairsId { get; }
 		public Stairs GetStairs() => (Stairs)Document.GetElement(StairsId);
 		/// <summary>Elevations relative to the stairs' base.</summary>
@@ -69,7 +69,7 @@ namespace Autodesk.Revit.DB.Architecture
 	{
 		readonly Line path;
 		/// <summary>A straight run along a path line (in plan), of a width, climbing from base to top elevation (relative to the stairs).</summary>
-		public StairsRun(Stairs stairs, Line path, double width, double baseElevation, double topElevation) : base(stairs) { this.path = path; this.width = width; BaseElevation = baseElevation; TopElevation = topElevation; }
+		public StairsRun(Stairs stairs, Line path, double width, double baseElevation, double topElevation) : base(stairs, BuiltInCategory.OST_StairsRuns) { this.path = path; this.width = width; BaseElevation = baseElevation; TopElevation = topElevation; }
 		public double TopElevation { get; set; }
 		public double Height => TopElevation - BaseElevation;
 		readonly double width;
@@ -94,7 +94,7 @@ namespace Autodesk.Revit.DB.Architecture
 	{
 		readonly CurveLoop footprint;
 		/// <summary>A landing of a footprint (in plan) whose top is at an elevation relative to the stairs.</summary>
-		public StairsLanding(Stairs stairs, CurveLoop footprint, double baseElevation, double thickness) : base(stairs) { this.footprint = footprint; BaseElevation = baseElevation; Thickness = thickness; }
+		public StairsLanding(Stairs stairs, CurveLoop footprint, double baseElevation, double thickness) : base(stairs, BuiltInCategory.OST_StairsLandings) { this.footprint = footprint; BaseElevation = baseElevation; Thickness = thickness; }
 		public double Thickness { get; set; }
 		public CurveLoop GetStairsPath() => CurveLoop.Create(new List<Curve>());
 		internal override CurveLoop Footprint() => footprint;
