@@ -104,7 +104,7 @@ namespace Alviria.Analysis.CurtainWalls
                             if (direction_ == GroupDirection.GD_HORIZONTAL)
                                 wandererCell = wandererCell.left();
                             else wandererCell = wandererCell.top();
-                        } while (wandererCell != null);
+                        } while (wandererCell != null && !wandererCell.getStatus());
 
                         // "бредем" вправо
                         wandererCell = firstCell;
@@ -117,7 +117,7 @@ namespace Alviria.Analysis.CurtainWalls
                             if (direction_ == GroupDirection.GD_HORIZONTAL)
                                 wandererCell = wandererCell.right();
                             else wandererCell = wandererCell.bottom();
-                        } while (wandererCell != null); // первый ряд получен
+                        } while (wandererCell != null && !wandererCell.getStatus()); // первый ряд получен
 
 
                         foreach (AnalyticalCurtainCell cell in gridRow)
