@@ -9,7 +9,7 @@ namespace Alviria.Analysis.CurtainWalls
         {
             bool result = a.getGetNeighboursCount() > b.getGetNeighboursCount();
             GC.KeepAlive(this);
-            return result ? 1 : 0;
+            return result ? 1 : (a.getGetNeighboursCount() < b.getGetNeighboursCount() ? -1 : 0);
         }
     }
 }
