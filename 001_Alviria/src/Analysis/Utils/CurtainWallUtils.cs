@@ -699,6 +699,7 @@ namespace Alviria.Analysis.Utils
                                     UnitConverter.ToInternalFromMeters(tolerance) ) ) )
                         {
                             var faces = GetRoomFacesOrientedByVector(roomA, panelGlazFace.ComputeNormal(UV.Zero));
+                            intersectionDistance = new Tuple<double, Face>(double.MaxValue, null);
                             foreach (var face in faces)
                             {
                                 var intersectionResult = face.Project(panelGlazFaceCenterPoint);
@@ -752,6 +753,7 @@ namespace Alviria.Analysis.Utils
                                     UnitConverter.ToInternalFromMeters(tolerance)) ) )
                         {
                             var faces = GetRoomFacesOrientedByVector(roomB, panelGlazFace.ComputeNormal(UV.Zero));
+                            intersectionDistance = new Tuple<double, Face>(double.MaxValue, null);
                             foreach (var face in faces)
                             {
                                 var intersectionResult = face.Project(panelGlazFaceCenterPoint);
