@@ -104,6 +104,9 @@ namespace Alviria.Revit.Analysis
                 }
             }
 
+            if (maxMinX > maxMaxX)
+                return new List<GeometryObject>();
+
             double val = _widthOffset;
             maxMinX = maxMinX - val;
             maxMaxX = val + maxMaxX;
