@@ -15,7 +15,7 @@ namespace Autodesk.Revit.DB
 		public Family(Document doc, string name, BuiltInCategory category) : base(doc) { Name = name; FamilyCategory = doc.GetCategory(category); }
 		internal Category FamilyCategory { get; }
 		/// <summary>The family's own document (its definition elements), opened by Document.EditFamily.</summary>
-		internal Document FamilyDocument => familyDocument ?? (familyDocument = CreateFamilyDocument());
+		internal Document FamilyDocument => familyDocument?.IsValidObject == true ? familyDocument : (familyDocument = CreateFamilyDocument());
 		// a door family holds its panel (a box 50 mm thick in the wall's middle, sized by its first type), in family coordinates
 		Document CreateFamilyDocument()
 		{

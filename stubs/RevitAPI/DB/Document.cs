@@ -12,7 +12,10 @@ namespace Autodesk.Revit.DB
 		public string Title { get; set; }
 		public string PathName { get; set; } = "";
 		public bool IsFamilyDocument { get; set; }
-		public bool IsValidObject => true;
+		public bool IsValidObject => !closed;
+		bool closed;
+		/// <summary>Closes the document; a family document opened again by EditFamily is read anew.</summary>
+		public bool Close(bool saveModified) { if (OpenTransactions > 0) throw new Exceptions.InvalidOperationException("The document has open transactions."); closed = true; return true; }
 		public View ActiveView { get; set; }
 		internal void AddElement(Element e) { e.Id = new ElementId(nextId++); elements[e.Id.IntegerValue] = e; }
 		internal bool Contains(ElementId id) => id != null && elements.ContainsKey(id.IntegerValue);

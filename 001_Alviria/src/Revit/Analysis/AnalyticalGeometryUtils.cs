@@ -11,7 +11,7 @@ namespace Alviria.Revit.Analysis
 		public static bool IsParallel(XYZ v1, XYZ v2)
 
 		{
-			XYZ xyz = v1.CrossProduct(v2);
+			XYZ xyz = v1.Normalize().CrossProduct(v2.Normalize());
 			return Math.Abs(0.0 - xyz.X) < 0.001 && Math.Abs(0.0 - xyz.Y) < 0.001 && Math.Abs(0.0 - xyz.Z) < 0.001;
 		}
 
@@ -311,6 +311,7 @@ namespace Alviria.Revit.Analysis
 						}
 					}
 				}
+				doc.Close(false);
 				return list;
 			}
 			return null;
@@ -330,7 +331,7 @@ namespace Alviria.Revit.Analysis
 					{
 						if (current2.GetType() == typeof(Solid))
 						{
-							list.Add((Solid)current2);
+							list.Add(SolidUtils.Clone((Solid)current2));
 						}
 					}
 				}
@@ -343,11 +344,12 @@ namespace Alviria.Revit.Analysis
 					{
 						if (current4.GetType() == typeof(Solid))
 						{
-							list.Add((Solid)current4);
+							list.Add(SolidUtils.Clone((Solid)current4));
 						}
 					}
 				}
 			}
+			doc.Close(false);
 			return list;
 		}
 
@@ -435,6 +437,10 @@ namespace Alviria.Revit.Analysis
 				return null;
 			}
 			List<GeometryObject> list = new List<GeometryObject>();
+			if (familyInstance.Host != null && !(familyInstance.Host is Wall))
+			{
+				return null;
+			}
 			foreach (PlanarFace item in Module1.GetWallOpeningPlanarFaces((Wall)familyInstance.Host, familyInstance.Id))
 			{
 				list.Add(item);
@@ -595,7 +601,7 @@ namespace Alviria.Revit.Analysis
 			Transform totalTransform = door.GetTotalTransform();
 			Transform inverse = totalTransform.Inverse;
 			List<GeometryObject> panelGeometryFromDoor = GetPanelGeometryFromDoor(door);
-			if (panelGeometryFromDoor.Count <= 0)
+			if (panelGeometryFromDoor == null || panelGeometryFromDoor.Count <= 0)
 			{
 				return null;
 			}
