@@ -314,6 +314,10 @@ namespace Alviria.Revit.Analysis
         /// </summary>
         private static void Init()
         {
+            var loadedColors = new Dictionary<AnalyticalObjectType, Tuple<Autodesk.Revit.DB.Color, int>>(s_MaterialColorsMap);
+            s_MaterialNamesMap.Clear();
+            s_MaterialColorsMap.Clear();
+
             // Default names for analytical object types
             s_MaterialNamesMap.Add(AnalyticalObjectType.AOT_None, s_AnalyticalNoneMaterialName);
             s_MaterialNamesMap.Add(AnalyticalObjectType.AOT_Room, s_AnalyticalRoomMaterialName);
@@ -371,6 +375,12 @@ namespace Alviria.Revit.Analysis
             s_MaterialColorsMap.Add(AnalyticalObjectType.AOT_Opening, colorOpening);
             var colorWindowGlass = new Tuple<Autodesk.Revit.DB.Color, int>(new Color(203, 82, 132), 50);
             s_MaterialColorsMap.Add(AnalyticalObjectType.AOT_WindowGlass, colorWindowGlass);
+
+            // Colors loaded from the configuration file take precedence over defaults
+            foreach (var loaded in loadedColors)
+            {
+                s_MaterialColorsMap[loaded.Key] = loaded.Value;
+            }
         }
 
         /// <summary>
@@ -393,7 +403,7 @@ namespace Alviria.Revit.Analysis
         /// <returns>Tuple containing the color and transparency value.</returns>
         public static Tuple<Autodesk.Revit.DB.Color, int> GetMaterialColor(AnalyticalObjectType analyticalType)
         {
-            if (s_MaterialColorsMap.Count == 0)
+            if (!s_MaterialColorsMap.ContainsKey(analyticalType))
             {
                 Init();
             }
