@@ -400,6 +400,9 @@ namespace Alviria.Revit.Analysis
 
             Dictionary<ElementId, int> h = GetHashSummMap(representation_);
 
+            if (h == null)
+                return false;
+
             foreach (KeyValuePair<ElementId, int> kvpHashSumms in h)
             {
                 hashSummProject = hashSummProject + kvpHashSumms.Value;
@@ -845,6 +848,7 @@ namespace Alviria.Revit.Analysis
                 {
                     resEx = ex;
                     System.Console.WriteLine(resEx.Message);
+                    throw;
                 }
             }
         }
