@@ -60,6 +60,11 @@ namespace Alviria.Revit.Analysis
 
         protected void CreateEntity()
         {
+            if (AnalyticalModelAttachmentUtils.ANALYTICAL_MODEL_ATTACHMENT_SCHEMA == null)
+            {
+                AnalyticalModelAttachmentUtils.InitSchema();
+            }
+
             Entity entity_ = new Entity(AnalyticalModelAttachmentUtils.ANALYTICAL_MODEL_ATTACHMENT_SCHEMA);
             this.entity_ = entity_;
             entity_.Set(AnalyticalModelAttachmentUtils.CONTENT_TYPE_FIELD_NAME, contentType_);
