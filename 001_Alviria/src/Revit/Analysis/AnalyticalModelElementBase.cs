@@ -595,6 +595,7 @@ namespace Alviria.Revit.Analysis
                     {
                         ex = e;
                         System.Console.WriteLine(ex.Message);
+                        throw;
                     }
                 }
             }
@@ -999,11 +1000,13 @@ namespace Alviria.Revit.Analysis
                         parameter = DirectShape.LookupParameter(paramName);
                         if (parameter == null)
                         {
-                            SubTransaction subTransaction = new SubTransaction(document);
-                            subTransaction.Start();
-                            Category[] categories = new Category[] { DirectShape.Category };
-                            AnalyticalParametersUtils.CreateProjectParameter(document, paramName, BuiltInParameterGroup.PG_DATA, type, true, categories);
-                            subTransaction.Commit();
+                            using (SubTransaction subTransaction = new SubTransaction(document))
+                            {
+                                subTransaction.Start();
+                                Category[] categories = new Category[] { DirectShape.Category };
+                                AnalyticalParametersUtils.CreateProjectParameter(document, paramName, BuiltInParameterGroup.PG_DATA, type, true, categories);
+                                subTransaction.Commit();
+                            }
 
                             parameter = DirectShape.LookupParameter(paramName);
                         }
@@ -1075,7 +1078,10 @@ namespace Alviria.Revit.Analysis
                         if (valueArray.Length > 0)
                         {
                             int value = -1;
-                            int.TryParse(valueArray[0].Trim(), out value);
+                            if (!int.TryParse(valueArray[0].Trim(), out value))
+                            {
+                                value = -1;
+                            }
                             GC.KeepAlive(this);
                             return value;
                         }
@@ -1107,7 +1113,10 @@ namespace Alviria.Revit.Analysis
                         if (valueArray.Length > 1)
                         {
                             int value = -1;
-                            int.TryParse(valueArray[1].Trim(), out value);
+                            if (!int.TryParse(valueArray[1].Trim(), out value))
+                            {
+                                value = -1;
+                            }
                             GC.KeepAlive(this);
                             return value;
                         }
@@ -1139,7 +1148,10 @@ namespace Alviria.Revit.Analysis
                         if (valueArray.Length > 2)
                         {
                             int value = -1;
-                            int.TryParse(valueArray[2].Trim(), out value);
+                            if (!int.TryParse(valueArray[2].Trim(), out value))
+                            {
+                                value = -1;
+                            }
                             GC.KeepAlive(this);
                             return value;
                         }
@@ -1171,7 +1183,10 @@ namespace Alviria.Revit.Analysis
                         if (valueArray.Length > 3)
                         {
                             int value = -1;
-                            int.TryParse(valueArray[3].Trim(), out value);
+                            if (!int.TryParse(valueArray[3].Trim(), out value))
+                            {
+                                value = -1;
+                            }
                             GC.KeepAlive(this);
                             return value;
                         }
@@ -1285,6 +1300,7 @@ namespace Alviria.Revit.Analysis
                 {
                     ex = exception;
                     System.Console.WriteLine(ex.Message);
+                    throw;
                 }
             }
         }
