@@ -69,6 +69,8 @@ namespace Alviria.Revit.Analysis
 
             Dictionary<ElementId, AnalyticalModelElementBase> elements = _owner.GetElements();
             var members = GetMembers(dataStorage);
+            if (members == null)
+                return false;
             foreach (ElementId eid in members)
             {
                 if (elements.ContainsKey(eid))
