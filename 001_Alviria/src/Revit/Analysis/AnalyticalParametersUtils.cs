@@ -29,10 +29,11 @@ namespace Alviria.Revit.Analysis
         /// <param name="categoryList">Binding category list</param>
         public static void CreateProjectParameter(Document document, string parameterName, BuiltInParameterGroup parameterGroup, ForgeTypeId parameterType, bool instance, IEnumerable<Autodesk.Revit.DB.Category> categoryList)
         {
+            var currentSharedParameterFile = document.Application.SharedParametersFilename;
+            var tempBaseFile = Path.GetTempFileName();
+            var tempSharedParameterFile = tempBaseFile + ".txt";
             try
             {
-                var currentSharedParameterFile = document.Application.SharedParametersFilename;
-                var tempSharedParameterFile = Path.GetTempFileName() + ".txt";
                 File.WriteAllText(tempSharedParameterFile, "");
                 document.Application.SharedParametersFilename = tempSharedParameterFile;
                 CategorySet categorySet = ToCategorySet(document, categoryList);
@@ -48,12 +49,16 @@ namespace Alviria.Revit.Analysis
                     binding = (Binding)document.Application.Create.NewTypeBinding(categorySet);
                 }
                 document.ParameterBindings.Insert(externalDefinition, binding, parameterGroup);
-                document.Application.SharedParametersFilename = currentSharedParameterFile;
-                File.Delete(tempSharedParameterFile);
             }
             catch (System.Exception exception)
             {
                 throw exception;
+            }
+            finally
+            {
+                document.Application.SharedParametersFilename = currentSharedParameterFile;
+                File.Delete(tempSharedParameterFile);
+                File.Delete(tempBaseFile);
             }
         }
 
