@@ -301,6 +301,7 @@ namespace Alviria.Revit.Analysis
 		protected List<GeometryObject> GetLandingAnalyticalGeometry(StairsLanding parentRun)
 		{
 			List<GeometryObject> landingAnalyticalGeometry = GetLandingAnalyticalGeometry(parentRun, m_Transform, m_MaterialId);
+			elevation_ = double.MaxValue;
 			foreach (GeometryObject current in landingAnalyticalGeometry)
 			{
 				if (!Common.IsInstance(current, typeof(Solid)))
@@ -325,6 +326,10 @@ namespace Alviria.Revit.Analysis
 						}
 					}
 				}
+			}
+			if (elevation_ == double.MaxValue)
+			{
+				elevation_ = 0.0;
 			}
 			GC.KeepAlive(this);
 			return landingAnalyticalGeometry;
