@@ -746,7 +746,7 @@ namespace Alviria.Revit.Analysis
                     {
                         TessellatedShapeBuilder builder = new TessellatedShapeBuilder();
                         builder.OpenConnectedFaceSet( false);
-                        builder.AddFace( new TessellatedFace( ptsArr, m_MaterialId));
+                        builder.AddFace( new TessellatedFace( ptsArr, materialId));
                         builder.CloseConnectedFaceSet();
                         builder.Target = TessellatedShapeBuilderTarget.Solid;
                         builder.Fallback = TessellatedShapeBuilderFallback.Abort;
