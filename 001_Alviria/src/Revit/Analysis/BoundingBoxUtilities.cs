@@ -150,7 +150,7 @@ namespace Alviria.Revit.Analysis
                     maxZ = new[] { maxZ, minMax.Item1.Z, minMax.Item2.Z }.Max();
                 }
                 //Curve
-                else if (geometryObject.GetType() == typeof(Curve))
+                else if (geometryObject is Curve)
                 {
                     var minMax = GetCurveMinMax((Curve)geometryObject);
                     minX = new[] { minX, minMax.Item1.X, minMax.Item2.X }.Min();
@@ -291,7 +291,7 @@ namespace Alviria.Revit.Analysis
                             geOnsList.Add(geOns);
                         }
                         var minMax = GetMinMax2(geOnsList);
-                        if (length.Item1 < minMax.Item1)
+                        if (minMax != null && length.Item1 < minMax.Item1)
                         {
                             length = minMax;
                         }
@@ -371,19 +371,19 @@ namespace Alviria.Revit.Analysis
                         {
                             var tri = mesh.get_Triangle(i);
                             var point1 = tri.get_Vertex(1);
-                            var current1 = GetCurveMinMax2(Line.CreateBound(tri.get_Vertex(0), point1));
+                            var current1 = Tuple.Create(tri.get_Vertex(0).DistanceTo(point1), tri.get_Vertex(0), point1);
                             if (length.Item1 < current1.Item1)
                             {
                                 length = current1;
                             }
                             var point2 = tri.get_Vertex(2);
-                            var current2 = GetCurveMinMax2(Line.CreateBound(tri.get_Vertex(1), point2));
+                            var current2 = Tuple.Create(tri.get_Vertex(1).DistanceTo(point2), tri.get_Vertex(1), point2);
                             if (length.Item1 < current2.Item1)
                             {
                                 length = current2;
                             }
                             var point3 = tri.get_Vertex(0);
-                            var current3 = GetCurveMinMax2(Line.CreateBound(tri.get_Vertex(2), point3));
+                            var current3 = Tuple.Create(tri.get_Vertex(2).DistanceTo(point3), tri.get_Vertex(2), point3);
                             if (length.Item1 < current3.Item1)
                             {
                                 length = current3;
