@@ -114,6 +114,8 @@ namespace Autodesk.Revit.DB
 		readonly LinePattern pattern;
 		public LinePatternElement(Document doc, LinePattern pattern) : base(doc) { this.pattern = pattern; Name = pattern.Name; }
 		public LinePattern GetLinePattern() => pattern;
+		/// <summary>The solid line pattern is built in: it has its own id and no element.</summary>
+		public static ElementId GetSolidPatternId() => new ElementId(-3000010);
 	}
 	/// <summary>A straight grid line (axis).</summary>
 	public class Grid : Element

@@ -351,12 +351,13 @@ namespace Alviria.Revit.Analysis {
                 }
 
 
-                // get first line pattern
-                ElementId lineSolidId = ElementId.InvalidElementId;
+                // get solid line pattern
+                ElementId lineSolidId = LinePatternElement.GetSolidPatternId();
                 using (FilteredElementCollector collector = new FilteredElementCollector(element.Document)) {
                     foreach (LinePatternElement fillPatternElem in collector.OfClass(typeof(LinePatternElement)).ToElements()) {
                         LinePattern pattern = fillPatternElem.GetLinePattern();
-                        lineSolidId = fillPatternElem.Id;
+                        if (lineSolidId == ElementId.InvalidElementId)
+                            lineSolidId = fillPatternElem.Id;
                         break;
                     }
                 }
