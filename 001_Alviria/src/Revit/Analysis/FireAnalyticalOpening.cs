@@ -124,7 +124,7 @@ namespace Alviria.Revit.Analysis
 
                 var roommId=arm.ParentId;
                 var approom = doc.GetElement(roommId);
-                if(approom.GetType()== typeof(Autodesk.Revit.DB.Architecture.Room))
+                if(approom != null && approom.GetType()== typeof(Autodesk.Revit.DB.Architecture.Room))
                 {
                     Autodesk.Revit.DB.Architecture.Room room=(Autodesk.Revit.DB.Architecture.Room)approom;
 
@@ -146,8 +146,8 @@ namespace Alviria.Revit.Analysis
                         if (geomElem == null)
                             continue;
                         BoundingBoxXYZ bbox = geomElem.GetBoundingBox();
-                        var hh = bbox.Max.Z * 0.5;
-                        var rintersectionFilter = new BoundingBoxIntersectsFilter(new Outline(new XYZ(bbox.Min.X, bbox.Min.Y, bbox.Min.Z - bbox.Min.Z * 0.5), new XYZ(bbox.Max.X, bbox.Max.Y, bbox.Max.Z+ hh)));
+                        var hh = (bbox.Max.Z - bbox.Min.Z) * 0.5;
+                        var rintersectionFilter = new BoundingBoxIntersectsFilter(new Outline(new XYZ(bbox.Min.X, bbox.Min.Y, bbox.Min.Z - hh), new XYZ(bbox.Max.X, bbox.Max.Y, bbox.Max.Z+ hh)));
                         // questa va messa perchè se c'è nell'elementId da rimuovere
                         var rintersectsStairs = new FilteredElementCollector(doc).WherePasses(rintersectionFilter).OfClass(typeof(Stairs)).ToElementIds();
                         foreach (var stair in rintersectsStairs)
@@ -441,8 +441,12 @@ namespace Alviria.Revit.Analysis
                                         SetComparisonResult setComparisonResult = face.Intersect(l, out array);
                                         if (setComparisonResult == SetComparisonResult.Overlap)
                                         {
-                                            minDistance=Math.Min(orig.DistanceTo(array[0].XYZPoint),minDistance);
-                                            oppositek = k2.Key;
+                                            var hitDistance = orig.DistanceTo(array[0].XYZPoint);
+                                            if (hitDistance < minDistance)
+                                            {
+                                                minDistance = hitDistance;
+                                                oppositek = k2.Key;
+                                            }
                                         }
                                         
 
