@@ -52,7 +52,7 @@ namespace Alviria.Revit.Analysis
 																					"{0},{1},{2},{3}",
 																					material.DiffuseReflection,
 																					material.DirectReflection < 0 ? 0 : material.DirectReflection,
-																					material.DirectReflection < 0 ? 0 : material.Transmittance,
+																					material.Transmittance < 0 ? 0 : material.Transmittance,
 																					material.Scattering < 0 ? 0 : material.Scattering
 																					);
 				SetParameter(StringConstants.LAMatParameterName, parameterValue);
