@@ -73,7 +73,7 @@ namespace Alviria.Revit.Analysis
 
                 Element sourceRoom = doc.GetElement(parentID);
 
-                if (sourceRoom.GetType() == typeof(Room))
+                if (sourceRoom != null && sourceRoom.GetType() == typeof(Room))
                 {
                     //check if there is a floor or stair collection inside the room
 
@@ -105,9 +105,9 @@ namespace Alviria.Revit.Analysis
 
                         BoundingBoxXYZ doorBbox = doorGeom.GetBoundingBox();
 
-                        double doorDepth = doorBbox.Max.Z * 0.5;
+                        double doorDepth = (doorBbox.Max.Z - doorBbox.Min.Z) * 0.5;
 
-                        BoundingBoxIntersectsFilter bBoxIntersectsFilterForDoors = new BoundingBoxIntersectsFilter(new Outline(new XYZ(doorBbox.Min.X, doorBbox.Min.Y, doorBbox.Min.Z - (doorBbox.Min.Z * 0.5)), new XYZ(doorBbox.Max.X, doorBbox.Max.Y, doorBbox.Max.Z + doorDepth)));
+                        BoundingBoxIntersectsFilter bBoxIntersectsFilterForDoors = new BoundingBoxIntersectsFilter(new Outline(new XYZ(doorBbox.Min.X, doorBbox.Min.Y, doorBbox.Min.Z - doorDepth), new XYZ(doorBbox.Max.X, doorBbox.Max.Y, doorBbox.Max.Z + doorDepth)));
 
                         FilteredElementCollector filteredDoorFloors = new FilteredElementCollector(doc).WherePasses(bBoxIntersectsFilterForDoors).OfClass(typeof(Stairs));
 
@@ -212,7 +212,7 @@ namespace Alviria.Revit.Analysis
                                     }
 
 
-                                    Parameter thicknessParameter = floorElement.get_Parameter(BuiltInParameter.OPENING_COLLAR_THICKNESS);
+                                    Parameter thicknessParameter = floorElement.get_Parameter(BuiltInParameter.FLOOR_ATTR_THICKNESS_PARAM);
 
                                     #region set Properties
 
@@ -453,9 +453,14 @@ namespace Alviria.Revit.Analysis
 
                                         if (isIntersection == SetComparisonResult.Overlap)
                                         {
-                                            maxRange = Math.Min(openingPointOne.DistanceTo(outRes[0].XYZPoint), maxRange);
+                                            double hitDistance = openingPointOne.DistanceTo(outRes[0].XYZPoint);
 
-                                            secondRoomId = currentRoomId2;
+                                            if (hitDistance < maxRange)
+                                            {
+                                                maxRange = hitDistance;
+
+                                                secondRoomId = currentRoomId2;
+                                            }
                                         }
                                     }
                                 }
