@@ -15,7 +15,7 @@ namespace Alviria.Revit.Analysis {
             Element elem = m_Document.GetElement(m_ParentId);
 
             if (elem != null) {
-                Parameter typeMark = elem.get_Parameter(BuiltInParameter.WINDOW_TYPE_ID);
+                Parameter typeMark = elem.get_Parameter(BuiltInParameter.ALL_MODEL_MARK);
                 if (typeMark != null) {
                     string mark = typeMark.AsString();
                     SetParameter(StringConstants.SolarisTagParameterName, mark);
