@@ -48,6 +48,8 @@ namespace Alviria.Revit.Analysis
                 {
                     string line = lines[i];
                     string[] textPair = line.Split(new char[] { ' ', '\t' });
+                    try
+                    {
                     if (textPair.Length == 5)
                     {
                         var cultureInfo = CultureInfo.CreateSpecificCulture("en-US");
@@ -55,6 +57,11 @@ namespace Alviria.Revit.Analysis
                         Color color = new Color(byte.Parse(textPair[1]), byte.Parse(textPair[2]), byte.Parse(textPair[3]));
                         int flag = int.Parse(textPair[4]);
                         ret.Add(key, new Tuple<Color, int>(color, flag));
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        System.Diagnostics.Debug.WriteLine(ex.Message);
                     }
                 }
             }
