@@ -97,6 +97,7 @@ namespace Alviria.Revit.Analysis
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
             }
         }
