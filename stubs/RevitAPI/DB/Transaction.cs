@@ -10,6 +10,7 @@ namespace Autodesk.Revit.DB
 		public string Name { get; set; }
 		public TransactionStatus Status { get; protected set; } = TransactionStatus.Uninitialized;
 		public bool HasStarted() => Status == TransactionStatus.Started;
+		public bool HasEnded() => Status == TransactionStatus.Committed || Status == TransactionStatus.RolledBack;
 		public bool IsValidObject => true;
 		public virtual TransactionStatus Start() { if (Status == TransactionStatus.Started) throw new Exceptions.InvalidOperationException("The transaction has already started."); Document.OpenTransactions++; return Status = TransactionStatus.Started; }
 		public TransactionStatus Start(string name) { Name = name; return Start(); }

@@ -181,6 +181,12 @@ namespace Alviria.Revit.Analysis
                 Logger.Instance.Print(ex.Message);
                 Logger.Instance.Print(ex.StackTrace);
                 Console.WriteLine(ex.Message);
+                if (trans != null)
+                {
+                    if (trans.HasStarted() && !trans.HasEnded())
+                        trans.RollBack();
+                    trans.Dispose();
+                }
                 return false;
             }
 
@@ -980,6 +986,8 @@ namespace Alviria.Revit.Analysis
                 {
                     if (kv.Value.Count == 0)
                         continue;
+                    Logger.Instance.Print(102, $"{StringConstants.L102_ExternalShellObjectCreationFailed}: ID: {kv.Key}");
+                    continue;
                 }
                 if (elementInDoc.Category == null)
                     continue;
