@@ -120,6 +120,7 @@ namespace Alviria.Revit.Analysis.Utils
 							}
 						}
 					}
+					familyDocument.Close(false);
 				}
 			}
 			return result;
