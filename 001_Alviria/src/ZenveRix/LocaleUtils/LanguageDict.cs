@@ -90,6 +90,10 @@ internal class LanguageDict
 			else if (!string.IsNullOrEmpty(text) && !string.IsNullOrWhiteSpace(text))
 			{
 				int num2 = text.IndexOfAny(new char[2] { ' ', '\t' });
+				if (num2 < 0)
+				{
+					continue;
+				}
 				string key = text.Substring(0, num2).Trim();
 				string value = text.Substring(num2).Trim();
 				if (!dict_.ContainsKey(key))
