@@ -73,18 +73,23 @@ namespace Alviria.Revit.Converters
         /// <returns>Аналитическая модель пожара.</returns>
         public FireAnalyticalModel Convert( Ixnotec.FlatText.IxnotecModel model, FireModelParameters creationOptions, Alviria.Revit.Utils.IProgressProvider provider )
         {
+            _progress = provider;
             _progress.AddLogMessage( Ixnotec.FlatText.StringConstants.MODEL_CREATION_ANALYTICAL_VIEW_CREATION_START_MSG );
 
-            Transaction t = new Transaction( _document, string.Format( "{0} - {1}", Ixnotec.FlatText.StringConstants.APPLICATION_NAME, Ixnotec.FlatText.StringConstants.MODEL_CREATION_TRANSACTIONS_ANALYTICAL_VIEW_CREATION ) );
-            t.Start();
-            var analyticalModel = FireAnalyticalModel.CreateModel( _document, creationOptions );
-            t.Commit();
+            FireAnalyticalModel analyticalModel;
+            using (Transaction t = new Transaction( _document, string.Format( "{0} - {1}", Ixnotec.FlatText.StringConstants.APPLICATION_NAME, Ixnotec.FlatText.StringConstants.MODEL_CREATION_TRANSACTIONS_ANALYTICAL_VIEW_CREATION ) )) {
+                t.Start();
+                analyticalModel = FireAnalyticalModel.CreateModel( _document, creationOptions );
+                t.Commit();
+            }
 
             // initialize mapping service
             var mapping = Services.ServiceProvider.Instance.GetService<Services.MappingService>();
 
+            Transaction tr = null;
+            Transaction ta = null;
             try {
-                Transaction tr = new Transaction( _document, string.Format( "{0} - {1}", Ixnotec.FlatText.StringConstants.APPLICATION_NAME, Ixnotec.FlatText.StringConstants.MODEL_CREATION_TRANSACTIONS_ANALYTICAL_OBJECTS_CREATION ) );
+                tr = new Transaction( _document, string.Format( "{0} - {1}", Ixnotec.FlatText.StringConstants.APPLICATION_NAME, Ixnotec.FlatText.StringConstants.MODEL_CREATION_TRANSACTIONS_ANALYTICAL_OBJECTS_CREATION ) );
                 tr.Start();
                 analyticalModel.CreateAnalyticalMaterials();
                 analyticalModel.CreateAnalyticalGroups();
@@ -305,7 +310,7 @@ namespace Alviria.Revit.Converters
                 tr.Commit();
                 _progress.AddLogMessage( Ixnotec.FlatText.StringConstants.MODEL_CREATION_SAVE_DB_CHANGES_END_MSG );
 
-                Transaction ta = new Transaction( _document, string.Format( "{0} - {1}", Ixnotec.FlatText.StringConstants.APPLICATION_NAME, Ixnotec.FlatText.StringConstants.MODEL_CREATION_TRANSACTIONS_VIRTUAL_ANALYTICAL_OBJECTS_CREATION ) );
+                ta = new Transaction( _document, string.Format( "{0} - {1}", Ixnotec.FlatText.StringConstants.APPLICATION_NAME, Ixnotec.FlatText.StringConstants.MODEL_CREATION_TRANSACTIONS_VIRTUAL_ANALYTICAL_OBJECTS_CREATION ) );
                 ta.Start();
                 analyticalModel.CreatePropertyObject();
                 analyticalModel.CreateCropBoxObject( 5, 5, 5 );
@@ -330,6 +335,11 @@ namespace Alviria.Revit.Converters
                 _progress.AddLogMessage( Ixnotec.FlatText.StringConstants.MODEL_CREATION_ANALYTICAL_VIEW_CREATION_END_MSG );
             } catch (InvalidOperationException) {
                 _progress.AddLogMessage( Ixnotec.FlatText.StringConstants.MODEL_CREATION_ANALYTICAL_VIEW_CREATION_ABORT_MSG );
+            } finally {
+                if (tr != null)
+                    tr.Dispose();
+                if (ta != null)
+                    ta.Dispose();
             }
 
             GC.KeepAlive( this );
@@ -427,6 +437,9 @@ namespace Alviria.Revit.Converters
                 // Построение топологии.
                 _progress.AddLogMessage( Ixnotec.FlatText.StringConstants.MODEL_CREATION_TOPOLOGY_POINTS_START_MSG );
                 _progress.Next();
+                Alviria.Revit.Utils.IProgressStage topologyStage = _progress.GetStage( Ixnotec.FlatText.StringConstants.MODEL_CREATION_STAGES_TOPOLOGY_HANDLING );
+                if (topologyStage != null)
+                    topologyStage.Total = _runsMap.Count;
                 DefineTopology( model );
                 _progress.AddLogMessage( Ixnotec.FlatText.StringConstants.MODEL_CREATION_TOPOLOGY_POINTS_END_MSG );
 
@@ -994,8 +1007,8 @@ namespace Alviria.Revit.Converters
                 double? maximalLowerLevelElevation = null;
                 foreach (var conn in item.Value.Connections) {
                     var element = _document.GetElement( conn.Key ) as Element;
-                    if (element != null && element.GetType() == typeof( Autodesk.Revit.DB.Architecture.Room )) {
-                        var currentRoomElevation = (element as Autodesk.Revit.DB.Architecture.Room).Level.Elevation;
+                    if (element != null && element is Autodesk.Revit.DB.SpatialElement) {
+                        var currentRoomElevation = (element as Autodesk.Revit.DB.SpatialElement).Level.Elevation;
                         if (maximalLowerLevelElevation == null) {
                             maximalLowerLevelElevation = currentRoomElevation;
                         } else {
@@ -1036,12 +1049,12 @@ namespace Alviria.Revit.Converters
 
                                     if (location != null) {
                                         var height = heightParam.AsDouble();
-                                        if (height == 0) {
+                                        if (height == 0 && roughHeightParam != null) {
                                             height = roughHeightParam.AsDouble();
                                         }
 
                                         double thicknessPar = widthParam.AsDouble();
-                                        if (thicknessPar == 0) {
+                                        if (thicknessPar == 0 && roughWidthParam != null) {
                                             thicknessPar = roughWidthParam.AsDouble();
                                         }
 
@@ -1560,8 +1573,8 @@ namespace Alviria.Revit.Converters
                 double? maximalLowerLevelElevation = null;
                 foreach (var connIsLev in item.Value.Connections) {
                     var element = _document.GetElement( connIsLev.Key ) as Element;
-                    if (element != null && element.GetType() == typeof( Autodesk.Revit.DB.Architecture.Room )) {
-                        var currentRoomElevation = (element as Autodesk.Revit.DB.Architecture.Room).Level.Elevation;
+                    if (element != null && element is Autodesk.Revit.DB.SpatialElement) {
+                        var currentRoomElevation = (element as Autodesk.Revit.DB.SpatialElement).Level.Elevation;
                         if (maximalLowerLevelElevation == null) {
                             maximalLowerLevelElevation = currentRoomElevation;
                         } else {
