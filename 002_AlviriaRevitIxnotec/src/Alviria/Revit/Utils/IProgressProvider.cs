@@ -71,7 +71,7 @@ namespace Alviria.Revit.Utils
             var curr_stage = CurrentStage();
             curr_stage?.Stop();
 
-            _currentStageId = 0;
+            _currentStageId = -1;
         }
 
         public IProgressStage CurrentStage()
@@ -114,7 +114,7 @@ namespace Alviria.Revit.Utils
         {
             foreach (var curr_stage in _stages)
             {
-                if (curr_stage.Name.GetHashCode() == name.GetHashCode())
+                if (string.Equals(curr_stage.Name, name))
                 {
                     GC.KeepAlive(this);
                     return curr_stage;
