@@ -74,24 +74,26 @@ namespace Alviria.Revit.Ixnotec.FlatText
         {
           int pos = 0;
 
-          Number = int.Parse( parts[ 0 ] );
+          int number = int.Parse( parts[ 0 ] );
           pos = 1;
 
           int red = int.Parse( parts[ 1 ] );
-          m_red = red;
           pos = 2;
 
           int green = int.Parse( parts[ 2 ] );
-          m_green = green;
           pos = 3;
 
           int blue = int.Parse( parts[ 3 ] );
-          m_blue = blue;
           pos = 4;
 
           int Alpha = int.Parse( parts[ 4 ] );
-          m_Alpha = Alpha;
           pos = 5;
+
+          Number = number;
+          m_red = red;
+          m_green = green;
+          m_blue = blue;
+          m_Alpha = Alpha;
 
           GC.KeepAlive( this );
           return true;
@@ -106,6 +108,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
     public static bool operator ==( ColorItem a, ColorItem b )
     {
+      if ( object.ReferenceEquals( a, b ) )
+        return true;
+      if ( object.ReferenceEquals( a, null ) || object.ReferenceEquals( b, null ) )
+        return false;
       return (
         a.m_red == b.m_red &&
         a.m_green == b.m_green &&
