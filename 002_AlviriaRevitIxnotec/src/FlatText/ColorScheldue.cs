@@ -70,7 +70,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.Parent = this;
 
           if ( item.Parse( str.Trim() ) )
-            Items.Add( item.Number, item );
+            Items[ item.Number ] = item;
         }
         str = reader.ReadLine();
       }
