@@ -633,7 +633,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                             }
                             if (!outsideHoles)
                             {
-                                break;
+                                continue;
                             }
                             XYZ x = plane.XVec * pri.U;
                             XYZ y = plane.YVec * pri.V;
@@ -902,12 +902,24 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     Contour.Clear();
                     FloorHoles.Clear();
                     CeilingHoles.Clear();
+                    HasFloor = true;
+                    HasCeiling = true;
                     bool openedFloor = false;
                     bool openedCeiling = false;
                     List<int> loop = new List<int>();
                     for (; i < spl.Length; ++i)
                     {
                         int n = Int32.Parse(spl[i]);
+                        if (n == -11)
+                        {
+                            HasFloor = false;
+                            continue;
+                        }
+                        if (n == -21)
+                        {
+                            HasCeiling = false;
+                            continue;
+                        }
                         if (n == -10)
                         {
                             if (!openedFloor)
@@ -1133,6 +1145,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     Autodesk.Revit.DB.Solid sl = (Autodesk.Revit.DB.Solid)go;
                     for (int i = 0; i < sl.Faces.Size; ++i)
                     {
+                        if (!sl.Faces.get_Item(i).ComputeNormal(UV.Zero).IsAlmostEqualTo(XYZ.BasisZ.Negate(), 0.001))
+                        {
+                            continue;
+                        }
                         IList<Autodesk.Revit.DB.CurveLoop> list = sl.Faces.get_Item(i).GetEdgesAsCurveLoops();
                         for (int j = 0; j < list.Count; ++j)
                         {
