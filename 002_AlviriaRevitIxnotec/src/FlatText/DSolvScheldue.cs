@@ -80,6 +80,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
         public static bool operator ==(DSolvItem a, DSolvItem b)
         {
+            if (object.ReferenceEquals(a, b))
+                return true;
+            if (object.ReferenceEquals(a, null) || object.ReferenceEquals(b, null))
+                return false;
             return a.DSpaceNum == b.DSpaceNum && a.DTimeNum == b.DTimeNum &&
                    a.SpaceMultiplicityOfResult == b.SpaceMultiplicityOfResult && a.TimeMultiplicityOfResult == b.TimeMultiplicityOfResult;
         }
