@@ -133,7 +133,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         DTimeItem item = DTimeItem.Create();
                         item.Parent = this;
                         if (item.Parse(str.Trim()))
-                            this.items.Add(item.Number, item);
+                            this.items[item.Number] = item;
                     }
 
                     str = reader.ReadLine();
