@@ -103,7 +103,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
         public static bool operator ==(PassType a, PassType b)
         {
-            bool rc = (a.style == b.style && a.type == b.type && a.height == b.height && a.borderWidth == b.borderWidth) ? true : false;
+            bool rc = (a.style == b.style && a.type == b.type && a.height == b.height && a.borderWidth == b.borderWidth && a.width == b.width) ? true : false;
             if (a.parameters.Count != b.parameters.Count) return false;
             for (int count = 0; count < a.parameters.Count; count++)
             {
@@ -276,10 +276,13 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
         public override string AsString()
         {
-            var result = string.Format(CultureInfo.CreateSpecificCulture("en-US"), "{0} {1:0.###} {2:0.###} {3:0.###}", Number, coordX, coordY, coordZ);
+            var result = string.Format(CultureInfo.CreateSpecificCulture("en-US"), "{0} {1:0.###} {2:0.###} {3:0.###} ", Number, coordX, coordY, coordZ);
+
+            // Append Name And Comment If Any Exists
+            AppendNameComment(ref result);
 
             GC.KeepAlive(this);
-            return result;
+            return result.Trim();
         }
 
         public override bool Parse(string input)
@@ -290,6 +293,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
             // Parse Line
             string[] vals = input.Split(new string[] { " ", "\t" }, StringSplitOptions.RemoveEmptyEntries);
             int count = vals.Length;
+            try
+            {
             if (count == 4)
             {
                 Number = int.Parse(vals[0]);
@@ -325,6 +330,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 coordZ = GLOBAL_Z;
 
                 return true;
+            }
+            }
+            catch (Exception)
+            {
             }
 
             return false;
