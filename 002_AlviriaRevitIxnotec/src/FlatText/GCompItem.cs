@@ -439,6 +439,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 this.contour.Clear();
                 this.floorHoles.Clear();
                 this.ceilingHoles.Clear();
+                this.hasFloor = true;
+                this.hasCeiling = true;
 
                 Int32 nFlag = -1;
 
@@ -483,6 +485,24 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     }
                 }
 
+                if (nFlag == -11)
+                {
+                    this.hasFloor = false;
+                }
+                if (nFlag == -11 || nFlag == -15 || nFlag == -16)
+                {
+                    while (nIndex < result.Length)
+                    {
+                        newHoleInd = Int32.Parse(result[nIndex]);
+                        nIndex = nIndex + 1;
+                        if (newHoleInd <= -20)
+                        {
+                            nFlag = newHoleInd;
+                            break;
+                        }
+                    }
+                }
+
                 if (nFlag == -20)
                 {
                     List<Int32> oneHole = new List<Int32>();
@@ -509,6 +529,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     {
                         this.ceilingHoles.Add(oneHole);
                     }
+                }
+
+                if (nFlag == -21)
+                {
+                    this.hasCeiling = false;
                 }
 
                 return true;
@@ -805,6 +830,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                         }
 
                                         this.ceilingHoles.Add(ventsBottomHole);
+                                        if (!floorHight.HasValue)
+                                        {
+                                            continue;
+                                        }
 
                                         List<Double> ventTypeParameters = new List<Double>();
                                         ventTypeParameters.Add(UnitConverter.Meters(floorHight.Value));
@@ -981,6 +1010,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                         }
 
                                         this.floorHoles.Add(ceilingHole);
+                                        if (!celingHight.HasValue)
+                                        {
+                                            continue;
+                                        }
 
                                         List<Double> ventTypeParameters = new List<Double>();
                                         ventTypeParameters.Add(UnitConverter.Meters(celingHight.Value));
