@@ -32,7 +32,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             var curveLoop = face.GetEdgesAsCurveLoops();
             if (curveLoop.Count > 1)
             {
-                return true;
+                return false;
             }
 
             var points = new List<XYZ>();
@@ -75,8 +75,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
         public static bool isConvex(IList<XYZ> points)
         {
             int size = points.Count;
-            double signal = 0;
-            for (int i = 0; i < size - 1; ++i)
+            XYZ signal = null;
+            for (int i = 0; i < size; ++i)
             {
                 var p0 = XYZ.Zero;
                 var p1 = XYZ.Zero;
@@ -92,16 +92,16 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 {
                     p0 = points[i];
                     var j = i + 1;
-                    p1 = points[j];
-                    p2 = points[j + 1];
+                    p1 = points[j % size];
+                    p2 = points[(j + 1) % size];
                 }
 
                 var a = p1.Subtract(p0);
                 var b = p2.Subtract(p1);
-                var res = CrossProduct(a, b);
-                if (System.Math.Abs(res - 0) > 1e-05)
+                var res = a.CrossProduct(b);
+                if (res.GetLength() > 1e-05)
                 {
-                    if (res * signal < 0)
+                    if (signal != null && res.DotProduct(signal) < 0)
                     {
                         return false;
                     }
