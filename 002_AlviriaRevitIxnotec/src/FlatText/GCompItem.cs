@@ -939,7 +939,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                             {
                                 foreach (XYZ pt in curve.Tessellate())
                                 {
-                                    indPoint = pm.AddPoint(new XYZ(pt.X, pt.Y, solidZone.GetBoundingBox().Min.Z)); // the floor contour (at the room's bottom)
+                                    BoundingBoxXYZ zoneBox = solidZone.GetBoundingBox();
+                                    indPoint = pm.AddPoint(new XYZ(pt.X, pt.Y, zoneBox.Transform.OfPoint(zoneBox.Min).Z)); // the floor contour (at the room's bottom)
                                     if (!hole.Contains(indPoint))
                                     {
                                         hole.Add(indPoint);

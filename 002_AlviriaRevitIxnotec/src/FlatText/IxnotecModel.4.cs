@@ -349,8 +349,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         }
 
                         var box = geometry.GetBoundingBox();
-                        var max = box.Max.Z;
-                        var min = box.Min.Z;
+                        var max = box.Transform.OfPoint(box.Max).Z;
+                        var min = box.Transform.OfPoint(box.Min).Z;
                         var flength = max - min;
                         var length = UnitConverter.Meters(flength);
                         var ix = UnitConverter.Meters(min);

@@ -329,10 +329,11 @@ namespace Alviria.Revit.Analysis
             perimetr_ = room.Perimeter;
             volume_ = solid.Volume;
             BoundingBoxXYZ box = solid.GetBoundingBox();
-            elevation_ = box.Min.Z;
-            roomMidHeight_ = area_ > 0 ? volume_ / area_ : box.Max.Z - box.Min.Z;
-            origin1_ = box.Min;
-            origin2_ = new XYZ(box.Max.X, box.Max.Y, box.Min.Z);
+            XYZ boxMin = box.Transform.OfPoint(box.Min), boxMax = box.Transform.OfPoint(box.Max);
+            elevation_ = boxMin.Z;
+            roomMidHeight_ = area_ > 0 ? volume_ / area_ : boxMax.Z - boxMin.Z;
+            origin1_ = boxMin;
+            origin2_ = new XYZ(boxMax.X, boxMax.Y, boxMin.Z);
             foreach (Face face in solid.Faces)
                 foreach (SpatialElementBoundarySubface subface in spatialElementGeometryResults.GetBoundaryFaceInfo(face))
                 {
