@@ -50,6 +50,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
                             }
                         }
 
+                        if (minPlaneZ == double.MaxValue)
+                        {
+                            continue;
+                        }
+
                         Analysis.AnalyticalModelLevel lvl = null;
                         foreach (var item in parentModel_.GetAnalyticalLevelsMap())
                         {
