@@ -116,6 +116,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         {
             foreach (KeyValuePair<int, Pass> keyValuePair in this.dxm.Items)
             {
+                int offset = -1;
                 for (int num = 0; num < keyValuePair.Value.Contour.Count; num++)
                 {
                     int num2 = keyValuePair.Value.Contour[num];
@@ -162,8 +163,13 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                 while (num8 > 0);
                                 List<int> allPoints = keyValuePair.Value.AllPoints;
                                 List<int> contour2 = keyValuePair.Value.Contour;
-                                allPoints.AddRange(contour2);
-                                keyValuePair.Value.AllPoints.InsertRange(num + 1, list);
+                                if (offset < 0)
+                                {
+                                    offset = allPoints.Count;
+                                    allPoints.AddRange(contour2);
+                                }
+                                keyValuePair.Value.AllPoints.InsertRange(offset + num + 1, list);
+                                offset += list.Count;
                             }
                         }
                     }
@@ -176,6 +182,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         {
             foreach (KeyValuePair<int, VentVItem> keyValuePair in this.dxc.Items)
             {
+                int offset = -1;
                 for (int num = 0; num < keyValuePair.Value.Contour.Count; num++)
                 {
                     int num2 = keyValuePair.Value.Contour[num];
@@ -222,8 +229,13 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                 while (num8 > 0);
                                 List<int> allPoints = keyValuePair.Value.AllPoints;
                                 List<int> contour2 = keyValuePair.Value.Contour;
-                                allPoints.AddRange(contour2);
-                                keyValuePair.Value.AllPoints.InsertRange(num + 1, list);
+                                if (offset < 0)
+                                {
+                                    offset = allPoints.Count;
+                                    allPoints.AddRange(contour2);
+                                }
+                                keyValuePair.Value.AllPoints.InsertRange(offset + num + 1, list);
+                                offset += list.Count;
                             }
                         }
                     }
