@@ -204,7 +204,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     int? group = pItem.Params[0].AsInteger();
                     if (group.HasValue && (!floadDict.ContainsKey(group.Value)))
                         floadDict.Add(group.Value, new SortedDictionary<string, PropertyItem>());
-                    floadDict[group.Value].Add(pItem.Index, pItem);
+                    if (group.HasValue)
+                        floadDict[group.Value].Add(pItem.Index, pItem);
                 }
             }
             foreach (var group in floadDict)
@@ -241,7 +242,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     int? group = pItem.Params[0].AsInteger();
                     if (group.HasValue && (!fireDict.ContainsKey(group.Value)))
                         fireDict.Add(group.Value, new SortedDictionary<string, PropertyItem>());
-                    fireDict[group.Value].Add(pItem.Index, pItem);
+                    if (group.HasValue)
+                        fireDict[group.Value].Add(pItem.Index, pItem);
                 }
             }
             foreach (var group in fireDict)
@@ -314,7 +316,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     int? group = pItem.Params[0].AsInteger();
                     if (group.HasValue && (!mscDict.ContainsKey(group.Value)))
                         mscDict.Add(group.Value, new SortedDictionary<string, PropertyItem>());
-                    mscDict[group.Value].Add(pItem.Index, pItem);
+                    if (group.HasValue)
+                        mscDict[group.Value].Add(pItem.Index, pItem);
                 }
             }
             foreach (var group in mscDict)
