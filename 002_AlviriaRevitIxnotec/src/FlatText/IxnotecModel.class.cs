@@ -780,7 +780,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 							
 							if(valItem==null)
 							{
-								valItem=OValueScheldue.Create(1,1,1, a.ValueType, this);
+								valItem=OValueScheldue.Create(1,(int)dv.Key,1, a.ValueType, this);
 								valItem.NumberInGroup=(0);
 								(this.dzz).Add(valItem);
 							}
@@ -793,7 +793,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 							
 							if(valItemByPlace==null)
 							{
-								valItemByPlace=OValueScheldue.Create(1,1,1, a.ValueType, this);
+								valItemByPlace=OValueScheldue.Create(1,(int)lot,1, a.ValueType, this);
 								valItemByPlace.NumberInGroup=(dvGt.Number);
 								(this.dzz).Add(valItemByPlace);
 							}
