@@ -65,7 +65,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     var obj = LevAxe.Create();
                     obj.Parent = this;
                     if (obj.Parse(line.Trim()))
-                        this.items.Add(obj.Number, obj);
+                        this.items[obj.Number] = obj;
                 }
 
                 line = reader.ReadLine();
