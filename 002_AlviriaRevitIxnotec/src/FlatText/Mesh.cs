@@ -70,7 +70,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
         public void AddPolygon(Polygon polygon)
         {
-            if (!MyPolygons.Contains(polygon)) MyPolygons.Add(polygon);
+            if (!MyPolygons.Any(p => p == polygon)) MyPolygons.Add(polygon);
         }
 
         public MeshType Type
