@@ -159,7 +159,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         private bool ValidateTentypes(IxnotecModel model)
         {
             bool isValid = true;
-            if (model.References.Items.Count > 0)
+            if (model.TenTypes.Items.Count > 0)
             {
                 UndefinedScheldue tenTypesShedule = null;
 
