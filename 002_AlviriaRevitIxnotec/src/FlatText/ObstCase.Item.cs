@@ -50,6 +50,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
         public static bool operator ==(ObstCaseItem a, ObstCaseItem b)
         {
+            if (object.ReferenceEquals(a, b)) return true;
+            if (object.ReferenceEquals(a, null) || object.ReferenceEquals(b, null)) return false;
             return a.Number == b.Number;
         }
 
