@@ -124,6 +124,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
     public static bool operator ==( OutlineTypeItem a, OutlineTypeItem b )
     {
+      if ( object.ReferenceEquals( a, b ) ) return true;
+      if ( object.ReferenceEquals( a, null ) || object.ReferenceEquals( b, null ) ) return false;
       return
         ( Math.Abs( a.m_elevation - b.m_elevation ) < 0.001 &&
         Math.Abs( a.m_wallHeight - b.m_wallHeight ) < 0.001 &&
