@@ -36,7 +36,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				'\t'
 			};
 			string[] array = input.Split(separator, StringSplitOptions.RemoveEmptyEntries);
-			if (array.Length > 2)
+			if (array.Length >= 2)
 			{
 				try
 				{
