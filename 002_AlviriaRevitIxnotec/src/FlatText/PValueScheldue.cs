@@ -244,7 +244,12 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
         public List<double> GetRegionValues(int regionNum)
         {
-            return GetPValueByPathRegNum(regionNum).Values;
+            PValueItem item = GetPValueByPathRegNum(regionNum);
+            if (item == null)
+            {
+                return new List<double>();
+            }
+            return item.Values;
         }
         #endregion
 
