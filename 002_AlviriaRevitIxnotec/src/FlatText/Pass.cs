@@ -346,8 +346,12 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     while (i < t.Length)
                     {
                         int p = int.Parse(t[i]);
-                        if (p == 0)
+                        if (p == 0 && lFirst)
+                        {
                             lFirst = false;
+                            i++;
+                            continue;
+                        }
                         else if (lFirst)
                         {
                             PContour.Add(p);
