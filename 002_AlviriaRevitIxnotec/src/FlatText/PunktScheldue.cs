@@ -217,7 +217,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         PunktItem item = PunktItem.Create();
                         item.Parent = this;
                         if (item.Parse(str.Trim()))
-                            this.items.Add(item.Number, item);
+                            this.items[item.Number] = item;
                     }
 
                     str = reader.ReadLine();
