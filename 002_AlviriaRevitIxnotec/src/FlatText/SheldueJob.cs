@@ -70,7 +70,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     this.type = (JobType)int.Parse(args[a]);
                     a++;
 
-                    int size = 0;
+                    int size = args.Length - a;
                     for (int i = 0; i < size; i++)
                     {
                         this.data.Add(double.Parse(args[a], NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US")));
