@@ -640,6 +640,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				stair.m_points = points;
 				stair.Parent = owner.Stairs;
 				stair.Number = owner.Stairs.Items.Count + 1;
+				while (owner.Stairs.Items.ContainsKey(stair.Number))
+					++stair.Number;
 				stair.Name = " "; // Имя обязательно должно быть непустым!
 				stair.Comment = comment;
 
@@ -735,6 +737,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				stair.m_points = points;
 				stair.Parent = owner.Stairs;
 				stair.Number = owner.Stairs.Items.Count + 1;
+				while (owner.Stairs.Items.ContainsKey(stair.Number))
+					++stair.Number;
 				stair.Name = " "; // Имя обязательно должно быть непустым!
 				stair.Comment = comment;
 
