@@ -70,6 +70,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		
 		public static bool operator == (VShotItem a, VShotItem b)
 		{
+			if (object.ReferenceEquals (a, b))
+				return true;
+			if (object.ReferenceEquals (a, null) || object.ReferenceEquals (b, null))
+				return false;
 			bool retVal = a.camera_ == b.camera_ && a.tt_.Count == b.tt_.Count;
 			if (retVal) {
 				if (0 < a.tt_.Count) {
