@@ -50,7 +50,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     vs.Parent = this;
 
                     if (vs.Parse(line.Trim()))
-                        items_.Add(vs.Number, vs);
+                        items_[vs.Number] = vs;
 
                 }
                 line = strReader.ReadLine();
