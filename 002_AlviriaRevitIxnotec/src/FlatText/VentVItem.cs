@@ -227,8 +227,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         int point = Int32.Parse(split[startIndex]);
                         if (point == 0)
                         {
+                            if (!inContour)
+                                allPoints.Add(point);
                             inContour = false;
-                            allPoints.Add(point);
                         }
                         else
                         {
