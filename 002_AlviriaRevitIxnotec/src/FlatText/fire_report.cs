@@ -38,7 +38,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 			this.ParseNameComment (ref input);
 			
 			string[] ss = input.Split (new string[] { " ", "\t" }, StringSplitOptions.RemoveEmptyEntries);
-			if (ss.Length >= 3) {
+			if (ss.Length >= 2) {
 				try {
 					int k = 0;
 					this.Number = int.Parse (ss [k]);
