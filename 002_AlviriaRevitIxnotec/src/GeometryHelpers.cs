@@ -17,6 +17,10 @@ internal class GeometryHelpers
 		toEnd = p0.Subtract(p2);
 		segment = p2.Subtract(p1);
 		onSegment = (!(Math.Pow((toStart.CrossProduct(toEnd)).GetLength(), 2) / Math.Pow(segment.GetLength(), 2) < 1E-05) ? false : true);
+		if (toStart.DotProduct(toEnd) / Math.Pow(segment.GetLength(), 2) > 1E-05)
+		{
+			onSegment = false;
+		}
 		return onSegment;
 	}
 
