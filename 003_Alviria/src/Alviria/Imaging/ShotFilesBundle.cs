@@ -133,11 +133,12 @@ namespace Alviria.Imaging
 		}
 
 		public void buttonSaveAs_Click(object sender, EventArgs e)
-		{ SaveFileDialog sfd = new SaveFileDialog();
-			sfd.FileName = _filename;
-			if(sfd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
-			{ byte[] b = File.ReadAllBytes(_path);
-				File.WriteAllBytes(sfd.FileName, b);
+		{ using(SaveFileDialog sfd = new SaveFileDialog())
+			{ sfd.FileName = _filename;
+				if(sfd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+				{ byte[] b = File.ReadAllBytes(_path);
+					File.WriteAllBytes(sfd.FileName, b);
+				}
 			}
 			GC.KeepAlive(this);
 		}
@@ -147,8 +148,8 @@ namespace Alviria.Imaging
 			int h, w;
 			h = ((Control)sender).Height-1;
 			w = ((Control)sender).Width-1;
-			System.Drawing.Pen p = new System.Drawing.Pen(System.Drawing.Color.Black);
-			g.DrawRectangle(p, 0, 0, w, h);
+			using(System.Drawing.Pen p = new System.Drawing.Pen(System.Drawing.Color.Black))
+				g.DrawRectangle(p, 0, 0, w, h);
 			GC.KeepAlive(this);
 		}
 
