@@ -529,7 +529,7 @@ namespace Alviria.Revit.Dialogs
                 TMacroItem selectedItem = GetMacro(listBoxMacros.SelectedItem.ToString());
                 if (selectedItem != null)
                 {
-                    _macros.Remove(selectedItem);
+                    _macros.RemoveAt(listBoxMacros.SelectedIndex);
                     listBoxMacros.Items.RemoveAt(listBoxMacros.SelectedIndex);
                 }
             }
@@ -590,7 +590,7 @@ namespace Alviria.Revit.Dialogs
 
             if (sender == this.textBoxVariableName && e.KeyCode == Keys.Space)
             {
-                e.Handled = true;
+                e.SuppressKeyPress = true;
             }
         }
 
