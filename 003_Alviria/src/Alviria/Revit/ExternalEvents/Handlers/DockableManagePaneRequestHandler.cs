@@ -351,7 +351,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
             // For each evacuation case key, dict collects tuples of (compartment number,
             // pedestrian group number, people). usedGroups gathers the group number of every
             // tenant type used in any case, even when none of its cells has a known area.
-            HashSet<int> usedGroups = new HashSet<int>();
+            SortedSet<int> usedGroups = new SortedSet<int>();
             Dictionary<int, List<Tuple<int, int, double>>> dict = new Dictionary<int, List<Tuple<int, int, double>>>();
             foreach (KeyValuePair<int, ECaseItem> ecase in model.ECase.Items)
             {
@@ -455,9 +455,8 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                 "Scenario", 
                 "total");
 
-            // Header columns follow the enumeration order of the HashSet usedGroups. Each scenario
-            // row lists the groups present in that scenario in ascending group number, from the
-            // SortedDictionary.
+            // Header columns follow usedGroups in ascending group number. Each scenario row gives
+            // one value per group in usedGroups, 0 for a group absent from that scenario.
             foreach (int groupId in usedGroups)
             {
                 peopleInScenariosHeaderString = peopleInScenariosHeaderString + string.Format(",     {0} {1}", 
@@ -492,9 +491,10 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                 // truncated separately. For example, two groups of 8.6 print a total of 17 but
                 // group values of 8 and 8.
                 scenarioString = scenarioString + string.Format("     {0}", (int)scenarioNumberofPeopleTotal);
-                foreach (KeyValuePair<int, double> p1 in scenarioGroupsDict)
+                foreach (int groupId in usedGroups)
                 {
-                    scenarioString = scenarioString + string.Format("     {0}", (int)p1.Value);
+                    double groupPeople = scenarioGroupsDict.ContainsKey(groupId) ? scenarioGroupsDict[groupId] : 0.0;
+                    scenarioString = scenarioString + string.Format("     {0}", (int)groupPeople);
                 }
 
                 peopleInScenariosString = peopleInScenariosString + string.Format("{0}\r\n", scenarioString);
@@ -552,9 +552,10 @@ namespace Alviria.Revit.ExternalEvents.Handlers
 
                         }
                         modelProperties = modelProperties + string.Format("{0}     {1}", groupItem.Name, (int)scenarioGroupNumberofPeople);
-                        foreach (KeyValuePair<int, double> p1 in scenarioGroupsDict)
+                        foreach (int groupId in usedGroups)
                         {
-                            modelProperties = modelProperties + string.Format("     {0}", (int)p1.Value);
+                            double groupPeople = scenarioGroupsDict.ContainsKey(groupId) ? scenarioGroupsDict[groupId] : 0.0;
+                            modelProperties = modelProperties + string.Format("     {0}", (int)groupPeople);
                         }
 
                         modelProperties = modelProperties + "\r\n";
@@ -1002,8 +1003,11 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                             File.WriteAllText(model.Filepath, fileContent);
                         }
                     }
-                    catch (Autodesk.Revit.Exceptions.InvalidOperationException)
+                    catch (Autodesk.Revit.Exceptions.InvalidOperationException ex)
                     {
+                        if (filename != null && File.Exists(filename))
+                            File.Delete(filename);
+                        ServiceProvider.Instance.GetService<MessageService>().ShowMessage(ex.Message);
                         GC.KeepAlive(this);
                         return;
                     }
@@ -1482,6 +1486,21 @@ namespace Alviria.Revit.ExternalEvents.Handlers
         }
 
         /// <summary>
+        /// Adds a template read from a chosen file to the model without saving it
+        /// </summary>
+        /// <param name="model"></param>
+        private void AddTemplateFromFile(IxnotecModel model)
+        {
+            var openFileDialog = new OpenFileDialog();
+            if (openFileDialog.ShowDialog() == DialogResult.OK)
+            {
+                var template = TemplateScheldue.Create(File.ReadAllText(openFileDialog.FileName), model);
+                template.Number = model.Templates.Count + 1;
+                model.Templates.Add(template);
+            }
+        }
+
+        /// <summary>
         /// Загрузка шаблона из папки с сохранеными результатами (если они еще не загружены)
         /// </summary>
         /// <param name="uiapp"></param>
@@ -1527,7 +1546,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                                     var model = IxnotecModel.Create();
                                     if (model.Parse(content))
                                     {
-                                        ImportTemplateToPyrotext(uiapp, model);
+                                        AddTemplateFromFile(model);
 
                                         // After the template is added, the model is serialized
                                         // back to UTF-8 and stored under the entry's original,
@@ -2203,6 +2222,8 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                             }
 
                         }
+
+                        current.saveToModelPropertyObject(fireAnalysisModel.GetModelPropertyElement());
                     }
                 }
             }
