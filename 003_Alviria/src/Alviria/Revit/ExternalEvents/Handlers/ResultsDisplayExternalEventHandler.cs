@@ -557,7 +557,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
 						string filename = Path.Combine(MainCfg.Instance.AnimationFolder, arg);
 						ImageUtils.ExportViewAsImage(document, filename, AnimationCfg.Instance.ImageWidth, byteImage);
 					}
-					if (_animationBackgroundWorker.IsBusy)
+					if (_animationBackgroundWorker.IsBusy && !_animationBackgroundWorker.IsPaused)
 					{
 						// Releases the animation worker held at the start of this method.
 						_animationBackgroundWorker.Locker.Set();
