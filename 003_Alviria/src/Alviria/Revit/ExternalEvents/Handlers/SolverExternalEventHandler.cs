@@ -304,7 +304,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                     calculationService.Execute(solver);
                 }
             }
-            else
+            else if (SessionManager.Instance.CurrentSession != null)
             {
                 // The monolith file goes into the session directory, and its full path is passed
                 // to the program in quotes so spaces in folder names stay in one argument.
@@ -624,18 +624,30 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                         "ALVIRIA:Ixnotec - Case data update");
 
                     // All SetData calls run inside this single transaction, which is committed
-                    // only after the whole loop; an exception in the loop skips the commit and
-                    // goes to the handler in Execute.
+                    // only after the whole loop; an exception in the loop rolls the transaction
+                    // back and goes to the handler in Execute.
                     transaction.Start();
 
-                    foreach (string filepath
-                        in Directory.EnumerateFiles(outputDir, "*.*", SearchOption.AllDirectories))
+                    try
                     {
-                        SessionManager.Instance.CurrentSession
-                            .SetData(Path.GetFileName(filepath), File.ReadAllBytes(filepath));
-                    }
+                        foreach (string filepath
+                            in Directory.EnumerateFiles(outputDir, "*.*", SearchOption.AllDirectories))
+                        {
+                            SessionManager.Instance.CurrentSession
+                                .SetData(Path.GetFileName(filepath), File.ReadAllBytes(filepath));
+                        }
 
-                    transaction.Commit();
+                        transaction.Commit();
+                    }
+                    catch
+                    {
+                        transaction.RollBack();
+                        throw;
+                    }
+                    finally
+                    {
+                        transaction.Dispose();
+                    }
                 }
             }
 
