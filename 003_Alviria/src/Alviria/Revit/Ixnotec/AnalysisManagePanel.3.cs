@@ -255,7 +255,10 @@ namespace Alviria.Revit.Ixnotec
             Xceed.Wpf.Toolkit.DoubleUpDown val = animationControlsHolder_.GetTimeStepTextbox();
             Xceed.Wpf.Toolkit.Primitives.InputBase val0 = val;
             System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CreateSpecificCulture("en-US");
-            double.TryParse(val0.Text, System.Globalization.NumberStyles.Float, culture, out stepValue);
+            if (!double.TryParse(val0.Text, System.Globalization.NumberStyles.Float, culture, out stepValue))
+            {
+                stepValue = 10.0;
+            }
             System.GC.KeepAlive(this);
             return stepValue;
         }
@@ -267,7 +270,10 @@ namespace Alviria.Revit.Ixnotec
             Xceed.Wpf.Toolkit.DoubleUpDown val = animationControlsHolder_.GetAnimationDelayTextbox();
             Xceed.Wpf.Toolkit.Primitives.InputBase val0 = val;
             System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CreateSpecificCulture("en-US");
-            double.TryParse(val0.Text, System.Globalization.NumberStyles.Float, culture, out delayValue);
+            if (!double.TryParse(val0.Text, System.Globalization.NumberStyles.Float, culture, out delayValue))
+            {
+                delayValue = 200.0;
+            }
             System.GC.KeepAlive(this);
             return delayValue;
         }
@@ -467,7 +473,10 @@ namespace Alviria.Revit.Ixnotec
             {
                 System.Windows.Controls.TextBox unitVecCtrl = ((System.Windows.Controls.TextBox)(unitVecProperty));
                 System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CreateSpecificCulture("en-US");
-                double.TryParse(unitVecCtrl.Text, System.Globalization.NumberStyles.Float, culture, out rc);
+                if (!double.TryParse(unitVecCtrl.Text, System.Globalization.NumberStyles.Float, culture, out rc))
+                {
+                    rc = 1.0;
+                }
             }
             System.GC.KeepAlive(this);
             return rc;
@@ -482,7 +491,10 @@ namespace Alviria.Revit.Ixnotec
             {
                 System.Windows.Controls.TextBox unitVecCtrl = ((System.Windows.Controls.TextBox)(unitVecProperty));
                 System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CreateSpecificCulture("en-US");
-                double.TryParse(unitVecCtrl.Text, System.Globalization.NumberStyles.Float, culture, out rc);
+                if (!double.TryParse(unitVecCtrl.Text, System.Globalization.NumberStyles.Float, culture, out rc))
+                {
+                    rc = 1.0;
+                }
             }
             System.GC.KeepAlive(this);
             return rc;
