@@ -189,6 +189,7 @@ namespace Alviria.Revit.Ixnotec {
 
             tmp = resultControlsHolder_.GetProperty("selected_unit_vector");
             if (tmp != null && tmp.GetType() == typeof(ComboBox)) vs.Params.Add((double)((ComboBox)tmp).SelectedIndex);
+            else if (tmp != null && tmp.GetType() == typeof(TextBox) && double.TryParse(((TextBox)tmp).Text, NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"), out double uv)) vs.Params.Add(uv);
             else vs.Params.Add((double)-1);
 
             tmp = resultControlsHolder_.GetProperty("selected_palette");
@@ -251,6 +252,7 @@ namespace Alviria.Revit.Ixnotec {
 
             tmp = resultControlsHolder2_.GetProperty("selected_unit_vector");
             if (tmp != null && tmp.GetType() == typeof(ComboBox)) vs.Params.Add((double)((ComboBox)tmp).SelectedIndex);
+            else if (tmp != null && tmp.GetType() == typeof(TextBox) && double.TryParse(((TextBox)tmp).Text, NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"), out double uv)) vs.Params.Add(uv);
             else vs.Params.Add((double)-1);
 
             tmp = resultControlsHolder2_.GetProperty("selected_palette");
