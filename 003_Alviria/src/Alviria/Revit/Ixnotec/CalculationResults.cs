@@ -305,7 +305,7 @@ namespace Alviria.Revit.Ixnotec
                                 if (face.GetSurface() != null)
                                 {
                                     face.GetSurface().Project(samplePoint, out uvPt, out minDistance);
-                                    if (uvPt != null)
+                                    if (uvPt != null && Module1.abs(minDistance - 0) < 0.01)
                                     {
                                         //if that particular UV domain is not in the face spatial domain yet
                                         if (!existingRes.Item1.Contains(uvPt))
