@@ -30,9 +30,9 @@ namespace Alviria.Revit.Ixnotec.Converters
 
         public override int GetHashCode()
         {
-            int hash = mX.GetHashCode() + 91;
-            hash = mY.GetHashCode() + hash * 7;
-            return mZ.GetHashCode() + hash * 7;
+            // Equals compares with a tolerance, so no coordinate-based hash
+            // can keep equal vertices together; all vertices share one hash.
+            return 91;
         }
 
         public bool Equals(Vertex3D b)
