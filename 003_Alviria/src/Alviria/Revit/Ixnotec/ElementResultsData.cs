@@ -54,7 +54,7 @@ namespace Alviria.Revit.Ixnotec
 			int modelingNumber = ModelingNumber;
 
 			PValueScheldue pValueScheldue = null;
-			if( MainCfg.Instance.DefaultVectorFieldValueTypeNum != valTypeCode )
+			if( MainCfg.Instance.DefaultElementValueTypeNum != valTypeCode )
 			{
 				pValueScheldue = mdl.GetPValueScheldue(modelingNumber, caseNumber, valTypeCode );
 				if( pValueScheldue == null ) 
