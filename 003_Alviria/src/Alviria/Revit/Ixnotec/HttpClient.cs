@@ -222,9 +222,9 @@ namespace Alviria.Revit.Ixnotec
 
       if (IsHostAvail() == false)
       {
-        Type type = typeof(IManagePanel);
+        Type type = typeof(CalculationManagePanel);
 
-        if (BaseUtils.IsInstance(this.managePanel_, type) == true)
+        if (this.managePanel_ != null && BaseUtils.IsInstance(this.managePanel_, type) == true)
         {
           (this.managePanel_ as CalculationManagePanel).GetLogControlsHolder().Print(string.Format(@"{0}, {1}", this.host_, StringConstants.MESSAGES_HOST_IS_NOT_AVAIL));
         }
