@@ -1288,8 +1288,8 @@ namespace Alviria.Revit.Ixnotec {
 				list.Add((int) vdata.Params[i], vdata.Params[i + 1] != 0);
 			}
 
-			// m_BlockEEHandler is true only while the saved states are assigned below.
-			m_BlockEEHandler = true;
+			// BlockCheckboxHandlers is true only while the saved states are assigned below.
+			BlockCheckboxHandlers = true;
 
 			int index = 0;
 			foreach (GroupTreeViewItem item in GetListViewItems()) {
@@ -1305,7 +1305,7 @@ namespace Alviria.Revit.Ixnotec {
 
 			}
 
-			m_BlockEEHandler = false;
+			BlockCheckboxHandlers = false;
 
 		}
 
