@@ -584,9 +584,10 @@ namespace Alviria.Revit.Ixnotec
                     {
                         // The face is built in the document before the data lookup. A mesh without
                         // data still gets an element, but its id is not collected for hiding.
+                        if (keyValuePair.Value == null) continue;
                         ResultsFace resultsFace = CreateResultsFace(keyValuePair);
                         List<List<double>> valueVectorsGrid = new List<List<double>>();
-                        if (DATA[i].TryGetValue(keyValuePair.Key, out DATA_val))
+                        if (DATA[i].TryGetValue(keyValuePair.Key, out DATA_val) && DATA_val != null)
                         {
                             // Value points come from the first time moment only; later moments
                             // must list the same points in the same order.
@@ -619,9 +620,9 @@ namespace Alviria.Revit.Ixnotec
                                 valueVectorsGrid.Add(list);
                             }
 
-                            // An empty time dictionary sets the range to 0 to 1 so it has a
-                            // non-zero span; later faces keep extending it from there.
-                            if (DATA_val.Count == 0) { minValue = 0; maxValue = 1; }
+                            // An empty time dictionary with no range yet sets the range to 0 to 1
+                            // so it has a non-zero span; later faces keep extending it from there.
+                            if (DATA_val.Count == 0 && minValue > maxValue) { minValue = 0; maxValue = 1; }
 
                             MinValue = minValue;
                             MaxValue = maxValue;
@@ -646,14 +647,15 @@ namespace Alviria.Revit.Ixnotec
                     foreach (KeyValuePair<int, List<XYZ>> keyValuePair in contours)
                     {
                         int num = keyValuePair.Key;
+                        if (keyValuePair.Value == null) continue;
                         ResultsFace resultsFace = CreateResultsFace(keyValuePair);
                         List<List<XYZ>> valueVectorsGrid = new List<List<XYZ>>();
                         DATA_val = null;
                         DATA_vec = null;
 
-                        if (DATA_V1[i].TryGetValue(num, out DATA_val))
+                        if (DATA_V1[i].TryGetValue(num, out DATA_val) && DATA_val != null)
                         {
-                            if (DATA_V2[i].TryGetValue(num, out DATA_vec))
+                            if (DATA_V2[i].TryGetValue(num, out DATA_vec) && DATA_vec != null)
                             {
                                 foreach (KeyValuePair<double, List<KeyValuePair<XYZ, double>>> kvp in DATA_val)
                                 {
@@ -721,7 +723,7 @@ namespace Alviria.Revit.Ixnotec
                                     valueVectorsGrid.Add(list);
                                 }
 
-                                if (DATA_val.Count == 0) { minValueVector = 0; maxValueVector = 1; }
+                                if (DATA_val.Count == 0 && minValueVector > maxValueVector) { minValueVector = 0; maxValueVector = 1; }
 
                                 MinValue = minValueVector;
                                 MaxValue = maxValueVector;
