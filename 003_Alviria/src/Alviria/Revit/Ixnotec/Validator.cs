@@ -49,8 +49,13 @@ namespace Alviria.Revit.Ixnotec
 
             List<Tuple<ElementId, string>> roomErrors = new List<Tuple<ElementId, string>>();
 
-            // When the ignore option is on, an unplaced room is not reported here and goes on to
-            // the later checks.
+            // When the ignore option is on, an unplaced room is not reported and skips the later
+            // checks.
+            if (MainCfg.Instance.IgnoreUnplacedRooms && (room.Location) is null)
+            {
+                return true;
+            }
+
             if (!MainCfg.Instance.IgnoreUnplacedRooms && (room.Location) is null)
             {
                 var info = Tuple.Create(room.Id, $"Помещение {room.Id}(Имя:{room.Name} Номер:{room.Number}): Не размещено");
@@ -100,7 +105,7 @@ namespace Alviria.Revit.Ixnotec
 
                 if (solid2 is null)
                 {
-                    return false;
+                    continue;
                 }
 
                 // The outer loop visits every room, so each pair is tested from both sides and an
