@@ -58,6 +58,7 @@ namespace Alviria.Revit.Ixnotec {
         protected virtual bool DefineRelativeValueScheldues() {
             VNameScheldue vns = null;                             // Схема имен колонок
             foreach (VNameScheldue tvns in pyrotextModel_.VNames) { if (tvns.Modeling == ModelingNumber) { vns = tvns; break; } }
+            if (vns == null) { return false; }
             VGroupScheldue vgs = null;                            // Схема групп колонок
             foreach (VGroupScheldue tvgs in pyrotextModel_.VGroups) { if (tvgs.Modeling == ModelingNumber) { vgs = tvgs; break; } }
             // Попробуем выбрать одну ячеечную и одну точечную схему, подходящие для данного типа значений 
@@ -159,6 +160,8 @@ namespace Alviria.Revit.Ixnotec {
                     }
                 }
 
+                if (zone_height_value == null || teplrezz_value == null || teprsamaz_value == null ||
+                    zone_height_value.Values.Count == 0 || teplrezz_value.Values.Count == 0 || teprsamaz_value.Values.Count == 0) { continue; }
                 foreach (XYZ pnt in rd.resultsFace_.ValuePoints) {
                     List<double> new_values = new List<double>();
                     int ind_z = 0; double trz = UnitConverter.Meters(rd.params_["elevation"]) - zone_height_value.Values[0]; double teplrezz = teplrezz_value.Values[0]; double teprsamaz = teprsamaz_value.Values[0];
