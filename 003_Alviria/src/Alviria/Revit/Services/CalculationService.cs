@@ -62,6 +62,13 @@ namespace Alviria.Revit.Services
 
         private void SaveRecivedDataAsync(Task task)
         {
+            if (task.IsFaulted == true)
+            {
+                AggregateException error = task.Exception;
+                System.Diagnostics.Debug.WriteLine(error);
+                return;
+            }
+
             object args = task.AsyncState;
             if (args != null)
             {
