@@ -80,10 +80,12 @@ namespace Alviria.Revit.Utils
                 if (scaleImageBytes != null && imageBytes != null)
                 {
                     var scaleMs = new MemoryStream(scaleImageBytes);
-                    Bitmap combinedImage = CombineImages(new MemoryStream(imageBytes), scaleMs, ImageResolution.DPI_600);
-                    if (combinedImage != null)
+                    using (Bitmap combinedImage = CombineImages(new MemoryStream(imageBytes), scaleMs, ImageResolution.DPI_600))
                     {
-                        combinedImage.Save(filepath, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        if (combinedImage != null)
+                        {
+                            combinedImage.Save(filepath, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        }
                     }
                 }
             }
@@ -135,9 +137,13 @@ namespace Alviria.Revit.Utils
         public static System.Windows.Media.Imaging.BitmapImage GetIcon(string iconPath)
         {
             System.Windows.Media.Imaging.BitmapImage bitmap = new System.Windows.Media.Imaging.BitmapImage();
-            bitmap.BeginInit();
-            bitmap.StreamSource = File.OpenRead(iconPath);
-            bitmap.EndInit();
+            using (var stream = File.OpenRead(iconPath))
+            {
+                bitmap.BeginInit();
+                bitmap.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
+                bitmap.StreamSource = stream;
+                bitmap.EndInit();
+            }
 
             return bitmap;
         }
@@ -200,12 +206,9 @@ namespace Alviria.Revit.Utils
         /// </summary>
         public static Autodesk.Revit.UI.RibbonPanel BuildRibbonPanel(Autodesk.Revit.UI.UIControlledApplication application, string ribbonTabName, string ribbonGroupName)
         {
-            // Returns null whenever the tab already existed, so a panel is found or created only
-            // on the call that created the tab.
-            if (!TryCreateRibbonTab(application, ribbonTabName))
-            {
-                return null;
-            }
+            // Creates the tab when it is missing, then finds or creates the panel on it, whether
+            // or not the tab already existed.
+            TryCreateRibbonTab(application, ribbonTabName);
 
             return TryCreateRibbonPanel(application, ribbonTabName, ribbonGroupName);
         }
