@@ -19,6 +19,7 @@ namespace Alviria.WPF
         protected List<double> extraMarks_;
         protected SortedDictionary<double, Color> colors_;
         protected Dictionary<double, string> markAliases_;
+        private TextBlock titleBlock_;
 
         public string Title { get; set; }
         public int MarksCount { get; set; }
@@ -174,10 +175,19 @@ namespace Alviria.WPF
         public void Update()
         {
             marksPanel_.Children.Clear();
+            extraMarksPanel_.Children.Clear();
+            scalePanel_.Children.Clear();
+
+            if (titleBlock_ != null)
+            {
+                Children.Remove(titleBlock_);
+                titleBlock_ = null;
+            }
 
             if (!string.IsNullOrEmpty(Title))
             {
                 var tb = new TextBlock();
+                titleBlock_ = tb;
                 tb.Text = Title;
                 tb.Margin = new Thickness(0, 0, 0, 10);
                 tb.VerticalAlignment = VerticalAlignment.Stretch;
@@ -421,7 +431,7 @@ namespace Alviria.WPF
                         }
                         else
                         {
-                            mark = (double)i / (double)(MarksCount - 1) * 100;
+                            mark = value * 100;
                         }
 
                         double pos;
