@@ -290,7 +290,7 @@ internal partial class Module1
 	internal static TextBox CreateLabel(string text, int height, Color backgroundColor)
 	{
 		TextBox label = CreateLabel(text, height);
-		label.Background = System.Windows.Media.Brushes.WhiteSmoke;
+		label.Background = new SolidColorBrush(backgroundColor);
 
 		return label;
 
