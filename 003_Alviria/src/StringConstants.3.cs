@@ -1453,9 +1453,9 @@ internal partial class StringConstants
     /// </summary>
     public static string DIALOGS_MACRO_EDIT_DIALOG_MACRO_NAME_LABEL = "Name";
     /// <summary>
-    /// Label: Name
+    /// Label: Description
     /// </summary>
-    public static string DIALOGS_MACRO_EDIT_DIALOG_MACRO_DESCRIPTION_LABEL = "Name";
+    public static string DIALOGS_MACRO_EDIT_DIALOG_MACRO_DESCRIPTION_LABEL = "Description";
     /// <summary>
     /// Button: Up
     /// </summary>
