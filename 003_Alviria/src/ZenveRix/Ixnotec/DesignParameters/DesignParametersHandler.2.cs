@@ -81,11 +81,11 @@ namespace ZenveRix.Ixnotec.DesignParameters
                 new Regex(@"\${2}\d+=(\d+)?.(\d+)?,(\d+)?.(\d+)?,(\d+)?.(\d+)?",
                           RegexOptions.Singleline);
 
-            // This matches coefficient groups. The pattern allows only digit runs on each side of
-            // the comma, so both coefficients appear as whole numbers in the text and are then
+            // This matches coefficient groups. Each side of the comma is a digit run with an
+            // optional decimal part, for example "&&1=0.5,2", and both values are then
             // parsed as double.
             var rxKoefs =
-                new Regex(@"&{2}\d+=\d+,\d+",
+                new Regex(@"&{2}\d+=\d+(\.\d+)?,\d+(\.\d+)?",
                           RegexOptions.Singleline);
 
             MatchCollection matchesPopFireType = rxPopFireType.Matches(commentString);
