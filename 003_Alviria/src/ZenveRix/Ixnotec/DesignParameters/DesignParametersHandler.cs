@@ -1,5 +1,6 @@
 using Alviria.Revit.Analysis;
 using Autodesk.Revit.DB;
+using System.Globalization;
 
 namespace ZenveRix.Ixnotec.DesignParameters
 {
@@ -142,7 +143,7 @@ namespace ZenveRix.Ixnotec.DesignParameters
                                 var property3 = s.Number;
                                 string format = "\"{0}\":{1},";
 
-                                str += string.Format(format, property3, value3);
+                                str += string.Format(CultureInfo.InvariantCulture, format, property3, value3);
                             }
                         }
 
@@ -185,7 +186,7 @@ namespace ZenveRix.Ixnotec.DesignParameters
                                 var property4 = s.Number;
                                 string format = "\"{0}\":[{1},{2}],";
 
-                                str += string.Format(format, property4, value5, value4);
+                                str += string.Format(CultureInfo.InvariantCulture, format, property4, value5, value4);
                             }
                         }
 
@@ -293,7 +294,7 @@ namespace ZenveRix.Ixnotec.DesignParameters
                             if (s.StartTimeOfBurning <= 0.0d)
                             { str += string.Format("\"{0}\":{1},", s.Number, 0.0d); }
                             else
-                            { str += string.Format("\"{0}\":{1},", s.Number, s.StartTimeOfBurning); }
+                            { str += string.Format(CultureInfo.InvariantCulture, "\"{0}\":{1},", s.Number, s.StartTimeOfBurning); }
                         }
 
                         backBracket = "}";
@@ -321,11 +322,11 @@ namespace ZenveRix.Ixnotec.DesignParameters
                         str = string.Empty;
                         foreach (var s in scenariosOfTypes)
                         {
-                            if (s.FirePointX == double.MinValue && s.FirePointY == double.MinValue)
+                            if (s.FirePointX == double.MinValue || s.FirePointY == double.MinValue)
                                 str += string.Format("\"{0}\":[{1},{2}],", s.Number, 0, 0);
                             else
                             {
-                                str += string.Format("\"{0}\":[{1},{2}],", s.Number, s.FirePointX, s.FirePointY);
+                                str += string.Format(CultureInfo.InvariantCulture, "\"{0}\":[{1},{2}],", s.Number, s.FirePointX, s.FirePointY);
                             }
                         }
 
