@@ -142,7 +142,20 @@ namespace ZenveRix.IxnotecPlugin.Commands
               // Initialize reads the regenerated analytical model into the flat-text model; if it
               // fails the command stops with Failed.
               if (!ixnotec.Initialize(analyticalModel, false))
+              {
+                if (fireParams.CalculationParametersType == CalculationParametersType.CPT_FILE && !string.IsNullOrEmpty(fireParams.TextMapping))
+                {
+                  try
+                  {
+                    ServiceProvider.Instance.GetService<MappingService>().Release();
+                  }
+                  catch (Exception ex)
+                  {
+                    Alviria.Revit.Ixnotec.Debug.Logger.Instance.Print(ex.Message);
+                  }
+                }
                 return Result.Failed;
+              }
 
               // The analytical view becomes active once Initialize has read the doors and windows visible in the parent view.
               analyticalModel.Activate(uiApp);

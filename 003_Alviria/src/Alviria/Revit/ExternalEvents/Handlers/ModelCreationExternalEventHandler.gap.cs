@@ -125,7 +125,11 @@ namespace Alviria.Revit.ExternalEvents.Handlers
 
             IxnotecModel ixnotec = IxnotecModel.Create();
             if (!ixnotec.Initialize(model, false))
+            {
+                if (mapping)
+                    mappingService.Release();
                 return;
+            }
             model.Activate(uiapp);
             AppendDescription(ixnotec, document, model.Representation.Title);
             model.Clear();
