@@ -408,8 +408,12 @@ namespace ZenveRix.IxnotecPlugin.Utils
                                                                                 out intersectionResultArray2) ==
                                                                             SetComparisonResult.Overlap)
                                                                         {
-                                                                            num = Math.Min(xyz.DistanceTo(intersectionResultArray2[0].XYZPoint), num);
-                                                                            invalidElementId = key3;
+                                                                            double hitDistance = xyz.DistanceTo(intersectionResultArray2[0].XYZPoint);
+                                                                            if (hitDistance < num)
+                                                                            {
+                                                                                num = hitDistance;
+                                                                                invalidElementId = key3;
+                                                                            }
                                                                         }
                                                                     }
                                                                 }
@@ -452,8 +456,9 @@ namespace ZenveRix.IxnotecPlugin.Utils
                                                 Solid solid4 =
                                                     GeometryCreationUtilities.CreateExtrusionGeometry(
                                                         firstFace.GetEdgesAsCurveLoops(), normal, num);
-                                                Transaction transaction =
-                                                    new Transaction(document, "Create sphere direct shape");
+                                                using (Transaction transaction =
+                                                    new Transaction(document, "Create sphere direct shape"))
+                                                {
                                                 transaction.Start();
                                                 DirectShape directShape = DirectShape.CreateElement(document,
                                                     new ElementId(BuiltInCategory.OST_GenericModel));
@@ -463,6 +468,7 @@ namespace ZenveRix.IxnotecPlugin.Utils
                                                 list8.Add(solid4);
                                                 directShape.SetShape(list8);
                                                 transaction.Commit();
+                                                }
                                                 ElementId[] array = new ElementId[2];
                                                 array[0] = key2;
                                                 array[1] = invalidElementId;
@@ -470,8 +476,9 @@ namespace ZenveRix.IxnotecPlugin.Utils
                                             }
                                             else
                                             {
-                                                Transaction transaction2 =
-                                                    new Transaction(document, "Create sphere direct shape");
+                                                using (Transaction transaction2 =
+                                                    new Transaction(document, "Create sphere direct shape"))
+                                                {
                                                 transaction2.Start();
                                                 DirectShape directShape2 = DirectShape.CreateElement(document,
                                                     new ElementId(BuiltInCategory.OST_GenericModel));
@@ -481,6 +488,7 @@ namespace ZenveRix.IxnotecPlugin.Utils
                                                 list9.Add(solid3);
                                                 directShape2.SetShape(list9);
                                                 transaction2.Commit();
+                                                }
                                             }
                                         }
                                     }
