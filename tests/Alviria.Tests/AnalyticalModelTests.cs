@@ -71,6 +71,7 @@ namespace Alviria.Tests
 			Assert.Equal(model.GetModelPropertyElement().DirectShape.Id, reopened.GetModelPropertyElement().DirectShape.Id);
 			Assert.Equal(0.25, reopened.GetParameters().OpeningsTolerance);
 			Assert.True(reopened.GetAnalyticalDoors()[0].IsExternal && reopened.GetAnalyticalWindowFrames()[0].IsExternal);
+			Assert.Equal(TestBuilding.M(1.5), reopened.GetAnalyticalStairLandings()[0].Elevation, 6); // the landing's top
 			Assert.NotEmpty(model.GetAnalyticalLevelsMap());
 			Assert.Equal(model.GetAnalyticalLevelsMap().Select(l => l.Item1), reopened.GetAnalyticalLevelsMap().Select(l => l.Item1));
 			Assert.Equal(TestBuilding.View(doc).Id, reopened.GetParameters().ParentViewId);
@@ -127,6 +128,12 @@ namespace Alviria.Tests
 			Assert.Equal(2, model.Get<LightingAnalyticalModelRoom>().Count);
 			Assert.Single(model.Get<LightingAnalyticalModelFlat>());
 			Assert.Single(model.Get<LightingAnalyticalModelWindow>());
+			// the reopened window's glass keeps the glass material
+			ElementId glass = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(doc, (int)AnalyticalObjectType.AOT_WindowGlass).Material.Id;
+			LightingAnalyticalModelWindow window = new LightingAnalyticalModel(model.Representation).Get<LightingAnalyticalModelWindow>().Single();
+			List<Face> faces = window.FullGeometry.OfType<Solid>().SelectMany(x => x.Faces.Cast<Face>()).ToList();
+			Assert.NotEmpty(faces);
+			Assert.All(faces, f => Assert.Equal(glass, f.MaterialElementId));
 			AssertMassShape(model.Get<LightingAnalyticalShadingObject>().Single());
 		}
 

@@ -196,5 +196,24 @@ namespace Alviria.Tests
 			Assert.Contains("@A-NEWKIND\r\n1 2.5 3\r\n", u.AsString());
 			Assert.DoesNotContain("@A-EMPTY", u.AsString());
 		}
+
+		[Fact]
+		public void SavedRows_ReadBackAsWritten()
+		{
+			// the 0 before a pass's or vent's own points is no point; job parameters, a report without templates
+			// and a room without ceiling are kept; a repeated number is taken by its last row
+			string[] rows = { "1 1 1 2 3 4 0 5 6 7 8", "1 1 13 14 0 15 16", "1 0 1 2.5 3", "3 0", "1 1 5 6 4 1 -21" };
+			IxnotecModel m = Load("@A-PASS\r\n" + rows[0] + "\r\n@A-VENTV\r\n" + rows[1] + "\r\n@P-JOB\r\n" + rows[2] + "\r\n@P-REPORT\r\n" + rows[3]
+				+ "\r\n@A-COMP\r\n" + rows[4] + "\r\n@A-LEVAXIS\r\n1 1 0\r\n1 1 3\r\n");
+			Assert.Equal(new List<int> { 5, 6, 7, 8 }, m.Passes.Items[1].AllPoints);
+			Assert.Equal(new List<int> { 15, 16 }, m.VentsV.Items[1].AllPoints);
+			Assert.Equal(new List<double> { 2.5, 3 }, m.PJob.Items[1].Params);
+			Assert.False(m.Comps.Items[1].HasCeiling);
+			Assert.Equal(new List<int> { 5, 6, 4, 1 }, m.Comps.Items[1].Contour);
+			Assert.Single(m.LevAxis.Items);
+			string again = Load(m.AsString()).AsString();
+			foreach (string row in rows)
+				Assert.Contains("\r\n" + row, again);
+		}
 	}
 }

@@ -87,6 +87,8 @@ namespace Alviria.Tests
 			var creator = new ResultsDataCreator();
 			Assert.Equal(0, creator.CreateResultsData(doc, results, 1, 1, 1, 1, (int)ResultsViewType.RVT_OBJECT, -1));
 			Assert.Equal(Tuple.Create(10.0, 40.0 * comp), Tuple.Create(creator.MinValue, creator.MaxValue));
+			// zone layers of a modeling without column names give no elements
+			Assert.Equal(0, new ResultsDataCreator().CreateResultsData(doc, results, 2, 1, 1, 1, (int)ResultsViewType.RVT_LAYERS, -1));
 			ElementId face = new ElementId(results.GetLink(comp, LinkObjectType.OBJ_COMP).ObjectId);
 			ResultsDisplayItem stored = ServiceProvider.Instance.GetService<ResultsDisplayService>().GetResults(doc.ActiveView.Id);
 			ScalarValuePoint point = stored.GetStorage(face).GetScalarValue(1, 1, 1).GetValuePoints().Single();
