@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Alviria.Tests
 {
-	// J18 (flat-text model) and the flat-text half of J3 (the model built from the small building).
+	// The flat-text model: its blocks, schedules and rows, and the model built from the small building.
 	public class FlatTextModelTests
 	{
 		static readonly string DataFile = Path.Combine(Path.GetDirectoryName(typeof(FlatTextModelTests).Assembly.Location), "Data", "flat_model.txt");

@@ -19,7 +19,7 @@ using ZenveRix.Ixnotec;
 
 namespace Alviria.Tests
 {
-	// J1 start-up and J19 strings/configuration. The static strings, localizers, services and plug-in fields they touch
+	// Start-up, strings and configuration. The static strings, localizers, services and plug-in fields they touch
 	// are saved before each test and put back after it; the settings are read again from the shipped cfg.txt.
 	[Collection("WinForms")]
 	public class StartupTests : IDisposable
