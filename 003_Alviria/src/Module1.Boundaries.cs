@@ -24,7 +24,7 @@ internal static partial class Module1
 		options.IncludeNonVisibleObjects = true;
 		foreach (ElementId elementId in stairs.GetStairsRuns())
 		{
-			foreach (GeometryObject geometryObject in ((Element)stairs).Document.GetElement(elementId).get_Geometry(options))
+			foreach (GeometryObject geometryObject in stairs.Document.GetElement(elementId).get_Geometry(options))
 			{
 				if (geometryObject.GetType() == typeof(Solid))
 				{
@@ -64,7 +64,7 @@ internal static partial class Module1
 		options.IncludeNonVisibleObjects = true;
 		SolidCurveIntersectionOptions solidCurveIntersectionOptions = new SolidCurveIntersectionOptions();
 		solidCurveIntersectionOptions.ResultType = SolidCurveIntersectionMode.CurveSegmentsInside;
-		GeometryElement geometryElement = ((Element)opening).get_Geometry(options);
+		GeometryElement geometryElement = opening.get_Geometry(options);
 		if (geometryElement != null)
 		{
 			foreach (GeometryObject geometryObject in geometryElement)
@@ -145,31 +145,31 @@ internal static partial class Module1
 		spatialElementBoundaryOptions.SpatialElementBoundaryLocation = SpatialElementBoundaryLocation.Finish;
 		spatialElementBoundaryOptions.StoreFreeBoundaryFaces = true;
 		list = room.GetBoundarySegments(spatialElementBoundaryOptions);
-		boundarySegment = Module1.CheckIntersectionType(((Element)room).Document, curve, list, SetComparisonResult.Equal);
-		num = Module1.GetBoundarySegmentType(((Element)room).Document, boundarySegment);
+		boundarySegment = Module1.CheckIntersectionType(room.Document, curve, list, SetComparisonResult.Equal);
+		num = Module1.GetBoundarySegmentType(room.Document, boundarySegment);
 		if (num > 0)
 		{
 			return num;
 		}
-		boundarySegment = Module1.CheckIntersectionType(((Element)room).Document, curve, list, SetComparisonResult.Subset);
-		num = Module1.GetBoundarySegmentType(((Element)room).Document, boundarySegment);
+		boundarySegment = Module1.CheckIntersectionType(room.Document, curve, list, SetComparisonResult.Subset);
+		num = Module1.GetBoundarySegmentType(room.Document, boundarySegment);
 		if (num > 0)
 		{
 			return num;
 		}
-		boundarySegment = Module1.CheckIntersectionType(((Element)room).Document, curve, list, SetComparisonResult.Superset);
-		num = Module1.GetBoundarySegmentType(((Element)room).Document, boundarySegment);
+		boundarySegment = Module1.CheckIntersectionType(room.Document, curve, list, SetComparisonResult.Superset);
+		num = Module1.GetBoundarySegmentType(room.Document, boundarySegment);
 		if (num > 0)
 		{
 			return num;
 		}
-		boundarySegment = Module1.CheckIntersectionType(((Element)room).Document, curve, list, SetComparisonResult.Overlap);
-		num = Module1.GetBoundarySegmentType(((Element)room).Document, boundarySegment);
+		boundarySegment = Module1.CheckIntersectionType(room.Document, curve, list, SetComparisonResult.Overlap);
+		num = Module1.GetBoundarySegmentType(room.Document, boundarySegment);
 		if (num > 0)
 		{
 			return num;
 		}
-		using (FilteredElementCollector filteredElementCollector = new FilteredElementCollector(((Element)room).Document))
+		using (FilteredElementCollector filteredElementCollector = new FilteredElementCollector(room.Document))
 		{
 			stairsElements = filteredElementCollector.WhereElementIsNotElementType().OfClass(typeof(Stairs)).ToElements();
 		}
@@ -182,7 +182,7 @@ internal static partial class Module1
 				return num;
 			}
 		}
-		using (FilteredElementCollector filteredElementCollector = new FilteredElementCollector(((Element)room).Document))
+		using (FilteredElementCollector filteredElementCollector = new FilteredElementCollector(room.Document))
 		{
 			openingElements = filteredElementCollector.WhereElementIsNotElementType().OfClass(typeof(Opening)).ToElements();
 		}

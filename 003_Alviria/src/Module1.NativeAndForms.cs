@@ -66,7 +66,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U2)]
 	internal unsafe static char ReadCharValue(ushort* _Meta)
 	{
-		return (char)(*(ushort*)_Meta);
+		return (char)(*_Meta);
 	}
 
 	internal unsafe static ushort ReadUnsignedChar(char* _Ch)
@@ -83,7 +83,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool AreEqualChars(ushort* _Left, ushort* _Right)
 	{
-		return *(ushort*)_Left == *(ushort*)_Right;
+		return *_Left == *_Right;
 	}
 
 	internal unsafe static void ResetCharRange(sbyte** _First2, sbyte** _Last2)
@@ -337,7 +337,7 @@ internal partial class Module1
 	{
 		TextBoxToWPF tb = new TextBoxToWPF();
 		tb.Mask = "00:00:00";
-		((System.Windows.Forms.MaskedTextBox)tb).Text = text;
+		tb.Text = text;
 		tb.Height = height;
 		return tb;
 	}
@@ -425,7 +425,7 @@ internal partial class Module1
 	internal static void OnImageButtonImageChange(object sender, DependencyPropertyChangedEventArgs e)
 	{
 		ImageButton im = (ImageButton)sender;
-		im.SetEnabled((bool)((ImageButton)sender).IsEnabled);
+		im.SetEnabled(((ImageButton)sender).IsEnabled);
 	}
 
 	internal static ImageButton CreateImageButton(Dictionary<bool, BitmapImage> img, string descr)
@@ -885,7 +885,7 @@ internal partial class Module1
 	}
 	internal unsafe static int* DereferenceIntIterator(int** _It)
 	{
-		return *(int**)_It;
+		return *_It;
 	}
 	internal unsafe static std.VectorNodeAllocator* IdentityVectorAllocatorArg(std.VectorNodeAllocator* _Arg)
 	{
@@ -909,7 +909,7 @@ internal partial class Module1
 	}
 	internal unsafe static Alviria.BimML.Geometry.PointUV* DereferencePointUVIterator(Alviria.BimML.Geometry.PointUV** _It)
 	{
-		return *(Alviria.BimML.Geometry.PointUV**)_It;
+		return *_It;
 	}
 	internal unsafe static std.VectorValueAllocator* IdentityValueAllocator(std.VectorValueAllocator* _Arg)
 	{

@@ -1034,7 +1034,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             if (aElement != null && aElement.IsValid)
             {
                 Autodesk.Revit.DB.Solid sl =
-                    AnalyticalGeometryUtils.GetRoomSolid((Room)((AnalyticalRoom)((FireAnalyticalModelRoom)aElement)).GetParentSpatialElement());
+                    AnalyticalGeometryUtils.GetRoomSolid((Room)((FireAnalyticalModelRoom)aElement).GetParentSpatialElement());
                 if (sl == null)
                 {
                     return false;

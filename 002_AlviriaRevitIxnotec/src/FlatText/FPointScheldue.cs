@@ -79,7 +79,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         {
             Name = input.ToUpper();
             string[] splitted = input.Split(new char[] { '-' });
-            if ((int)splitted.Length > 1 && splitted[0].StartsWith("@d"))
+            if (splitted.Length > 1 && splitted[0].StartsWith("@d"))
             {
                 string str = splitted[0];
                 _mdl = int.Parse(str.Substring(2));

@@ -168,7 +168,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         else
                         {
                             string code = service.GetCode(num);
-                            pass.Comment = service.GetPropertiesStringById(num, string.Format("_{0}", (object)code));
+                            pass.Comment = service.GetPropertiesStringById(num, string.Format("_{0}", code));
                         }
                     }
                     double? clearWidth;
@@ -191,7 +191,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
                 ParseObjectProperties(pass);
             }
-            GC.KeepAlive((object)this);
+            GC.KeepAlive(this);
         }
 
         protected void CreateStairsFromRevitStairs(Document document)
@@ -251,13 +251,13 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                         }
                                         foreach (Autodesk.Revit.DB.Element element in list)
                                         {
-                                            if (Common.IsInstance((object)element, typeof(StairsRun)))
+                                            if (Common.IsInstance(element, typeof(StairsRun)))
                                             {
                                                 Stair stair = Stair.Create((StairsRun)element, this);
                                                 if (stair != null)
                                                     AddLink(stair, element.Id.IntegerValue);
                                             }
-                                            else if (Common.IsInstance((object)element, typeof(StairsLanding)))
+                                            else if (Common.IsInstance(element, typeof(StairsLanding)))
                                             {
                                                 Stair stair = Stair.Create((StairsLanding)element, this);
                                                 if (stair != null)
@@ -288,7 +288,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 while (enumerator5.MoveNext())
                 {
                     Autodesk.Revit.DB.Element current = enumerator5.Current;
-                    if (Common.IsInstance((object)current, typeof(Autodesk.Revit.DB.Architecture.Stairs)))
+                    if (Common.IsInstance(current, typeof(Autodesk.Revit.DB.Architecture.Stairs)))
                     {
                         Autodesk.Revit.DB.Architecture.Stairs stairs = (Autodesk.Revit.DB.Architecture.Stairs)current;
                         if (!(stairs.MultistoryStairsId != ElementId.InvalidElementId))
@@ -442,7 +442,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             {
                 enumerator5.Dispose();
             }
-            GC.KeepAlive((object)this);
+            GC.KeepAlive(this);
         }
     }
 }

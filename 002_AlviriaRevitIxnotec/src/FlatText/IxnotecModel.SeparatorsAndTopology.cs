@@ -26,7 +26,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         if (curSeparator.Category.Id.IntegerValue == (int)BuiltInCategory.OST_RoomSeparationLines)
                         {
                             double? dist = null;
-                            _ = ((CurveElement)(ModelCurve)curSeparator).GeometryCurve;
+                            _ = ((ModelCurve)curSeparator).GeometryCurve;
                             Dictionary<ElementId, List<Curve>> secondPartDicts = new Dictionary<ElementId, List<Curve>>();
                             foreach (var it in curMapItemValue)
                             {

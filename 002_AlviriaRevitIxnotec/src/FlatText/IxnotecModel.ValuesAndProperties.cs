@@ -21,7 +21,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				VNameItem y;
 				
 				a=VNameItem.Create();
-				(a.ValueType)=(int)8100;
+				(a.ValueType)=8100;
 				a.UnitType=0;
 				a.MultiplicityBase=0;
 				a.MultiplicityRatio=0;
@@ -47,7 +47,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				(o.Items).Add((a.Number),( a));
 				
 				b=VNameItem.Create();
-				(b.ValueType)=(int)8101;
+				(b.ValueType)=8101;
 				b.UnitType=0;
 				b.MultiplicityBase=0;
 				b.MultiplicityRatio=0;
@@ -73,7 +73,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				(o.Items).Add((b.Number),( b));
 				
 				c=VNameItem.Create();
-				(c.ValueType)=(int)8102;
+				(c.ValueType)=8102;
 				c.UnitType=0;
 				c.MultiplicityBase=0;
 				c.MultiplicityRatio=0;
@@ -99,7 +99,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				(o.Items).Add((c.Number),( c));
 				
 				d=VNameItem.Create();
-				(d.ValueType)=(int)8103;
+				(d.ValueType)=8103;
 				d.UnitType=0;
 				d.MultiplicityBase=0;
 				d.MultiplicityRatio=0;
@@ -125,7 +125,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				(o.Items).Add((d.Number),( d));
 				
 				y=VNameItem.Create();
-				(y.ValueType)=(int)81011;
+				(y.ValueType)=81011;
 				y.UnitType=0;
 				y.MultiplicityBase=0;
 				y.MultiplicityRatio=0;
@@ -151,7 +151,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				(o.Items).Add((y.Number),( y));
 				
 				VNameItem h=VNameItem.Create();
-				(h.ValueType)=(int)81021;
+				(h.ValueType)=81021;
 				h.UnitType=0;
 				h.MultiplicityBase=0;
 				h.MultiplicityRatio=0;
@@ -177,7 +177,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				(o.Items).Add((h.Number),( h));
 				
 				VNameItem i=VNameItem.Create();
-				(i.ValueType)=(int)81015;
+				(i.ValueType)=81015;
 				i.UnitType=0;
 				i.MultiplicityBase=0;
 				i.MultiplicityRatio=0;
@@ -203,7 +203,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				(o.Items).Add((i.Number),( i));
 				
 				VNameItem j=VNameItem.Create();
-				(j.ValueType)=(int)81025;
+				(j.ValueType)=81025;
 				j.UnitType=0;
 				j.MultiplicityBase=0;
 				j.MultiplicityRatio=0;
@@ -542,7 +542,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				VNameItem a;
 				VNameItem b;
 				a=VNameItem.Create();
-				(a.ValueType)=(int)8106;
+				(a.ValueType)=8106;
 				a.UnitType=0;
 				a.MultiplicityBase=0;
 				a.MultiplicityRatio=0;
@@ -568,7 +568,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				(v.Items).Add((a.Number),( a));
 				
 				b=VNameItem.Create();
-				(b.ValueType)=(int)8107;
+				(b.ValueType)=8107;
 				b.UnitType=0;
 				b.MultiplicityBase=0;
 				b.MultiplicityRatio=0;
@@ -667,7 +667,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 			{
 				VNameItem a;
 				a=VNameItem.Create();
-				(a.ValueType)=(int)8105;
+				(a.ValueType)=8105;
 				a.UnitType=0;
 				a.MultiplicityBase=0;
 				a.MultiplicityRatio=0;
@@ -740,7 +740,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 			{
 				VNameItem a;
 				a=VNameItem.Create();
-				(a.ValueType)=(int)8108;
+				(a.ValueType)=8108;
 				a.UnitType=0;
 				a.MultiplicityBase=0;
 				a.MultiplicityRatio=0;

@@ -206,16 +206,16 @@ namespace Alviria.Revit.Ixnotec.FlatText
             Name = input.ToUpper();
             string[] strArrays = input.Split(new char[] { '-' });
             string str;
-            if ((int)strArrays.Length > 1 && strArrays[0].StartsWith("@r"))
+            if (strArrays.Length > 1 && strArrays[0].StartsWith("@r"))
             {
                 str = strArrays[0];
                 _mdl = int.Parse(str.Substring(2));
             }
-            if ((int)strArrays.Length >= 3)
+            if (strArrays.Length >= 3)
             {
                 _case = int.Parse(strArrays[2]);
             }
-            if ((int)strArrays.Length >= 4)
+            if (strArrays.Length >= 4)
             {
                 _type = int.Parse(strArrays[3]);
             }

@@ -691,11 +691,11 @@ namespace Alviria.Analysis.Utils
                     {
                         if (roomA.IsPointInRoom(
                                 panelGlazFaceCenterPoint.Add(
-                                    ((FamilyInstance) panel).FacingOrientation.Normalize() *
+                                    panel.FacingOrientation.Normalize() *
                                 UnitConverter.ToInternalFromMeters(tolerance) ) ) ||
                             roomA.IsPointInRoom(
                                 panelGlazFaceCenterPoint.Add(
-                                    ((FamilyInstance) panel).FacingOrientation.Negate().Normalize() *
+                                    panel.FacingOrientation.Negate().Normalize() *
                                     UnitConverter.ToInternalFromMeters(tolerance) ) ) )
                         {
                             var faces = GetRoomFacesOrientedByVector(roomA, panelGlazFace.ComputeNormal(UV.Zero));
@@ -745,11 +745,11 @@ namespace Alviria.Analysis.Utils
                     {
                         if (roomB.IsPointInRoom(
                                 panelGlazFaceCenterPoint.Add(
-                                    ((FamilyInstance) panel).FacingOrientation.Normalize() *
+                                    panel.FacingOrientation.Normalize() *
                                 UnitConverter.ToInternalFromMeters(tolerance) ) ) ||
                             roomB.IsPointInRoom(
                                 panelGlazFaceCenterPoint.Add(
-                                ((FamilyInstance) panel).FacingOrientation.Negate().Normalize() *
+                                panel.FacingOrientation.Negate().Normalize() *
                                     UnitConverter.ToInternalFromMeters(tolerance)) ) )
                         {
                             var faces = GetRoomFacesOrientedByVector(roomB, panelGlazFace.ComputeNormal(UV.Zero));

@@ -60,7 +60,7 @@ namespace Alviria.Revit.Analysis
                 }
 
                 // initializing attachments
-                Entity entity = (representation_ as Element).GetEntity(ANALYTICAL_MODEL_ATTACHMENTS_SCHEMA);
+                Entity entity = representation_.GetEntity(ANALYTICAL_MODEL_ATTACHMENTS_SCHEMA);
                 if (entity.IsValid())
                 {
                     IList<Entity> attachmentEntities = entity.Get<IList<Entity>>(ATTACHMENTS_ENTITY_FIELD_NAME);
@@ -175,7 +175,7 @@ namespace Alviria.Revit.Analysis
         {
             if (representation_ != null && representation_.IsValidObject)
             {
-                Entity entity = (representation_ as Element).GetEntity(ANALYTICAL_MODEL_SCHEMA);
+                Entity entity = representation_.GetEntity(ANALYTICAL_MODEL_SCHEMA);
                 if (entity != null && entity.IsValid())
                 {
                     GC.KeepAlive(this);
@@ -269,7 +269,7 @@ namespace Alviria.Revit.Analysis
             if (view == null)
                 return false;
 
-            return (view as Element).GetEntity(ANALYTICAL_MODEL_SCHEMA).IsValid();
+            return view.GetEntity(ANALYTICAL_MODEL_SCHEMA).IsValid();
         }
 
         private static void InitSchema()
@@ -340,12 +340,12 @@ namespace Alviria.Revit.Analysis
             {
                 try
                 {
-                    analyticalDataEntity = (analyticalView as Element).GetEntity(ANALYTICAL_MODEL_SCHEMA);
+                    analyticalDataEntity = analyticalView.GetEntity(ANALYTICAL_MODEL_SCHEMA);
 
                     if (analyticalDataEntity.IsValid())
                     {
                         analyticalDataEntity.Set<IDictionary<ElementId, int>>("Hash", hashSummMap);
-                        (analyticalView as Element).SetEntity(analyticalDataEntity);
+                        analyticalView.SetEntity(analyticalDataEntity);
                     }
                 }
                 catch(Exception ex)
@@ -372,7 +372,7 @@ namespace Alviria.Revit.Analysis
 
             try
             {
-                analyticalDataEntity = (analyticalView as Element).GetEntity(ANALYTICAL_MODEL_SCHEMA);
+                analyticalDataEntity = analyticalView.GetEntity(ANALYTICAL_MODEL_SCHEMA);
 
                 if (analyticalDataEntity.IsValid())
                 {
@@ -484,7 +484,7 @@ namespace Alviria.Revit.Analysis
             if (analyticalView == null)
                 return false;
 
-            entity = (analyticalView as Element).GetEntity(ANALYTICAL_MODEL_SCHEMA);
+            entity = analyticalView.GetEntity(ANALYTICAL_MODEL_SCHEMA);
 
             if (!entity.IsValid())
             {
@@ -808,7 +808,7 @@ namespace Alviria.Revit.Analysis
             {
                 try
                 {
-                    analyticalDataEntity = (analyticalView as Element).GetEntity(ANALYTICAL_MODEL_SCHEMA);
+                    analyticalDataEntity = analyticalView.GetEntity(ANALYTICAL_MODEL_SCHEMA);
 
                     if (analyticalDataEntity.IsValid())
                     {
@@ -841,7 +841,7 @@ namespace Alviria.Revit.Analysis
                             analyticalDataEntity.Set<IDictionary<String, T>>(psetName, propertySet);
                         }
                         
-                        (analyticalView as Element).SetEntity(analyticalDataEntity);
+                        analyticalView.SetEntity(analyticalDataEntity);
                     }
                 }
                 catch(Exception ex)
@@ -871,7 +871,7 @@ namespace Alviria.Revit.Analysis
 
             try
             {
-                analyticalDataEntity = (analyticalView as Element).GetEntity(ANALYTICAL_MODEL_SCHEMA);
+                analyticalDataEntity = analyticalView.GetEntity(ANALYTICAL_MODEL_SCHEMA);
 
                 if (analyticalDataEntity.IsValid())
                 {
@@ -916,7 +916,7 @@ namespace Alviria.Revit.Analysis
         /// </summary>
         public void SetBoolProperty(String propertyName, bool propertyValue)
         {
-            View3D view = (View3D)this.representation_;
+            View3D view = this.representation_;
 
             if (view != null)
             {
@@ -942,7 +942,7 @@ namespace Alviria.Revit.Analysis
         /// </summary>
         public void SetIntProperty(String propertyName, int propertyValue)
         {
-            View3D view = (View3D)this.representation_;
+            View3D view = this.representation_;
 
             if (view != null)
             {
@@ -968,7 +968,7 @@ namespace Alviria.Revit.Analysis
         /// </summary>
         public void SetStringProperty(String propertyName, String propertyValue)
         {
-            View3D view = (View3D)this.representation_;
+            View3D view = this.representation_;
 
             if (view != null)
             {
@@ -994,7 +994,7 @@ namespace Alviria.Revit.Analysis
         /// </summary>
         public void SetDoubleProperty(String propertyName, double propertyValue)
         {
-            View3D view = (View3D)this.representation_;
+            View3D view = this.representation_;
 
             if (view != null)
             {
@@ -1022,7 +1022,7 @@ namespace Alviria.Revit.Analysis
         /// </summary>
         public Dictionary<String, bool> GetBoolProperties()
         {
-            View3D view = (View3D)this.representation_;
+            View3D view = this.representation_;
 
             if (view != null)
             {
@@ -1054,7 +1054,7 @@ namespace Alviria.Revit.Analysis
         /// </summary>
         public Dictionary<String, int> GetIntProperties()
         {
-            View3D view = (View3D)this.representation_;
+            View3D view = this.representation_;
 
             if (view != null)
             {
@@ -1086,7 +1086,7 @@ namespace Alviria.Revit.Analysis
         /// </summary>
         public Dictionary<String, String> GetStringProperties()
         {
-            View3D view = (View3D)this.representation_;
+            View3D view = this.representation_;
 
             if (view != null)
             {
@@ -1118,7 +1118,7 @@ namespace Alviria.Revit.Analysis
         /// </summary>
         public Dictionary<String, double> GetDoubleProperties()
         {
-            View3D view = (View3D)this.representation_;
+            View3D view = this.representation_;
 
             if (view != null)
             {

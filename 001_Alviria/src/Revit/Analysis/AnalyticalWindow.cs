@@ -625,7 +625,7 @@ namespace Alviria.Revit.Analysis
                 foreach( var id in ( element as FamilyInstance).GetSubComponentIds())
                 {
                     var e = m_Document.GetElement( id);
-                    if( e != null && e.GetType() == typeof( FamilyInstance) && ( int)e.Category.Id.IntegerValue == ( int)BuiltInCategory.OST_Doors)
+                    if( e != null && e.GetType() == typeof( FamilyInstance) && e.Category.Id.IntegerValue == ( int)BuiltInCategory.OST_Doors)
                     {
                         hasDoor_ = true;
                         break;

@@ -234,7 +234,7 @@ namespace Alviria.Revit.Analysis {
 
         public static bool ApplyDiffuseMaterial(AnalyticalModelElementBase analyticalObject) {
             // buscar material correto
-            Material validMaterial = (Material)null;
+            Material validMaterial = null;
             double currentDiffuseReflectionValue = analyticalObject.GetDiffuseReflectionValue() / 100;
             foreach (var pair in m_DiffuseReflectionAnalyticalMaterials) {
                 double diffuseReflectionValue = pair.Key;
@@ -253,7 +253,7 @@ namespace Alviria.Revit.Analysis {
         }
         public static bool ApplyDirectMaterial(AnalyticalModelElementBase analyticalObject) {
             // buscar material correto
-            Material validMaterial = (Material)null;
+            Material validMaterial = null;
             double currentDirectReflectionValue = analyticalObject.GetDirectReflectionValue() / 100;
             foreach (var pair in m_DirectReflectionAnalyticalMaterials) {
                 double directReflectionValue = pair.Key;
@@ -294,7 +294,7 @@ namespace Alviria.Revit.Analysis {
 
         public static bool ApplyTransmittionMaterial(AnalyticalModelElementBase analyticalObject) {
             // buscar material correto
-            Material validMaterial = (Material)null;
+            Material validMaterial = null;
             double currentTransmittanceValue = analyticalObject.GetTransmittanceValue() / 100;
             foreach (var pair in m_TransmittanceAnalyticalMaterials) {
                 double transmittanceValue = pair.Key;
@@ -314,7 +314,7 @@ namespace Alviria.Revit.Analysis {
 
         public static bool ApplyDiffuseScatteringMaterial(AnalyticalModelElementBase analyticalObject) {
             // buscar material correto
-            Material validMaterial = (Material)null;
+            Material validMaterial = null;
             double currentDiffuseScatteringValue = analyticalObject.GetDiffuseScatteringValue() / 100;
             foreach (var pair in m_DiffuseScatteringAnalyticalMaterials) {
                 double diffuseScatteringValue = pair.Key;

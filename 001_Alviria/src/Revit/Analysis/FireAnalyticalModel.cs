@@ -1414,7 +1414,7 @@ namespace Alviria.Revit.Analysis
         foreach (Element iter in col.WhereElementIsNotElementType().OfCategory(BuiltInCategory.OST_Stairs).ToElements())
         {
           
-          Element element = (Element)iter;
+          Element element = iter;
           if (!Common.IsInstance(element, typeof(Autodesk.Revit.DB.Architecture.Stairs)))
           {
             continue;

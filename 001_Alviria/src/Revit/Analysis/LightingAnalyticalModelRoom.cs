@@ -268,10 +268,10 @@ public class LightingAnalyticalModelRoom : AnalyticalRoom
 		string paramName3 = StringConstants.SolarisObjectTypeParameterName;
 		SetParameter(paramName3, @string);
 		SetParameter(StringConstants.LAMatParameterName, "50,0,0,0");
-		SetParameter(BuiltInParameter.PHASE_CREATED, (object)new ElementId(parameters.CreationPhaseId));
+		SetParameter(BuiltInParameter.PHASE_CREATED, new ElementId(parameters.CreationPhaseId));
 		if (parameters.DemolitionPhaseId != -1)
 		{
-			SetParameter(BuiltInParameter.PHASE_DEMOLISHED, (object)new ElementId(parameters.DemolitionPhaseId));
+			SetParameter(BuiltInParameter.PHASE_DEMOLISHED, new ElementId(parameters.DemolitionPhaseId));
 		}
 		GC.KeepAlive(this);
 	}

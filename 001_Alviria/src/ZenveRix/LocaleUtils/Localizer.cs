@@ -98,7 +98,7 @@ internal class Localizer
 			{
 				if (enumerator != null)
 				{
-					((IDisposable)enumerator).Dispose();
+					enumerator.Dispose();
 				}
 			}
 		}

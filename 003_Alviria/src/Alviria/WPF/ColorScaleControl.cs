@@ -404,11 +404,11 @@ namespace Alviria.WPF
 
                         if (ScaleDirection == ColorScaleDirection.CSD_MAX_TO_MIN)
                         {
-                            pos = (double)((double)i / (double)(MarksCount - 1));
+                            pos = (double)i / (double)(MarksCount - 1);
                         }
                         else
                         {
-                            pos = 1.0 - (double)((double)i / (double)(MarksCount - 1));
+                            pos = 1.0 - (double)i / (double)(MarksCount - 1);
                         }
 
                         AddMark(mark, pos, pos);

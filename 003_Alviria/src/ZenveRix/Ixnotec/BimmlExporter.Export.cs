@@ -37,7 +37,7 @@ namespace ZenveRix.Ixnotec
                     Object_WithGeometry* obj = model.CreateObject(kvp.Value.Representation?.Name, kvp.Value.AnalyticalType.ToString(), levels.TryGetValue(kvp.Key, out int n) ? n : 0);
                     objects[kvp.Key] = (IntPtr)obj;
                     CreateGeometry(obj, kvp.Value);
-                    if (!((IAnalyticalModelElement)kvp.Value).IsValid) continue;
+                    if (!kvp.Value.IsValid) continue;
                     SetProperties(obj, kvp.Value.GetBoolProperties());
                     SetProperties(obj, kvp.Value.GetIntProperties());
                     SetProperties(obj, kvp.Value.GetDoubleProperties());

@@ -62,7 +62,7 @@ namespace ZenveRix.Ixnotec
         {
             // Invalid analytical elements are skipped silently before the pointer is checked, so
             // no geometry is written for them.
-            if (((IAnalyticalModelElement)analyticalObject).IsValid == false)
+            if (analyticalObject.IsValid == false)
                 return;
 
             if (@object == null)

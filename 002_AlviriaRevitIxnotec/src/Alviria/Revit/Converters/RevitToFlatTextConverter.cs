@@ -558,20 +558,20 @@ namespace Alviria.Revit.Converters
                 // Проходим по всем помещениям и определяем их связи с окнами, дверями, проемами и разделителями.
                 foreach (SpatialElement element in spatialElements) {
                     if (SpatialElementGeometryCalculator.CanCalculateGeometry( element ) == false) {
-                        _progress.AddLogMessage( Ixnotec.FlatText.StringConstants.MODEL_CREATION_PREPARING_INVALID_ROOM_GEOMETRY_MSG + string.Format( ". (id:{0} {1})", (int)element.Id.IntegerValue, element.Name ) );
+                        _progress.AddLogMessage( Ixnotec.FlatText.StringConstants.MODEL_CREATION_PREPARING_INVALID_ROOM_GEOMETRY_MSG + string.Format( ". (id:{0} {1})", element.Id.IntegerValue, element.Name ) );
                         continue;
                     }
 
                     // Получаем геометрию помещения
                     SpatialElementGeometryResults results = CalCulator.CalculateSpatialElementGeometry( element );
                     if (results == null) {
-                        _progress.AddLogMessage( Ixnotec.FlatText.StringConstants.MODEL_CREATION_PREPARING_INVALID_ROOM_GEOMETRY_MSG + string.Format( ". (id:{0} {1})", (int)element.Id.IntegerValue, element.Name ) );
+                        _progress.AddLogMessage( Ixnotec.FlatText.StringConstants.MODEL_CREATION_PREPARING_INVALID_ROOM_GEOMETRY_MSG + string.Format( ". (id:{0} {1})", element.Id.IntegerValue, element.Name ) );
                         continue;
                     }
 
                     Solid solid = results.GetGeometry();
                     if (solid == null) {
-                        _progress.AddLogMessage( Ixnotec.FlatText.StringConstants.MODEL_CREATION_PREPARING_INVALID_ROOM_GEOMETRY_MSG + string.Format( ". (id:{0} {1})", (int)element.Id.IntegerValue, element.Name ) );
+                        _progress.AddLogMessage( Ixnotec.FlatText.StringConstants.MODEL_CREATION_PREPARING_INVALID_ROOM_GEOMETRY_MSG + string.Format( ". (id:{0} {1})", element.Id.IntegerValue, element.Name ) );
                         continue;
                     }
 
@@ -713,8 +713,8 @@ namespace Alviria.Revit.Converters
                         foreach (var boundary in boundaries) {
                             var boundaryElement = _document.GetElement( boundary.ElementId );
                             var boundaryCurve = boundary.GetCurve();
-                            var secPoint = boundaryCurve.GetEndPoint( 1 ) as XYZ;
-                            var firstPoint = boundaryCurve.GetEndPoint( 0 ) as XYZ;
+                            var secPoint = boundaryCurve.GetEndPoint( 1 );
+                            var firstPoint = boundaryCurve.GetEndPoint( 0 );
 
                             // Затем пробегаемся по элементам и вычленяем границы помещения в виде разделителей помещений.
                             if (boundaryElement != null && boundaryElement.Category != null && boundaryElement.Category.Id.IntegerValue == (int)BuiltInCategory.OST_RoomSeparationLines) {
@@ -744,14 +744,14 @@ namespace Alviria.Revit.Converters
                 var sreoiElements = collector.WhereElementIsNotElementType().OfClass( typeof( Autodesk.Revit.DB.Architecture.MultistoryStairs ) ).ToElements();
                 if (sreoiElements != null && sreoiElements.Count > 0) {
                     foreach (Autodesk.Revit.DB.Architecture.MultistoryStairs srioElement in sreoiElements) {
-                        var levelIds = (srioElement as Autodesk.Revit.DB.Architecture.MultistoryStairs).GetAllConnectedLevels();
+                        var levelIds = srioElement.GetAllConnectedLevels();
                         foreach (var levelId in levelIds) {
                             var level = _document.GetElement( levelId ) as Level;
                             if (level == null) {
                                 continue;
                             }
 
-                            var sreoi = (srioElement as Autodesk.Revit.DB.Architecture.MultistoryStairs).GetStairsOnLevel( levelId );
+                            var sreoi = srioElement.GetStairsOnLevel( levelId );
                             if (sreoi == null) {
                                 continue;
                             }
@@ -923,8 +923,8 @@ namespace Alviria.Revit.Converters
                             }
 
                             var boundBox = roomSolid.GetBoundingBox();
-                            var HeightMax = (boundBox.Max as XYZ).Z;
-                            var HeightMin = (boundBox.Min as XYZ).Z;
+                            var HeightMax = boundBox.Max.Z;
+                            var HeightMin = boundBox.Min.Z;
 
                             double getElevationWide = ((HeightMax - HeightMin));
                             double getElevation = Alviria.Revit.Utils.UnitConverter.Meters( getElevationWide );
@@ -998,7 +998,7 @@ namespace Alviria.Revit.Converters
 
             Revit.Ixnotec.FlatText.Pass thisPass = null;
             foreach (var item in _doorsMap) {
-                var door = _document.GetElement( item.Key ) as Element;
+                var door = _document.GetElement( item.Key );
                 if (door == null) {
                     _progress.CurrentStage().Increment();
                     continue;
@@ -1006,7 +1006,7 @@ namespace Alviria.Revit.Converters
 
                 double? maximalLowerLevelElevation = null;
                 foreach (var conn in item.Value.Connections) {
-                    var element = _document.GetElement( conn.Key ) as Element;
+                    var element = _document.GetElement( conn.Key );
                     if (element != null && element is Autodesk.Revit.DB.SpatialElement) {
                         var currentRoomElevation = (element as Autodesk.Revit.DB.SpatialElement).Level.Elevation;
                         if (maximalLowerLevelElevation == null) {
@@ -1064,10 +1064,10 @@ namespace Alviria.Revit.Converters
                                         var zHeight = height;
 
                                         var vector = location.Add( normal.Multiply( wallThickness ) );
-                                        var vector2 = location.Add( ((XYZ)normal.Negate()).Multiply( wallThickness ) );
+                                        var vector2 = location.Add( normal.Negate().Multiply( wallThickness ) );
 
-                                        XYZ z1pl = vector2.Add( ((XYZ)XYZ.BasisZ).Multiply( zHeight ) );
-                                        XYZ z1mn = vector.Add( ((XYZ)XYZ.BasisZ).Multiply( zHeight ) );
+                                        XYZ z1pl = vector2.Add( XYZ.BasisZ.Multiply( zHeight ) );
+                                        XYZ z1mn = vector.Add( XYZ.BasisZ.Multiply( zHeight ) );
 
                                         var curves = new List<Curve>();
                                         curves.Add( Line.CreateBound( vector, z1mn ) );
@@ -1203,7 +1203,7 @@ namespace Alviria.Revit.Converters
                             var runPoints = new List<XYZ>();
                             foreach (var s in stairObj.Points) {
                                 if (model.Points.Items.ContainsKey( s ) == true) {
-                                    runPoints.Add( (model.Points.Items[s] as Ixnotec.FlatText.Point).ToRevitObject() );
+                                    runPoints.Add( model.Points.Items[s].ToRevitObject() );
                                 }
                             }
 
@@ -1260,7 +1260,7 @@ namespace Alviria.Revit.Converters
 
                 // Landings
                 foreach (var id in stair.GetStairsLandings()) {
-                    var element = ((_document as Document).GetElement( id ));
+                    var element = (_document.GetElement( id ));
                     if (element == null) {
                         continue;
                     }
@@ -1381,7 +1381,7 @@ namespace Alviria.Revit.Converters
             SpatialElementBoundaryOptions boundaryOptions = new SpatialElementBoundaryOptions();
 
             foreach (KeyValuePair<ElementId, List<ElementId>> item in _separatorsMap) {
-                var element3 = _document.GetElement( item.Key ) as Element;
+                var element3 = _document.GetElement( item.Key );
                 if ((element3 == null) || (element3.Category == null) || (element3.Category.Id.IntegerValue != (int)BuiltInCategory.OST_RoomSeparationLines)) {
                     _progress.CurrentStage().Increment();
                     continue;
@@ -1390,7 +1390,7 @@ namespace Alviria.Revit.Converters
                 double? height = null;
                 var dictionaryElementModelCurves = new Dictionary<ElementId, List<Autodesk.Revit.DB.Curve>>();
                 foreach (var keyValue in item.Value) {
-                    Element elementComp = _document.GetElement( keyValue ) as Element;
+                    Element elementComp = _document.GetElement( keyValue );
                     var compLink = model.GetLink( keyValue.IntegerValue );
                     var index = compLink != null ? compLink.ObjectNum : -1;
                     Ixnotec.FlatText.Comp compObj = model.Comps.Items.ContainsKey( index ) ? model.Comps.Items[index] : null;
@@ -1425,12 +1425,12 @@ namespace Alviria.Revit.Converters
                     foreach (var elementModelCurvesArray in dictionaryElementModelCurves) {
                         foreach (var curveLine in elementModelCurvesArray.Value) {
                             var pointsIndexes = new List<int>();
-                            pointsIndexes.Add( model.AddPoint( curveLine.GetEndPoint( 0 ) as XYZ ) );
-                            pointsIndexes.Add( model.AddPoint( curveLine.GetEndPoint( 1 ) as XYZ ) );
+                            pointsIndexes.Add( model.AddPoint( curveLine.GetEndPoint( 0 ) ) );
+                            pointsIndexes.Add( model.AddPoint( curveLine.GetEndPoint( 1 ) ) );
 
                             var numberOfLookingPass = model.GetPassNumByContour( pointsIndexes );
                             if (model.Passes.Items.ContainsKey( numberOfLookingPass )) {
-                                thisPass = model.Passes.Items[numberOfLookingPass] as Ixnotec.FlatText.Pass;
+                                thisPass = model.Passes.Items[numberOfLookingPass];
                             } else {
                                 thisPass = Alviria.Revit.Ixnotec.FlatText.Pass.Create();
                                 thisPass.Parent = model.Passes;
@@ -1508,12 +1508,12 @@ namespace Alviria.Revit.Converters
                     foreach (KeyValuePair<System.Tuple<Autodesk.Revit.DB.ElementId, Autodesk.Revit.DB.ElementId>, List<Autodesk.Revit.DB.Curve>> curveLine in passesHoles) {
                         foreach (var curveLine2 in curveLine.Value) {
                             var pointsIndexes = new List<int>();
-                            pointsIndexes.Add( model.AddPoint( curveLine2.GetEndPoint( 0 ) as XYZ ) );
-                            pointsIndexes.Add( model.AddPoint( curveLine2.GetEndPoint( 1 ) as XYZ ) );
+                            pointsIndexes.Add( model.AddPoint( curveLine2.GetEndPoint( 0 ) ) );
+                            pointsIndexes.Add( model.AddPoint( curveLine2.GetEndPoint( 1 ) ) );
 
                             var numberOfLookingPass = model.GetPassNumByContour( pointsIndexes );
                             if (model.Passes.Items.ContainsKey( numberOfLookingPass )) {
-                                thisPass = model.Passes.Items[numberOfLookingPass] as Ixnotec.FlatText.Pass;
+                                thisPass = model.Passes.Items[numberOfLookingPass];
                             } else {
                                 thisPass = Alviria.Revit.Ixnotec.FlatText.Pass.Create();
                                 thisPass.Parent = model.Passes;
@@ -1564,7 +1564,7 @@ namespace Alviria.Revit.Converters
             Alviria.Revit.Ixnotec.FlatText.VentVItem thisVentV;
 
             foreach (var item in _ventsMap) {
-                var window = _document.GetElement( item.Key ) as Element;
+                var window = _document.GetElement( item.Key );
                 if (window == null) {
                     _progress.CurrentStage().Increment();
                     continue;
@@ -1572,7 +1572,7 @@ namespace Alviria.Revit.Converters
 
                 double? maximalLowerLevelElevation = null;
                 foreach (var connIsLev in item.Value.Connections) {
-                    var element = _document.GetElement( connIsLev.Key ) as Element;
+                    var element = _document.GetElement( connIsLev.Key );
                     if (element != null && element is Autodesk.Revit.DB.SpatialElement) {
                         var currentRoomElevation = (element as Autodesk.Revit.DB.SpatialElement).Level.Elevation;
                         if (maximalLowerLevelElevation == null) {
@@ -1622,10 +1622,10 @@ namespace Alviria.Revit.Converters
                                         var zHeight = height;
 
                                         var vector = location.Add( normal.Multiply( wallThickness ) );
-                                        var vector2 = location.Add( ((XYZ)normal.Negate()).Multiply( wallThickness ) );
+                                        var vector2 = location.Add( normal.Negate().Multiply( wallThickness ) );
 
-                                        XYZ z1pl = vector2.Add( ((XYZ)XYZ.BasisZ).Multiply( zHeight ) );
-                                        XYZ z1mn = vector.Add( ((XYZ)XYZ.BasisZ).Multiply( zHeight ) );
+                                        XYZ z1pl = vector2.Add( XYZ.BasisZ.Multiply( zHeight ) );
+                                        XYZ z1mn = vector.Add( XYZ.BasisZ.Multiply( zHeight ) );
 
                                         var curves = new List<Curve>();
                                         curves.Add( Line.CreateBound( vector, z1mn ) );
@@ -1817,7 +1817,7 @@ namespace Alviria.Revit.Converters
                 // Лестница, к которой относится марш, и уровень ее основания.
                 ElementId stairsId = ElementId.InvalidElementId;
                 ElementId elevationLevelId = ElementId.InvalidElementId;
-                Element stairsIdElement = _document.GetElement( revitStairId.Key ) as Element;
+                Element stairsIdElement = _document.GetElement( revitStairId.Key );
                 if (stairsIdElement != null) {
                     if (stairsIdElement.GetType() == typeof( Autodesk.Revit.DB.Architecture.StairsRun )) {
                         var pParams = stairsIdElement;

@@ -131,8 +131,8 @@ namespace Alviria.Revit.Dialogs
 										imgSet = _jImgSet;
 									}
 						if(imgSet != null && imgSet.Items.ContainsKey(num) ){
-							string description = ((IObjectBase)imgSet.Items[num]).Comment;
-							string name = ((IObjectBase)imgSet.Items[num]).Name;
+							string description = imgSet.Items[num].Comment;
+							string name = imgSet.Items[num].Name;
 							ShotFilesBundle bundle = new ShotFilesBundle ();
 							bundle.Init(num, actualFileName, name, description);
 							if( !shots.ContainsKey(bundle.Filename))

@@ -488,8 +488,8 @@ namespace Alviria.Revit.Dialogs
                 macroItem.VariableName = newVariableName;
                 macroItem.VariableValue = textBoxVariableValue.Text;
 
-                ((IObjectBase)macroItem).Name = textBoxMacroName.Text;
-                ((IObjectBase)macroItem).Comment = textBoxMacroDescription.Text;
+                macroItem.Name = textBoxMacroName.Text;
+                macroItem.Comment = textBoxMacroDescription.Text;
 
                 listBoxMacros.Items[listBoxMacros.SelectedIndex] = macroItem.VariableName;
             }
@@ -502,8 +502,8 @@ namespace Alviria.Revit.Dialogs
             string value = "123454321";
 
             TMacroItem macroItem = TMacroItem.Create(name, value);
-            ((IObjectBase)macroItem).Name = "test title";
-            ((IObjectBase)macroItem).Comment = "test description";
+            macroItem.Name = "test title";
+            macroItem.Comment = "test description";
 
             if (GetMacro(macroItem.VariableName) == null)
             {
@@ -566,8 +566,8 @@ namespace Alviria.Revit.Dialogs
                         textBoxVariableName.Text = GetSelectedMacroVariableName();
                         textBoxVariableValue.Text = macroItem.VariableValue;
 
-                        textBoxMacroName.Text = ((IObjectBase)macroItem).Name;
-                        textBoxMacroDescription.Text = ((IObjectBase)macroItem).Comment;
+                        textBoxMacroName.Text = macroItem.Name;
+                        textBoxMacroDescription.Text = macroItem.Comment;
 
                         break;
                     }

@@ -147,7 +147,7 @@ namespace Alviria.Revit.Ixnotec {
         public VDataItem GetResultsControlHolderAsVData() {
             VDataItem vs = VDataItem.Create();
             vs.DataType = VDataType.DT_RESULTS_CONTROL_HOLDER;
-            ((IObjectBase)vs).Comment = "Value1";
+            vs.Comment = "Value1";
             // The test is on the exact type, so a control that is missing, is a TextBox, or
             // derives from ComboBox adds -1 rather than an index. A combo box with nothing
             // selected also adds -1, because that is its SelectedIndex.
@@ -270,7 +270,7 @@ namespace Alviria.Revit.Ixnotec {
         public VDataItem GetAnimationControlHolderAsVData() {
             VDataItem vs = VDataItem.Create();
             vs.DataType = VDataType.DT_ANIMATION_CONTROL_HOLDER;
-            ((IObjectBase)vs).Comment = "Slider";
+            vs.Comment = "Slider";
             Slider tmp = animationControlsHolder_.GetSlider();
             if (tmp != null) {
                 vs.Params.Add(tmp.Minimum);

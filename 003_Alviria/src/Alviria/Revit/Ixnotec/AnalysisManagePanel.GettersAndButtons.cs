@@ -752,9 +752,9 @@ namespace Alviria.Revit.Ixnotec
             {
                 System.Collections.Generic.KeyValuePair<double, System.Windows.Media.Color> color = val.Current;
                 System.Windows.Media.Color netColor;
-                byte blue = ((byte)(color.Value.B));
-                byte green = ((byte)(color.Value.G));
-                byte red = ((byte)(color.Value.R));
+                byte blue = color.Value.B;
+                byte green = color.Value.G;
+                byte red = color.Value.R;
                 netColor = System.Windows.Media.Color.FromRgb(red, green, blue);
                 scaleCtrl.AddColor(color.Key, netColor);
             }

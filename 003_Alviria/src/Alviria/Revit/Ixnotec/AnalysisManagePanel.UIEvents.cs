@@ -195,11 +195,11 @@ namespace Alviria.Revit.Ixnotec
                         // with that number.
                         foreach (KeyValuePair<int, DSolvItem> j in importedResults_.DSolv.Items)
                         {
-                            if (((IObjectBase)j.Value).Number == GetModeling())
+                            if (j.Value.Number == GetModeling())
                             {
                                 foreach (KeyValuePair<int, DTimeItem> k in importedResults_.DTime.Items)
                                 {
-                                    if (((IObjectBase)k.Value).Number == j.Value.DTimeNum)
+                                    if (k.Value.Number == j.Value.DTimeNum)
                                     {
                                         dt = k.Value.Step;
                                         break;
@@ -279,7 +279,7 @@ namespace Alviria.Revit.Ixnotec
                             // Case numbers are turned into strings and deduplicated with Contains,
                             // keeping the order in which they first appear. For example, ECase
                             // numbers 1, 2, 1 become "1", "2".
-                            string cc = ((IObjectBase)i.Value).Number.ToString();
+                            string cc = i.Value.Number.ToString();
                             if (!cs.Contains(cc))
                             {
                                 cs.Add(cc);
@@ -292,7 +292,7 @@ namespace Alviria.Revit.Ixnotec
                         // deduplication rule.
                         foreach (KeyValuePair<int, FireCaseItem> i in importedResults_.FireCase.Items)
                         {
-                            string cc = ((IObjectBase)i.Value).Number.ToString();
+                            string cc = i.Value.Number.ToString();
                             if (!cs.Contains(cc))
                             {
                                 cs.Add(cc);

@@ -125,7 +125,7 @@ namespace Alviria.Revit.Ixnotec
                         else if (Alviria.Revit.Utils.Common.IsInstance(obj, typeof(Solid))) //it it is solid
                         {
                             //look for the face
-                            IEnumerator iterFaces = ((obj as GeometryObject) as Solid).Faces.GetEnumerator();
+                            IEnumerator iterFaces = (obj as Solid).Faces.GetEnumerator();
                             while (iterFaces.MoveNext())
                             {
                                 Face face = (Face)iterFaces.Current;
@@ -285,7 +285,7 @@ namespace Alviria.Revit.Ixnotec
                         else if (Alviria.Revit.Utils.Common.IsInstance(obj,typeof(Solid))) //it it is solid
                         {
                             //look for the face
-                            IEnumerator iterFaces = ((obj as GeometryObject) as Solid).Faces.GetEnumerator();
+                            IEnumerator iterFaces = (obj as Solid).Faces.GetEnumerator();
                             while (iterFaces.MoveNext())
                             {
                                 Face face = (Face)iterFaces.Current;

@@ -915,14 +915,14 @@ namespace Alviria.Revit.Ixnotec
                 {
                     if (i == 0)
                     {
-                        colorSettings.MinColor = new Autodesk.Revit.DB.Color((byte)val.Value.R, (byte)val.Value.G, (byte)val.Value.B);
+                        colorSettings.MinColor = new Autodesk.Revit.DB.Color(val.Value.R, val.Value.G, val.Value.B);
                     }
                     if (i == curScale.Colors.Count - 1)
                     {
-                        colorSettings.MaxColor = new Autodesk.Revit.DB.Color((byte)val.Value.R, (byte)val.Value.G, (byte)val.Value.B);
+                        colorSettings.MaxColor = new Autodesk.Revit.DB.Color(val.Value.R, val.Value.G, val.Value.B);
                     }
 
-                    colors.Add(new AnalysisDisplayColorEntry(new Autodesk.Revit.DB.Color((byte)val.Value.R, (byte)val.Value.G, (byte)val.Value.B), i * step + min));
+                    colors.Add(new AnalysisDisplayColorEntry(new Autodesk.Revit.DB.Color(val.Value.R, val.Value.G, val.Value.B), i * step + min));
 
                     i++;
                 }

@@ -27,7 +27,7 @@ namespace Alviria.Revit.Ixnotec
             {
                 ValuesStorage storage = item.CreateStorage(element.resultsFace_.RevitElement.Id);
                 storage.Clear();
-                ScalarValueData data = storage.GetScalarValue(ModelingNumber, CaseNumber, ValueTypeCode) as ScalarValueData;
+                ScalarValueData data = storage.GetScalarValue(ModelingNumber, CaseNumber, ValueTypeCode);
                 if (data == null)
                 {
                     data = new ScalarValueData(ModelingNumber, CaseNumber, ValueTypeCode);

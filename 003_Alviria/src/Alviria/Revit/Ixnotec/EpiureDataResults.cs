@@ -23,7 +23,7 @@ namespace Alviria.Revit.Ixnotec
             {
                 ValuesStorage storage = item.CreateStorage(element.resultsFace_.RevitElement.Id);
                 storage.Clear();
-                VectorValueData data = storage.GetVectorValue(ModelingNumber, CaseNumber, ValueTypeCode) as VectorValueData;
+                VectorValueData data = storage.GetVectorValue(ModelingNumber, CaseNumber, ValueTypeCode);
                 if (data == null)
                 {
                     data = new VectorValueData(ModelingNumber, CaseNumber, ValueTypeCode);

@@ -115,7 +115,7 @@ namespace Alviria.Revit.Ixnotec
 
         public virtual void SetupDockablePane(DockablePaneProviderData data)
         {
-            data.FrameworkElement = (FrameworkElement)this;
+            data.FrameworkElement = this;
             data.InitialState = new DockablePaneState();
             data.InitialState.DockPosition = DockPosition.Right;
             data.InitialState.TabBehind = DockablePanes.BuiltInDockablePanes.ProjectBrowser;

@@ -130,9 +130,9 @@ namespace Alviria.Revit.Ixnotec
                 colorScaleConrol.SetRange(minVal, maxVal);
                 foreach(var pointColor in scale.Colors)
                 {
-                    byte b = (byte)pointColor.Value.B;
-                    byte g = (byte)pointColor.Value.G;
-                    byte r = (byte)pointColor.Value.R;
+                    byte b = pointColor.Value.B;
+                    byte g = pointColor.Value.G;
+                    byte r = pointColor.Value.R;
                     System.Windows.Media.Color c = System.Windows.Media.Color.FromRgb(r, g, b);
                     colorScaleConrol.AddColor(pointColor.Key, c);
                 }

@@ -1261,7 +1261,7 @@ namespace Alviria.Revit.Ixnotec {
 
 			Ixnotec.FlatText.VDataItem vData = Ixnotec.FlatText.VDataItem.Create();
 			vData.DataType = VDataType.DT_GROUPS;
-			((Ixnotec.FlatText.IObjectBase) vData).Comment = "Groups";
+			vData.Comment = "Groups";
 
 			int index = 0;
 			foreach (GroupTreeViewItem item in GetListViewItems()) {

@@ -268,7 +268,7 @@ namespace Alviria.Revit.Ixnotec
                 int v0 = mesh.V;
                 double W0_R = (z2 - z1) / (mesh.W);
 
-                XYZ H = new XYZ(((x2 - x1) / u0) * (U0 - 1) + (x1), ((y2 - y1) / v0) * (int)(V0 - 1) + (y1), (W0 - 1) * W0_R + (z1));
+                XYZ H = new XYZ(((x2 - x1) / u0) * (U0 - 1) + (x1), ((y2 - y1) / v0) * (V0 - 1) + (y1), (W0 - 1) * W0_R + (z1));
                 return H;
             }
             return null;

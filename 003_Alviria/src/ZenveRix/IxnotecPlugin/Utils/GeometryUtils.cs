@@ -563,7 +563,7 @@ namespace ZenveRix.IxnotecPlugin.Utils
                 while (enumerator2.MoveNext())
                 {
                     ElementId current2 = enumerator2.Current;
-                    using (IEnumerator<GeometryObject> enumerator3 = ((Element)stairs).Document.GetElement(current2)
+                    using (IEnumerator<GeometryObject> enumerator3 = stairs.Document.GetElement(current2)
                         .get_Geometry(options).GetEnumerator())
                     {
                         while (enumerator3.MoveNext())
@@ -758,40 +758,40 @@ namespace ZenveRix.IxnotecPlugin.Utils
             spatialElementBoundaryOptions.SpatialElementBoundaryLocation = SpatialElementBoundaryLocation.Finish;
             spatialElementBoundaryOptions.StoreFreeBoundaryFaces = true;
             IList<IList<BoundarySegment>> boundarySegments = room.GetBoundarySegments(spatialElementBoundaryOptions);
-            BoundarySegment boundarySegment = CheckIntersectionType(((Element)room).Document, curve,
+            BoundarySegment boundarySegment = CheckIntersectionType(room.Document, curve,
                 boundarySegments, SetComparisonResult.Equal);
-            int boundarySegmentType = GetBoundarySegmentType(((Element)room).Document, boundarySegment);
+            int boundarySegmentType = GetBoundarySegmentType(room.Document, boundarySegment);
             if (boundarySegmentType > 0)
             {
                 return boundarySegmentType;
             }
 
-            boundarySegment = CheckIntersectionType(((Element)room).Document, curve, boundarySegments,
+            boundarySegment = CheckIntersectionType(room.Document, curve, boundarySegments,
                 SetComparisonResult.Subset);
-            boundarySegmentType = GetBoundarySegmentType(((Element)room).Document, boundarySegment);
+            boundarySegmentType = GetBoundarySegmentType(room.Document, boundarySegment);
             if (boundarySegmentType > 0)
             {
                 return boundarySegmentType;
             }
 
-            boundarySegment = CheckIntersectionType(((Element)room).Document, curve, boundarySegments,
+            boundarySegment = CheckIntersectionType(room.Document, curve, boundarySegments,
                 SetComparisonResult.Superset);
-            boundarySegmentType = GetBoundarySegmentType(((Element)room).Document, boundarySegment);
+            boundarySegmentType = GetBoundarySegmentType(room.Document, boundarySegment);
             if (boundarySegmentType > 0)
             {
                 return boundarySegmentType;
             }
 
-            boundarySegment = CheckIntersectionType(((Element)room).Document, curve, boundarySegments,
+            boundarySegment = CheckIntersectionType(room.Document, curve, boundarySegments,
                 SetComparisonResult.Overlap);
-            boundarySegmentType = GetBoundarySegmentType(((Element)room).Document, boundarySegment);
+            boundarySegmentType = GetBoundarySegmentType(room.Document, boundarySegment);
             if (boundarySegmentType > 0)
             {
                 return boundarySegmentType;
             }
 
             IList<Element> list;
-            using (FilteredElementCollector filteredElementCollector = new FilteredElementCollector(((Element)room).Document))
+            using (FilteredElementCollector filteredElementCollector = new FilteredElementCollector(room.Document))
             {
                 var typeFromHandle = typeof(Stairs);
                 list =
@@ -810,7 +810,7 @@ namespace ZenveRix.IxnotecPlugin.Utils
                 }
             }
 
-            using (FilteredElementCollector filteredElementCollector2 = new FilteredElementCollector(((Element)room).Document))
+            using (FilteredElementCollector filteredElementCollector2 = new FilteredElementCollector(room.Document))
             {
                 var typeFromHandle2 = typeof(Opening);
                 list =

@@ -93,7 +93,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
             // instance.
             _name = "Dockable manage pane request handler";
             _request = new Request();
-            _event = ExternalEvent.Create(this as IExternalEventHandler);
+            _event = ExternalEvent.Create(this);
         }
 
         /// <summary>
@@ -1727,7 +1727,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                                 {
                                     if (AnalyticalModel.IsAnalytical(view))
                                     {
-                                        var fireAnalysisModelFrom = new FireAnalyticalModel(view as View3D);
+                                        var fireAnalysisModelFrom = new FireAnalyticalModel(view);
                                         var sourceModel = IxnotecModel.Create();
                                         sourceModel.loadFromModelPropertyObject(fireAnalysisModelFrom.GetModelPropertyElement());
 
@@ -2011,7 +2011,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                         // selected at once, inside the same transaction.
                         int dataType = caseDialog.GetDataStoringType();
                         string caseName = caseDialog.GetCaseName();
-                        string lkid = (string)model.LKID;
+                        string lkid = model.LKID;
                         int session = SessionManager.Instance.CreateSession(doc, lkid, caseName, (SessionDataStoringType)dataType);
                         SessionManager.Instance.SelectSession(model.LKID, session);
 
@@ -2043,7 +2043,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                     // Ids are listed for the model's LKID. An empty list gives 0 from
                     // FirstOrDefault, and the i > 0 test then sends control to the clearing
                     // branch.
-                    List<int> ids = SessionManager.Instance.GetSessionIds((string)model.LKID);
+                    List<int> ids = SessionManager.Instance.GetSessionIds(model.LKID);
                     int i = ids.FirstOrDefault();
                     if (i > 0)
                     {
@@ -2053,7 +2053,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                             // Each entry reads "Id-Name"; for example, session 3 named Fire A
                             // gives "3-Fire A". Ids with no session found are left out. The first
                             // id in the list is then selected.
-                            Session session = SessionManager.Instance.GetSession((string)model.LKID, id);
+                            Session session = SessionManager.Instance.GetSession(model.LKID, id);
                             if (session != null)
                             {
                                 string name = session.Name;

@@ -367,7 +367,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                     VDataItem vChill2 = null;
                     VDataItem vAnimated = null;
                     Dictionary<ElementId, bool> hiddenGroups = new Dictionary<ElementId, bool>();
-                    IxnotecModel ixnotecModel = scheldue.Parent as IxnotecModel;
+                    IxnotecModel ixnotecModel = scheldue.Parent;
                     // Parent must be the IxnotecModel, because VShots, VCams, VDatas and AImages
                     // are all read from it below.
                     if (Common.IsInstance(ixnotecModel, typeof(IxnotecModel)))

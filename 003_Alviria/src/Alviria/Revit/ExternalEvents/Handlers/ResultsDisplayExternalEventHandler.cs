@@ -919,7 +919,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
 					if (valueTypesNames.ContainsKey(kvp.Value.ValueType))
 						continue;
 
-					string calculationName = ((IObjectBase)kvp.Value).Comment;
+					string calculationName = kvp.Value.Comment;
 					int valueType = kvp.Value.ValueType;
 					valueTypesNames.Add(valueType, calculationName);
 				}

@@ -73,7 +73,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                                 // Only a sender whose direct base type is AnalysisManagePanel
                                 // passes; an AnalysisManagePanel instance itself, or a deeper
                                 // subclass, silently skips the report.
-                                if ((object)sender != null
+                                if (sender != null
                                       && sender.GetType().BaseType == typeof(AnalysisManagePanel))
                                 {
                                     this.CreateModelReport(uiapp, (AnalysisManagePanel)sender);
@@ -152,7 +152,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
             CalculationService calculationService
                 = ServiceProvider.Instance.GetService<CalculationService>();
 
-            if ((object)calculationService == null)
+            if (calculationService == null)
             {
                 GC.KeepAlive(this);
 
@@ -375,7 +375,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
             CalculationService calculationService
                 = ServiceProvider.Instance.GetService<CalculationService>();
 
-            if ((object)calculationService == null)
+            if (calculationService == null)
             {
                 GC.KeepAlive(this);
 
@@ -396,7 +396,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
             // not from the calculation panel.
             ReportCfg serverCfg = ReportCfg.Instance;
 
-            string reportHost = ((AnalysisManagePanel)managePanel).GetReportHost();
+            string reportHost = managePanel.GetReportHost();
 
             ServerEntry serverEntry = serverCfg.GetServerByName(reportHost);
             if (serverEntry == null)
@@ -411,7 +411,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
             }
 
             TaskEntry taskEntry
-                = serverEntry.GetTaskByName(((AnalysisManagePanel)managePanel).GetReportTask());
+                = serverEntry.GetTaskByName(managePanel.GetReportTask());
             if (taskEntry == null)
             {
                 MessageService messageService = ServiceProvider.Instance.GetService<MessageService>();
@@ -472,7 +472,7 @@ namespace Alviria.Revit.ExternalEvents.Handlers
             // RF carries the panel's report type; TR and TT start at "1". The server keys are
             // added after these defaults, and the template values below are set after the server
             // keys.
-            solver.SetKey("RF", ((AnalysisManagePanel)managePanel).GetReportType().ToString());
+            solver.SetKey("RF", managePanel.GetReportType().ToString());
             solver.SetKey("TR", "1");
             solver.SetKey("TT", "1");
 

@@ -31,7 +31,7 @@ namespace Alviria.Revit.ExternalEvents.Requests
         }
         public Request()
         {
-            m_Request = (int)-1;
+            m_Request = -1;
             m_Sender = null;
         }
     }
