@@ -16,7 +16,7 @@ internal class GeometryHelpers
 		toStart = p0.Subtract(p1);
 		toEnd = p0.Subtract(p2);
 		segment = p2.Subtract(p1);
-		onSegment = (!(Math.Pow((toStart.CrossProduct(toEnd)).GetLength(), 2) / Math.Pow(segment.GetLength(), 2) < 1E-05) ? false : true);
+		onSegment = Math.Pow((toStart.CrossProduct(toEnd)).GetLength(), 2) / Math.Pow(segment.GetLength(), 2) < 1E-05;
 		if (toStart.DotProduct(toEnd) / Math.Pow(segment.GetLength(), 2) > 1E-05)
 		{
 			onSegment = false;
@@ -55,7 +55,7 @@ internal class GeometryHelpers
 					double crossingOffset = scaled / (polygonPoints[previous].V - polygonPoints[current].V);
 					if (point.U <= polygonPoints[current].U + crossingOffset)
 					{
-						inside = (!inside ? true : false);
+						inside = !inside;
 					}
 				}
 				previous = current;

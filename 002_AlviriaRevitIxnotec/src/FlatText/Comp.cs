@@ -246,7 +246,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     }
                     Autodesk.Revit.DB.Line l = Autodesk.Revit.DB.Line.CreateBound(p1, p2);
                     XYZ l1 = l.Direction;
-                    bool check = Math.Abs(Math.Abs(dirLine.DotProduct(l1)) - 1) < 0.01 ? true : false;
+                    bool check = Math.Abs(Math.Abs(dirLine.DotProduct(l1)) - 1) < 0.01;
                     if (!check)
                     {
                         continue;
@@ -312,7 +312,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         }
                         Autodesk.Revit.DB.Line l = Autodesk.Revit.DB.Line.CreateBound(p1, p2);
                         XYZ l1 = l.Direction;
-                        bool check = Math.Abs(Math.Abs(dirLine.DotProduct(l1)) - 1) < 0.01 ? true : false;
+                        bool check = Math.Abs(Math.Abs(dirLine.DotProduct(l1)) - 1) < 0.01;
                         if (!check)
                         {
                             continue;
@@ -625,7 +625,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                             bool outsideHoles = true;
                             foreach (List<UV> hu in holesUVs)
                             {
-                                outsideHoles = GeometryHelpers.PointInPolygon(pri, hu) ? false : true;
+                                outsideHoles = !GeometryHelpers.PointInPolygon(pri, hu);
                                 if (!outsideHoles)
                                 {
                                     break;

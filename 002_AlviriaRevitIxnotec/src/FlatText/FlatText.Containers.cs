@@ -103,7 +103,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
         public static bool operator ==(PassType a, PassType b)
         {
-            bool rc = (a.style == b.style && a.type == b.type && a.height == b.height && a.borderWidth == b.borderWidth && a.width == b.width) ? true : false;
+            bool rc = a.style == b.style && a.type == b.type && a.height == b.height && a.borderWidth == b.borderWidth && a.width == b.width;
             if (a.parameters.Count != b.parameters.Count) return false;
             for (int count = 0; count < a.parameters.Count; count++)
             {

@@ -164,7 +164,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         #region Vergleich
         public override bool Equals(object obj)
         {
-            return obj != null && obj.GetType() == typeof(NLinkItem) && Equals((NLinkItem)obj) ? true : false;
+            return obj != null && obj.GetType() == typeof(NLinkItem) && Equals((NLinkItem)obj);
         }
 
         public virtual bool Equals(NLinkItem other)
@@ -174,7 +174,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
         public static bool operator !=(NLinkItem a, NLinkItem b)
         {
-            return !(a == b) ? true : false;
+            return !(a == b);
         }
 
         public static bool operator ==(NLinkItem a, NLinkItem b)
@@ -183,7 +183,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 return true;
             if (ReferenceEquals(a, null) || ReferenceEquals(b, null))
                 return false;
-            return a.type == b.type && a.objectNum == b.objectNum ? true : false;
+            return a.type == b.type && a.objectNum == b.objectNum;
         }
         #endregion Vergleich
     }
@@ -265,7 +265,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         /// <returns>'true', wenn keine Verknüpfungen existieren</returns>
         public override Boolean IsEmpty()
         {
-            bool res = items.Count == 0 ? true : false;
+            bool res = items.Count == 0;
             GC.KeepAlive(obj: this);
             return res;
         }

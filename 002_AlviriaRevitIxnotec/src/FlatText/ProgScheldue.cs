@@ -157,7 +157,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         /// <returns>'true', wenn keine Einträge existieren</returns>
         public override Boolean IsEmpty()
         {
-            bool res = items.Count == 0 ? true : false;
+            bool res = items.Count == 0;
             GC.KeepAlive(obj: this);
             return res;
         }

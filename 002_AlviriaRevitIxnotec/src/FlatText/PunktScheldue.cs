@@ -178,7 +178,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         {
             bool val = this.items.Count == 0;
             GC.KeepAlive(this);
-            return val ? true : false;
+            return val;
         }
 
         public override string AsString()

@@ -117,7 +117,7 @@ namespace GalvaVio
 
 			NativeMethods.ClearErrs();
 
-			return res < 0 ? false : true;
+			return res >= 0;
 		}
 		public static bool InitDict()
 		{
@@ -139,7 +139,7 @@ namespace GalvaVio
                     return false;
             }
            
-			return LoadDict(appdir, dict_name) == 0 ? true : false;
+			return LoadDict(appdir, dict_name) == 0;
 		}
 		public static unsafe char* stdLANG(string _WordCode)
 		{

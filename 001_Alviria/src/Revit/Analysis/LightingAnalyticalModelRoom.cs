@@ -48,7 +48,7 @@ public class LightingAnalyticalModelRoom : AnalyticalRoom
 			}
 			if (intProperties.ContainsKey("YearRound"))
 			{
-				yearRound_ = (intProperties["YearRound"] != 0) ? true : false;
+				yearRound_ = intProperties["YearRound"] != 0;
 			}
 		}
 		GC.KeepAlive(this);

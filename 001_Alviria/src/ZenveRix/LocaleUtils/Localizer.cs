@@ -102,7 +102,7 @@ internal class Localizer
 				}
 			}
 		}
-		return (s_ActiveLanguageDict != null) ? true : false;
+		return s_ActiveLanguageDict != null;
 	}
 
 	public static bool Init()

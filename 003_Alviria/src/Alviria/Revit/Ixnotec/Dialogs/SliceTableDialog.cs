@@ -410,7 +410,7 @@ namespace Alviria.Revit.Ixnotec.Dialogs
 
                 SliceInfo slice = new SliceInfo();
                 slice.Number = number;
-                slice.SliceDisplay = (viewOpt == 0) ? true : false;
+                slice.SliceDisplay = viewOpt == 0;
                 slice.SliceType = slice_type;
                 slice.SliceValue = slice_value;
                 slice.SliceSection = slice_section;
