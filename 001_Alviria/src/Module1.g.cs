@@ -759,8 +759,7 @@ internal partial class Module1
         int item2 = int.Parse(text2);
         int item3 = int.Parse(text3);
         int item4 = int.Parse(text4);
-        Tuple<int, int, int, int> result = Tuple.Create<int, int, int, int>(item, item2, item3, item4);
-        return result;
+        return Tuple.Create<int, int, int, int>(item, item2, item3, item4);
       }
       catch (Exception)
       {

@@ -883,8 +883,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 res += "-21 ";
             }
             AppendNameComment(ref res);
-            string result = res.Trim();
-            return result;
+            return res.Trim();
         }
 
         public override Boolean Parse(string input)

@@ -349,8 +349,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                                 {
                                                     xyz = xyzList2[index + 1];
                                                 }
-                                                XYZ xyz1 = xyz;
-                                                Line line = Line.CreateBound(xyzList2[index], xyz1);
+                                                Line line = Line.CreateBound(xyzList2[index], xyz);
                                                 for (double index1 = 0.2; index1 < 1.0; index1 = index1 + 0.2)
                                                     xyzList3.Add(line.Evaluate(index1, true));
                                                 index = index + 1;

@@ -77,8 +77,7 @@ namespace Alviria.Revit.Analysis
             }
             catch (Autodesk.Revit.Exceptions.ArgumentException ex)
             {
-                Autodesk.Revit.Exceptions.ArgumentException exception = ex;
-                Console.WriteLine(exception.Message);
+                Console.WriteLine(ex.Message);
             }
             GC.KeepAlive(this);
         }

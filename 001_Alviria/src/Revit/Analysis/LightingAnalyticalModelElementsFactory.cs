@@ -23,8 +23,7 @@ namespace Alviria.Revit.Analysis
 
         public virtual LightingAnalyticalModelWindow createWindow(FamilyInstance parent, List<GeometryObject> analyticalGeometry)
         {
-            LightingAnalyticalModelWindow result = null;
-            return result;
+            return null;
         }
 
         public void Dispose()

@@ -1820,8 +1820,7 @@ namespace Alviria.Revit.Converters
                 Element stairsIdElement = _document.GetElement( revitStairId.Key );
                 if (stairsIdElement != null) {
                     if (stairsIdElement.GetType() == typeof( Autodesk.Revit.DB.Architecture.StairsRun )) {
-                        var pParams = stairsIdElement;
-                        var stairsEl = (pParams as Autodesk.Revit.DB.Architecture.StairsRun).GetStairs();
+                        var stairsEl = (stairsIdElement as Autodesk.Revit.DB.Architecture.StairsRun).GetStairs();
                         if (stairsEl != null) {
                             stairsId = stairsEl.Id;
 

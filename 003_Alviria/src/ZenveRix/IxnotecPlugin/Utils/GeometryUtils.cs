@@ -34,8 +34,7 @@ namespace ZenveRix.IxnotecPlugin.Utils
                 num = (points[i].U + points[num2].U) * num3 + num;
                 num2 = i;
             }
-            double result = Math.Abs(num * 0.5);
-            return result;
+            return Math.Abs(num * 0.5);
         }
 
         /// <summary>
@@ -133,8 +132,7 @@ namespace ZenveRix.IxnotecPlugin.Utils
                         Type typeFromHandle2 = typeof(Solid);
                         if (current4.GetType() == typeFromHandle2)
                         {
-                            Solid result = (Solid)current4;
-                            return result;
+                            return (Solid)current4;
                         }
                     }
                 }
