@@ -249,7 +249,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 			{
 				foreach(KeyValuePair<int, MValueItem> kvp in mValueScheldue.Items)
 				{
-					if(kvp.Value.ValueType == 101 && kvp.Value.Params.Count >= 1)
+					if(kvp.Value.ValueType == MValueType.MV_CALC_TIME && kvp.Value.Params.Count >= 1)
 					{
 						result = kvp.Value.Params[0];
 						System.GC.KeepAlive(this);

@@ -210,7 +210,7 @@ namespace Alviria.Revit.Analysis
         {
             List<GeometryObject> analyticalGeometry = new List<GeometryObject>();
             ElementId matId = ElementId.InvalidElementId;
-            AnalyticalModelMaterial anMat = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(door.Document, modelTypeId + 7);
+            AnalyticalModelMaterial anMat = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(door.Document, modelTypeId + (int)AnalyticalObjectType.AOT_Door);
             Solid panelSolid = AnalyticalGeometryUtils.GetDoorPanel(door);
             if (panelSolid != null)
             {
@@ -239,7 +239,7 @@ namespace Alviria.Revit.Analysis
         {
             List<GeometryObject> analyticalGeometry = new List<GeometryObject>();
             ElementId matId = ElementId.InvalidElementId;
-            AnalyticalModelMaterial anMat = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(door.Document, modelTypeId + 7);
+            AnalyticalModelMaterial anMat = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(door.Document, modelTypeId + (int)AnalyticalObjectType.AOT_Door);
             Solid panelSolid = AnalyticalGeometryUtils.GetDoorPanelFromSymbol(door.Symbol);
             if (panelSolid != null)
             {

@@ -303,7 +303,7 @@ namespace Alviria.Revit.Analysis
             if (door == null)
                 return null;
 
-            AnalyticalModelMaterial analyticalMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(door.Document, modelTypeId + 8);
+            AnalyticalModelMaterial analyticalMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(door.Document, modelTypeId + (int)AnalyticalObjectType.AOT_DoorFrame);
             ElementId materialId = (analyticalMaterial != null) ? analyticalMaterial.Material.Id : ElementId.InvalidElementId;
 
             Autodesk.Revit.DB.Transform transform = door.GetTransform();
@@ -457,7 +457,7 @@ namespace Alviria.Revit.Analysis
                 Solid solid_ = AnalyticalGeometryUtils.GetFamilyInstanceFrame(door);
                 if (solid_ != null)
                 {
-                    AnalyticalModelMaterial analyticalMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(door.Document, modelTypeId + 8);
+                    AnalyticalModelMaterial analyticalMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(door.Document, modelTypeId + (int)AnalyticalObjectType.AOT_DoorFrame);
                     ElementId materialId = (analyticalMaterial != null) ? analyticalMaterial.Material.Id : ElementId.InvalidElementId;
 
                     if (solid_ != null)

@@ -650,8 +650,8 @@ namespace Alviria.Revit.Analysis
       MappingService mappingService = Alviria.Revit.Services.ServiceProvider.Instance.GetService<Alviria.Revit.Services.MappingService>();
 
       //получаем стандартные материалы для экстренной эвакуации
-      AnalyticalModelMaterial standardDoorMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(doc, (int)fireParams.TypeId + 7);
-      AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(doc, (int)fireParams.TypeId + 8);
+      AnalyticalModelMaterial standardDoorMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(doc, (int)fireParams.TypeId + (int)AnalyticalObjectType.AOT_Door);
+      AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(doc, (int)fireParams.TypeId + (int)AnalyticalObjectType.AOT_DoorFrame);
 
       using (FilteredElementCollector col = new FilteredElementCollector(doc, ParentView.Id))
         foreach (Element iter in col.WhereElementIsNotElementType().OfClass(typeof(FamilyInstance)).OfCategory(BuiltInCategory.OST_Doors).ToElements())
@@ -930,8 +930,8 @@ namespace Alviria.Revit.Analysis
                 }
 
                 //Создадим дверь
-                AnalyticalModelMaterial standardDoorAnalyticalMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(doc, (int)fireParams.TypeId + 7);
-                AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(doc, (int)fireParams.TypeId + 8);
+                AnalyticalModelMaterial standardDoorAnalyticalMaterial = AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(doc, (int)fireParams.TypeId + (int)AnalyticalObjectType.AOT_Door);
+                AnalyticalModelMaterialManager.GetMaterialByAnalyticalElementTypeId(doc, (int)fireParams.TypeId + (int)AnalyticalObjectType.AOT_DoorFrame);
 
                 FamilyInstance door = (FamilyInstance)subcomponent;
 

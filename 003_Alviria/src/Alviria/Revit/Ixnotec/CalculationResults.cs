@@ -566,57 +566,57 @@ namespace Alviria.Revit.Ixnotec
         // Output: None
         public void SetDataType(int dataType)
         {
-            if (dataType == 1) 
+            if (dataType == (int)ResultsViewType.RVT_OBJECT) 
             {
                 vectorsStyle_ = VectorsDisplayStyle.VDS_VECTORS;
                 scalarsStyle_ = ScalarDisplayStyle.SDS_GRADIENT;
             }
-            else if (dataType == 2)
+            else if (dataType == (int)ResultsViewType.RVT_ELEMENT)
             {
                 vectorsStyle_ = VectorsDisplayStyle.VDS_VECTORS;
                 scalarsStyle_ = ScalarDisplayStyle.SDS_GRADIENT;
             }
-            else if (dataType == 3)
+            else if (dataType == (int)ResultsViewType.RVT_GRADIENT)
             {
                 vectorsStyle_ = VectorsDisplayStyle.VDS_VECTORS;
                 scalarsStyle_ = ScalarDisplayStyle.SDS_GRADIENT;
             }
-            else if (dataType == 4)
+            else if (dataType == (int)ResultsViewType.RVT_MARKERS)
             {
                 vectorsStyle_ = VectorsDisplayStyle.VDS_VECTORS;
                 scalarsStyle_ = ScalarDisplayStyle.SDS_MARKERS;
             }
-            else if (dataType == 5)
+            else if (dataType == (int)ResultsViewType.RVT_PATH_GRAPH)
             {
                 vectorsStyle_ = VectorsDisplayStyle.VDS_VECTORS;
                 scalarsStyle_ = ScalarDisplayStyle.SDS_MARKERS;
             }
-            else if (dataType == 6)
+            else if (dataType == (int)ResultsViewType.RVT_VECTOR_FIELD)
             {
                 vectorsStyle_ = VectorsDisplayStyle.VDS_VECTORS;
                 scalarsStyle_ = ScalarDisplayStyle.SDS_MARKERS;
             }
-            else if (dataType == 7)
+            else if (dataType == (int)ResultsViewType.RVT_EPIURE)
             {
                 vectorsStyle_ = VectorsDisplayStyle.VDS_VECTORS;
                 scalarsStyle_ = ScalarDisplayStyle.SDS_MARKERS;
             }
-            else if (dataType == 8)
+            else if (dataType == (int)ResultsViewType.RVT_DIAGRAM)
             {
                 vectorsStyle_ = VectorsDisplayStyle.VDS_VECTORS;
                 scalarsStyle_ = ScalarDisplayStyle.SDS_DIAGRAM;
             }
-            else if (dataType == 10)
+            else if (dataType == (int)ResultsViewType.RVT_SLICE_GRADIENT)
             {
                 vectorsStyle_ = VectorsDisplayStyle.VDS_VECTORS;
                 scalarsStyle_ = ScalarDisplayStyle.SDS_GRADIENT;
             }
-            else if (dataType == 11)
+            else if (dataType == (int)ResultsViewType.RVT_SLICE_MARKERS)
             {
                 vectorsStyle_ = VectorsDisplayStyle.VDS_VECTORS;
                 scalarsStyle_ = ScalarDisplayStyle.SDS_MARKERS;
             }
-            else if (dataType == 12)
+            else if (dataType == (int)ResultsViewType.RVT_SLICE_VECTORS)
             {
                 vectorsStyle_ = VectorsDisplayStyle.VDS_VECTORS;
                 scalarsStyle_ = ScalarDisplayStyle.SDS_MARKERS;
@@ -646,7 +646,7 @@ namespace Alviria.Revit.Ixnotec
                         AnalysisDisplayVectorSettings result = new AnalysisDisplayVectorSettings();
                         result.ArrowheadScale = AnalysisDisplayStyleVectorArrowheadScale.NoScaling;
                         result.ArrowLineWeight = 2;
-                        if (viewType == 12)
+                        if (viewType == (int)ResultsViewType.RVT_SLICE_VECTORS)
                         {
                             result.VectorPosition = AnalysisDisplayStyleVectorPosition.ToDataPoint;
                         }

@@ -209,7 +209,7 @@ namespace Alviria.Revit.Ixnotec
             {
                 // The request is set before Raise so the handler finds it when Revit runs it in
                 // API context. If no handler of that type is registered, the click does nothing.
-                extEventHandler.Request.Make(2000, null);
+                extEventHandler.Request.Make((int)ExternalEvents.Handlers.PreprocessorExternalEventHandler.RequestIds.RunPreprocessorScript, null);
                 extEventHandler.Event.Raise();
             }
 

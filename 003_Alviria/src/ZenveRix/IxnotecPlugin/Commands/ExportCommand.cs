@@ -65,7 +65,7 @@ namespace ZenveRix.IxnotecPlugin.Commands
             // reports success.
             if (handler != null)
             {
-                handler.Request.Make(1001, null);
+                handler.Request.Make((int)ExportExternalEventHandler.RequestIds.ExportAsFolder, null);
                 handler.Event.Raise();
             }
 
