@@ -8,11 +8,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxc;
+				return this.ventsV_;
 			}
 			set
 			{
-				this.dxc = value;
+				this.ventsV_ = value;
 			}
 		}
 
@@ -20,11 +20,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxd;
+				return this.ventsH_;
 			}
 			set
 			{
-				this.dxd = value;
+				this.ventsH_ = value;
 			}
 		}
 
@@ -32,11 +32,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxe;
+				return this.ventTypes_;
 			}
 			set
 			{
-				this.dxe = value;
+				this.ventTypes_ = value;
 			}
 		}
 
@@ -44,11 +44,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxf;
+				return this.compTypes_;
 			}
 			set
 			{
-				this.dxf = value;
+				this.compTypes_ = value;
 			}
 		}
 
@@ -56,11 +56,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxg;
+				return this.comps_;
 			}
 			set
 			{
-				this.dxg = value;
+				this.comps_ = value;
 			}
 		}
 
@@ -68,11 +68,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxh;
+				return this.gComps_;
 			}
 			set
 			{
-				this.dxh = value;
+				this.gComps_ = value;
 			}
 		}
 
@@ -80,11 +80,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxi;
+				return this.mComps_;
 			}
 			set
 			{
-				this.dxi = value;
+				this.mComps_ = value;
 			}
 		}
 
@@ -92,11 +92,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxj;
+				return this.passTypes_;
 			}
 			set
 			{
-				this.dxj = value;
+				this.passTypes_ = value;
 			}
 		}
 
@@ -104,11 +104,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxk;
+				return this.passDatas_;
 			}
 			set
 			{
-				this.dxk = value;
+				this.passDatas_ = value;
 			}
 		}
 
@@ -116,11 +116,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxl;
+				return this.passCases_;
 			}
 			set
 			{
-				this.dxl = value;
+				this.passCases_ = value;
 			}
 		}
 
@@ -128,11 +128,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxm;
+				return this.passes_;
 			}
 			set
 			{
-				this.dxm = value;
+				this.passes_ = value;
 			}
 		}
 
@@ -140,11 +140,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxn;
+				return this.wayouts_;
 			}
 			set
 			{
-				this.dxn = value;
+				this.wayouts_ = value;
 			}
 		}
 
@@ -152,11 +152,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxo;
+				return this.borderTypes_;
 			}
 			set
 			{
-				this.dxo = value;
+				this.borderTypes_ = value;
 			}
 		}
 
@@ -164,11 +164,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxp;
+				return this.outlineTypes_;
 			}
 			set
 			{
-				this.dxp = value;
+				this.outlineTypes_ = value;
 			}
 		}
 
@@ -176,11 +176,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxq;
+				return this.wallTypes_;
 			}
 			set
 			{
-				this.dxq = value;
+				this.wallTypes_ = value;
 			}
 		}
 
@@ -188,11 +188,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxr;
+				return this.volumeTypes_;
 			}
 			set
 			{
-				this.dxr = value;
+				this.volumeTypes_ = value;
 			}
 		}
 
@@ -200,11 +200,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxs;
+				return this.links_;
 			}
 			set
 			{
-				this.dxs = value;
+				this.links_ = value;
 			}
 		}
 
@@ -212,11 +212,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxt;
+				return this.stairTypes_;
 			}
 			set
 			{
-				this.dxt = value;
+				this.stairTypes_ = value;
 			}
 		}
 
@@ -224,11 +224,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxu;
+				return this.stairs_;
 			}
 			set
 			{
-				this.dxu = value;
+				this.stairs_ = value;
 			}
 		}
 
@@ -236,11 +236,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxv;
+				return this.obstTypes_;
 			}
 			set
 			{
-				this.dxv = value;
+				this.obstTypes_ = value;
 			}
 		}
 
@@ -248,11 +248,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxw;
+				return this.railings_;
 			}
 			set
 			{
-				this.dxw = value;
+				this.railings_ = value;
 			}
 		}
 
@@ -260,11 +260,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxx;
+				return this.tenTypes_;
 			}
 			set
 			{
-				this.dxx = value;
+				this.tenTypes_ = value;
 			}
 		}
 
@@ -272,11 +272,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxy;
+				return this.tenants_;
 			}
 			set
 			{
-				this.dxy = value;
+				this.tenants_ = value;
 			}
 		}
 
@@ -284,11 +284,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dxz;
+				return this.eCase_;
 			}
 			set
 			{
-				this.dxz = value;
+				this.eCase_ = value;
 			}
 		}
 
@@ -296,11 +296,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dya;
+				return this.pJob_;
 			}
 			set
 			{
-				this.dya = value;
+				this.pJob_ = value;
 			}
 		}
 
@@ -308,11 +308,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyb;
+				return this.movCases_;
 			}
 			set
 			{
-				this.dyb = value;
+				this.movCases_ = value;
 			}
 		}
 
@@ -320,11 +320,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyc;
+				return this.obstCases_;
 			}
 			set
 			{
-				this.dyc = value;
+				this.obstCases_ = value;
 			}
 		}
 
@@ -332,11 +332,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyd;
+				return this.obstDatas_;
 			}
 			set
 			{
-				this.dyd = value;
+				this.obstDatas_ = value;
 			}
 		}
 
@@ -344,11 +344,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dye;
+				return this.outCases_;
 			}
 			set
 			{
-				this.dye = value;
+				this.outCases_ = value;
 			}
 		}
 
@@ -356,11 +356,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyf;
+				return this.references_;
 			}
 			set
 			{
-				this.dyf = value;
+				this.references_ = value;
 			}
 		}
 
@@ -368,11 +368,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyg;
+				return this.dSpace_;
 			}
 			set
 			{
-				this.dyg = value;
+				this.dSpace_ = value;
 			}
 		}
 
@@ -380,11 +380,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyh;
+				return this.dTime_;
 			}
 			set
 			{
-				this.dyh = value;
+				this.dTime_ = value;
 			}
 		}
 
@@ -392,11 +392,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyi;
+				return this.dSolv_;
 			}
 			set
 			{
-				this.dyi = value;
+				this.dSolv_ = value;
 			}
 		}
 
@@ -404,11 +404,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyj;
+				return this.punkt_;
 			}
 			set
 			{
-				this.dyj = value;
+				this.punkt_ = value;
 			}
 		}
 
@@ -416,11 +416,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyk;
+				return this.tSpan_;
 			}
 			set
 			{
-				this.dyk = value;
+				this.tSpan_ = value;
 			}
 		}
 
@@ -428,11 +428,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyl;
+				return this.bCase_;
 			}
 			set
 			{
-				this.dyl = value;
+				this.bCase_ = value;
 			}
 		}
 
@@ -440,11 +440,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dym;
+				return this.lCaseData_;
 			}
 			set
 			{
-				this.dym = value;
+				this.lCaseData_ = value;
 			}
 		}
 
@@ -452,11 +452,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyn;
+				return this.lCase_;
 			}
 			set
 			{
-				this.dyn = value;
+				this.lCase_ = value;
 			}
 		}
 
@@ -464,11 +464,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyo;
+				return this.colors_;
 			}
 			set
 			{
-				this.dyo = value;
+				this.colors_ = value;
 			}
 		}
 
@@ -476,11 +476,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyp;
+				return this.sViews_;
 			}
 			set
 			{
-				this.dyp = value;
+				this.sViews_ = value;
 			}
 		}
 
@@ -488,11 +488,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyq;
+				return this.mFCases_;
 			}
 			set
 			{
-				this.dyq = value;
+				this.mFCases_ = value;
 			}
 		}
 
@@ -500,11 +500,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyr;
+				return this.tCases_;
 			}
 			set
 			{
-				this.dyr = value;
+				this.tCases_ = value;
 			}
 		}
 
@@ -512,11 +512,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dys;
+				return this.sSims_;
 			}
 			set
 			{
-				this.dys = value;
+				this.sSims_ = value;
 			}
 		}
 
@@ -524,11 +524,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyt;
+				return this.sProc_;
 			}
 			set
 			{
-				this.dyt = value;
+				this.sProc_ = value;
 			}
 		}
 
@@ -536,11 +536,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyu;
+				return this.sProg_;
 			}
 			set
 			{
-				this.dyu = value;
+				this.sProg_ = value;
 			}
 		}
 
@@ -548,11 +548,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyv;
+				return this.fireCase_;
 			}
 			set
 			{
-				this.dyv = value;
+				this.fireCase_ = value;
 			}
 		}
 
@@ -560,11 +560,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyw;
+				return this.recaps_;
 			}
 			set
 			{
-				this.dyw = value;
+				this.recaps_ = value;
 			}
 		}
 
@@ -572,11 +572,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyx;
+				return this.aImageSet_;
 			}
 			set
 			{
-				this.dyx = value;
+				this.aImageSet_ = value;
 			}
 		}
 
@@ -584,11 +584,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyy;
+				return this.dImageSet_;
 			}
 			set
 			{
-				this.dyy = value;
+				this.dImageSet_ = value;
 			}
 		}
 
@@ -596,11 +596,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dyz;
+				return this.rImageSet_;
 			}
 			set
 			{
-				this.dyz = value;
+				this.rImageSet_ = value;
 			}
 		}
 
@@ -608,11 +608,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dza;
+				return this.jImageSet_;
 			}
 			set
 			{
-				this.dza = value;
+				this.jImageSet_ = value;
 			}
 		}
 
@@ -620,11 +620,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzb;
+				return this.macro_;
 			}
 			set
 			{
-				this.dzb = value;
+				this.macro_ = value;
 			}
 		}
 
@@ -632,11 +632,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzc;
+				return this.tags_;
 			}
 			set
 			{
-				this.dzc = value;
+				this.tags_ = value;
 			}
 		}
 
@@ -644,11 +644,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzd;
+				return this.reports_;
 			}
 			set
 			{
-				this.dzd = value;
+				this.reports_ = value;
 			}
 		}
 
@@ -656,11 +656,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dze;
+				return this.docSet_;
 			}
 			set
 			{
-				this.dze = value;
+				this.docSet_ = value;
 			}
 		}
 
@@ -668,11 +668,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzf;
+				return this.vCams_;
 			}
 			set
 			{
-				this.dzf = value;
+				this.vCams_ = value;
 			}
 		}
 
@@ -680,11 +680,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzg;
+				return this.vDatas_;
 			}
 			set
 			{
-				this.dzg = value;
+				this.vDatas_ = value;
 			}
 		}
 
@@ -692,11 +692,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzh;
+				return this.vShots_;
 			}
 			set
 			{
-				this.dzh = value;
+				this.vShots_ = value;
 			}
 		}
 
@@ -704,11 +704,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzi;
+				return this.tNetto_;
 			}
 			set
 			{
-				this.dzi = value;
+				this.tNetto_ = value;
 			}
 		}
 
@@ -716,11 +716,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzj;
+				return this.groupTypes_;
 			}
 			set
 			{
-				this.dzj = value;
+				this.groupTypes_ = value;
 			}
 		}
 
@@ -728,11 +728,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzk;
+				return this.groups_;
 			}
 			set
 			{
-				this.dzk = value;
+				this.groups_ = value;
 			}
 		}
 
@@ -740,11 +740,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzl;
+				return this.oClasses_;
 			}
 			set
 			{
-				this.dzl = value;
+				this.oClasses_ = value;
 			}
 		}
 
@@ -752,11 +752,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzm;
+				return this.layout_;
 			}
 			set
 			{
-				this.dzm = value;
+				this.layout_ = value;
 			}
 		}
 
@@ -764,11 +764,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzn;
+				return this.titul_;
 			}
 			set
 			{
-				this.dzn = value;
+				this.titul_ = value;
 			}
 		}
 
@@ -776,11 +776,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzo;
+				return this.aImages_;
 			}
 			set
 			{
-				this.dzo = value;
+				this.aImages_ = value;
 			}
 		}
 
@@ -788,11 +788,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzp;
+				return this.templates_;
 			}
 			set
 			{
-				this.dzp = value;
+				this.templates_ = value;
 			}
 		}
 
@@ -800,11 +800,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzq;
+				return this.docs_;
 			}
 			set
 			{
-				this.dzq = value;
+				this.docs_ = value;
 			}
 		}
 
@@ -812,11 +812,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzr;
+				return this.pLinks_;
 			}
 			set
 			{
-				this.dzr = value;
+				this.pLinks_ = value;
 			}
 		}
 
@@ -824,11 +824,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzs;
+				return this.nLinks_;
 			}
 			set
 			{
-				this.dzs = value;
+				this.nLinks_ = value;
 			}
 		}
 
@@ -836,11 +836,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzt;
+				return this.mValues_;
 			}
 			set
 			{
-				this.dzt = value;
+				this.mValues_ = value;
 			}
 		}
 
@@ -848,11 +848,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzu;
+				return this.rPoints_;
 			}
 			set
 			{
-				this.dzu = value;
+				this.rPoints_ = value;
 			}
 		}
 
@@ -860,11 +860,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzv;
+				return this.fPoints_;
 			}
 			set
 			{
-				this.dzv = value;
+				this.fPoints_ = value;
 			}
 		}
 
@@ -872,11 +872,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzw;
+				return this.mFDatas_;
 			}
 			set
 			{
-				this.dzw = value;
+				this.mFDatas_ = value;
 			}
 		}
 
@@ -884,11 +884,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzx;
+				return this.times_;
 			}
 			set
 			{
-				this.dzx = value;
+				this.times_ = value;
 			}
 		}
 
@@ -896,11 +896,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzy;
+				return this.pathRegs_;
 			}
 			set
 			{
-				this.dzy = value;
+				this.pathRegs_ = value;
 			}
 		}
 
@@ -908,11 +908,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dzz;
+				return this.oValues_;
 			}
 			set
 			{
-				this.dzz = value;
+				this.oValues_ = value;
 			}
 		}
 
@@ -920,11 +920,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.eaa;
+				return this.pValues_;
 			}
 			set
 			{
-				this.eaa = value;
+				this.pValues_ = value;
 			}
 		}
 
@@ -932,11 +932,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.eab;
+				return this.vTSets_;
 			}
 			set
 			{
-				this.eab = value;
+				this.vTSets_ = value;
 			}
 		}
 
@@ -944,11 +944,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.eac;
+				return this.oVSets_;
 			}
 			set
 			{
-				this.eac = value;
+				this.oVSets_ = value;
 			}
 		}
 
@@ -956,11 +956,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.ead;
+				return this.vNames_;
 			}
 			set
 			{
-				this.ead = value;
+				this.vNames_ = value;
 			}
 		}
 
@@ -968,11 +968,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.eae;
+				return this.vGroups_;
 			}
 			set
 			{
-				this.eae = value;
+				this.vGroups_ = value;
 			}
 		}
 
@@ -980,11 +980,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.eaf;
+				return this.tGraphs_;
 			}
 			set
 			{
-				this.eaf = value;
+				this.tGraphs_ = value;
 			}
 		}
 
@@ -992,11 +992,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.eag;
+				return this.fGraphs_;
 			}
 			set
 			{
-				this.eag = value;
+				this.fGraphs_ = value;
 			}
 		}
 
@@ -1004,11 +1004,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.eah;
+				return this.sMeshs_;
 			}
 			set
 			{
-				this.eah = value;
+				this.sMeshs_ = value;
 			}
 		}
 
@@ -1016,11 +1016,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.eai;
+				return this.sValues_;
 			}
 			set
 			{
-				this.eai = value;
+				this.sValues_ = value;
 			}
 		}
 
@@ -1028,11 +1028,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.eaj;
+				return this.undefinedScheldues_;
 			}
 			set
 			{
-				this.eaj = value;
+				this.undefinedScheldues_ = value;
 			}
 		}
 

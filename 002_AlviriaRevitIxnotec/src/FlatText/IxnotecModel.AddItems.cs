@@ -51,7 +51,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     prop = propGroup.Value.Values.LastOrDefault();
 
                 Job job = Job.Create();
-                job.Parent = this.dya;
+                job.Parent = this.pJob_;
 
                 job.Number = prop.Params[0].AsInteger().Value;//0 - номер
                 job.DumpType = (JobDumpType)prop.Params[1].AsInteger().Value;//1 - тип дыма
@@ -65,10 +65,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
 
                 //добавление реквизита в коллекцию
-                if (dya.Items.ContainsKey(job.Number))
-                    dya.Items[job.Number] = job;
+                if (pJob_.Items.ContainsKey(job.Number))
+                    pJob_.Items[job.Number] = job;
                 else
-                    dya.Items.Add(job.Number, job);
+                    pJob_.Items.Add(job.Number, job);
             }
             GC.KeepAlive(this);
             return true;
@@ -120,7 +120,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             newData.Parent = this;
             newData.Content = data;
             newData.Modeling = imgSetScheldue.Modeling;
-            dzo.Add(newData);
+            aImages_.Add(newData);
 
             GC.KeepAlive(this);
             return img;
@@ -134,10 +134,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
             Int32 timeMultiplicityOfResult)
         {
             DSolvItem item = DSolvItem.Create(DSpaceNum, DTimeNum, spaceMultiplicityOfResult, timeMultiplicityOfResult);
-            item.Parent = dyi;
+            item.Parent = dSolv_;
 
             // Поиск вхождения
-            foreach (var i in dyi.Items)
+            foreach (var i in dSolv_.Items)
             {
                 if (item == i.Value)
                 {
@@ -147,8 +147,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
             }
 
-            item.Number = dyi.Items.Count + 1;
-            dyi.Items.Add(item.Number, item);
+            item.Number = dSolv_.Items.Count + 1;
+            dSolv_.Items.Add(item.Number, item);
 
             Int32 outVal = item.Number;
             GC.KeepAlive(this);
@@ -161,10 +161,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
             Int32 penNum)
         {
             SViewItem item = SViewItem.Create(brushNum, penNum);
-            item.Parent = dyp;
+            item.Parent = sViews_;
 
             // Поиск вхождения
-            foreach (var i in dyp.Items)
+            foreach (var i in sViews_.Items)
             {
                 if (item == i.Value)
                 {
@@ -174,8 +174,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
             }
 
-            item.Number = dyp.Items.Count + 1;
-            dyp.Items.Add(item.Number, item);
+            item.Number = sViews_.Items.Count + 1;
+            sViews_.Items.Add(item.Number, item);
 
             Int32 outVal = item.Number;
             GC.KeepAlive(this);
@@ -190,10 +190,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
             Int32 alpha)
         {
             ColorItem item = ColorItem.Create(red, greem, blue, alpha);
-            item.Parent = dyo;
+            item.Parent = colors_;
 
             // Поиск вхождения
-            foreach (var i in dyo.Items)
+            foreach (var i in colors_.Items)
             {
                 if (item == i.Value)
                 {
@@ -203,8 +203,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
             }
 
-            item.Number = dyo.Items.Count + 1;
-            dyo.Items.Add(item.Number, item);
+            item.Number = colors_.Items.Count + 1;
+            colors_.Items.Add(item.Number, item);
 
             Int32 outVal = item.Number;
             GC.KeepAlive(this);
@@ -226,10 +226,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
             Double z)
         {
             Point item = Point.Create(x, y, z);
-            item.Parent = dxa;
+            item.Parent = points_;
 
             // Поиск вхождения
-            foreach (var i in dxa.Items)
+            foreach (var i in points_.Items)
             {
                 if (Math.Abs(item.X - i.Value.X) < 0.001 && Math.Abs(item.Y - i.Value.Y) < 0.001 && Math.Abs(item.Z - i.Value.Z) < 0.001)
                 {
@@ -239,8 +239,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
             }
 
-            item.Number = dxa.Items.Count + 1;
-            dxa.Items.Add(item.Number, item);
+            item.Number = points_.Items.Count + 1;
+            points_.Items.Add(item.Number, item);
 
             Int32 outVal = item.Number;
             GC.KeepAlive(this);
@@ -257,10 +257,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
             item.Elevation = elevation;
             item.WallHeight = wallHeight;
             item.Height = height;
-            item.Parent = dxp;
+            item.Parent = outlineTypes_;
 
             // Поиск вхождения
-            foreach (var i in dxp.Items)
+            foreach (var i in outlineTypes_.Items)
             {
                 if (item == i.Value)
                 {
@@ -270,8 +270,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
             }
 
-            item.Number = dxp.Items.Count + 1;
-            dxp.Items.Add(item.Number, item);
+            item.Number = outlineTypes_.Items.Count + 1;
+            outlineTypes_.Items.Add(item.Number, item);
 
             Int32 outVal = item.Number;
             GC.KeepAlive(this);
@@ -284,10 +284,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
             VolumeType item = VolumeType.Create();
             item.Type = type;
             item.Params = @params;
-            item.Parent = dxr;
+            item.Parent = volumeTypes_;
 
             // Поиск вхождения
-            foreach (var i in dxr.Items)
+            foreach (var i in volumeTypes_.Items)
             {
                 if (item.Type == i.Value.Type && item.Params.SequenceEqual(i.Value.Params))
                 {
@@ -297,8 +297,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
             }
 
-            item.Number = dxr.Items.Count + 1;
-            dxr.Items.Add(item.Number, item);
+            item.Number = volumeTypes_.Items.Count + 1;
+            volumeTypes_.Items.Add(item.Number, item);
 
             Int32 outVal = item.Number;
             GC.KeepAlive(this);
@@ -318,9 +318,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
             item.Height = height;
             item.Thickness = thickness;
             item.Params = @params;
-            item.Parent = dxo;
+            item.Parent = borderTypes_;
             // Поиск вхождения
-            foreach (var i in dxo.Items)
+            foreach (var i in borderTypes_.Items)
             {
                 if (item == i.Value)
                 {
@@ -331,9 +331,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
             }
 
-            item.Number = dxo.Items.Count + 1;
+            item.Number = borderTypes_.Items.Count + 1;
 
-            dxo.Items.Add(item.Number, item);
+            borderTypes_.Items.Add(item.Number, item);
 
             Int32 outVal = item.Number;
             GC.KeepAlive(this);
@@ -352,10 +352,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
             item.Elevation = elevation;
             item.Height = height;
             item.Params = @params;
-            item.Parent = dxq;
+            item.Parent = wallTypes_;
 
             // Поиск вхождения
-            foreach (var i in dxq.Items)
+            foreach (var i in wallTypes_.Items)
             {
                 if (item == i.Value)
                 {
@@ -365,8 +365,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
             }
 
-            item.Number = dxq.Items.Count + 1;
-            dxq.Items.Add(item.Number, item);
+            item.Number = wallTypes_.Items.Count + 1;
+            wallTypes_.Items.Add(item.Number, item);
 
             Int32 outVal = item.Number;
             GC.KeepAlive(this);
@@ -384,10 +384,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
             Int32 volumeType)
         {
             CompType item = CompType.Create(style, outlineType, borderType, wallType, floorSlabType, ceilingSlabType, volumeType);
-            item.Parent = dxf;
+            item.Parent = compTypes_;
 
             // Поиск вхождения
-            foreach (var i in dxf.Items)
+            foreach (var i in compTypes_.Items)
             {
                 if (item == i.Value)
                 {
@@ -397,8 +397,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
             }
 
-            item.Number = dxf.Items.Count + 1;
-            dxf.Items.Add(item.Number, item);
+            item.Number = compTypes_.Items.Count + 1;
+            compTypes_.Items.Add(item.Number, item);
 
             Int32 outVal = item.Number;
             GC.KeepAlive(this);
@@ -421,10 +421,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
             item.BorderWidth = borderWidth;
             item.Width = width;
             item.Deck = deck;
-            item.Parent = dxj;
+            item.Parent = passTypes_;
 
             // Поиск вхождения
-            foreach (var i in dxj.Items)
+            foreach (var i in passTypes_.Items)
             {
                 if (item == i.Value)
                 {
@@ -434,8 +434,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
             }
 
-            item.Number = dxj.Items.Count + 1;
-            dxj.Items.Add(item.Number, item);
+            item.Number = passTypes_.Items.Count + 1;
+            passTypes_.Items.Add(item.Number, item);
 
             Int32 outVal = item.Number;
             GC.KeepAlive(this);
@@ -451,10 +451,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
             item.Style = style;
             item.Type = StairTypeSymbol.STS_LANDING;
             item.BorderType = borderType;
-            item.Parent = dxt;
+            item.Parent = stairTypes_;
 
             // Поиск вхождения
-            foreach (var i in dxt.Items)
+            foreach (var i in stairTypes_.Items)
             {
                 if (item == i.Value)
                 {
@@ -464,8 +464,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
             }
 
-            item.Number = dxt.Items.Count + 1;
-            dxt.Items.Add(item.Number, item);
+            item.Number = stairTypes_.Items.Count + 1;
+            stairTypes_.Items.Add(item.Number, item);
 
             Int32 outVal = item.Number;
             GC.KeepAlive(this);
@@ -483,10 +483,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 item = StairType.CreateRunWithRiserSize(style, borderType, param);
             else
                 item = StairType.CreateRunWithTreadSize(style, borderType, param);
-            item.Parent = dxt;
+            item.Parent = stairTypes_;
 
             // Поиск вхождения
-            foreach (var i in dxt.Items)
+            foreach (var i in stairTypes_.Items)
             {
                 if (item == i.Value)
                 {
@@ -496,8 +496,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
             }
 
-            item.Number = dxt.Items.Count + 1;
-            dxt.Items.Add(item.Number, item);
+            item.Number = stairTypes_.Items.Count + 1;
+            stairTypes_.Items.Add(item.Number, item);
 
             Int32 outVal = item.Number;
             GC.KeepAlive(this);
@@ -513,10 +513,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
             List<Double> @params)
         {
             VentTypeItem item = VentTypeItem.Create(style, holeType, geometryType, deckNum);
-            item.Parent = dxe;
+            item.Parent = ventTypes_;
             item.Params.AddRange(@params);
             // Поиск вхождения
-            foreach (var i in dxe.Items)
+            foreach (var i in ventTypes_.Items)
             {
                 if (item == i.Value)
                 {
@@ -526,8 +526,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
             }
 
-            item.Number = dxe.Items.Count + 1;
-            dxe.Items.Add(item.Number, item);
+            item.Number = ventTypes_.Items.Count + 1;
+            ventTypes_.Items.Add(item.Number, item);
 
             Int32 outVal = item.Number;
             GC.KeepAlive(this);
@@ -554,12 +554,12 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 ot = LinkObjectType.LOT_RAILING;
 
             Link item = Link.Create();
-            item.Parent = dxs;
+            item.Parent = links_;
             item.Type = ot;
-            item.Number = dxs.Items.Count + 1;
+            item.Number = links_.Items.Count + 1;
             item.ObjectNum = @object.Number;
             item.ObjectId = id;
-            dxs.Items.Add(item.Number, item);
+            links_.Items.Add(item.Number, item);
 
             Int32 outVal = item.Number;
             GC.KeepAlive(this);
@@ -577,7 +577,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             List<Double> @params)
         {
             PunktItem item = PunktItem.Create();
-            item.Parent = dyj;
+            item.Parent = punkt_;
             item.Type = type;
             item.ObjectType = (@object == null) ? LinkObjectType.LOT_UNKNOWN : @object.GetLinkObjectType();
             item.ObjectNum = (@object == null) ? 0 : @object.Number;
@@ -587,7 +587,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             item.Y = y;
 
             // Поиск вхождения
-            foreach (var i in dyj.Items)
+            foreach (var i in punkt_.Items)
             {
                 if (i.Value.Equals(item))
                 {
@@ -597,8 +597,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
             }
 
-            item.Number = dyj.Items.Count + 1;
-            dyj.Items.Add(item.Number, item);
+            item.Number = punkt_.Items.Count + 1;
+            punkt_.Items.Add(item.Number, item);
 
             Int32 outVal = item.Number;
             GC.KeepAlive(this);
@@ -612,7 +612,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             Int32 compNum)
         {
             LCaseDataItem lcaseData = null;
-            SortedDictionary<int, LCaseDataItem>.Enumerator en = dym.Items.GetEnumerator();
+            SortedDictionary<int, LCaseDataItem>.Enumerator en = lCaseData_.Items.GetEnumerator();
             if (en.MoveNext())
                 do
                 {
@@ -625,11 +625,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
             if (lcaseData == null)
             {
                 lcaseData = LCaseDataItem.Create();
-                lcaseData.Parent = dym;
-                lcaseData.Number = dym.Items.Count + 1;
+                lcaseData.Parent = lCaseData_;
+                lcaseData.Number = lCaseData_.Items.Count + 1;
                 lcaseData.Type = type;
                 int num = lcaseData.Number;
-                dym.Items.Add(num, lcaseData);
+                lCaseData_.Items.Add(num, lcaseData);
             }
 
             if (!lcaseData.Cases.Contains(number))
@@ -655,8 +655,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
             List<Double> @params)
         {
             BCaseItem item = BCaseItem.Create();
-            item.Parent = dyl;
-            item.Number = dyl.Items.Count + 1;
+            item.Parent = bCase_;
+            item.Number = bCase_.Items.Count + 1;
             item.ObjectType = objectType;
             item.ObjectNum = objectNum;
             item.Time = time;
@@ -666,7 +666,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             item.Params = @params;
 
             // Поиск вхождения
-            foreach (var i in dyl.Items)
+            foreach (var i in bCase_.Items)
             {
                 if (item == i.Value)
                 {
@@ -676,8 +676,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
             }
 
-            item.Number = dyl.Items.Count + 1;
-            dyl.Items.Add(item.Number, item);
+            item.Number = bCase_.Items.Count + 1;
+            bCase_.Items.Add(item.Number, item);
 
             Int32 outVal = item.Number;
             GC.KeepAlive(this);
@@ -689,11 +689,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
             Int32 passNum)
         {
             Wayout item = Wayout.Create();
-            item.Parent = dxn;
+            item.Parent = wayouts_;
             item.Pass = passNum;
 
             // Поиск вхождения
-            foreach (var i in dxn.Items)
+            foreach (var i in wayouts_.Items)
             {
                 if (item.Pass == i.Value.Pass)
                 {
@@ -703,8 +703,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
             }
 
-            item.Number = dxn.Items.Count + 1;
-            dxn.Items.Add(item.Number, item);
+            item.Number = wayouts_.Items.Count + 1;
+            wayouts_.Items.Add(item.Number, item);
 
             Int32 outVal = item.Number;
             GC.KeepAlive(this);
@@ -715,7 +715,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         public Int32 AddLCase(
             Int32 num)
         {
-            foreach (var i in dyn.Items)
+            foreach (var i in lCase_.Items)
                 if (i.Value.Number == num)
                 {
                     GC.KeepAlive(this);
@@ -723,9 +723,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
 
             LCaseItem item = LCaseItem.Create();
-            item.Parent = dyn;
+            item.Parent = lCase_;
             item.Number = num;
-            dyn.Items.Add(item.Number, item);
+            lCase_.Items.Add(item.Number, item);
 
             GC.KeepAlive(this);
             return num;
@@ -736,7 +736,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
             Int32 burnNum)
         {
             FireCaseItem item = null;
-            foreach (var i in dyv.Items)
+            foreach (var i in fireCase_.Items)
                 if (i.Value.Number == lcaseNum)
                 {
                     item = i.Value;
@@ -772,7 +772,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         // С учетом порядка точек
         public Int32 GetPassNumByContour(IList<Int32> contourList)
         {
-            foreach (var i in dxm.Items)
+            foreach (var i in passes_.Items)
             {
                 HashSet<Int32> s1 = new HashSet<Int32>(i.Value.Contour);
                 HashSet<Int32> s2 = new HashSet<Int32>(contourList);

@@ -145,14 +145,14 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
                 int passNumByContour = this.GetPassNumByContour(list1);
                 Pass pass = null;
-                if (dxm.Items.ContainsKey(passNumByContour))
+                if (passes_.Items.ContainsKey(passNumByContour))
                 {
-                    pass = dxm.Items[passNumByContour];
+                    pass = passes_.Items[passNumByContour];
                 }
                 else
                 {
                     pass = Pass.Create();
-                    pass.Parent = this.dxm;
+                    pass.Parent = this.passes_;
                     pass.Name = "";
                     pass.Comment = comment;
 
@@ -183,8 +183,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
                     pass.PassType = AddPassType(0, PassTypeSymbol.PTS_DOOR, clearWidth.Value, 0.0, 0.0, 0);
                     pass.Contour = list1;
-                    pass.Number = this.dxm.Items.Count + 1;
-                    SortedDictionary<int,Pass> items = this.dxm.Items;
+                    pass.Number = this.passes_.Items.Count + 1;
+                    SortedDictionary<int,Pass> items = this.passes_.Items;
                     int number = pass.Number;
                     items.Add(number,pass);
                     AddLink(pass, current.Id.IntegerValue);
@@ -332,8 +332,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                                 while (enumerator6.MoveNext())
                                                 {
                                                     int current1 = enumerator6.Current;
-                                                    if (dxa.Items.ContainsKey(current1))
-                                                        xyzList2.Add(dxa.Items[current1].ToRevitObject());
+                                                    if (points_.Items.ContainsKey(current1))
+                                                        xyzList2.Add(points_.Items[current1].ToRevitObject());
                                                 }
                                             }
                                             List<XYZ> xyzList3 = new List<XYZ>(xyzList2);
@@ -416,8 +416,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                                 if (keyValuePair.Value.Contains(element.Id))
                                                 {
                                                     Stair stair2;
-                                                    if (dxu.Items.ContainsKey(keyValuePair.Key))
-                                                        stair2 = dxu.Items[keyValuePair.Key];
+                                                    if (stairs_.Items.ContainsKey(keyValuePair.Key))
+                                                        stair2 = stairs_.Items[keyValuePair.Key];
                                                     else
                                                         stair2 = null;
                                                     Stair stair3 = stair2;

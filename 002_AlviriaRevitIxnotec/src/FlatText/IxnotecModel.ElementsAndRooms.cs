@@ -52,10 +52,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 {
                     numberl += 1;
                     var lvobj = LevAxe.CreateLevel(UnitConverter.Meters(pair.Key));
-                    lvobj.Parent = dxb;
+                    lvobj.Parent = levAxis_;
                     lvobj.Number = numberl;
                     lvobj.Name = pair.Value.Name;
-                    dxb.Items.Add(lvobj.Number, lvobj);
+                    levAxis_.Items.Add(lvobj.Number, lvobj);
                 }
 
                 using (var collector = new FilteredElementCollector(doc))
@@ -75,8 +75,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         var lvobj = LevAxe.CreateAxisByPoints(sx, sy, fx, fy);
                         lvobj.Number = numberl;
                         lvobj.Name = axel.Name;
-                        lvobj.Parent = dxb;
-                        dxb.Items.Add(lvobj.Number, lvobj);
+                        lvobj.Parent = levAxis_;
+                        levAxis_.Items.Add(lvobj.Number, lvobj);
                     }
                 }
 
@@ -208,7 +208,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
                     comment = comment.Replace("\r\n", " ");
                     var el = GCompItem.Create();
-                    el.Parent = dxh;
+                    el.Parent = gComps_;
                     el.Name = spatialElement.Name;
                     el.Comment = comment;
                     if (mappingService.IsValid())
@@ -233,8 +233,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     var isCreated = el.CreateGeometry(document, results);
                     if (isCreated)
                     {
-                        el.Number = dxh.Items.Count + 1;
-                        dxh.Items.Add(el.Number, el);
+                        el.Number = gComps_.Items.Count + 1;
+                        gComps_.Items.Add(el.Number, el);
 
                         var enumo = geometry.Faces.GetEnumerator();
                         while (enumo.MoveNext())
@@ -357,7 +357,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         var cnumb = CreateCompType(0, ix, length, BorderSymbol.BS_WALL, WallSymbol.WS_CUSTOM_WALL,
                             VolumeSymbol.VS_COEF);
                         var cell = Comp.Create();
-                        cell.Parent = dxg;
+                        cell.Parent = comps_;
                         cell.Name = el.Name;
                         cell.Comment = el.Comment;
                         cell.CompType = cnumb;
@@ -372,8 +372,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                             cell.CeilingHoles.Add(new List<int>(cfghl));
                         }
 
-                        cell.Number = dxg.Items.Count + 1;
-                        dxg.Items.Add(cell.Number, cell);
+                        cell.Number = comps_.Items.Count + 1;
+                        comps_.Items.Add(cell.Number, cell);
                         AddLink(cell, spatialElement.Id.IntegerValue);
 
                         foreach (var boundarySegments in spatialElement.GetBoundarySegments(options))

@@ -13,12 +13,12 @@ namespace Alviria.Revit.Ixnotec.FlatText
         protected Boolean NormalizePassGeometry()
         {
             List<int> list = new List<int>();
-            foreach (KeyValuePair<int, Pass> keyValuePair in this.dxm.Items)
+            foreach (KeyValuePair<int, Pass> keyValuePair in this.passes_.Items)
             {
                 bool flag = false;
                 if (Pyrotext.MainCfg.Instance.bNormalizeWayoutGeometry)
                 {
-                    foreach (KeyValuePair<Int32, Wayout> current in this.dxn.Items)
+                    foreach (KeyValuePair<Int32, Wayout> current in this.wayouts_.Items)
                     {
                         flag = current.Value.Pass == keyValuePair.Value.Number || flag;
                     }
@@ -31,7 +31,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 foreach (int num in keyValuePair.Value.Contour)
                 {
                     bool flag2 = false;
-                    foreach (KeyValuePair<int, Comp> keyValuePair2 in this.dxg.Items)
+                    foreach (KeyValuePair<int, Comp> keyValuePair2 in this.comps_.Items)
                     {
                         if (keyValuePair2.Value.Contour.Contains(num) || keyValuePair2.Value.FloorHoles.Any(hole => hole.Contains(num)))
                         {
@@ -40,7 +40,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         }
                     }
                     bool onStair = false;
-                    foreach (KeyValuePair<int, Stair> keyValuePair3 in this.dxu.Items)
+                    foreach (KeyValuePair<int, Stair> keyValuePair3 in this.stairs_.Items)
                     {
                         if (keyValuePair3.Value.Points.Contains(num))
                         {
@@ -67,22 +67,22 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 Link link = this.GetLink(num2, LinkObjectType.LOT_PASS);
                 if (link != null)
                 {
-                    this.dxs.Items.Remove(link.Number);
+                    this.links_.Items.Remove(link.Number);
                 }
-                this.dxm.Items.Remove(num2);
+                this.passes_.Items.Remove(num2);
             }
             return true;
         }
 
         protected Boolean NormalizeVentGeometry()
         {
-            foreach (KeyValuePair<int, VentVItem> keyValuePair in this.dxc.Items)
+            foreach (KeyValuePair<int, VentVItem> keyValuePair in this.ventsV_.Items)
             {
                 List<int> list = new List<int>();
                 foreach (int num in keyValuePair.Value.Contour)
                 {
                     bool flag = false;
-                    foreach (KeyValuePair<int, Comp> keyValuePair2 in this.dxg.Items)
+                    foreach (KeyValuePair<int, Comp> keyValuePair2 in this.comps_.Items)
                     {
                         if (keyValuePair2.Value.Contour.Contains(num) || keyValuePair2.Value.FloorHoles.Any(hole => hole.Contains(num)))
                         {
@@ -91,7 +91,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         }
                     }
                     bool onStair = false;
-                    foreach (KeyValuePair<int, Stair> keyValuePair3 in this.dxu.Items)
+                    foreach (KeyValuePair<int, Stair> keyValuePair3 in this.stairs_.Items)
                     {
                         if (keyValuePair3.Value.Points.Contains(num))
                         {
@@ -114,7 +114,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
         protected Boolean ExtendPassGeometry()
         {
-            foreach (KeyValuePair<int, Pass> keyValuePair in this.dxm.Items)
+            foreach (KeyValuePair<int, Pass> keyValuePair in this.passes_.Items)
             {
                 int offset = -1;
                 for (int num = 0; num < keyValuePair.Value.Contour.Count; num++)
@@ -129,7 +129,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     {
                         num3 = keyValuePair.Value.Contour[0];
                     }
-                    foreach (KeyValuePair<int, Comp> keyValuePair2 in this.dxg.Items)
+                    foreach (KeyValuePair<int, Comp> keyValuePair2 in this.comps_.Items)
                     {
                         if (keyValuePair2.Value.Contour.Contains(num2) && keyValuePair2.Value.Contour.Contains(num3))
                         {
@@ -180,7 +180,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
         protected Boolean ExtendVentGeometry()
         {
-            foreach (KeyValuePair<int, VentVItem> keyValuePair in this.dxc.Items)
+            foreach (KeyValuePair<int, VentVItem> keyValuePair in this.ventsV_.Items)
             {
                 int offset = -1;
                 for (int num = 0; num < keyValuePair.Value.Contour.Count; num++)
@@ -195,7 +195,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     {
                         num3 = keyValuePair.Value.Contour[0];
                     }
-                    foreach (KeyValuePair<int, Comp> keyValuePair2 in this.dxg.Items)
+                    foreach (KeyValuePair<int, Comp> keyValuePair2 in this.comps_.Items)
                     {
                         if (keyValuePair2.Value.Contour.Contains(num2) && keyValuePair2.Value.Contour.Contains(num3))
                         {
@@ -241,7 +241,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     }
                 }
             }
-            foreach (KeyValuePair<int, VentHItem> keyValuePair3 in this.dxd.Items)
+            foreach (KeyValuePair<int, VentHItem> keyValuePair3 in this.ventsH_.Items)
             {
                 List<int> topHole = null;
                 for (int num9 = 0; num9 < keyValuePair3.Value.TopContour.Count && topHole == null; num9++)
@@ -256,7 +256,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     {
                         num11 = keyValuePair3.Value.TopContour[0];
                     }
-                    foreach (KeyValuePair<int, Comp> keyValuePair4 in this.dxg.Items)
+                    foreach (KeyValuePair<int, Comp> keyValuePair4 in this.comps_.Items)
                     {
                         foreach (List<int> list2 in keyValuePair4.Value.FloorHoles)
                         {
@@ -289,7 +289,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     {
                         num14 = keyValuePair3.Value.BottomContour[0];
                     }
-                    foreach (KeyValuePair<int, Comp> keyValuePair5 in this.dxg.Items)
+                    foreach (KeyValuePair<int, Comp> keyValuePair5 in this.comps_.Items)
                     {
                         foreach (List<int> list3 in keyValuePair5.Value.CeilingHoles)
                         {
@@ -365,15 +365,15 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         if (num9 != null)
                         {
                             OutCaseItem outCaseItem = OutCaseItem.Create();
-                            outCaseItem.Parent = this.dye;
+                            outCaseItem.Parent = this.outCases_;
                             outCaseItem.Number = num9.Value;
-                            if (!this.dye.Items.ContainsKey(num9.Value))
+                            if (!this.outCases_.Items.ContainsKey(num9.Value))
                             {
-                                this.dye.Items.Add(outCaseItem.Number, outCaseItem);
+                                this.outCases_.Items.Add(outCaseItem.Number, outCaseItem);
                             }
                             else
                             {
-                                outCaseItem = this.dye.Items[outCaseItem.Number];
+                                outCaseItem = this.outCases_.Items[outCaseItem.Number];
                             }
                             if (!outCaseItem.Wayouts.Contains(wayoutNum))
                             {
@@ -391,10 +391,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     foreach (Pass pass in comp.getConnectedPasses())
                     {
                         int passType = pass.PassType;
-                        if (this.dxj.Items.ContainsKey(passType) && this.dxj.Items[passType].Type == PassTypeSymbol.PTS_ROOM_PASSABLE_BORDER)
+                        if (this.passTypes_.Items.ContainsKey(passType) && this.passTypes_.Items[passType].Type == PassTypeSymbol.PTS_ROOM_PASSABLE_BORDER)
                         {
                             bool flag = true;
-                            foreach (KeyValuePair<int, Comp> keyValuePair in this.dxg.Items)
+                            foreach (KeyValuePair<int, Comp> keyValuePair in this.comps_.Items)
                             {
                                 if (keyValuePair.Key != comp.Number && keyValuePair.Value.getConnectedPasses().Any(pass2 => pass.Number == pass2.Number))
                                 {
@@ -403,7 +403,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                 }
                             }
                             bool stairPass = false;
-                            foreach (KeyValuePair<int, Stair> keyValuePair2 in this.dxu.Items)
+                            foreach (KeyValuePair<int, Stair> keyValuePair2 in this.stairs_.Items)
                             {
                                 if (keyValuePair2.Value.getConnectedPasses().Any(pass3 => pass.Number == pass3.Number))
                                 {
@@ -420,15 +420,15 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                     if (num8 != null)
                                     {
                                         OutCaseItem outCaseItem = OutCaseItem.Create();
-                                        outCaseItem.Parent = this.dye;
+                                        outCaseItem.Parent = this.outCases_;
                                         outCaseItem.Number = num8.Value;
-                                        if (!this.dye.Items.ContainsKey(num8.Value))
+                                        if (!this.outCases_.Items.ContainsKey(num8.Value))
                                         {
-                                            this.dye.Items.Add(outCaseItem.Number, outCaseItem);
+                                            this.outCases_.Items.Add(outCaseItem.Number, outCaseItem);
                                         }
                                         else
                                         {
-                                            outCaseItem = this.dye.Items[outCaseItem.Number];
+                                            outCaseItem = this.outCases_.Items[outCaseItem.Number];
                                         }
                                         if (!outCaseItem.Wayouts.Contains(wayoutNum2))
                                         {
@@ -475,12 +475,12 @@ namespace Alviria.Revit.Ixnotec.FlatText
             }
             foreach (KeyValuePair<Tuple<int, int>, SortedDictionary<string, PropertyItem>> keyValuePair in dictionary)
             {
-                if (!this.dyr.Items.ContainsKey(keyValuePair.Key.Item1))
+                if (!this.tCases_.Items.ContainsKey(keyValuePair.Key.Item1))
                 {
                     TCaseItem tcaseItem = TCaseItem.Create();
                     tcaseItem.Number = keyValuePair.Key.Item1;
-                    tcaseItem.Parent = this.dyr;
-                    this.dyr.Items.Add(tcaseItem.Number, tcaseItem);
+                    tcaseItem.Parent = this.tCases_;
+                    this.tCases_.Items.Add(tcaseItem.Number, tcaseItem);
                 }
                 PropertyItem propertyItem2;
                 if (keyValuePair.Value.ContainsKey(string.Empty))
@@ -528,7 +528,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     }
                 }
                 int num12 = -1;
-                foreach (KeyValuePair<int, TenTypeItem> keyValuePair2 in this.dxx.Items)
+                foreach (KeyValuePair<int, TenTypeItem> keyValuePair2 in this.tenTypes_.Items)
                 {
                     if (keyValuePair2.Value.Population == num3 && keyValuePair2.Value.Netto == num4 && keyValuePair2.Value.Brutto == num5 && keyValuePair2.Value.GroupNum == num6)
                     {
@@ -538,16 +538,16 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
                 if (num12 == -1)
                 {
-                    num12 = this.dxx.Items.Count + 1;
+                    num12 = this.tenTypes_.Items.Count + 1;
                     TenTypeItem tenTypeItem = TenTypeItem.Create();
                     tenTypeItem.GroupNum = num6;
                     tenTypeItem.Population = num3;
                     tenTypeItem.Netto = num4;
                     tenTypeItem.Brutto = num5;
-                    tenTypeItem.Parent = this.dxx;
+                    tenTypeItem.Parent = this.tenTypes_;
                     tenTypeItem.Number = num12;
                     tenTypeItem.GroupNum = keyValuePair.Key.Item2;
-                    this.dxx.Items.Add(tenTypeItem.Number, tenTypeItem);
+                    this.tenTypes_.Items.Add(tenTypeItem.Number, tenTypeItem);
                 }
                 Tuple<int, int> key3 = Tuple.Create<int, int>(num12, keyValuePair.Key.Item1);
                 if (!this.tenantsMap_.ContainsKey(key3))
@@ -582,10 +582,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     {
                         tnettoItem = TNettoItem.Create();
                         tnettoItem.Coef = num.Value;
-                        tnettoItem.Parent = this.dzi;
-                        TNettoScheldue tnettoScheldue = this.dzi;
+                        tnettoItem.Parent = this.tNetto_;
+                        TNettoScheldue tnettoScheldue = this.tNetto_;
                         tnettoItem.Number = tnettoScheldue.Items.Count + 1;
-                        this.dzi.Items.Add(tnettoItem.Number, tnettoItem);
+                        this.tNetto_.Items.Add(tnettoItem.Number, tnettoItem);
                     }
                     if (!tnettoItem.CompNums.Contains(@object.Number))
                     {

@@ -20,7 +20,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				if(link.Type == LinkObjectType.LOT_PASS)
 				{
 					int passNum = link.ObjectNum;
-					Pass pass = dxm.Items[passNum];
+					Pass pass = passes_.Items[passNum];
 					if(pass != null)
 					{
 						System.GC.KeepAlive(this);
@@ -32,7 +32,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 					if(link.Type == LinkObjectType.LOT_COMP)
 					{
 						int compNum = link.ObjectNum;
-						Comp comp = dxg.Items[compNum];
+						Comp comp = comps_.Items[compNum];
 						if(comp != null)
 						{
 							System.GC.KeepAlive(this);
@@ -44,7 +44,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 						if(link.Type == LinkObjectType.LOT_STAIR)
 						{
 							int stairNum = link.ObjectNum;
-							Stair stair = dxu.Items[stairNum];
+							Stair stair = stairs_.Items[stairNum];
 							if(stair != null)
 							{
 								System.GC.KeepAlive(this);
@@ -56,7 +56,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 							if(link.Type == LinkObjectType.LOT_VENTH)
 							{
 								int ventHNum = link.ObjectNum;
-								VentHItem ventH = dxd.Items[ventHNum];
+								VentHItem ventH = ventsH_.Items[ventHNum];
 								if(ventH != null)
 								{
 									System.GC.KeepAlive(this);
@@ -68,7 +68,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 								if(link.Type == LinkObjectType.LOT_VENTV)
 								{
 									int ventVNum = link.ObjectNum;
-									VentVItem ventV = dxc.Items[ventVNum];
+									VentVItem ventV = ventsV_.Items[ventVNum];
 									if(ventV != null)
 									{
 										System.GC.KeepAlive(this);
@@ -80,7 +80,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 									if(link.Type == LinkObjectType.LOT_RAILING)
 									{
 										int railingNum = link.ObjectNum;
-										Railing railing = dxw.Items[railingNum];
+										Railing railing = railings_.Items[railingNum];
 										if(railing != null)
 										{
 											System.GC.KeepAlive(this);
@@ -103,7 +103,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		/// <returns>Объект TNettoItem</returns>
 		public TNettoItem GetTNetto(double coef)
 		{
-			foreach (KeyValuePair<int, TNettoItem> kvp in dzi.Items)
+			foreach (KeyValuePair<int, TNettoItem> kvp in tNetto_.Items)
 			{
 				if (Math.Abs(kvp.Value.Coef - coef) < 0.001)
 				{
@@ -122,7 +122,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		/// <returns>Объект связи для объекта функциональной области графа сценария</returns>
 		public Link GetLink(int objectId)
 		{
-			foreach(KeyValuePair<int, Link> kvp in dxs.Items)
+			foreach(KeyValuePair<int, Link> kvp in links_.Items)
 			{
 				if(kvp.Value.ObjectId == objectId)
 				{
@@ -142,7 +142,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		/// <returns>Объект связи для объекта функциональной области графа сценария</returns>
 		public Link GetLink(int objectNum, LinkObjectType objectType)
 		{
-			foreach(KeyValuePair<int, Link> kvp in dxs.Items)
+			foreach(KeyValuePair<int, Link> kvp in links_.Items)
 			{
 				if((objectNum == kvp.Value.ObjectNum) && (kvp.Value.Type == objectType))
 				{
@@ -182,15 +182,15 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			double dTimeStepResult = 1.0;
 			double num;
-			foreach(KeyValuePair<int, SSimItem> kvp in dys.Items)
+			foreach(KeyValuePair<int, SSimItem> kvp in sSims_.Items)
 			{
 				if(kvp.Value.Number == modelingNum && kvp.Value.Type == 1 && kvp.Value.Params.Count > 0)
 				{
 					num = kvp.Value.Params[0];
-					if(dyi.Items.ContainsKey((int)num) && dyh.Items.ContainsKey(dyi.Items[(int)num].DTimeNum))
+					if(dSolv_.Items.ContainsKey((int)num) && dTime_.Items.ContainsKey(dSolv_.Items[(int)num].DTimeNum))
 					{
-						DSolvItem dsolvItem = dyi.Items[(int)num];
-						dTimeStepResult = dyh.Items[dsolvItem.DTimeNum].Step;
+						DSolvItem dsolvItem = dSolv_.Items[(int)num];
+						dTimeStepResult = dTime_.Items[dsolvItem.DTimeNum].Step;
 						System.GC.KeepAlive(this);
 						return dTimeStepResult;
 					}
@@ -207,7 +207,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		/// <returns>VNameScheldue</returns>
 		public VNameScheldue GetVNameScheldue(int modelingNum)
 		{
-			foreach(VNameScheldue nameScheldue in ead)
+			foreach(VNameScheldue nameScheldue in vNames_)
 			{
 				if(nameScheldue.Modeling == modelingNum)
 				{
@@ -225,7 +225,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		/// <returns>VGroupScheldue</returns>
 		public VGroupScheldue GetVGroupScheldue(int modelingNum)
 		{
-			foreach(VGroupScheldue groupScheldue in eae)
+			foreach(VGroupScheldue groupScheldue in vGroups_)
 			{
 				if(groupScheldue.Modeling == modelingNum)
 				{
@@ -268,7 +268,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		/// <returns>TimeItem</returns>
 		public TimeItem GetTimeRow(int modelingNum, int rowNum)
 		{
-			foreach(TimeScheldue timeScheldue in dzx)
+			foreach(TimeScheldue timeScheldue in times_)
 			{
 				if(timeScheldue.Modeling == modelingNum)
 				{
@@ -294,7 +294,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		/// <returns>PathRegScheldue</returns>
 		public PathRegScheldue GetPathRegScheldue(int modelingNum, int caseNum)
 		{
-			foreach(PathRegScheldue pathRegScheldue in dzy)
+			foreach(PathRegScheldue pathRegScheldue in pathRegs_)
 			{
 				if(pathRegScheldue.Case == caseNum && pathRegScheldue.Modeling == modelingNum)
 				{
@@ -313,7 +313,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		/// <returns>FGraphScheldue</returns>
 		public FGraphScheldue GetFGraphScheldue(int modelingNum, int caseNum)
 		{
-			foreach (FGraphScheldue fGraphScheldue in eag)
+			foreach (FGraphScheldue fGraphScheldue in fGraphs_)
 			{
 				if((fGraphScheldue.Case == caseNum) && (fGraphScheldue.Modeling == modelingNum))
 				{
@@ -331,7 +331,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		/// <returns>RPointScheldue</returns>
 		public RPointScheldue GetRPointScheldue(int modelingNum)
 		{
-			foreach(RPointScheldue rPointScheldue in dzu)
+			foreach(RPointScheldue rPointScheldue in rPoints_)
 			{
 				if(rPointScheldue.Modeling == modelingNum)
 				{
@@ -349,7 +349,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		/// <returns>FPointScheldue</returns>
 		public FPointScheldue GetFPointScheldue(int modelingNum)
 		{
-			foreach (FPointScheldue fPointScheldue in dzv)
+			foreach (FPointScheldue fPointScheldue in fPoints_)
 			{
 				if(fPointScheldue.Modeling == modelingNum)
 				{
@@ -369,7 +369,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		/// <param name="valueType">Value type</param>
 		public PValueScheldue GetPValueScheldue(int modelingNum, int caseNum, int valueType)
 		{
-			foreach(PValueScheldue pValueScheldue in eaa)
+			foreach(PValueScheldue pValueScheldue in pValues_)
 			{
 				if(pValueScheldue.Case == caseNum && pValueScheldue.Modeling == modelingNum && pValueScheldue.Type == valueType)
 				{
@@ -391,7 +391,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		/// <returns>OValueScheldue</returns>
 		public OValueScheldue GetOValueScheldue(int modelingNum, int caseNum, int valueType, int objectType, int groupNum)
 		{
-			foreach (OValueScheldue oValueScheldue in dzz)
+			foreach (OValueScheldue oValueScheldue in oValues_)
 			{
 				if((oValueScheldue.Case == caseNum) && (oValueScheldue.Modeling == modelingNum) && (oValueScheldue.Type == valueType) && (oValueScheldue.ObjectType == objectType) && (oValueScheldue.NumberInGroup == groupNum))
 				{
@@ -411,7 +411,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		/// <returns>OValueScheldue</returns>
 		public OValueScheldue GetOValueScheldue(int modelingNum, int caseNum, int valueType, int objectType)
 		{
-			foreach (OValueScheldue oValueScheldue in dzz)
+			foreach (OValueScheldue oValueScheldue in oValues_)
 			{
 				if((oValueScheldue.Case == caseNum) && (oValueScheldue.Modeling == modelingNum) && (oValueScheldue.Type == valueType) && (oValueScheldue.ObjectType == objectType))
 				{
@@ -433,7 +433,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		/// <returns>SValueScheldue</returns>
 		public SValueScheldue GetSValueScheldue(int modelingNum, int caseNum, int valueType, int meshNum, int objectType)
 		{
-			foreach (SValueScheldue sValueScheldue in eai)
+			foreach (SValueScheldue sValueScheldue in sValues_)
 			{
 				if((sValueScheldue.Case == caseNum) && (sValueScheldue.Modeling == modelingNum) && (sValueScheldue.Type == meshNum) && (sValueScheldue.ValuePosition == objectType) && (sValueScheldue.Mesh == valueType))
 				{
@@ -451,7 +451,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		/// <param name="caseNum">Номер варианта</param>
 		public MValueScheldue GetMValueScheldue(int modelingNum, int caseNum)
 		{
-		  foreach (MValueScheldue mValueScheldue in this.dzt)
+		  foreach (MValueScheldue mValueScheldue in this.mValues_)
 		  {
 				if ((mValueScheldue.Case == caseNum) && (mValueScheldue.Modeling == modelingNum))
 				{
@@ -470,7 +470,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		/// <returns>SMeshScheldue</returns>
 		public SMeshScheldue GetSMeshScheldue(int discretNum, int caseNum)
 		{
-			foreach (SMeshScheldue sMeshScheldue in eah)
+			foreach (SMeshScheldue sMeshScheldue in sMeshs_)
 			{
 				if((sMeshScheldue.Case == caseNum) && (sMeshScheldue.DiscretNumber == discretNum))
 				{
@@ -488,7 +488,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		/// <param name="caseNum">Номер варианта</param>
 		public PLinkScheldue GetPLinkScheldue(int modelingNum, int caseNum)
 		{
-		  foreach (PLinkScheldue pLinkScheldue in this.dzr)
+		  foreach (PLinkScheldue pLinkScheldue in this.pLinks_)
 		  {
 				if ((pLinkScheldue.Case == caseNum) && (pLinkScheldue.Modeling == modelingNum))
 				{
@@ -509,13 +509,13 @@ namespace Alviria.Revit.Ixnotec.FlatText
 			switch(datatype)
 			{
 				case 0:
-					return this.dyx;
+					return this.aImageSet_;
 				case 1:
-					return this.dyy;
+					return this.dImageSet_;
 				case 2:
-					return this.dyz;
+					return this.rImageSet_;
 				case 3:
-					return this.dza;
+					return this.jImageSet_;
 			}
 			return null;
 		}
@@ -526,26 +526,26 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		public void CreateSourceDataValues()
 		{
 			SSimItem simItem = SSimItem.Create();
-			simItem.Number = dys.Items.Count + 1;
-			simItem.Parent = this.dys;
+			simItem.Number = sSims_.Items.Count + 1;
+			simItem.Parent = this.sSims_;
 			simItem.Type = 1;
 			simItem.Solver = 3;
 			simItem.Params.Add(1.0);
 			simItem.Params.Add(1.0);
-			if(!dys.Items.ContainsKey(simItem.Number))
+			if(!sSims_.Items.ContainsKey(simItem.Number))
 			{
-				dys.Items.Add(simItem.Number, simItem);
+				sSims_.Items.Add(simItem.Number, simItem);
 			}
 			if(GetVNameScheldue(simItem.Number) == null)
 			{
 				VNameScheldue vnameScheldue = VNameScheldue.Create(simItem.Number, this);
-				this.ead.Add(vnameScheldue);
+				this.vNames_.Add(vnameScheldue);
 			}
 			VGroupScheldue vgroupScheldue = this.GetVGroupScheldue(simItem.Number);
 			if(vgroupScheldue == null)
 			{
 				vgroupScheldue = VGroupScheldue.Create(simItem.Number, this);
-				this.eae.Add(vgroupScheldue);
+				this.vGroups_.Add(vgroupScheldue);
 			}
 			VGroupItem vgroupItem = VGroupItem.Create();
 			vgroupItem.Type = 0;

@@ -20,169 +20,169 @@ namespace Alviria.Revit.Ixnotec.FlatText
       {
         key = keyValue.Key.ToLower();
         if (key.StartsWith("@a-info"))
-           dwy.Parse(keyValue.Key + "\r\n" + keyValue.Value);
+           info_.Parse(keyValue.Key + "\r\n" + keyValue.Value);
         else if (key.StartsWith("@_datatype"))
-           dwz.Parse(keyValue.Key + "\r\n" + keyValue.Value);
+           datatype_.Parse(keyValue.Key + "\r\n" + keyValue.Value);
         else if (key.Contains("@a-point"))
-           dxa.Parse(keyValue.Value); 
+           points_.Parse(keyValue.Value); 
         else if (key.Contains("@a-levaxis"))
-           dxb.Parse(keyValue.Value); 
+           levAxis_.Parse(keyValue.Value); 
         else if (key.Contains("@a-ventv"))
-           dxc.Parse(keyValue.Value); 
+           ventsV_.Parse(keyValue.Value); 
         else if (key.Contains("@a-venth"))
-           dxd.Parse(keyValue.Value); 
+           ventsH_.Parse(keyValue.Value); 
         else if (key.Contains("@a-venttype"))
-           dxe.Parse(keyValue.Value); 
+           ventTypes_.Parse(keyValue.Value); 
         else if (key.Contains("@a-comptype"))
-           dxf.Parse(keyValue.Value); 
+           compTypes_.Parse(keyValue.Value); 
         else if (key.Contains("@a-comp"))
-           dxg.Parse(keyValue.Value); 
+           comps_.Parse(keyValue.Value); 
         else if (key.Contains("@a-gcomp"))
-           dxh.Parse(keyValue.Value); 
+           gComps_.Parse(keyValue.Value); 
         else if (key.Contains("@a-mcomp"))
-           dxi.Parse(keyValue.Value); 
+           mComps_.Parse(keyValue.Value); 
         else if (key.Contains("@a-passtype"))
-           dxj.Parse(keyValue.Value); 
+           passTypes_.Parse(keyValue.Value); 
         else if (key.Contains("@a-passdata"))
-           dxk.Parse(keyValue.Value); 
+           passDatas_.Parse(keyValue.Value); 
         else if (key.Contains("@a-passcase"))
-           dxl.Parse(keyValue.Value); 
+           passCases_.Parse(keyValue.Value); 
         else if (key.Contains("@a-pass"))
-           dxm.Parse(keyValue.Value); 
+           passes_.Parse(keyValue.Value); 
         else if (key.Contains("@a-wayout"))
-           dxn.Parse(keyValue.Value); 
+           wayouts_.Parse(keyValue.Value); 
         else if (key.Contains("@a-boardertype"))
-           dxo.Parse(keyValue.Value); 
+           borderTypes_.Parse(keyValue.Value); 
         else if (key.Contains("@a-outlinetype"))
-           dxp.Parse(keyValue.Value); 
+           outlineTypes_.Parse(keyValue.Value); 
         else if (key.Contains("@a-walltype"))
-           dxq.Parse(keyValue.Value); 
+           wallTypes_.Parse(keyValue.Value); 
         else if (key.Contains("@a-voltype"))
-           dxr.Parse(keyValue.Value); 
+           volumeTypes_.Parse(keyValue.Value); 
         else if (key.Contains("@a-link"))
-           dxs.Parse(keyValue.Value); 
+           links_.Parse(keyValue.Value); 
         else if (key.Contains("@a-stairtype"))
-           dxt.Parse(keyValue.Value); 
+           stairTypes_.Parse(keyValue.Value); 
         else if (key.Contains("@a-stair"))
-           dxu.Parse(keyValue.Value); 
+           stairs_.Parse(keyValue.Value); 
         else if (key.Contains("@a-obsttype"))
-           dxv.Parse(keyValue.Value); 
+           obstTypes_.Parse(keyValue.Value); 
         else if (key.Contains("@a-railing"))
-           dxw.Parse(keyValue.Value); 
+           railings_.Parse(keyValue.Value); 
         else if (key.Contains("@a-tentype"))
-           dxx.Parse(keyValue.Value); 
+           tenTypes_.Parse(keyValue.Value); 
         else if (key.Contains("@a-tenant"))
-           dxy.Parse(keyValue.Value); 
+           tenants_.Parse(keyValue.Value); 
         else if (key.Contains("@a-ecase"))
-           dxz.Parse(keyValue.Value); 
+           eCase_.Parse(keyValue.Value); 
         else if (key.Contains("@p-job"))
-           dya.Parse(keyValue.Value); 
+           pJob_.Parse(keyValue.Value); 
         else if (key.Contains("@a-movcase"))
-           dyb.Parse(keyValue.Value); 
+           movCases_.Parse(keyValue.Value); 
         else if (key.Contains("@a-obstcase"))
-           dyc.Parse(keyValue.Value); 
+           obstCases_.Parse(keyValue.Value); 
         else if (key.Contains("@a-obstdata"))
-           dyd.Parse(keyValue.Value); 
+           obstDatas_.Parse(keyValue.Value); 
         else if (key.Contains("@a-outcase"))
-           dye.Parse(keyValue.Value); 
+           outCases_.Parse(keyValue.Value); 
         else if (key.Contains("@a-ref"))
-           dyf.Parse(keyValue.Value); 
+           references_.Parse(keyValue.Value); 
         else if (key.Contains("@a-dspace"))
-           dyg.Parse(keyValue.Value); 
+           dSpace_.Parse(keyValue.Value); 
         else if (key.Contains("@a-dtime"))
-           dyh.Parse(keyValue.Value); 
+           dTime_.Parse(keyValue.Value); 
         else if (key.Contains("@a-dsolv"))
-           dyi.Parse(keyValue.Value); 
+           dSolv_.Parse(keyValue.Value); 
         else if (key.Contains("@a-punkt"))
-           dyj.Parse(keyValue.Value); 
+           punkt_.Parse(keyValue.Value); 
         else if (key.Contains("@a-tspan"))
-           dyk.Parse(keyValue.Value); 
+           tSpan_.Parse(keyValue.Value); 
         else if (key.Contains("@a-burn"))
-           dyl.Parse(keyValue.Value); 
+           bCase_.Parse(keyValue.Value); 
         else if (key.Contains("@a-lcasedata"))
-           dym.Parse(keyValue.Value); 
+           lCaseData_.Parse(keyValue.Value); 
         else if (key.Contains("@a-lcase"))
-           dyn.Parse(keyValue.Value); 
+           lCase_.Parse(keyValue.Value); 
         else if (key.Contains("@a-color"))
-           dyo.Parse(keyValue.Value); 
+           colors_.Parse(keyValue.Value); 
         else if (key.Contains("@a-sview"))
-           dyp.Parse(keyValue.Value); 
+           sViews_.Parse(keyValue.Value); 
         else if (key.Contains("@a-mfcase"))
-           dyq.Parse(keyValue.Value); 
+           mFCases_.Parse(keyValue.Value); 
         else if (key.Contains("@a-tcase"))
-           dyr.Parse(keyValue.Value); 
+           tCases_.Parse(keyValue.Value); 
         else if (key.Contains("@q-sim"))
-           dys.Parse(keyValue.Value); 
+           sSims_.Parse(keyValue.Value); 
         else if (key.Contains("@p-proc"))
-           dyt.Parse(keyValue.Value); 
+           sProc_.Parse(keyValue.Value); 
         else if (key.Contains("@p-prog"))
-           dyu.Parse(keyValue.Value); 
+           sProg_.Parse(keyValue.Value); 
         else if (key.Contains("@a-firecase"))
-           dyv.Parse(keyValue.Value); 
+           fireCase_.Parse(keyValue.Value); 
         else if (key.Contains("@a-recap"))
-           dyw.Parse(keyValue.Value); 
+           recaps_.Parse(keyValue.Value); 
         else if (key.Contains("@a-imgset"))
-           dyx.Parse(keyValue.Value); 
+           aImageSet_.Parse(keyValue.Value); 
         else if(keyValue.Key.ToLower().StartsWith("@d") && keyValue.Key.ToLower().Contains("imgset"))
-           dyy.Parse(keyValue.Value); 
+           dImageSet_.Parse(keyValue.Value); 
         else if(keyValue.Key.ToLower().StartsWith("@r") && keyValue.Key.ToLower().Contains("imgset"))
-           dyz.Parse(keyValue.Value); 
+           rImageSet_.Parse(keyValue.Value); 
         else if(keyValue.Key.ToLower().StartsWith("@j") && keyValue.Key.ToLower().Contains("imgset"))
-           dza.Parse(keyValue.Value); 
+           jImageSet_.Parse(keyValue.Value); 
         else if (key.Contains("@a-tmacro"))
-           dzb.Parse(keyValue.Value); 
+           macro_.Parse(keyValue.Value); 
         else if (key.Contains("@a-tag"))
-           dzc.Parse(keyValue.Value); 
+           tags_.Parse(keyValue.Value); 
         else if (key.Contains("@p-report"))
-           dzd.Parse(keyValue.Value); 
+           reports_.Parse(keyValue.Value); 
         else if (key.Contains("@a-docset"))
-           dze.Parse(keyValue.Value); 
+           docSet_.Parse(keyValue.Value); 
         else if (key.Contains("@a-vcam"))
-           dzf.Parse(keyValue.Value); 
+           vCams_.Parse(keyValue.Value); 
         else if (key.Contains("@a-vdata"))
-           dzg.Parse(keyValue.Value); 
+           vDatas_.Parse(keyValue.Value); 
         else if (key.Contains("@a-vshot"))
-           dzh.Parse(keyValue.Value); 
+           vShots_.Parse(keyValue.Value); 
         else if (key.Contains("@a-tnetto"))
-           dzi.Parse(keyValue.Value); 
+           tNetto_.Parse(keyValue.Value); 
         else if (key.Contains("@a-grouptype"))
-           dzj.Parse(keyValue.Value); 
+           groupTypes_.Parse(keyValue.Value); 
         else if (key.Contains("@a-group"))
-           dzk.Parse(keyValue.Value); 
+           groups_.Parse(keyValue.Value); 
         else if (key.Contains("@a-oclass"))
-           dzl.Parse(keyValue.Value); 
+           oClasses_.Parse(keyValue.Value); 
         else if (key.Contains("@a-layout"))
-           dzm.Parse(keyValue.Value); 
+           layout_.Parse(keyValue.Value); 
         else if (key.Contains("@a-titul"))
-           dzn.Parse(keyValue.Value);
+           titul_.Parse(keyValue.Value);
           
         else if (key.Contains("@a-img"))
         {
           AImgScheldue item = AImgScheldue.Create(this);
           item.ParseName(key);
           item.Parse(keyValue.Value);
-          dzo.Add(item);
+          aImages_.Add(item);
         }
         else if(keyValue.Key.ToLower().StartsWith("@d") && keyValue.Key.ToLower().Contains("img"))
         {
           AImgScheldue item = AImgScheldue.Create(this);
           item.ParseName(key);
           item.Parse(keyValue.Value);
-          dzo.Add(item);
+          aImages_.Add(item);
         }
         else if(keyValue.Key.ToLower().StartsWith("@r") && keyValue.Key.ToLower().Contains("img"))
         {
           AImgScheldue item = AImgScheldue.Create(this);
           item.ParseName(key);
           item.Parse(keyValue.Value);
-          dzo.Add(item);
+          aImages_.Add(item);
         }
         else if(keyValue.Key.ToLower().StartsWith("@j") && keyValue.Key.ToLower().Contains("img"))
         {
           AImgScheldue item = AImgScheldue.Create(this);
           item.ParseName(key);
           item.Parse(keyValue.Value);
-          dzo.Add(item);
+          aImages_.Add(item);
         }
           
         else if (key.Contains("@p-template"))
@@ -190,7 +190,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
           TemplateScheldue item = TemplateScheldue.Create(this);
           item.ParseName(key);
           item.Parse(keyValue.Value);
-          dzp.Add(item);
+          templates_.Add(item);
         }
         else if (key.Contains("mfdata"))
         {
@@ -198,14 +198,14 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.Parent = this;
           item.ParseName(key);
           item.Parse(keyValue.Value);
-          dzw.Add(item);
+          mFDatas_.Add(item);
         }
         else if (key.Contains("@a-doc"))
         {
           DocScheldue item = DocScheldue.Create(this);
           item.ParseName(key);
           item.Parse(keyValue.Value);
-          dzq.Add(item);
+          docs_.Add(item);
         }
         else if (keyValue.Key.ToLower().Contains("plink"))
         {
@@ -213,7 +213,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.Parent = this;
           item.ParseName(keyValue.Key.ToLower());
           item.Parse(keyValue.Value);
-          dzr.Add(item);
+          pLinks_.Add(item);
         }
         else if (keyValue.Key.ToLower().Contains("nlink"))
         {
@@ -221,7 +221,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.Parent = this;
           item.ParseName(keyValue.Key.ToLower());
           item.Parse(keyValue.Value);
-          dzs.Add(item);
+          nLinks_.Add(item);
         }
         else if (keyValue.Key.ToLower().Contains("mvalue"))
         {
@@ -229,7 +229,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.Parent = this;
           item.ParseName(keyValue.Key.ToLower());
           item.Parse(keyValue.Value);
-          dzt.Add(item);
+          mValues_.Add(item);
         }
         else if (keyValue.Key.ToLower().Contains("rpoint"))
         {
@@ -237,7 +237,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.Parent = this;
           item.ParseName(keyValue.Key.ToLower());
           item.Parse(keyValue.Value);
-          dzu.Add(item);
+          rPoints_.Add(item);
         }
         else if (keyValue.Key.ToLower().Contains("fpoint"))
         {
@@ -245,7 +245,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.Parent = this;
           item.ParseName(keyValue.Key.ToLower());
           item.Parse(keyValue.Value);
-          dzv.Add(item);
+          fPoints_.Add(item);
         }
         else if (keyValue.Key.ToLower().Contains("pathreg"))
         {
@@ -253,7 +253,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.Parent = this;
           item.ParseName(keyValue.Key.ToLower());
           item.Parse(keyValue.Value);
-          dzy.Add(item);
+          pathRegs_.Add(item);
         }
         else if (keyValue.Key.ToLower().Contains("tgraph"))
         {
@@ -261,7 +261,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.Parent = this;
           item.ParseName(keyValue.Key.ToLower());
           item.Parse(keyValue.Value);
-          eaf.Add(item);
+          tGraphs_.Add(item);
         }
         else if (keyValue.Key.ToLower().Contains("fgraph"))
         {
@@ -269,7 +269,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.Parent = this;
           item.ParseName(keyValue.Key.ToLower());
           item.Parse(keyValue.Value);
-          eag.Add(item);
+          fGraphs_.Add(item);
         }
         else if (keyValue.Key.ToLower().Contains("pvalue"))
         {
@@ -277,7 +277,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.Parent = this;
           item.ParseName(keyValue.Key.ToLower());
           item.Parse(keyValue.Value);
-          eaa.Add(item);
+          pValues_.Add(item);
         }
         else if (keyValue.Key.ToLower().Contains("ovalue"))
         {
@@ -285,7 +285,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.Parent = this;
           item.ParseName(keyValue.Key.ToLower());
           item.Parse(keyValue.Value);
-          dzz.Add(item);
+          oValues_.Add(item);
         }
         else if (keyValue.Key.ToLower().Contains("svalue"))
         {
@@ -293,7 +293,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.Parent = this;
           item.ParseName(keyValue.Key.ToLower());
           item.Parse(keyValue.Value);
-          eai.Add(item);
+          sValues_.Add(item);
         }
         else if (keyValue.Key.ToLower().Contains("smesh"))
         {
@@ -301,7 +301,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.Parent = this;
           item.ParseName(keyValue.Key.ToLower());
           item.Parse(keyValue.Value);
-          eah.Add(item);
+          sMeshs_.Add(item);
         }
         else if (keyValue.Key.ToLower().Contains("vtset"))
         {
@@ -309,7 +309,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.Parent = this;
           item.ParseName(keyValue.Key.ToLower());
           item.Parse(keyValue.Value);
-          eab.Add(item);
+          vTSets_.Add(item);
         }
         else if (keyValue.Key.ToLower().Contains("ovset"))
         {
@@ -317,7 +317,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.Parent = this;
           item.ParseName(keyValue.Key.ToLower());
           item.Parse(keyValue.Value);
-          eac.Add(item);
+          oVSets_.Add(item);
         }
         else if(keyValue.Key.ToLower().StartsWith("@r") && keyValue.Key.ToLower().Contains("vgroup"))
         {
@@ -325,7 +325,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.Parent = this;
           item.ParseName(keyValue.Key.ToLower());
           item.Parse(keyValue.Value);
-          eae.Add(item);
+          vGroups_.Add(item);
         }
         else if(keyValue.Key.ToLower().StartsWith("@r") && keyValue.Key.ToLower().Contains("vname"))
         {
@@ -333,7 +333,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
           item.Parent = this;
           item.ParseName(keyValue.Key.ToLower());
           item.Parse(keyValue.Value);
-          ead.Add(item);
+          vNames_.Add(item);
         }
         else if (keyValue.Key.ToLower().Contains("time"))
         {
@@ -345,7 +345,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
               item.Parent = this;
               item.ParseName(keyValue.Key.ToLower());
               item.Parse(keyValue.Value);
-              dzx.Add(item);
+              times_.Add(item);
             }
           }
         }
@@ -353,7 +353,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         {
           UndefinedScheldue item = UndefinedScheldue.Create(keyValue.Key, this);
           if (item.Parse(keyValue.Value))
-            eaj.Add(item);
+            undefinedScheldues_.Add(item);
         }
       }
       GC.KeepAlive(this);
@@ -438,15 +438,15 @@ namespace Alviria.Revit.Ixnotec.FlatText
         if (!regionSize.HasValue)
           continue;
         spaceItem = DSpaceItem.Create();
-        spaceItem.Parent = dyg;
-        spaceItem.Number = dyg.Items.Count + 1;
+        spaceItem.Parent = dSpace_;
+        spaceItem.Number = dSpace_.Items.Count + 1;
         spaceItem.RegionSize = regionSize.Value;
-        if (!dyg.Items.ContainsKey(spaceItem.Number))
+        if (!dSpace_.Items.ContainsKey(spaceItem.Number))
         {
-          dyg.Items.Add(spaceItem.Number, spaceItem);
+          dSpace_.Items.Add(spaceItem.Number, spaceItem);
           continue;
         }
-        dyg.Items[spaceItem.Number] = spaceItem;
+        dSpace_.Items[spaceItem.Number] = spaceItem;
       }
       foreach (PropertyItem timeProperty in handler.GetItemsByName("dt"))
       {
@@ -457,19 +457,19 @@ namespace Alviria.Revit.Ixnotec.FlatText
         if (!step.HasValue)
           continue;
         timeItem = DTimeItem.Create();
-        timeItem.Parent = dyh;
-        timeItem.Number = dyh.Items.Count + 1;
+        timeItem.Parent = dTime_;
+        timeItem.Number = dTime_.Items.Count + 1;
         timeItem.Step = step.Value;
-        if (!dyh.Items.ContainsKey(timeItem.Number))
+        if (!dTime_.Items.ContainsKey(timeItem.Number))
         {
-          dyh.Items.Add(timeItem.Number, timeItem);
+          dTime_.Items.Add(timeItem.Number, timeItem);
           continue;
         }
-        dyh.Items[timeItem.Number] = timeItem;
+        dTime_.Items[timeItem.Number] = timeItem;
       }
-      foreach (var space in dyg.Items)
+      foreach (var space in dSpace_.Items)
       {
-        foreach (var time in dyh.Items)
+        foreach (var time in dTime_.Items)
         {
           AddDSolv(space.Key, time.Key, 1, 1);
         }

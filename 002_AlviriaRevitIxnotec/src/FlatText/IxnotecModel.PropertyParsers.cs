@@ -39,7 +39,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     }
 
                     RefItem refItem = RefItem.Create();
-                    refItem.Parent = dyf;
+                    refItem.Parent = references_;
                     refItem.Number = refIdx;
                     refItem.Type = ReferenceType.RT_NO_CONTROL_VALUE_ONE;
                     refItem.FireType = FireCalculationType.FCT_ALL;
@@ -55,9 +55,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     refItem.ControlValues.Clear();
                     refItem.Name = refName;
                     
-                    if (dyf.Items.ContainsKey(refIdx))
-                        dyf.Items.Remove(refIdx);
-                    dyf.Items.Add(refItem.Number, refItem);
+                    if (references_.Items.ContainsKey(refIdx))
+                        references_.Items.Remove(refIdx);
+                    references_.Items.Add(refItem.Number, refItem);
                 }
             }
             List<PropertyItem> mrefcList = handler.GetItemsByName("mrefc");
@@ -77,7 +77,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         refName = pItem.Params[6].AsString();
 
                     RefItem refItem = RefItem.Create();
-                    refItem.Parent = dyf;
+                    refItem.Parent = references_;
                     refItem.Number = refIdx;
                     refItem.Type = ReferenceType.RT_WITH_CONTROL_VALUE_ONE;
                     refItem.FireType = FireCalculationType.FCT_ALL;
@@ -92,9 +92,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     refItem.ControlValues.Add(controlValue);
                     refItem.Name = refName;
 
-                    if (dyf.Items.ContainsKey(refIdx))
-                        dyf.Items.Remove(refIdx);
-                    dyf.Items.Add(refItem.Number, refItem);
+                    if (references_.Items.ContainsKey(refIdx))
+                        references_.Items.Remove(refIdx);
+                    references_.Items.Add(refItem.Number, refItem);
                 }
             }
             return true;
@@ -124,7 +124,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         refName = pItem.Params[5].AsString();
                     
                     RefItem refItem = RefItem.Create();
-                    refItem.Parent = dyf;
+                    refItem.Parent = references_;
                     refItem.Number = refIdx;
                     refItem.Type = ReferenceType.RT_NO_CONTROL_VALUE_ONE;
                     refItem.FireType = FireCalculationType.FCT_ALL;
@@ -139,9 +139,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         PunktOriginType.OT_BBOX_CENTER, 0.0, 0.0, new List<double>());
                     refItem.Name = refName;
 
-                    if (dyf.Items.ContainsKey(refIdx))
-                        dyf.Items.Remove(refIdx);
-                    dyf.Items.Add(refItem.Number, refItem);
+                    if (references_.Items.ContainsKey(refIdx))
+                        references_.Items.Remove(refIdx);
+                    references_.Items.Add(refItem.Number, refItem);
                 }
             }
             List<PropertyItem> orefcList = handler.GetItemsByName("orefc");
@@ -161,7 +161,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         refName = pItem.Params[6].AsString();
 
                     RefItem refItem = RefItem.Create();
-                    refItem.Parent = dyf;
+                    refItem.Parent = references_;
                     refItem.Number = refIdx;
                     refItem.Type = ReferenceType.RT_WITH_CONTROL_VALUE_ONE;
                     refItem.FireType = FireCalculationType.FCT_ALL;
@@ -177,9 +177,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         PunktOriginType.OT_BBOX_CENTER, 0.0, 0.0, new List<double>());
                     refItem.Name = refName;
 
-                    if (dyf.Items.ContainsKey(refIdx))
-                        dyf.Items.Remove(refIdx);
-                    dyf.Items.Add(refItem.Number, refItem);
+                    if (references_.Items.ContainsKey(refIdx))
+                        references_.Items.Remove(refIdx);
+                    references_.Items.Add(refItem.Number, refItem);
                 }
             }
             return true;
@@ -278,7 +278,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 }
                 // Создание нового в дереве
                 BCaseItem burnItem = BCaseItem.Create();
-                burnItem.Parent = dyl;
+                burnItem.Parent = bCase_;
                 burnItem.Number = fNum;
                 burnItem.ObjectType = @object.GetLinkObjectType();
                 burnItem.ObjectNum = @object.Number;
@@ -290,9 +290,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 if (string.IsNullOrEmpty(fName))
                     fName = string.Format(@"Burn-{0:00}", fNum);
                 burnItem.Name = fName;
-                if (dyl.Items.ContainsKey(fNum))
-                    dyl.Items.Remove(fNum);
-                dyl.Items.Add(burnItem.Number, burnItem);
+                if (bCase_.Items.ContainsKey(fNum))
+                    bCase_.Items.Remove(fNum);
+                bCase_.Items.Add(burnItem.Number, burnItem);
             }
             return true;
         }
@@ -330,15 +330,15 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 int? mscNum = pItemDef.Params[0].AsInteger();
                 if (mscNum.HasValue)
                 {
-                    if (!dxi.Items.ContainsKey(mscNum.Value))  // Создание нового в дереве
+                    if (!mComps_.Items.ContainsKey(mscNum.Value))  // Создание нового в дереве
                     {
                         MCompItem mscItem = MCompItem.Create();
-                        mscItem.Parent = dxi;
+                        mscItem.Parent = mComps_;
                         mscItem.Number = mscNum.Value;
                         mscItem.Type = 1;
-                        dxi.Items.Add(mscNum.Value, mscItem);
+                        mComps_.Items.Add(mscNum.Value, mscItem);
                     }
-                    MCompItem item = dxi.Items[mscNum.Value];
+                    MCompItem item = mComps_.Items[mscNum.Value];
                     if (!item.CompNums.Contains(@object.Number))
                         item.CompNums.Add(@object.Number);
                 }
@@ -378,7 +378,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 else
                     pItemDef = evac.Value.Values.LastOrDefault();  // Последняя группа
                 ECaseItem eCaseItem = ECaseItem.Create();
-                eCaseItem.Parent = dxz;
+                eCaseItem.Parent = eCase_;
                 eCaseItem.Number = pItemDef.Params[0].AsInteger().Value;
                 eCaseItem.EvacType = (EvacuationType)pItemDef.Params[1].AsInteger().Value;
                 eCaseItem.TCaseNum = pItemDef.Params[2].AsInteger().Value;
@@ -390,10 +390,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 eCaseItem.IncludeBorderLayer = (byte)((includeFlag.Value == 0) ? 0 : 1);
                 if (pItemDef.Params.Count >= 9)
                     eCaseItem.Name = pItemDef.Params[8].AsString();
-                if (dxz.Items.ContainsKey(eCaseItem.Number))
-                    dxz.Items[eCaseItem.Number] = eCaseItem;
+                if (eCase_.Items.ContainsKey(eCaseItem.Number))
+                    eCase_.Items[eCaseItem.Number] = eCaseItem;
                 else
-                    dxz.Items.Add(eCaseItem.Number, eCaseItem);
+                    eCase_.Items.Add(eCaseItem.Number, eCaseItem);
             }
             return true;
         }
@@ -430,7 +430,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 else
                     pItemDef = fireCase.Value.Values.LastOrDefault();  // Последняя группа
                 FireCaseItem fireCaseItem = FireCaseItem.Create();
-                fireCaseItem.Parent = dyv;
+                fireCaseItem.Parent = fireCase_;
                 fireCaseItem.Number = pItemDef.Params[0].AsInteger().Value;
                 fireCaseItem.LCaseNum = pItemDef.Params[1].AsInteger().Value;
                 fireCaseItem.VCaseNum = pItemDef.Params[2].AsInteger().Value;
@@ -444,10 +444,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         ++paramIdx;
                     } while (paramIdx < pItemDef.Params.Count);
                 }
-                if (dyv.Items.ContainsKey(fireCaseItem.Number))
-                    dyv.Items[fireCaseItem.Number] = fireCaseItem;
+                if (fireCase_.Items.ContainsKey(fireCaseItem.Number))
+                    fireCase_.Items[fireCaseItem.Number] = fireCaseItem;
                 else
-                    dyv.Items.Add(fireCaseItem.Number, fireCaseItem);
+                    fireCase_.Items.Add(fireCaseItem.Number, fireCaseItem);
             }
             return true;
         }
@@ -484,17 +484,17 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 else
                     pItemDef = movCase.Value.Values.LastOrDefault();  // Последняя группа
                 MovCaseItem movCaseItem = MovCaseItem.Create();
-                movCaseItem.Parent = dyb;
+                movCaseItem.Parent = movCases_;
                 movCaseItem.Number = pItemDef.Params[0].AsInteger().Value;
                 movCaseItem.GroupNum = pItemDef.Params[1].AsInteger().Value;
                 movCaseItem.OutCase = pItemDef.Params[2].AsInteger().Value;
                 movCaseItem.PassCase = pItemDef.Params[3].AsInteger().Value;
                 movCaseItem.ObstCase = pItemDef.Params[4].AsInteger().Value;
                 movCaseItem.MoveFactorCase = pItemDef.Params[5].AsInteger().Value;
-                if (dyb.Items.ContainsKey(movCaseItem.Number))
-                    dyb.Items[movCaseItem.Number] = movCaseItem;
+                if (movCases_.Items.ContainsKey(movCaseItem.Number))
+                    movCases_.Items[movCaseItem.Number] = movCaseItem;
                 else
-                    dyb.Items.Add(movCaseItem.Number, movCaseItem);
+                    movCases_.Items.Add(movCaseItem.Number, movCaseItem);
             }
             return true;
         }

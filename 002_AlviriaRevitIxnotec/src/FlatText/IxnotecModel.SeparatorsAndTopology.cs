@@ -35,7 +35,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                 int num = -1;
                                 if (link != null) num = link.ObjectNum;
                                 Comp comp = null;
-                                if (dxg.Items.ContainsKey(num)) comp = dxg.Items[num];
+                                if (comps_.Items.ContainsKey(num)) comp = comps_.Items[num];
 
                                 List<Curve> curArray = new List<Curve>();
                                 if (comp != null)
@@ -43,11 +43,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                     if (elem != null)
                                     {
                                         CompType compType = null;
-                                        if (dxf.Items.ContainsKey(comp.CompType)) compType = dxf.Items[comp.CompType];
+                                        if (compTypes_.Items.ContainsKey(comp.CompType)) compType = compTypes_.Items[comp.CompType];
                                         if (compType != null)
                                         {
                                             BorderType borderType = null;
-                                            if (dxo.Items.ContainsKey(compType.BorderType)) borderType = dxo.Items[compType.BorderType];
+                                            if (borderTypes_.Items.ContainsKey(compType.BorderType)) borderType = borderTypes_.Items[compType.BorderType];
                                             if (borderType != null)
                                             {
                                                 if (dist == null || dist.Value > borderType.Height)
@@ -86,27 +86,27 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                             points.Add(AddPoint(segment.GetEndPoint(0)));
                                             points.Add(AddPoint(segment.GetEndPoint(1)));
                                             var passNum = GetPassNumByContour(points);
-                                            if (dxm.Items.ContainsKey(passNum)) pass = dxm.Items[passNum];
+                                            if (passes_.Items.ContainsKey(passNum)) pass = passes_.Items[passNum];
                                             else
                                             {
                                                 pass = Pass.Create();
-                                                pass.Parent = dxm;
+                                                pass.Parent = passes_;
                                                 pass.Name = "";
                                                 pass.Comment = "";
                                                 double height = 1.5;
                                                 if (dist != null) height = dist.Value;
                                                 pass.PassType = AddPassType(0, PassTypeSymbol.PTS_ROOM_PASSABLE_BORDER, height, 0, 0, 0);
                                                 pass.Contour = points;
-                                                pass.Number = dxm.Items.Count + 1;
-                                                dxm.Items.Add(pass.Number, pass);
+                                                pass.Number = passes_.Items.Count + 1;
+                                                passes_.Items.Add(pass.Number, pass);
                                                 AddLink(pass, curSeparator.Id.IntegerValue);
                                             }
                                             Link link2 = GetLink(item.Key.IntegerValue);
                                             int num2 = -1;
                                             if (link2 != null) num2 = link2.ObjectNum;
                                             Comp comp2 = null;
-                                            if (dxg.Items.ContainsKey(num2))
-                                                comp2 = dxg.Items[num2];
+                                            if (comps_.Items.ContainsKey(num2))
+                                                comp2 = comps_.Items[num2];
                                             if (comp2 != null)
                                                 comp2.extendLoops(pass);
                                         }
@@ -163,35 +163,35 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                         points.Add(AddPoint(curve.GetEndPoint(0)));
                                         points.Add(AddPoint(curve.GetEndPoint(1)));
                                         var passNum = GetPassNumByContour(points);
-                                        if (dxm.Items.ContainsKey(passNum)) pass = dxm.Items[passNum];
+                                        if (passes_.Items.ContainsKey(passNum)) pass = passes_.Items[passNum];
                                         else
                                         {
                                             pass = Pass.Create();
-                                            pass.Parent = dxm;
+                                            pass.Parent = passes_;
                                             pass.Name = "";
                                             pass.Comment = "";
                                             double height = 1.5;
                                             if (dist != null) height = dist.Value;
                                             pass.PassType = AddPassType(0, PassTypeSymbol.PTS_ROOM_PASSABLE_BORDER, height, 0, 0, 0);
                                             pass.Contour = points;
-                                            pass.Number = dxm.Items.Count + 1;
-                                            dxm.Items.Add(pass.Number, pass);
+                                            pass.Number = passes_.Items.Count + 1;
+                                            passes_.Items.Add(pass.Number, pass);
                                             AddLink(pass, curSeparator.Id.IntegerValue);
                                         }
                                         Link link = GetLink(item.Key.Item1.IntegerValue);
                                         int num = -1;
                                         if (link != null) num = link.ObjectNum;
                                         Comp comp1 = null;
-                                        if (dxg.Items.ContainsKey(num))
-                                            comp1 = dxg.Items[num];
+                                        if (comps_.Items.ContainsKey(num))
+                                            comp1 = comps_.Items[num];
                                         if (comp1 != null)
                                             comp1.extendLoops(pass);
                                         link = GetLink(item.Key.Item2.IntegerValue);
                                         num = -1;
                                         if (link != null) num = link.ObjectNum;
                                         Comp comp2 = null;
-                                        if (dxg.Items.ContainsKey(num))
-                                            comp2 = dxg.Items[num];
+                                        if (comps_.Items.ContainsKey(num))
+                                            comp2 = comps_.Items[num];
                                         if (comp2 != null)
                                             comp2.extendLoops(pass);
 
@@ -210,8 +210,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
         {
             InitializeVents();
             // The rooms of the vent's level take its points into their loops, as DefineTopology does for the doors' passes.
-            foreach (VentVItem vent in dxc.Items.Values)
-                foreach (Comp comp in dxg.Items.Values)
+            foreach (VentVItem vent in ventsV_.Items.Values)
+                foreach (Comp comp in comps_.Items.Values)
                     if (comp.Contour.Count > 0 && Math.Abs(Points.Items[comp.Contour[0]].Z - Points.Items[vent.Contour[0]].Z) < 0.01)
                         comp.extendLoops(vent);
         }
@@ -224,8 +224,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 if (link != null)
                     num = link.ObjectNum;
                 Pass pass = null;
-                if (dxm.Items.ContainsKey(num))
-                    pass = dxm.Items[num];
+                if (passes_.Items.ContainsKey(num))
+                    pass = passes_.Items[num];
                 if (pass != null)
                 {
                     foreach (ElementId elementId in elems.Value)
@@ -242,8 +242,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                 if (link != null)
                                     num = link.ObjectNum;
                                 Comp comp = null;
-                                if (dxg.Items.ContainsKey(num))
-                                    comp = dxg.Items[num];
+                                if (comps_.Items.ContainsKey(num))
+                                    comp = comps_.Items[num];
                                 if (comp != null)
                                     comp.extendLoops(pass);
 
@@ -256,7 +256,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                 num = -1;
                                 if (link != null) num = link.ObjectNum;
                                 Stair stair = null;
-                                if (dxu.Items.ContainsKey(num)) stair = dxu.Items[num];
+                                if (stairs_.Items.ContainsKey(num)) stair = stairs_.Items[num];
                                 if (stair != null) stair.extendLoops(pass);
 
                             }
@@ -271,7 +271,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 int num = -1;
                 if (link != null) num = link.ObjectNum;
                 Stair stair = null;
-                if (dxu.Items.ContainsKey(num)) stair = dxu.Items[num];
+                if (stairs_.Items.ContainsKey(num)) stair = stairs_.Items[num];
                 if (stair != null)
                 {
                     foreach (ElementId elementId in stairs.Value)
@@ -280,7 +280,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         num = -1;
                         if (link != null) num = link.ObjectNum;
                         Comp comp = null;
-                        if (dxg.Items.ContainsKey(num)) comp = dxg.Items[num];
+                        if (comps_.Items.ContainsKey(num)) comp = comps_.Items[num];
                         if (comp != null)
                             comp.extendLoops(stair);
 
@@ -361,15 +361,15 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         elevation = levelWhereCreate.Elevation;
                     var pass = Pass.Create();
                     {
-                        pass.Parent = dxm;
+                        pass.Parent = passes_;
                         pass.Name = " ";
                         pass.Comment = doorFrame.GetComment().Replace("\r\n", " ");
                         pass.PassType = standart;
                         if (pass.InitGeometry(doorFrame, elevation))
                         {
 
-                            pass.Number = dxm.Items.Count + 1;
-                            dxm.Items.Add(pass.Number, pass);
+                            pass.Number = passes_.Items.Count + 1;
+                            passes_.Items.Add(pass.Number, pass);
                             ParseObjectProperties(pass);
                             AddLink(pass, doorFrame.Id.IntegerValue);
 
@@ -383,17 +383,17 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 foreach (KeyValuePair<int, List<int>> dpass in cpassMap_)
                 {
                     PassDataItem item = PassDataItem.Create();
-                    item.Parent = dxk;
+                    item.Parent = passDatas_;
                     item.OpenCoef = 0.0;
                     item.PassCases.Add(dpass.Key);
                     item.Passes = dpass.Value;
-                    item.Number = dxk.Items.Count + 1;
-                    dxk.Items.Add(item.Number, item);
+                    item.Number = passDatas_.Items.Count + 1;
+                    passDatas_.Items.Add(item.Number, item);
                     {
                         PassCaseItem value = PassCaseItem.Create();
-                        value.Parent = dxl;
+                        value.Parent = passCases_;
                         value.Number = dpass.Key;
-                        if (!dxl.Items.ContainsKey(value.Number)) dxl.Items.Add(value.Number, value);
+                        if (!passCases_.Items.ContainsKey(value.Number)) passCases_.Items.Add(value.Number, value);
                     }
 
                 }

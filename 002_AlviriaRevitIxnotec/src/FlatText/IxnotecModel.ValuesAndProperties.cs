@@ -228,7 +228,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				(j.Parent)=(o);
 				(o.Items).Add((j.Number),( j));
 				
-				foreach(KeyValuePair<int,Comp> kv in this.dxg.Items)
+				foreach(KeyValuePair<int,Comp> kv in this.comps_.Items)
 				{
 					double coef;
 					double area;
@@ -236,7 +236,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 					coef= 0;
 					area=kv.Value.getArea();
 					tn=null;
-					foreach(KeyValuePair<int,TNettoItem> tv in this.dzi.Items)
+					foreach(KeyValuePair<int,TNettoItem> tv in this.tNetto_.Items)
 					{
 						if((tv.Value.CompNums).Contains(kv.Key))
 						{
@@ -255,7 +255,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 					tdN=new Dictionary<int, double>();
 					
 					
-					foreach(KeyValuePair<int,TenantItem> tev in this.dxy.Items)
+					foreach(KeyValuePair<int,TenantItem> tev in this.tenants_.Items)
 					{
 						if((tev.Value.CompNums).Contains(kv.Key))
 						{
@@ -263,7 +263,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 							
 							
 							ev=tev.Value;
-							if((this.dxx.Items).ContainsKey(ev.TenTypeNum))
+							if((this.tenTypes_.Items).ContainsKey(ev.TenTypeNum))
 							{
 								TenTypeItem e;
 								double pop;
@@ -275,7 +275,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 								List<int>.Enumerator etor;
 								
 								
-								e=(this.dxx.Items)[ev.TenTypeNum];
+								e=(this.tenTypes_.Items)[ev.TenTypeNum];
 								pop=e.Population;
 								netto=e.Netto;
 								brutto=e.Brutto;
@@ -321,7 +321,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 										{
 											tnBaseValues=OValueScheldue.Create(1,1,caseNum, b.ValueType, this);
 											tnBaseValues.NumberInGroup=groupType;
-											(this.dzz).Add(tnBaseValues);
+											(this.oValues_).Add(tnBaseValues);
 										}
 										tdNettoValues=this.GetOValueScheldue(modelingNum, caseNum, c.ValueType, 1,groupType);
 										
@@ -329,7 +329,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 										{
 											tdNettoValues=OValueScheldue.Create(1,1,caseNum, c.ValueType, this);
 											tdNettoValues.NumberInGroup=groupType;
-											(this.dzz).Add(tdNettoValues);
+											(this.oValues_).Add(tdNettoValues);
 										}
 										tdBruttoValues=this.GetOValueScheldue(modelingNum, caseNum, d.ValueType, 1,groupType);
 										
@@ -337,7 +337,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 										{
 											tdBruttoValues=OValueScheldue.Create(1,1,caseNum, d.ValueType, this);
 											tdBruttoValues.NumberInGroup=groupType;
-											(this.dzz).Add(tdBruttoValues);
+											(this.oValues_).Add(tdBruttoValues);
 										}
 										knettoValues=this.GetOValueScheldue(modelingNum, caseNum, a.ValueType, 1,groupType);
 										
@@ -345,7 +345,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 										{
 											knettoValues=OValueScheldue.Create(1,1,caseNum, a.ValueType, this);
 											knettoValues.NumberInGroup=groupType;
-											(this.dzz).Add(knettoValues);
+											(this.oValues_).Add(knettoValues);
 										}
 										tnValues=this.GetOValueScheldue(modelingNum, caseNum, y.ValueType, 1,groupType);
 										
@@ -353,7 +353,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 										{
 											tnValues=OValueScheldue.Create(1,1,caseNum, y.ValueType, this);
 											tnValues.NumberInGroup=groupType;
-											(this.dzz).Add(tnValues);
+											(this.oValues_).Add(tnValues);
 										}
 										tdValues=this.GetOValueScheldue(modelingNum, caseNum, h.ValueType, 1,groupType);
 										
@@ -361,7 +361,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 										{
 											tdValues=OValueScheldue.Create(1,1,caseNum, h.ValueType, this);
 											tdValues.NumberInGroup=groupType;
-											(this.dzz).Add(tdValues);
+											(this.oValues_).Add(tdValues);
 										}
 										
 										{
@@ -470,7 +470,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 								{
 									valItem=OValueScheldue.Create(1,1,vl.Key, i.ValueType, this);
 									valItem.NumberInGroup=0;
-									(this.dzz).Add(valItem);
+									(this.oValues_).Add(valItem);
 								}
 								
 								{
@@ -508,7 +508,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 								{
 									valItem=OValueScheldue.Create(1,1,vl.Key, j.ValueType, this);
 									valItem.NumberInGroup=0;
-									(this.dzz).Add(valItem);
+									(this.oValues_).Add(valItem);
 								}
 								{
 									OValueItem item;
@@ -593,7 +593,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				(b.Parent)=(v);
 				(v.Items).Add((b.Number),( b));
 				
-				foreach(KeyValuePair<int,OutCaseItem> c in this.dye.Items)
+				foreach(KeyValuePair<int,OutCaseItem> c in this.outCases_.Items)
 				{
 					OValueScheldue valItem;
 					valItem= this.GetOValueScheldue(modelingNum, c.Value.Number, a.ValueType, 2);
@@ -602,10 +602,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
 					{
 						valItem=OValueScheldue.Create(1,2,c.Value.Number,  a.ValueType, this);
 						valItem.NumberInGroup=(0);
-						(this.dzz).Add(valItem);
+						(this.oValues_).Add(valItem);
 					}
 					
-					foreach(KeyValuePair<int,Wayout> w in this.dxn.Items)
+					foreach(KeyValuePair<int,Wayout> w in this.wayouts_.Items)
 					{
 						OValueItem item;
 						Double [] vl =
@@ -622,7 +622,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 					}
 				}
 				
-				foreach(KeyValuePair<int,PassDataItem> p in this.dxk.Items)
+				foreach(KeyValuePair<int,PassDataItem> p in this.passDatas_.Items)
 				{
 					foreach(int pc in p.Value.PassCases)
 					{
@@ -634,10 +634,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
 						{
 							valItem=OValueScheldue.Create(1,2,pc, b.ValueType, this);
 							valItem.NumberInGroup=(0);
-							(this.dzz).Add(valItem);
+							(this.oValues_).Add(valItem);
 						}
 						
-						foreach(KeyValuePair<int,Pass> pv in this.dxm.Items)
+						foreach(KeyValuePair<int,Pass> pv in this.passes_.Items)
 						{
 							OValueItem item;
 							Double [] vl =
@@ -692,7 +692,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				(a.Parent)=(v);
 				(v.Items).Add((a.Number),( a));
 				
-				foreach(KeyValuePair<int,FireCaseItem> kv in this.dyv.Items)
+				foreach(KeyValuePair<int,FireCaseItem> kv in this.fireCase_.Items)
 				{
 					OValueScheldue valItem;
 					valItem=this.GetOValueScheldue(modelingNum, kv.Value.Number, a.ValueType, 1);
@@ -701,17 +701,17 @@ namespace Alviria.Revit.Ixnotec.FlatText
 					{
 						valItem=OValueScheldue.Create(1,1,kv.Value.Number, a.ValueType, this);
 						valItem.NumberInGroup=1;
-						(this.dzz).Add(valItem);
+						(this.oValues_).Add(valItem);
 					}
 					
 					foreach(int blv in kv.Value.BurnNums)
 					{
-						if((this.dyl.Items).ContainsKey(blv))
+						if((this.bCase_.Items).ContainsKey(blv))
 						{
 							BCaseItem bl;
 							
 							
-							bl=(this.dyl.Items)[blv];
+							bl=(this.bCase_.Items)[blv];
 							OValueItem item;
 							Double [] vl =
 							{
@@ -765,14 +765,14 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				(a.Parent)=(v);
 				(v.Items).Add((a.Number),( a));
 				
-				foreach(KeyValuePair<int,GroupItem> kDv in this.dzk.Items)
+				foreach(KeyValuePair<int,GroupItem> kDv in this.groups_.Items)
 				{
-					if((this.dzj.Items).ContainsKey(kDv.Value.GroupType))
+					if((this.groupTypes_.Items).ContainsKey(kDv.Value.GroupType))
 					{
 						GroupTypeItem dvGt;
 						
 						
-						dvGt=(this.dzj.Items)[kDv.Value.GroupType];
+						dvGt=(this.groupTypes_.Items)[kDv.Value.GroupType];
 						foreach(KeyValuePair<LinkObjectType,List<int>> dv in kDv.Value.Objects)
 						{
 							OValueScheldue valItem;
@@ -782,7 +782,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 							{
 								valItem=OValueScheldue.Create(1,(int)dv.Key,1, a.ValueType, this);
 								valItem.NumberInGroup=(0);
-								(this.dzz).Add(valItem);
+								(this.oValues_).Add(valItem);
 							}
 							OValueScheldue valItemByPlace;
 							
@@ -795,7 +795,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 							{
 								valItemByPlace=OValueScheldue.Create(1,(int)lot,1, a.ValueType, this);
 								valItemByPlace.NumberInGroup=(dvGt.Number);
-								(this.dzz).Add(valItemByPlace);
+								(this.oValues_).Add(valItemByPlace);
 							}
 							
 							foreach(int dvo in dv.Value)
@@ -841,13 +841,13 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			get
 			{
-				return this.dwx;
+				return this.id_;
 			}
 			set
 			{
-				if((this.dwx)!=value)
+				if((this.id_)!=value)
 				{
-					(this.dwx)=(value);
+					(this.id_)=(value);
 				}
 			}
 		}
@@ -857,13 +857,13 @@ namespace Alviria.Revit.Ixnotec.FlatText
 			get
 			{
 				
-				return this.dwy;
+				return this.info_;
 			}
 			set
 			{
-				if((this.dwy)!=value)
+				if((this.info_)!=value)
 				{
-					(this.dwy)=(value);
+					(this.info_)=(value);
 				}
 			}
 		}
@@ -873,13 +873,13 @@ namespace Alviria.Revit.Ixnotec.FlatText
 			get
 			{
 				
-				return this.dwz;
+				return this.datatype_;
 			}
 			set
 			{
-				if((this.dwz)!=value)
+				if((this.datatype_)!=value)
 				{
-					(this.dwz)=(value);
+					(this.datatype_)=(value);
 				}
 			}
 		}
@@ -897,13 +897,13 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				string vl1;
 				string vl;
 				
-				foreach(string v in (this.dwy).Description)
+				foreach(string v in (this.info_).Description)
 				{
 					vl1=v.ToLower();
 					
 					if(vl1.Contains("lkid"))
 					{
-						(this.dwy).Description.Remove(v);
+						(this.info_).Description.Remove(v);
 						
 						break;
 					}
@@ -912,7 +912,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				Info info;
 				
 				
-				info=(this.dwy);
+				info=(this.info_);
 				vl=string.Format("LKID: {0}", value);
 				info.AppendDescriptionString(vl);
 				
@@ -951,11 +951,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 			get
 			{
 				
-				return this.dxa;
+				return this.points_;
 			}
 			set
 			{
-				(this.dxa)=(value);
+				(this.points_)=(value);
 			}
 		}
 		
@@ -964,11 +964,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 			get
 			{
 				
-				return this.dxb;
+				return this.levAxis_;
 			}
 			set
 			{
-				(this.dxb)=(value);
+				(this.levAxis_)=(value);
 			}
 		}
 	}

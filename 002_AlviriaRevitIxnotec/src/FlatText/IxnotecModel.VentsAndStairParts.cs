@@ -95,15 +95,15 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         int ventType = AddVentType(ventCreateStyle, holeType, VentGeometryType.VGT_VERTICAL_RECTANGLE, 0, ventParams);
 
                         VentVItem ventItem = VentVItem.Create();
-                        ventItem.Parent = dxc;
+                        ventItem.Parent = ventsV_;
                         ventItem.Name = " ";
                         ventItem.Comment = analyticalWindowFrame.GetComment().Replace(Environment.NewLine, " ");
                         ventItem.VentType = ventType;
 
                         if (ventItem.InitGeometry(analyticalWindowFrame, ventLevelZ))
                         {
-                            ventItem.Number = dxc.Items.Count + 1;
-                            dxc.Items.Add(ventItem.Number, ventItem);
+                            ventItem.Number = ventsV_.Items.Count + 1;
+                            ventsV_.Items.Add(ventItem.Number, ventItem);
                             AddLink(ventItem, analyticalWindowFrame.Id.IntegerValue);
                             ParseObjectProperties(ventItem);
                         }
@@ -126,19 +126,19 @@ namespace Alviria.Revit.Ixnotec.FlatText
             borderType.Elevation = 0;
             borderType.Height = 1;
             borderType.Thickness = 0;
-            borderType.Parent = dxo;
-            borderType.Number = dxo.Items.Count + 1;
-            dxo.Items.Add(borderType.Number, borderType);
+            borderType.Parent = borderTypes_;
+            borderType.Number = borderTypes_.Items.Count + 1;
+            borderTypes_.Items.Add(borderType.Number, borderType);
 
             StairType stairType = StairType.Create();
-            stairType.Parent = dxt;
-            stairType.Number = dxt.Items.Count + 1;
+            stairType.Parent = stairTypes_;
+            stairType.Number = stairTypes_.Items.Count + 1;
             stairType.Style = 0;
             stairType.Type = StairTypeSymbol.STS_RUN;
             stairType.ParamsType = StairRunParamsType.SRPT_TREAD_SIZE;
             stairType.BorderType = borderType.Number;
             stairType.Params.Add(0.2);
-            dxt.Items.Add(stairType.Number, stairType);
+            stairTypes_.Items.Add(stairType.Number, stairType);
 
             foreach (var analyticalStairRun in parentModel_.GetAnalyticalStairRuns())
             {
@@ -197,11 +197,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
                         Stair stair = Stair.Create(stairType.Number, points);
 
-                        stair.Parent = dxu;
+                        stair.Parent = stairs_;
                         stair.Name = " ";
                         stair.Comment = analyticalStairRun.GetComment().Replace(Environment.NewLine, " ");
-                        stair.Number = dxu.Items.Count + 1;
-                        dxu.Items.Add(stair.Number, stair);
+                        stair.Number = stairs_.Items.Count + 1;
+                        stairs_.Items.Add(stair.Number, stair);
                         AddLink(stair, analyticalStairRun.Id.IntegerValue);
 
                         foreach (var analyticalWindowFrame in parentModel_.GetAnalyticalWindowFrames()){
@@ -210,9 +210,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                 var itemLink = GetLink(analyticalWindowFrame.Id.IntegerValue);
                                 if (itemLink != null && itemLink.Type == LinkObjectType.LOT_VENTV)
                                 {
-                                    if (dxc.Items.ContainsKey(itemLink.ObjectNum))
+                                    if (ventsV_.Items.ContainsKey(itemLink.ObjectNum))
                                     {
-                                        stair.extendLoops(dxc.Items[itemLink.ObjectNum]);
+                                        stair.extendLoops(ventsV_.Items[itemLink.ObjectNum]);
                                     }
                                 }
                             }
@@ -224,9 +224,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                 var itemLink = GetLink(analyticalDoorFrame.Id.IntegerValue);
                                 if (itemLink != null && itemLink.Type == LinkObjectType.LOT_PASS)
                                 {
-                                    if (dxm.Items.ContainsKey(itemLink.ObjectNum))
+                                    if (passes_.Items.ContainsKey(itemLink.ObjectNum))
                                     {
-                                        stair.extendLoops(dxm.Items[itemLink.ObjectNum]);
+                                        stair.extendLoops(passes_.Items[itemLink.ObjectNum]);
                                     }
                                 }
                             }
@@ -247,17 +247,17 @@ namespace Alviria.Revit.Ixnotec.FlatText
             borderType.Elevation = 0;
             borderType.Height = 1;
             borderType.Thickness = 0;
-            borderType.Parent = dxo;
-            borderType.Number = dxo.Items.Count + 1;
-            dxo.Items.Add(borderType.Number, borderType);
+            borderType.Parent = borderTypes_;
+            borderType.Number = borderTypes_.Items.Count + 1;
+            borderTypes_.Items.Add(borderType.Number, borderType);
 
             StairType stairType = StairType.Create();
-            stairType.Parent = dxt;
-            stairType.Number = dxt.Items.Count + 1;
+            stairType.Parent = stairTypes_;
+            stairType.Number = stairTypes_.Items.Count + 1;
             stairType.Style = 0;
             stairType.Type = StairTypeSymbol.STS_LANDING;
             stairType.BorderType = borderType.Number;
-            dxt.Items.Add(stairType.Number, stairType);
+            stairTypes_.Items.Add(stairType.Number, stairType);
 
             foreach (var analyticalStairLanding in parentModel_.GetAnalyticalStairLandings())
             {
@@ -327,11 +327,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
                         Stair stair = Stair.Create(stairType.Number, points);
 
-                        stair.Parent = dxu;
+                        stair.Parent = stairs_;
                         stair.Name = " ";
                         stair.Comment = analyticalStairLanding.GetComment().Replace(Environment.NewLine, " ");
-                        stair.Number = dxu.Items.Count + 1;
-                        dxu.Items.Add(stair.Number, stair);
+                        stair.Number = stairs_.Items.Count + 1;
+                        stairs_.Items.Add(stair.Number, stair);
                         AddLink(stair, analyticalStairLanding.Id.IntegerValue);
 
                         foreach (var analyticalStairRun in parentModel_.GetAnalyticalStairRuns())
@@ -370,9 +370,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
                             if (itemLink != null && itemLink.Type == LinkObjectType.LOT_STAIR)
                             {
-                                if (dxu.Items.ContainsKey(itemLink.ObjectNum))
+                                if (stairs_.Items.ContainsKey(itemLink.ObjectNum))
                                 {
-                                    stair.extendLoops(dxu.Items[itemLink.ObjectNum]);
+                                    stair.extendLoops(stairs_.Items[itemLink.ObjectNum]);
                                 }
                             }
                         }
@@ -384,9 +384,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                 var itemLink = GetLink(analyticalWindowFrame.Id.IntegerValue);
                                 if (itemLink != null && itemLink.Type == LinkObjectType.LOT_VENTV)
                                 {
-                                    if (dxc.Items.ContainsKey(itemLink.ObjectNum))
+                                    if (ventsV_.Items.ContainsKey(itemLink.ObjectNum))
                                     {
-                                        stair.extendLoops(dxc.Items[itemLink.ObjectNum]);
+                                        stair.extendLoops(ventsV_.Items[itemLink.ObjectNum]);
                                     }
                                 }
                             }
@@ -399,9 +399,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                 var itemLink = GetLink(analyticalDoorFrame.Id.IntegerValue);
                                 if (itemLink != null && itemLink.Type == LinkObjectType.LOT_PASS)
                                 {
-                                    if (dxm.Items.ContainsKey(itemLink.ObjectNum))
+                                    if (passes_.Items.ContainsKey(itemLink.ObjectNum))
                                     {
-                                        stair.extendLoops(dxm.Items[itemLink.ObjectNum]);
+                                        stair.extendLoops(passes_.Items[itemLink.ObjectNum]);
                                     }
                                 }
                             }
@@ -422,9 +422,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
             borderType.Elevation = 0;
             borderType.Height = 1;
             borderType.Thickness = 0;
-            borderType.Parent = dxo;
-            borderType.Number = dxo.Items.Count + 1;
-            dxo.Items.Add(borderType.Number, borderType);
+            borderType.Parent = borderTypes_;
+            borderType.Number = borderTypes_.Items.Count + 1;
+            borderTypes_.Items.Add(borderType.Number, borderType);
 
             foreach (var analyticalRailing in parentModel_.GetAnalyticalRailings())
             {
@@ -453,11 +453,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         Railing railing = Railing.Create();
                         railing.BorderType = borderType.Number;
                         railing.Points = points;
-                        railing.Parent = dxw;
+                        railing.Parent = railings_;
                         railing.Name = " ";
                         railing.Comment = analyticalRailing.GetComment().Replace(Environment.NewLine, " ");
-                        railing.Number = dxw.Items.Count + 1;
-                        dxw.Items.Add(railing.Number, railing);
+                        railing.Number = railings_.Items.Count + 1;
+                        railings_.Items.Add(railing.Number, railing);
                         AddLink(railing, analyticalRailing.Id.IntegerValue);
 
                         ParseObjectProperties(railing);
