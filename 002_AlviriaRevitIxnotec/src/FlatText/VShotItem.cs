@@ -6,12 +6,12 @@ namespace Alviria.Revit.Ixnotec.FlatText
 	public class VShotItem : IObjectBase
 	{
 		private int camera_;
-		private System.Collections.Generic.List <int> tt_;
+		private System.Collections.Generic.List <int> params_;
 
 		protected VShotItem ()
 		{
 			this.camera_ = -1;
-			this.tt_ = new System.Collections.Generic.List <int> ();
+			this.params_ = new System.Collections.Generic.List <int> ();
 		}
 
 		public override string AsString ()
@@ -20,7 +20,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
 			string s;
 			retVal = string.Format ("{0} {1} ", this.Number, this.camera_);
-			foreach (int t in this.tt_) {
+			foreach (int t in this.params_) {
 				s = string.Format ("{0} ", t);
 				retVal = retVal + s;
 			}
@@ -46,11 +46,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 					this.camera_ = int.Parse (ss [k]);
 					++k;
 
-					tt_.Clear ();
+					params_.Clear ();
 					while (k < ss.Length) {
 						int t = int.Parse (ss [k]);
 						++k;
-						tt_.Add (t);
+						params_.Add (t);
 					}
 					
 					GC.KeepAlive (this);
@@ -74,16 +74,16 @@ namespace Alviria.Revit.Ixnotec.FlatText
 				return true;
 			if (object.ReferenceEquals (a, null) || object.ReferenceEquals (b, null))
 				return false;
-			bool retVal = a.camera_ == b.camera_ && a.tt_.Count == b.tt_.Count;
+			bool retVal = a.camera_ == b.camera_ && a.params_.Count == b.params_.Count;
 			if (retVal) {
-				if (0 < a.tt_.Count) {
+				if (0 < a.params_.Count) {
 					int k = 0;
 					do {
-						retVal = a.tt_ [k] == b.tt_ [k];
+						retVal = a.params_ [k] == b.params_ [k];
 						if (!retVal)
 							break;
 						++k;
-					} while (k < a.tt_.Count);
+					} while (k < a.params_.Count);
 				}
 			}
 			return retVal;
@@ -99,8 +99,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
 			set { camera_ = value;}
 		}
 		public System.Collections.Generic.List <int> Params {
-			get { return tt_; }	
-			set { tt_ = value;}
+			get { return params_; }	
+			set { params_ = value;}
 		}
 	}
 }

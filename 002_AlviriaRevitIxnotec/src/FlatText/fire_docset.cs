@@ -82,7 +82,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 	
 	public class DocSetScheldue : IScheldueBase
 	{
-		private System.Collections.Generic.SortedDictionary <int, DocSetItem> ii_;
+		private System.Collections.Generic.SortedDictionary <int, DocSetItem> items_;
 		protected DocSetScheldue (IxnotecModel parent) : this ()
 		{
 			this.Parent = parent;
@@ -93,16 +93,16 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		protected DocSetScheldue ()
 		{
 			this.Name = string.Format ("@{0}-{1}", prefix_, alias_);
-			ii_ = new System.Collections.Generic.SortedDictionary <int, DocSetItem> ();
+			items_ = new System.Collections.Generic.SortedDictionary <int, DocSetItem> ();
 		}
 		public int GetFirstFreeNumber ()
 		{
 			int number = 1;
-			if (this.ii_.ContainsKey (1)) {
+			if (this.items_.ContainsKey (1)) {
 				do {
 					++number;
 					;
-				} while (this.ii_.ContainsKey (number));
+				} while (this.items_.ContainsKey (number));
 			}
 			GC.KeepAlive (this);
 			return number;
@@ -110,21 +110,21 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
 		public override bool IsEmpty ()
 		{
-			bool retVal = ii_.Count == 0;
+			bool retVal = items_.Count == 0;
 			GC.KeepAlive (this);
 			return retVal;
 		}
 
 		public override string AsString ()
 		{
-			if (ii_.Count == 0) {
+			if (items_.Count == 0) {
 				GC.KeepAlive (this);
 				return string.Empty;
 			}
 			
 			string retVal, content, s;
 			retVal = string.Format ("\r\n{0}\r\n", this.Name);
-			foreach (System.Collections.Generic.KeyValuePair <int, DocSetItem> pair in ii_) {
+			foreach (System.Collections.Generic.KeyValuePair <int, DocSetItem> pair in items_) {
 				content = pair.Value.AsString ();
 				s = "{0}\r\n";
 				retVal = retVal + string.Format (s, content);
@@ -147,7 +147,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 						item = DocSetItem.Create ();
 						item.Parent = this;
 						if (item.Parse (line.Trim())) {
-							this.ii_.Add (item.Number, item);
+							this.items_.Add (item.Number, item);
 						}
 					}
 					line = sr.ReadLine ();
@@ -169,8 +169,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
 		
 		public System.Collections.Generic.SortedDictionary <int, DocSetItem> Items {
-			get { return ii_; }
-			set { ii_ = value;}
+			get { return items_; }
+			set { items_ = value;}
 		}
 	}
 }

@@ -7,12 +7,12 @@ namespace Alviria.Revit.Ixnotec.FlatText
 	public class ReportItem : IObjectBase
 	{
 		private int style_;
-		private System.Collections.Generic.List <int> tt_;
+		private System.Collections.Generic.List <int> sectionTemplates_;
 
 		protected ReportItem ()
 		{
 			this.style_ = 0;
-			this.tt_ = new System.Collections.Generic.List <int> ();
+			this.sectionTemplates_ = new System.Collections.Generic.List <int> ();
 		}
 
 		public override string AsString ()
@@ -21,7 +21,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 			
 			string s;
 			retVal = string.Format ("{0} {1} ", this.Number, this.style_);
-			foreach (int t in this.tt_) {
+			foreach (int t in this.sectionTemplates_) {
 				s = string.Format ("{0} ", t);
 				retVal = retVal + s;
 			}
@@ -49,7 +49,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 					
 					while (k < ss.Length) {
 						int t = int.Parse (ss [k]);
-						this.tt_.Add (t);
+						this.sectionTemplates_.Add (t);
 						++k;
 					}
 					
@@ -86,14 +86,14 @@ namespace Alviria.Revit.Ixnotec.FlatText
 			set { style_ = value;}
 		}
 		public System.Collections.Generic.List <int> SectionTemplates {
-			get { return tt_; }	
-			set { tt_ = value;}
+			get { return sectionTemplates_; }	
+			set { sectionTemplates_ = value;}
 		}
 	}
 	
 	public class ReportScheldue : IScheldueBase
 	{
-		private System.Collections.Generic.SortedDictionary <int, ReportItem> ii_;
+		private System.Collections.Generic.SortedDictionary <int, ReportItem> items_;
 		protected ReportScheldue (IxnotecModel parent) : this ()
 		{
 			this.Parent = parent;
@@ -104,16 +104,16 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		protected ReportScheldue ()
 		{
 			this.Name = string.Format ("@{0}-{1}", prefix_, alias_);
-			ii_ = new System.Collections.Generic.SortedDictionary <int, ReportItem> ();
+			items_ = new System.Collections.Generic.SortedDictionary <int, ReportItem> ();
 		}
 		public int GetFirstFreeNumber ()
 		{
 			int number = 1;
-			if (this.ii_.ContainsKey (1)) {
+			if (this.items_.ContainsKey (1)) {
 				do {
 					++number;
 					;
-				} while (this.ii_.ContainsKey (number));
+				} while (this.items_.ContainsKey (number));
 			}
 			GC.KeepAlive (this);
 			return number;
@@ -121,21 +121,21 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
 		public override bool IsEmpty ()
 		{
-			bool retVal = ii_.Count == 0;
+			bool retVal = items_.Count == 0;
 			GC.KeepAlive (this);
 			return retVal;
 		}
 
 		public override string AsString ()
 		{
-			if (ii_.Count == 0) {
+			if (items_.Count == 0) {
 				GC.KeepAlive (this);
 				return string.Empty;
 			}
 			
 			string retVal, content, s;
 			retVal = string.Format ("\r\n{0}\r\n", this.Name);
-			foreach (System.Collections.Generic.KeyValuePair <int, ReportItem> pair in ii_) {
+			foreach (System.Collections.Generic.KeyValuePair <int, ReportItem> pair in items_) {
 				content = pair.Value.AsString ();
 				s = "{0}\r\n";
 				retVal = retVal + string.Format (s, content);
@@ -156,7 +156,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 						item = ReportItem.Create ();
 						item.Parent = this;
 						if (item.Parse (line.Trim())) {
-							this.ii_.Add (item.Number, item);
+							this.items_.Add (item.Number, item);
 						}
 					}
 					
@@ -179,8 +179,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
 		
 		public System.Collections.Generic.SortedDictionary <int, ReportItem> Items {
-			get { return ii_; }
-			set { ii_ = value;}
+			get { return items_; }
+			set { items_ = value;}
 		}
 	}
 }

@@ -197,7 +197,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 	
 	public class VCamScheldue : IScheldueBase
 	{
-		private System.Collections.Generic.SortedDictionary <int, VCamItem> ii_;
+		private System.Collections.Generic.SortedDictionary <int, VCamItem> items_;
 		protected VCamScheldue (IxnotecModel parent) : this ()
 		{
 			this.Parent = parent;
@@ -208,11 +208,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		protected VCamScheldue ()
 		{
 			this.Name = string.Format ("@{0}-{1}", prefix_, alias_);
-			ii_ = new System.Collections.Generic.SortedDictionary <int, VCamItem> ();
+			items_ = new System.Collections.Generic.SortedDictionary <int, VCamItem> ();
 		}
 		public override bool IsEmpty ()
 		{
-			bool retVal = ii_.Count == 0;
+			bool retVal = items_.Count == 0;
 			GC.KeepAlive (this);
 			return retVal;
 		}
@@ -224,7 +224,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 			
 			string retVal, content, s;
 			retVal = string.Format ("\r\n{0}\r\n", this.Name);
-			foreach (System.Collections.Generic.KeyValuePair <int, VCamItem> pair in ii_) {
+			foreach (System.Collections.Generic.KeyValuePair <int, VCamItem> pair in items_) {
 				content = pair.Value.AsString ();
 				s = "{0}\r\n";
 				retVal = retVal + string.Format (s, content);
@@ -245,7 +245,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 						item = VCamItem.Create ();
 						item.Parent = this;
 						if (item.Parse (line.Trim())) {
-							this.ii_.Add (item.Number, item);
+							this.items_.Add (item.Number, item);
 						}
 					}
 					
@@ -268,8 +268,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
 		
 		public System.Collections.Generic.SortedDictionary <int, VCamItem> Items {
-			get { return ii_; }
-			set { ii_ = value;}
+			get { return items_; }
+			set { items_ = value;}
 		}
 	}
 }

@@ -8,12 +8,12 @@ namespace Alviria.Revit.Ixnotec.FlatText
 	public class VDataItem : IObjectBase
 	{
 		private int type_;
-		private System.Collections.Generic.List <double> tt_;
+		private System.Collections.Generic.List <double> params_;
 
 		protected VDataItem ()
 		{
 			this.type_ = -1;
-			this.tt_ = new System.Collections.Generic.List <double> ();
+			this.params_ = new System.Collections.Generic.List <double> ();
 		}
 
 		public override string AsString ()
@@ -23,7 +23,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 			string s, buffer;
 			CultureInfo provider;
 			retVal = string.Format ("{0} ", type_);
-			foreach (double t in this.tt_) {
+			foreach (double t in this.params_) {
 				provider = CultureInfo.CreateSpecificCulture ("en-US");
 				s = "{0:0.###} ";
 				buffer = string.Format (provider, s, t);
@@ -49,12 +49,12 @@ namespace Alviria.Revit.Ixnotec.FlatText
 					this.type_ = int.Parse (ss [k]);
 					++k;
 
-					tt_.Clear ();
+					params_.Clear ();
 					while (k < ss.Length) {
 						CultureInfo provider = CultureInfo.CreateSpecificCulture ("en-US");
 						double t = double.Parse (ss [k], NumberStyles.Float, provider);
 						++k;
-						tt_.Add (t);
+						params_.Add (t);
 					}
 					
 					GC.KeepAlive (this);
@@ -76,16 +76,16 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		{
 			if (ReferenceEquals(a, b)) return true;
 			if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) return false;
-			bool retVal = a.type_ == b.type_ && a.tt_.Count == b.tt_.Count;
+			bool retVal = a.type_ == b.type_ && a.params_.Count == b.params_.Count;
 			if (retVal) {
-				if (0 < a.tt_.Count) {
+				if (0 < a.params_.Count) {
 					int k = 0;
 					do {
-						retVal = Math.Abs (a.tt_ [k] - b.tt_ [k]) < 0.001;
+						retVal = Math.Abs (a.params_ [k] - b.params_ [k]) < 0.001;
 						if (!retVal)
 							break;
 						++k;
-					} while (k < a.tt_.Count);
+					} while (k < a.params_.Count);
 				}
 			}
 			return retVal;
@@ -102,14 +102,14 @@ namespace Alviria.Revit.Ixnotec.FlatText
 			set { type_ = value;}
 		}
 		public System.Collections.Generic.List <double> Params {
-			get { return tt_; }	
-			set { tt_ = value;}
+			get { return params_; }	
+			set { params_ = value;}
 		}
 	}
 	
 	public class VDataScheldue : IScheldueBase
 	{
-		private System.Collections.Generic.SortedDictionary <int, VDataItem> ii_;
+		private System.Collections.Generic.SortedDictionary <int, VDataItem> items_;
 		protected VDataScheldue (IxnotecModel parent) : this ()
 		{
 			this.Parent = parent;
@@ -120,11 +120,11 @@ namespace Alviria.Revit.Ixnotec.FlatText
 		protected VDataScheldue ()
 		{
 			this.Name = string.Format ("@{0}-{1}", prefix_, alias_);
-			ii_ = new System.Collections.Generic.SortedDictionary <int, VDataItem> ();
+			items_ = new System.Collections.Generic.SortedDictionary <int, VDataItem> ();
 		}
 		public override bool IsEmpty ()
 		{
-			bool retVal = ii_.Count == 0;
+			bool retVal = items_.Count == 0;
 			GC.KeepAlive (this);
 			return retVal;
 		}
@@ -136,7 +136,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 			
 			string retVal, content, s;
 			retVal = string.Format ("\r\n{0}\r\n", this.Name);
-			foreach (System.Collections.Generic.KeyValuePair <int, VDataItem> pair in ii_) {
+			foreach (System.Collections.Generic.KeyValuePair <int, VDataItem> pair in items_) {
 				content = pair.Value.AsString ();
 				s = "{0}\r\n";
 				retVal = retVal + string.Format (s, content);
@@ -156,9 +156,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
 					if (!trimmed_line.StartsWith ("//") && !string.IsNullOrEmpty (line)) {
 						item = VDataItem.Create ();
 						item.Parent = this;
-						item.Number = ii_.Count + 1;
+						item.Number = items_.Count + 1;
 						if (item.Parse (line.Trim())) {
-							this.ii_.Add (item.Number, item);
+							this.items_.Add (item.Number, item);
 						}
 					}
 					
@@ -181,8 +181,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
 		
 		public System.Collections.Generic.SortedDictionary <int, VDataItem> Items {
-			get { return ii_; }
-			set { ii_ = value;}
+			get { return items_; }
+			set { items_ = value;}
 		}
 	}
 }
