@@ -66,13 +66,12 @@ namespace Alviria.Revit.Ixnotec
         public SpatialFieldManager sfm_;
 
         /// <summary>
-        /// ss is the shell schema, used for faces and named by shellSchemaName. br is the bar
-        /// schema, used for edges and named from value and the postfix. Both are rebuilt on every
-        /// Build() call.
+        /// shellSchema is used for faces and named by shellSchemaName. barSchema is used for edges
+        /// and named from value and the postfix. Both are rebuilt on every Build() call.
         /// </summary>
-        private AnalysisResultSchema ss;
+        private AnalysisResultSchema shellSchema;
 
-        private AnalysisResultSchema br;
+        private AnalysisResultSchema barSchema;
 
         /// <summary>
         /// Indices returned by RegisterResult. UpdateSpatialFieldPrimitive needs them to tie each
@@ -273,7 +272,7 @@ namespace Alviria.Revit.Ixnotec
         }
 
         /// <summary>
-        /// The order matters. CreateSchemas builds br and ss and deletes clashing styles.
+        /// The order matters. CreateSchemas builds barSchema and shellSchema and deletes clashing styles.
         /// CreateLegend must run before the styles that take the legend. Each style id is set on
         /// its schema before RegisterResult, so the registered schema carries its style.
         /// colorSettings is passed as the field currently holds it, for example through the
@@ -287,11 +286,11 @@ namespace Alviria.Revit.Ixnotec
 
             CreateBarDisplayStyle();
 
-            barSchemaIdx = sfm_.RegisterResult(br);
+            barSchemaIdx = sfm_.RegisterResult(barSchema);
 
             CreateShellDisplayStyle();
 
-            shellSchemaIdx = sfm_.RegisterResult(ss);
+            shellSchemaIdx = sfm_.RegisterResult(shellSchema);
 
             // Only code 4 takes the vector path. Codes 1–3, 5 and any unknown value are drawn as
             // scalars from values_map.
@@ -405,9 +404,9 @@ namespace Alviria.Revit.Ixnotec
 
             Autodesk.Revit.DB.ElementId styleId = Autodesk.Revit.DB.ElementId.InvalidElementId;
 
-            ss = new AnalysisResultSchema(shellSchemaName, "");
+            shellSchema = new AnalysisResultSchema(shellSchemaName, "");
             // Only the shell schema gets scaleCoef. The bar schema keeps its default scale.
-            ss.Scale = scaleCoef;
+            shellSchema.Scale = scaleCoef;
 
             Autodesk.Revit.DB.ElementId testStyleId = AnalysisDisplayStyle.FindByName(document_, shellSchemaName);
             if (testStyleId != Autodesk.Revit.DB.ElementId.InvalidElementId)
@@ -419,7 +418,7 @@ namespace Alviria.Revit.Ixnotec
 
             barSchemaName = schemaName;
 
-            br = new AnalysisResultSchema(schemaName, "");
+            barSchema = new AnalysisResultSchema(schemaName, "");
 
             styleId = AnalysisDisplayStyle.FindByName(document_, barSchemaName);
             if (styleId != Autodesk.Revit.DB.ElementId.InvalidElementId)
@@ -934,8 +933,8 @@ namespace Alviria.Revit.Ixnotec
 
         /// <summary>
         /// Creates a diagram style at 30 percent transparency under the bar name, using the current
-        /// colour and legend fields, and attaches it to br. It needs CreateSchemas first, so that
-        /// br exists and an old style with this name is gone.
+        /// colour and legend fields, and attaches it to barSchema. It needs CreateSchemas first, so that
+        /// barSchema exists and an old style with this name is gone.
         /// </summary>
         private void CreateBarDisplayStyle()
         {
@@ -955,7 +954,7 @@ namespace Alviria.Revit.Ixnotec
 
             barDisplayStyle = result;
 
-            br.AnalysisDisplayStyleId = result.Id;
+            barSchema.AnalysisDisplayStyleId = result.Id;
 
             GC.KeepAlive(this);
         }
@@ -963,7 +962,7 @@ namespace Alviria.Revit.Ixnotec
         /// <summary>
         /// Picks the shell style kind. Vectors get arrows when vectorStyle is ARROW and a deformed
         /// shape otherwise. Scalars get a coloured surface when scalarStyle is SURFACE and markers
-        /// with text otherwise. The chosen style's id is then attached to ss.
+        /// with text otherwise. The chosen style's id is then attached to shellSchema.
         /// </summary>
         private void CreateShellDisplayStyle()
         {
@@ -1030,7 +1029,7 @@ namespace Alviria.Revit.Ixnotec
                     this.legend);
             }
 
-            ss.AnalysisDisplayStyleId = this.shellDisplayStyle.Id;
+            shellSchema.AnalysisDisplayStyleId = this.shellDisplayStyle.Id;
 
             GC.KeepAlive(this);
         }
@@ -1040,9 +1039,9 @@ namespace Alviria.Revit.Ixnotec
         /// Plain wrappers over the fields above. Values set here take effect at the next Build()
         /// call, which reads them during schema, style and primitive creation.
         /// </summary>
-        public AnalysisResultSchema ShellSchema { get { return this.ss; } set { this.ss = value; } }
+        public AnalysisResultSchema ShellSchema { get { return this.shellSchema; } set { this.shellSchema = value; } }
 
-        public AnalysisResultSchema BarSchema { get { return this.br; } set { this.br = value; } }
+        public AnalysisResultSchema BarSchema { get { return this.barSchema; } set { this.barSchema = value; } }
 
         public int ShellSchemaIdx { get { return this.shellSchemaIdx; } set { this.shellSchemaIdx = value; } }
 
