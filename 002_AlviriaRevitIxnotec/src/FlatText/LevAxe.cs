@@ -2,7 +2,7 @@ using Alviria.Revit.Ixnotec.FlatText.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using U3Orv = Autodesk.Revit.DB;
+using DB = Autodesk.Revit.DB;
 
 namespace Alviria.Revit.Ixnotec.FlatText
 {
@@ -23,9 +23,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
         /// Конвертация в элемент модели Revit
         /// </summary>
         /// <returns></returns>
-        public virtual U3Orv.DirectShape ToRevitObject(U3Orv.Document document)
+        public virtual DB.DirectShape ToRevitObject(DB.Document document)
         {
-            var shapes = new List<U3Orv.GeometryObject>();
+            var shapes = new List<DB.GeometryObject>();
             if (this.axisType == AxisSymbol.AS_TWO_POINTS)
             {
                 var p1 = this.axisParams[0];
@@ -33,15 +33,15 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 var p3 = this.axisParams[2];
                 var p4 = this.axisParams[3];
 
-                var pLeftBottom = new U3Orv.XYZ(p3, p4, 0);  // Т.к. DirectShape, то соблюдаем правильную систему координат (та же, что в Платформе)
-                var pTopRight = new U3Orv.XYZ(p1, p2, 0);
+                var pLeftBottom = new DB.XYZ(p3, p4, 0);  // Т.к. DirectShape, то соблюдаем правильную систему координат (та же, что в Платформе)
+                var pTopRight = new DB.XYZ(p1, p2, 0);
 
-                var line = U3Orv.Line.CreateBound(pTopRight, pLeftBottom);
+                var line = DB.Line.CreateBound(pTopRight, pLeftBottom);
                 shapes.Add(line);
             }
             if(shapes.Count > 0)
             {
-                var elem = U3Orv.DirectShape.CreateElement(document, new U3Orv.ElementId(U3Orv.BuiltInCategory.OST_GenericModel));
+                var elem = DB.DirectShape.CreateElement(document, new DB.ElementId(DB.BuiltInCategory.OST_GenericModel));
                 elem.Name = "Импортированный объект id(" + elem.Id.IntegerValue + ")";
                 elem.ApplicationId = "alviria_ixnotec_flat_text_importer";
                 elem.ApplicationDataId = "alviria_ixnotec";

@@ -1,5 +1,5 @@
 using System;
-using U3Orv = Autodesk.Revit.DB;
+using DB = Autodesk.Revit.DB;
 
 namespace Alviria.Revit.Ixnotec.FlatText
 {
@@ -16,9 +16,9 @@ namespace Alviria.Revit.Ixnotec.FlatText
             this.objId = -1;
         }
 
-        public U3Orv.ElementId GetRevitId()
+        public DB.ElementId GetRevitId()
         {
-            return new U3Orv.ElementId(this.objId);
+            return new DB.ElementId(this.objId);
         }
 
         public override string AsString()
