@@ -429,13 +429,13 @@ namespace Alviria.Revit.Analysis
 
         private void CreateDoorsGeometryMap()
         {
-            Exception dect = null;
-            Exception dfect = null;
+            Exception doorCreationError = null;
+            Exception doorFrameCreationError = null;
             List<GeometryObject> doorObjects = null;
             List<GeometryObject> dfObjects = null;
             
-            Exception set = null;
-            Exception sfet = null;
+            Exception subDoorCreationError = null;
+            Exception subDoorFrameCreationError = null;
             List<GeometryObject> sdoorObjects = null;
             List<GeometryObject> sfObjects = null;
 
@@ -460,8 +460,8 @@ namespace Alviria.Revit.Analysis
                         }
                         catch (Exception e)
                         {
-                            dect = e;
-                            Console.WriteLine(dect.Message);
+                            doorCreationError = e;
+                            Console.WriteLine(doorCreationError.Message);
                             Logger.Instance.Print(106, $"{StringConstants.L106_DoorGeometryCreationFailed}: ID: {door.Id}");
                         }
                     }
@@ -475,8 +475,8 @@ namespace Alviria.Revit.Analysis
                         }
                         catch (Exception e)
                         {
-                            dfect = e;
-                            Console.WriteLine(dfect.Message);
+                            doorFrameCreationError = e;
+                            Console.WriteLine(doorFrameCreationError.Message);
                             Logger.Instance.Print(106, $"{StringConstants.L106_DoorGeometryCreationFailed}: ID: {door.Id}");
                         }
                     }
@@ -515,8 +515,8 @@ namespace Alviria.Revit.Analysis
                                         }
                                         catch (Exception e)
                                         {
-                                            set = e;
-                                            Console.WriteLine(set.Message);
+                                            subDoorCreationError = e;
+                                            Console.WriteLine(subDoorCreationError.Message);
                                             Logger.Instance.Print(106, $"{StringConstants.L106_DoorGeometryCreationFailed}: ID: {subDoor.Id}");
                                         }
                                     }
@@ -530,8 +530,8 @@ namespace Alviria.Revit.Analysis
                                         }
                                         catch (Exception e)
                                         {
-                                            sfet = e;
-                                            Console.WriteLine(sfet.Message);
+                                            subDoorFrameCreationError = e;
+                                            Console.WriteLine(subDoorFrameCreationError.Message);
                                             Logger.Instance.Print(106, $"{StringConstants.L106_DoorGeometryCreationFailed}: ID: {subDoor.Id}");
                                         }
                                     }
@@ -729,8 +729,8 @@ namespace Alviria.Revit.Analysis
             trans.Start();
 
             List<ElementId> ids = new List<ElementId>();
-            List<ElementId> atect = new List<ElementId>();
-            List<ElementId> afect = new List<ElementId>();
+            List<ElementId> windowFrameFailedIds = new List<ElementId>();
+            List<ElementId> noGlazingIds = new List<ElementId>();
             
             MassesAnalyticalModelWindow modelWindow = null;
             MassesAnalyticalModelWindowFrame modelWindowFrame = null;
@@ -781,36 +781,36 @@ namespace Alviria.Revit.Analysis
                         {
                             windowFrameCreationError = e;
                             Console.WriteLine(windowFrameCreationError.Message);
-                            atect.Add(window.Id);
+                            windowFrameFailedIds.Add(window.Id);
                         }
                         modelWindow.UpdateEntity();
                     }
                 }
                 else
                 {
-                    afect.Add(window.Id);
+                    noGlazingIds.Add(window.Id);
                 }
             }
             if (ids.Count > 0)
             {
                 Logger.Instance.Print(107, ids, StringConstants.L107_WindowCreationFailed);
-                Double cec = ids.Count;
-                if ((cec / row.Count) > 0.3d)
+                Double failedCount = ids.Count;
+                if ((failedCount / row.Count) > 0.3d)
                     errors_.Add($"Не удалось создать {ids.Count} из {row.Count} аналитических окон: возникло необрабатываемое исключение во время создания аналитического окна.");
             }
-            if (atect.Count > 0)
+            if (windowFrameFailedIds.Count > 0)
             {
-                Logger.Instance.Print(114, atect, StringConstants.L114_WindowFrameCreationFailed);
-                Double cec = atect.Count;
-                if ((cec / row.Count) > 0.3d)
-                    errors_.Add($"Не удалось создать {atect.Count} из {row.Count}  аналитических оконных проемов: возникло необрабатываемое исключение во время создания аналитического окнного проема.");
+                Logger.Instance.Print(114, windowFrameFailedIds, StringConstants.L114_WindowFrameCreationFailed);
+                Double failedCount = windowFrameFailedIds.Count;
+                if ((failedCount / row.Count) > 0.3d)
+                    errors_.Add($"Не удалось создать {windowFrameFailedIds.Count} из {row.Count}  аналитических оконных проемов: возникло необрабатываемое исключение во время создания аналитического окнного проема.");
             }
-            if (afect.Count > 0)
+            if (noGlazingIds.Count > 0)
             {
-                Logger.Instance.Print(115, afect, StringConstants.L115_WindowCreationFailed_CantFindGlazing);
-                Double cec = afect.Count;
-                if ((cec / row.Count) > 0.3d)
-                    errors_.Add($"Не удалось создать {afect.Count} из {row.Count}  аналитических окон: не удалось найти остекление в родительском объекте.");
+                Logger.Instance.Print(115, noGlazingIds, StringConstants.L115_WindowCreationFailed_CantFindGlazing);
+                Double failedCount = noGlazingIds.Count;
+                if ((failedCount / row.Count) > 0.3d)
+                    errors_.Add($"Не удалось создать {noGlazingIds.Count} из {row.Count}  аналитических окон: не удалось найти остекление в родительском объекте.");
             }
             if (group != null && group.DataStorage != null)
                 group.UpdateEntity();
