@@ -309,20 +309,20 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                                 var gopen = insobj.get_Geometry(opt);
                                                 if (gopen != null)
                                                 {
-                                                    foreach (var gzls in gopen)
+                                                    foreach (var openingGeomObj in gopen)
                                                     {
-                                                        if (gzls.GetType() == typeof(Solid))
+                                                        if (openingGeomObj.GetType() == typeof(Solid))
                                                         {
-                                                            soli.Add((Solid) gzls);
+                                                            soli.Add((Solid) openingGeomObj);
                                                         }
-                                                        else if (gzls.GetType() == typeof(GeometryInstance))
+                                                        else if (openingGeomObj.GetType() == typeof(GeometryInstance))
                                                         {
-                                                            foreach (var gzl in
-                                                                ((GeometryInstance) gzls).GetInstanceGeometry())
+                                                            foreach (var openingInstGeomObj in
+                                                                ((GeometryInstance) openingGeomObj).GetInstanceGeometry())
                                                             {
-                                                                if (gzl.GetType() == typeof(Solid))
+                                                                if (openingInstGeomObj.GetType() == typeof(Solid))
                                                                 {
-                                                                    soli.Add((Solid) gzl);
+                                                                    soli.Add((Solid) openingInstGeomObj);
                                                                 }
                                                             }
                                                         }
@@ -330,10 +330,10 @@ namespace Alviria.Revit.Ixnotec.FlatText
                                                 }
                                             }
 
-                                            foreach (var oso in soli)
+                                            foreach (var insSolid in soli)
                                             {
                                                 var dif = BooleanOperationsUtils.ExecuteBooleanOperation(contourWall,
-                                                    oso, BooleanOperationsType.Intersect);
+                                                    insSolid, BooleanOperationsType.Intersect);
                                                 if (dif != null)
                                                 {
                                                     if (dif.SurfaceArea > 0)
@@ -362,14 +362,14 @@ namespace Alviria.Revit.Ixnotec.FlatText
                         cell.Comment = el.Comment;
                         cell.CompType = cnumb;
                         cell.Contour = new List<int>(el.Contour);
-                        foreach (var espo in el.FloorHoles)
+                        foreach (var floorHole in el.FloorHoles)
                         {
-                            cell.FloorHoles.Add(new List<int>(espo));
+                            cell.FloorHoles.Add(new List<int>(floorHole));
                         }
 
-                        foreach (var cfghl in el.CeilingHoles)
+                        foreach (var ceilingHole in el.CeilingHoles)
                         {
-                            cell.CeilingHoles.Add(new List<int>(cfghl));
+                            cell.CeilingHoles.Add(new List<int>(ceilingHole));
                         }
 
                         cell.Number = comps_.Items.Count + 1;
