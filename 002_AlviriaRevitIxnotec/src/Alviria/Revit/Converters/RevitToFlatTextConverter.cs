@@ -741,22 +741,22 @@ namespace Alviria.Revit.Converters
             _stairs.Clear();
 
             using (FilteredElementCollector collector = new FilteredElementCollector( _document )) {
-                var sreoiElements = collector.WhereElementIsNotElementType().OfClass( typeof( Autodesk.Revit.DB.Architecture.MultistoryStairs ) ).ToElements();
-                if (sreoiElements != null && sreoiElements.Count > 0) {
-                    foreach (Autodesk.Revit.DB.Architecture.MultistoryStairs srioElement in sreoiElements) {
-                        var levelIds = srioElement.GetAllConnectedLevels();
+                var multistoryStairsElements = collector.WhereElementIsNotElementType().OfClass( typeof( Autodesk.Revit.DB.Architecture.MultistoryStairs ) ).ToElements();
+                if (multistoryStairsElements != null && multistoryStairsElements.Count > 0) {
+                    foreach (Autodesk.Revit.DB.Architecture.MultistoryStairs multistoryStairs in multistoryStairsElements) {
+                        var levelIds = multistoryStairs.GetAllConnectedLevels();
                         foreach (var levelId in levelIds) {
                             var level = _document.GetElement( levelId ) as Level;
                             if (level == null) {
                                 continue;
                             }
 
-                            var sreoi = srioElement.GetStairsOnLevel( levelId );
-                            if (sreoi == null) {
+                            var stairs = multistoryStairs.GetStairsOnLevel( levelId );
+                            if (stairs == null) {
                                 continue;
                             }
 
-                            _stairs.Add( sreoi );
+                            _stairs.Add( stairs );
                         }
                     }
                 }
@@ -1207,8 +1207,8 @@ namespace Alviria.Revit.Converters
                                 }
                             }
 
-                            var gfg = new List<XYZ>();
-                            gfg.AddRange( runPoints );
+                            var runSamplePoints = new List<XYZ>();
+                            runSamplePoints.AddRange( runPoints );
 
                             // Добавление промежуточных точек на сторонах контура марша.
                             for (int iRunPoint = 0; iRunPoint < runPoints.Count; iRunPoint++) {
@@ -1223,7 +1223,7 @@ namespace Alviria.Revit.Converters
                                 var lineCurve = Line.CreateBound( Nowpoint, secPoint );
                                 var length = 0.2;
                                 while (length < 1) {
-                                    gfg.Add( lineCurve.Evaluate( length, true ) );
+                                    runSamplePoints.Add( lineCurve.Evaluate( length, true ) );
                                     length = length + 0.2;
                                 }
                             }
@@ -1233,7 +1233,7 @@ namespace Alviria.Revit.Converters
                                     if (element2.GetType() == typeof( Autodesk.Revit.DB.Architecture.Room )) {
                                         var pointInsideWasFound = false;
                                         var room = (element2 as Autodesk.Revit.DB.Architecture.Room);
-                                        foreach (var pt in gfg) {
+                                        foreach (var pt in runSamplePoints) {
                                             if (room.IsPointInRoom( pt )) {
                                                 if (_runsMap.ContainsKey( id ) == false) {
                                                     _runsMap.Add( id, new List<ElementId>() );
