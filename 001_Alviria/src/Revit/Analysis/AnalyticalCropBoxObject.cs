@@ -158,24 +158,24 @@ namespace Alviria.Revit.Analysis
             XYZ pt12 = new XYZ(maxMaxX, maxMinY, maxMaxZ);
             Line l12 = Line.CreateBound(new XYZ(maxMaxX, maxMinY, maxMinZ), pt12);
 
-            List<GeometryObject> analyticalCropBoimgrox = new List<GeometryObject>();
-            analyticalCropBoimgrox.Add(l1);
-            analyticalCropBoimgrox.Add(l2);
-            analyticalCropBoimgrox.Add(l3);
-            analyticalCropBoimgrox.Add(l4);
-            analyticalCropBoimgrox.Add(l5);
-            analyticalCropBoimgrox.Add(l6);
-            analyticalCropBoimgrox.Add(l7);
-            analyticalCropBoimgrox.Add(l8);
-            analyticalCropBoimgrox.Add(l9);
-            analyticalCropBoimgrox.Add(l11);
-            analyticalCropBoimgrox.Add(l10);
-            analyticalCropBoimgrox.Add(l12);
+            List<GeometryObject> analyticalCropBoxEdges = new List<GeometryObject>();
+            analyticalCropBoxEdges.Add(l1);
+            analyticalCropBoxEdges.Add(l2);
+            analyticalCropBoxEdges.Add(l3);
+            analyticalCropBoxEdges.Add(l4);
+            analyticalCropBoxEdges.Add(l5);
+            analyticalCropBoxEdges.Add(l6);
+            analyticalCropBoxEdges.Add(l7);
+            analyticalCropBoxEdges.Add(l8);
+            analyticalCropBoxEdges.Add(l9);
+            analyticalCropBoxEdges.Add(l11);
+            analyticalCropBoxEdges.Add(l10);
+            analyticalCropBoxEdges.Add(l12);
 
 
             GC.KeepAlive(this);
 
-            return analyticalCropBoimgrox;      
+            return analyticalCropBoxEdges;      
         }
 
         protected void SetParameters()

@@ -483,8 +483,8 @@ namespace Alviria.Revit.Analysis
                             CurveLoop _curveloop = new CurveLoop();
                             _curveloop.Append(c); _curveloop.Append(Line.CreateBound(c.GetEndPoint(1), c2.GetEndPoint(0))); 
                             _curveloop.Append(c2); _curveloop.Append(Line.CreateBound(c2.GetEndPoint(1), c.GetEndPoint(0)));
-                            IList<CurveLoop> _okil = new List<CurveLoop>(); _okil.Add(_curveloop);
-                            return GeometryCreationUtilities.CreateExtrusionGeometry(_okil, XYZ.BasisZ, (_bboxw.Max.Z - _bboxw.Min.Z));
+                            IList<CurveLoop> _curveloops = new List<CurveLoop>(); _curveloops.Add(_curveloop);
+                            return GeometryCreationUtilities.CreateExtrusionGeometry(_curveloops, XYZ.BasisZ, (_bboxw.Max.Z - _bboxw.Min.Z));
                         }
                     }
                     else

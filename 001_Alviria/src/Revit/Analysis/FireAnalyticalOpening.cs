@@ -345,10 +345,10 @@ namespace Alviria.Revit.Analysis
 
                     // Retrieving faces from  intersected rooms
                     Dictionary<ElementId, List<Solid>> result2 = new Dictionary<ElementId, List<Solid>>();
-                    foreach (KeyValuePair<ElementId, Solid> krm in roomIntersactingElementsMap)
+                    foreach (KeyValuePair<ElementId, Solid> intersectingPair in roomIntersactingElementsMap)
                     {
-                        ElementId k = krm.Key;
-                        Solid sold = krm.Value;
+                        ElementId k = intersectingPair.Key;
+                        Solid sold = intersectingPair.Value;
 
                         List<Solid> solidsToAdd = new List<Solid>();
                         foreach (var face in sold.Faces)
@@ -398,10 +398,10 @@ namespace Alviria.Revit.Analysis
 
                     // Controllo che ogni faccia della stanza intersezione (nelle due direzioni)
                     List<List<ElementId>> idreject = new List<List<ElementId>>();
-                    foreach (KeyValuePair<ElementId, List<Solid>> krm in result2)
+                    foreach (KeyValuePair<ElementId, List<Solid>> intersectingPair in result2)
                     {
-                        ElementId k = krm.Key;
-                        foreach (var s in krm.Value)
+                        ElementId k = intersectingPair.Key;
+                        foreach (var s in intersectingPair.Value)
                         {
                             // Estraggo le faccie come line utilizzabili per raycast
                             Face pbboxf=null;
