@@ -334,7 +334,7 @@ namespace Alviria.Revit.Analysis {
 
         public static bool OverrideElementGraphic(Element element, View view, Color brush, Color pen, int transparency, int lineWeight) {
 
-            bool repeat = true;
+            bool solidFill = true;
             if (element != null && view != null && brush != null && pen != null) {
 
                 OverrideGraphicSettings ogs = new OverrideGraphicSettings();
@@ -343,7 +343,7 @@ namespace Alviria.Revit.Analysis {
                 ElementId patternSolidId = ElementId.InvalidElementId;
                 using (FilteredElementCollector collector = new FilteredElementCollector(element.Document)) {
                     foreach (FillPatternElement fillPatternElem in collector.OfClass(typeof(FillPatternElement)).ToElements()) {
-                        if (fillPatternElem.GetFillPattern().IsSolidFill == repeat) {
+                        if (fillPatternElem.GetFillPattern().IsSolidFill == solidFill) {
                             patternSolidId = fillPatternElem.Id;
                             break;
                         }
@@ -354,10 +354,10 @@ namespace Alviria.Revit.Analysis {
                 // get solid line pattern
                 ElementId lineSolidId = LinePatternElement.GetSolidPatternId();
                 using (FilteredElementCollector collector = new FilteredElementCollector(element.Document)) {
-                    foreach (LinePatternElement fillPatternElem in collector.OfClass(typeof(LinePatternElement)).ToElements()) {
-                        LinePattern pattern = fillPatternElem.GetLinePattern();
+                    foreach (LinePatternElement linePatternElem in collector.OfClass(typeof(LinePatternElement)).ToElements()) {
+                        LinePattern pattern = linePatternElem.GetLinePattern();
                         if (lineSolidId == ElementId.InvalidElementId)
-                            lineSolidId = fillPatternElem.Id;
+                            lineSolidId = linePatternElem.Id;
                         break;
                     }
                 }
