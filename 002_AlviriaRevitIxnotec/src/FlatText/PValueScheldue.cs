@@ -8,7 +8,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
     public class PValueItem : IObjectBase
     {
         //延焼経路番号
-        private int _path;
+        private int _pathReg;
         //温度判定に使用する時間
         private int _time;
         //各温度値
@@ -16,7 +16,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
         protected PValueItem()
         {
-            _path = -1;
+            _pathReg = -1;
             _time = -1;
             _values = new List<double>();
         }
@@ -26,7 +26,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         {
             string str = null;
 
-            str = string.Format("{0} {1} ", _path, _time);
+            str = string.Format("{0} {1} ", _pathReg, _time);
             foreach (double str2 in _values)
             {
                 string str3 = string.Format(CultureInfo.CreateSpecificCulture("en-US"), "{0} ", str2);
@@ -48,7 +48,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                 try
                 {
                     num = 0;
-                    _path = int.Parse(strArrays[0]);
+                    _pathReg = int.Parse(strArrays[0]);
                     num = 1;
                     _time = int.Parse(strArrays[1]);
                     num = 2;
@@ -73,7 +73,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
         {
             return new PValueItem()
             {
-                _path = pathReg,
+                _pathReg = pathReg,
                 _time = time,
                 _values = values
             };
@@ -87,8 +87,8 @@ namespace Alviria.Revit.Ixnotec.FlatText
         #region プロパティ
         public int PathReg
         {
-            get { return _path; }
-            set { _path = value; }
+            get { return _pathReg; }
+            set { _pathReg = value; }
         }
 
         public int Time

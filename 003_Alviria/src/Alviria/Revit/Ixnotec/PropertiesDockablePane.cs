@@ -1279,13 +1279,13 @@ namespace Alviria.Revit.Ixnotec {
 
 		public void InitTreeViewWithVData(Ixnotec.FlatText.VDataItem vdata) {
 
-			Dictionary<int, bool> list = new Dictionary<int, bool>();
+			Dictionary<int, bool> savedStates = new Dictionary<int, bool>();
 
 			// Reads Params two at a time; the Count - 1 bound drops a trailing unpaired value, so
 			// 5 params give pairs (0,1) and (2,3). Any nonzero flag means checked. A repeated
 			// index makes Dictionary.Add throw ArgumentException.
 			for (int i = 0; i < vdata.Params.Count - 1; i += 2) {
-				list.Add((int) vdata.Params[i], vdata.Params[i + 1] != 0);
+				savedStates.Add((int) vdata.Params[i], vdata.Params[i + 1] != 0);
 			}
 
 			// BlockCheckboxHandlers is true only while the saved states are assigned below.
@@ -1297,8 +1297,8 @@ namespace Alviria.Revit.Ixnotec {
 				// Items with no saved index keep their state, and saved indexes beyond the number
 				// of items are ignored. The restore is only correct if the tree's flattened order
 				// matches the order at save time.
-				if (list.ContainsKey(index)) {
-					item.IsChecked = list[index];
+				if (savedStates.ContainsKey(index)) {
+					item.IsChecked = savedStates[index];
 				}
 
 				index++;

@@ -2160,10 +2160,10 @@ namespace Alviria.Revit.ExternalEvents.Handlers
                             // DirectShape ids are collected again for each level from the active
                             // view. Elements hidden in the view are not returned, so the
                             // collection holds what is visible before that level's hiding.
-                            using (FilteredElementCollector currentView = new FilteredElementCollector(
+                            using (FilteredElementCollector currentViewCollector = new FilteredElementCollector(
                                 uiApplication.ActiveUIDocument.Document, uiApplication.ActiveUIDocument.Document.ActiveView.Id))
                             {
-                                collection = currentView.OfClass(typeof(DirectShape)).ToElementIds();
+                                collection = currentViewCollector.OfClass(typeof(DirectShape)).ToElementIds();
                             }
 
                             // Если такой уровень есть в ассоциации
