@@ -295,42 +295,42 @@ namespace Alviria.Revit.Ixnotec.FlatText
             int count = vals.Length;
             try
             {
-            if (count == 4)
-            {
-                Number = int.Parse(vals[0]);
+                if (count == 4)
+                {
+                    Number = int.Parse(vals[0]);
 
-                coordX = double.Parse(vals[1], NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));
-                coordY = double.Parse(vals[2], NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));
-                coordZ = double.Parse(vals[3], NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));
+                    coordX = double.Parse(vals[1], NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));
+                    coordY = double.Parse(vals[2], NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));
+                    coordZ = double.Parse(vals[3], NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));
 
-                double y = coordY; GLOBAL_Y = y;
-                double z = coordZ; GLOBAL_Z = z;
+                    double y = coordY; GLOBAL_Y = y;
+                    double z = coordZ; GLOBAL_Z = z;
 
-                return true;
-            }
+                    return true;
+                }
 
-            if (count == 3)
-            {
-                Number = int.Parse(vals[0]);
+                if (count == 3)
+                {
+                    Number = int.Parse(vals[0]);
 
-                coordX = double.Parse(vals[1], NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));
-                coordY = double.Parse(vals[2], NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));
-                coordZ = GLOBAL_Z;
+                    coordX = double.Parse(vals[1], NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));
+                    coordY = double.Parse(vals[2], NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));
+                    coordZ = GLOBAL_Z;
 
-                double y = this.coordY; GLOBAL_Y = y;
+                    double y = this.coordY; GLOBAL_Y = y;
 
-                return true;
-            }
+                    return true;
+                }
 
-            if (count == 2)
-            {
-                Number = int.Parse(vals[0]);
-                coordX = double.Parse(vals[1], NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));
-                coordY = GLOBAL_Y;
-                coordZ = GLOBAL_Z;
+                if (count == 2)
+                {
+                    Number = int.Parse(vals[0]);
+                    coordX = double.Parse(vals[1], NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));
+                    coordY = GLOBAL_Y;
+                    coordZ = GLOBAL_Z;
 
-                return true;
-            }
+                    return true;
+                }
             }
             catch (Exception)
             {

@@ -50,14 +50,14 @@ namespace Alviria.Revit.Analysis
                     string[] textPair = line.Split(new char[] { ' ', '\t' });
                     try
                     {
-                    if (textPair.Length == 5)
-                    {
-                        var cultureInfo = CultureInfo.CreateSpecificCulture("en-US");
-                        double key = Double.Parse(textPair[0], NumberStyles.Float, cultureInfo);
-                        Color color = new Color(byte.Parse(textPair[1]), byte.Parse(textPair[2]), byte.Parse(textPair[3]));
-                        int flag = int.Parse(textPair[4]);
-                        ret.Add(key, new Tuple<Color, int>(color, flag));
-                    }
+                        if (textPair.Length == 5)
+                        {
+                            var cultureInfo = CultureInfo.CreateSpecificCulture("en-US");
+                            double key = Double.Parse(textPair[0], NumberStyles.Float, cultureInfo);
+                            Color color = new Color(byte.Parse(textPair[1]), byte.Parse(textPair[2]), byte.Parse(textPair[3]));
+                            int flag = int.Parse(textPair[4]);
+                            ret.Add(key, new Tuple<Color, int>(color, flag));
+                        }
                     }
                     catch (Exception ex)
                     {
