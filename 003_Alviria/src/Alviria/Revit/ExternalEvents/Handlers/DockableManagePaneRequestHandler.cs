@@ -1468,36 +1468,29 @@ namespace Alviria.Revit.ExternalEvents.Handlers
 
                 var fireAnalysisModel = new FireAnalyticalModel(view as View3D);
 
-                var openFileDialog = new OpenFileDialog();
-                if (openFileDialog.ShowDialog() == DialogResult.OK)
-                {
-                    // The file's text becomes a new template numbered Count + 1 and is added at
-                    // the end. The passed model is then saved into the active view's property
-                    // element, whatever its source.
-                    var item = TemplateScheldue.Create(File.ReadAllText(openFileDialog.FileName), model);
-                    item.Number = model.Templates.Count + 1;
-                    model.Templates.Add(item);
-
+                // The passed model, with the chosen template added, is then saved into the active
+                // view's property element, whatever its source.
+                if (AddTemplateFromFile(model))
                     model.saveToModelPropertyObject(fireAnalysisModel.GetModelPropertyElement());
-                }
             }
 
             GC.KeepAlive(this);
         }
 
         /// <summary>
-        /// Adds a template read from a chosen file to the model without saving it
+        /// Adds a template read from a chosen file to the model without saving it: the file's text
+        /// becomes a new template numbered Count + 1, added at the end. False when no file is chosen.
         /// </summary>
         /// <param name="model"></param>
-        private void AddTemplateFromFile(IxnotecModel model)
+        private bool AddTemplateFromFile(IxnotecModel model)
         {
             var openFileDialog = new OpenFileDialog();
-            if (openFileDialog.ShowDialog() == DialogResult.OK)
-            {
-                var template = TemplateScheldue.Create(File.ReadAllText(openFileDialog.FileName), model);
-                template.Number = model.Templates.Count + 1;
-                model.Templates.Add(template);
-            }
+            if (openFileDialog.ShowDialog() != DialogResult.OK)
+                return false;
+            var template = TemplateScheldue.Create(File.ReadAllText(openFileDialog.FileName), model);
+            template.Number = model.Templates.Count + 1;
+            model.Templates.Add(template);
+            return true;
         }
 
         /// <summary>
