@@ -36,8 +36,10 @@ namespace Alviria.Revit.Ixnotec
 
 		/// <summary>
 		/// Tasks need Name, Comment, Code, SendDataCode and ReciveDataCode; a server's task names
-		/// point at those tasks, and every task gets the templates of the file.
+		/// point at those tasks, and every task gets the templates of the file. The file watcher's
+		/// reload and an explicit call never run at once, so a server never misses its tasks.
 		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 		public void Init()
 		{
 			_servers.Clear();
