@@ -57,6 +57,7 @@ namespace Alviria.Tests
 			FireAnalyticalModelDoor door = Assert.Single(model.GetAnalyticalDoors());
 			FireAnalyticalModelDoorFrame doorFrame = Assert.Single(model.GetAnalyticalDoorFrames());
 			FireAnalyticalModelWindowFrame windowFrame = Assert.Single(model.GetAnalyticalWindowFrames());
+			Assert.Single(model.GetAnalyticalWindows());
 			Assert.Single(model.GetAnalyticalStairRuns());
 			Assert.Single(model.GetAnalyticalStairLandings());
 			Assert.NotNull(model.GetModelPropertyElement());
@@ -135,6 +136,12 @@ namespace Alviria.Tests
 			Assert.NotEmpty(faces);
 			Assert.All(faces, f => Assert.Equal(glass, f.MaterialElementId));
 			AssertMassShape(model.Get<LightingAnalyticalShadingObject>().Single());
+			// the exit ids and the flat-exit ids each select their own openings
+			LightingAnalyticalModelFlat flat = model.Get<LightingAnalyticalModelFlat>().Single();
+			LightingAnalyticalModelWindowFrame frame = model.Get<LightingAnalyticalModelWindowFrame>().Single();
+			flat.ExitIds.Add(frame.ParentId);
+			Assert.Equal(new AnalyticalModelElementBase[] { frame }, flat.GetAssociatedExitsList());
+			Assert.Empty(flat.GetAssociatedFlatExitsList());
 		}
 
 		[Fact]

@@ -331,7 +331,7 @@ namespace Alviria.Revit.Analysis
 					if (analyticalElement.IsValid)
 						if (analyticalElement.isInstance(typeof(AnalyticalDoorFrame)) || analyticalElement.isInstance(typeof(AnalyticalWindowFrame)))
 						{
-							if (flatExitIds_.Contains(analyticalElement.ParentId))
+							if (exitIds_.Contains(analyticalElement.ParentId))
 								resultList.Add(analyticalElement);
 						}
 				}
@@ -353,7 +353,7 @@ namespace Alviria.Revit.Analysis
 					if (analyticalElement.IsValid)
 						if (analyticalElement.isInstance(typeof(AnalyticalDoorFrame)) || analyticalElement.isInstance(typeof(AnalyticalWindowFrame)))
 						{
-							if (exitIds_.Contains(analyticalElement.ParentId))
+							if (flatExitIds_.Contains(analyticalElement.ParentId))
 								resultList.Add(analyticalElement);
 						}
 				}
