@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Alviria.Revit.Analysis;
 using Alviria.Revit.Ixnotec.FlatText;
 using Alviria.Revit.Services;
@@ -202,9 +204,9 @@ namespace Alviria.Tests
 		{
 			// the 0 before a pass's or vent's own points is no point; job parameters, a report without templates
 			// and a room without ceiling are kept; a repeated number is taken by its last row
-			string[] rows = { "1 1 1 2 3 4 0 5 6 7 8", "1 1 13 14 0 15 16", "1 0 1 2.5 3", "3 0", "1 1 5 6 4 1 -21" };
+			string[] rows = { "1 1 1 2 3 4 0 5 6 7 8", "1 1 13 14 0 15 16", "1 0 1 2.5 3", "3 0", "1 1 5 6 4 1 -21", "1 0 1 1 1 0 0 2 3 4", "1 2 3 4 5.5 6 7" };
 			IxnotecModel m = Load("@A-PASS\r\n" + rows[0] + "\r\n@A-VENTV\r\n" + rows[1] + "\r\n@P-JOB\r\n" + rows[2] + "\r\n@P-REPORT\r\n" + rows[3]
-				+ "\r\n@A-COMP\r\n" + rows[4] + "\r\n@A-LEVAXIS\r\n1 1 0\r\n1 1 3\r\n");
+				+ "\r\n@A-COMP\r\n" + rows[4] + "\r\n@A-LEVAXIS\r\n1 1 0\r\n1 1 3\r\n@A-ECASE\r\n" + rows[5] + "\r\n@A-RECAP\r\n1 1 1\r\n" + rows[6] + "\r\n");
 			Assert.Equal(new List<int> { 5, 6, 7, 8 }, m.Passes.Items[1].AllPoints);
 			Assert.Equal(new List<int> { 15, 16 }, m.VentsV.Items[1].AllPoints);
 			Assert.Equal(new List<double> { 2.5, 3 }, m.PJob.Items[1].Params);
@@ -214,6 +216,11 @@ namespace Alviria.Tests
 			string again = Load(m.AsString()).AsString();
 			foreach (string row in rows)
 				Assert.Contains("\r\n" + row, again);
+			// a layout row reads back where the decimal separator is a comma
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			try { Assert.Contains("\r\n3 1 0 0 0 0 2.5 3 3 1.5", Load("@A-LAYOUT\r\n3 1 0 0 0 0 2.5 3 3 1.5\r\n").AsString()); }
+			finally { Thread.CurrentThread.CurrentCulture = culture; }
 		}
 	}
 }

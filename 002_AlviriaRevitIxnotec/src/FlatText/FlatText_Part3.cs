@@ -279,7 +279,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     {
                         case LayoutElementDefinitionType.FT_LEDT_GROUP:
                             {
-                                iDefinitionParams.Add(double.Parse(parts[3]));
+                                iDefinitionParams.Add(double.Parse(parts[3], System.Globalization.CultureInfo.InvariantCulture));
                                 partIndex = 4;
                                 break;
                             }
@@ -287,7 +287,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
                             {
                                 for (int i = 0; i < 6; i++)
                                 {
-                                    iDefinitionParams.Add(double.Parse(parts[partIndex]));
+                                    iDefinitionParams.Add(double.Parse(parts[partIndex], System.Globalization.CultureInfo.InvariantCulture));
                                     partIndex++;
                                 }
                                 break;
@@ -297,7 +297,7 @@ namespace Alviria.Revit.Ixnotec.FlatText
 
                     if (iElementType == LayoutElementType.FT_LET_FUNCTIONAL_PART)
                     {
-                        iParams.Add(double.Parse(parts[partIndex]));
+                        iParams.Add(double.Parse(parts[partIndex], System.Globalization.CultureInfo.InvariantCulture));
                         partIndex++;
                     }
                     return true;

@@ -104,12 +104,12 @@ namespace Alviria.Revit.Ixnotec.FlatText
                     this.includeBorderLayer = int.Parse(args[a]);
 
                     a++;
-                    this.movFactorCaseNum = int.Parse(args[a]);
-                    a++;
                     this.locationType = (PeopleLocationType)int.Parse(args[a]);
-
                     a++;
                     this.mtCaseNum = int.Parse(args[a]);
+
+                    a++;
+                    this.movFactorCaseNum = int.Parse(args[a]);
 
                     a++;
                     this.fCaseNum = int.Parse(args[a]);

@@ -241,7 +241,7 @@ public class RecapItem : IObjectBase
         result = string.Format("{0} {1} {2} ", this.Number, this.m_metricNum, this.m_gradeNum);
 
         foreach (var par in m_params) {
-            var tempStr = string.Format(System.Globalization.CultureInfo.CreateSpecificCulture("en-US"), "{0} {1:0.###}", par.Item1, par.Item2);
+            var tempStr = string.Format(System.Globalization.CultureInfo.CreateSpecificCulture("en-US"), "{0} {1:0.###} ", par.Item1, par.Item2);
             result += tempStr;
         }
 
@@ -277,7 +277,6 @@ public class RecapItem : IObjectBase
                     var dbl = Double.Parse(words[state++], System.Globalization.NumberStyles.Float, ci);
 
                     m_params.Add(Tuple.Create(number, dbl));
-                    ++state;
                 }
 
                 GC.KeepAlive(this);
@@ -385,7 +384,12 @@ public class RecapScheldue : IScheldueBase
                     var item = RecapItem.Create();
                     item.Parent = this;
                     if (item.Parse(line.Trim())) {
-                        m_items.Add(item.Number, item);
+                        if (m_items.ContainsKey( item.Number )) {
+                            m_items[item.Number] = item;
+                        }
+                        else {
+                            m_items.Add(item.Number, item);
+                        }
                     }
                 }
             }
