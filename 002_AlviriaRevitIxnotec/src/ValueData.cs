@@ -78,6 +78,16 @@ namespace Alviria.Revit.Ixnotec
             hash = valueCode.GetHashCode() + hash * 31;
             return hash;
         }
+
+        public bool Is(int simNum, int caseNum, int valueCode)
+        {
+            return _sim == simNum && _case == caseNum && _code == valueCode;
+        }
+
+        public bool Is(IValueData other)
+        {
+            return other.Is(_sim, _case, _code);
+        }
     }
 
     [Serializable]
@@ -248,7 +258,10 @@ namespace Alviria.Revit.Ixnotec
 
         public virtual ScalarValueData GetScalarValue(int simNum, int caseNum, int valueCode)
         {
+            // Data sets whose numbers give the same hash take the next free keys.
             int hash = ScalarValueData.Hash(simNum, caseNum, valueCode);
+            while (_scalars.ContainsKey(hash) && !_scalars[hash].Is(simNum, caseNum, valueCode))
+                hash++;
             if(_scalars.ContainsKey(hash))
             {
                 var found = _scalars[hash];
@@ -262,6 +275,8 @@ namespace Alviria.Revit.Ixnotec
         public virtual VectorValueData GetVectorValue(int simNum, int caseNum, int valueCode)
         {
             int hash = IValueData.Hash(simNum, caseNum, valueCode);
+            while (_vectors.ContainsKey(hash) && !_vectors[hash].Is(simNum, caseNum, valueCode))
+                hash++;
             if (_vectors.ContainsKey(hash))
             {
                 var found = _vectors[hash];
@@ -277,11 +292,14 @@ namespace Alviria.Revit.Ixnotec
             if (valueData != null)
             {
                 var t = typeof(ScalarValueData);
+                int hash = valueData.GetHashCode();
                 if (valueData.GetType() == t)
                 {
-                    if (!_scalars.ContainsKey(valueData.GetHashCode()))
+                    while (_scalars.ContainsKey(hash) && !_scalars[hash].Is(valueData))
+                        hash++;
+                    if (!_scalars.ContainsKey(hash))
                     {
-                        _scalars.Add(valueData.GetHashCode(), (ScalarValueData)valueData);
+                        _scalars.Add(hash, (ScalarValueData)valueData);
                     }
                 }
                 else
@@ -289,9 +307,11 @@ namespace Alviria.Revit.Ixnotec
                     var t2 = typeof(VectorValueData);
                     if (valueData.GetType() == t2)
                     {
-                        if (!_vectors.ContainsKey(valueData.GetHashCode()))
+                        while (_vectors.ContainsKey(hash) && !_vectors[hash].Is(valueData))
+                            hash++;
+                        if (!_vectors.ContainsKey(hash))
                         {
-                            _vectors.Add(valueData.GetHashCode(), (VectorValueData)valueData);
+                            _vectors.Add(hash, (VectorValueData)valueData);
                         }
                     }
                 }

@@ -93,6 +93,13 @@ namespace Alviria.Tests
 			ResultsDisplayItem stored = ServiceProvider.Instance.GetService<ResultsDisplayService>().GetResults(doc.ActiveView.Id);
 			ScalarValuePoint point = stored.GetStorage(face).GetScalarValue(1, 1, 1).GetValuePoints().Single();
 			Assert.Equal(Enumerable.Repeat(10.0, 10).Concat(new[] { 20.0 }).Select(v => (double?)v * comp), Enumerable.Range(0, 11).Select(i => point.GetValueAtTime(i)));
+			// two data sets whose numbers give the same hash are both kept
+			var storage = new ValuesStorage();
+			var first = new ScalarValueData(1, 1, 1);
+			var second = new ScalarValueData(1, 0, 32);
+			storage.AddValue(first);
+			storage.AddValue(second);
+			Assert.Equal(new[] { first, second }, new[] { storage.GetScalarValue(1, 1, 1), storage.GetScalarValue(1, 0, 32) });
 			// the display as RefreshResults draws it at slider time 10: the face's value into the view's analysis results
 			var calc = new CalculationResults();
 			calc.SetName("T-1");
