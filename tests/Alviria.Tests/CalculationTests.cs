@@ -238,11 +238,11 @@ namespace Alviria.Tests
 					log = new Log();
 					Assert.False(Run(Solver(remote, "Bad (bad)", log, m)));
 					Assert.Contains("Unknown task type '9-1'", log.Text);
-					// a model without compartments: the run fails on the server; its log reports it and nothing is received
+					// a model without compartments: the run fails on the server; its log reports it, nothing is received and the run is a failure
 					log = new Log();
 					SolverBase solver = Solver(remote, "Fire (fire)", log, (m.doc, m.model, null));
 					solver.AppendSentFile(new RecivedFile { Filename = "empty-Model.txt", BinaryData = System.Text.Encoding.UTF8.GetBytes("@A-POINT\r\n1 0 0 0\r\n") });
-					Assert.True(Run(solver));
+					Assert.False(Run(solver));
 					Assert.Null(solver.GetRecivedFiles());
 					Assert.Contains("The model has no compartments", log.Text);
 				}

@@ -100,8 +100,8 @@ namespace Alviria.Revit.Solvers
                 HttpRequestMessage requestMsg = new HttpRequestMessage();
                 requestMsg.RequestUri = new System.Uri(this.Uri);
                 requestMsg.Method = HttpMethod.Head;
-                // Sends a HEAD request to the server root and treats the completed request as
-                // proof that the server is available.
+                // Sends a HEAD request to the server root and treats a success status as proof
+                // that the server is available.
                 _client.SendAsync(requestMsg).Result.EnsureSuccessStatusCode();
             }
             catch (AggregateException ae)
@@ -116,11 +116,18 @@ namespace Alviria.Revit.Solvers
                 }
                 return false;
             }
+            catch (HttpRequestException ex)
+            {
+                // A non-success status from EnsureSuccessStatusCode is not wrapped.
+                Logger.Instance.Print(ex.Message);
+                return false;
+            }
             return true;
         }
         public override bool Execute() 
         {
             GetServerInfo();
+            bool done = false;
 
             // Every later step depends on sessionId_, so if no session is obtained the run ends
             // with false and nothing else is sent.
@@ -132,7 +139,7 @@ namespace Alviria.Revit.Solvers
                     {
                         if (this.Track())
                         {
-                            ReciveData();
+                            done = ReciveData();
                         }
                         // The server's log of the run (type 31) goes to the log providers, so a failed run is reported.
                         try { this.Log(GetResponseString(this._client.GetAsync($"{Uri}/file/{sessionId_}/type/31"))); }
@@ -142,10 +149,10 @@ namespace Alviria.Revit.Solvers
                         StopRequest();
                     }
                 }
-                // This point is reached whenever a session exists, so Execute returns true no
-                // matter how the upload, start or download went.
+                // This point is reached whenever a session exists; Execute returns true only
+                // when the results were downloaded.
                 CloseSession();
-                return true;
+                return done;
             }
             
             return false;
