@@ -321,14 +321,21 @@ namespace Alviria.Revit.Ixnotec
 		/// <summary>
 		/// Runs on a watcher thread, not the UI thread. After a 500 ms sleep it reloads the
 		/// whole file and calls NotifyObservers, so each Changed event gives one full reload.
+		/// A file still locked or half written is not reported; the save's next Changed event
+		/// reloads it.
 		/// </summary>
 		private void OnConfigFileChanged(object sender, FileSystemEventArgs e)
 		{
 			if ( e.ChangeType == WatcherChangeTypes.Changed )
 			{
 				System.Threading.Thread.Sleep( 500 );
-				Init();
-				NotifyObservers();
+				try
+				{
+					Init();
+					NotifyObservers();
+				}
+				catch ( IOException ) { }
+				catch ( Newtonsoft.Json.JsonException ) { }
 			}
 		}
 		

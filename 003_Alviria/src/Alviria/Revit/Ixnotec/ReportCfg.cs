@@ -22,7 +22,14 @@ namespace Alviria.Revit.Ixnotec
 		{
 			_watcher = new FileSystemWatcher(Path.GetDirectoryName(typeof(ReportCfg).Assembly.Location), _filename);
 			_watcher.NotifyFilter = NotifyFilters.LastWrite | NotifyFilters.LastAccess;
-			_watcher.Changed += (sender, e) => { System.Threading.Thread.Sleep(500); Init(); NotifyObservers(); };
+			// A file still locked or half written is not reported; the save's next Changed event reloads it.
+			_watcher.Changed += (sender, e) =>
+			{
+				System.Threading.Thread.Sleep(500);
+				try { Init(); NotifyObservers(); }
+				catch (IOException) { }
+				catch (Newtonsoft.Json.JsonException) { }
+			};
 			_watcher.EnableRaisingEvents = true;
 			Init();
 		}
