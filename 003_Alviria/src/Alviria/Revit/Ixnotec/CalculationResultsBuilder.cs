@@ -275,12 +275,15 @@ namespace Alviria.Revit.Ixnotec
         /// The order matters. CreateSchemas builds barSchema and shellSchema and deletes clashing styles.
         /// CreateLegend must run before the styles that take the legend. Each style id is set on
         /// its schema before RegisterResult, so the registered schema carries its style.
-        /// colorSettings is passed as the field currently holds it, for example through the
-        /// ColorSettings property.
+        /// Colour settings given through the ColorSettings property are used as they are;
+        /// without them, CreateColorSettings builds them from the data's range.
         /// </summary>
         public void Build()
         {
             CreateSchemas();
+
+            if (colorSettings == null)
+                CreateColorSettings();
 
             CreateLegend();
 
