@@ -240,12 +240,16 @@ namespace Alviria.Revit.Ixnotec.Dialogs
             fillColor.Content = StringConstants.CTD_SLICE_FILLCOLOR_CB;
             fillColor.IsChecked = FillSlice;
             fillColor.Checked += new RoutedEventHandler(this.OnCheckedFillColor);
+            fillColor.Unchecked += new RoutedEventHandler(this.OnCheckedFillColor);
+            vismethod_panel.Children.Add(fillColor);
 
 
             CheckBox SliceContourCheck = new CheckBox();
             SliceContourCheck.Content = StringConstants.CTD_SLICE_SLICECONTOUR_CB;
             SliceContourCheck.IsChecked = SliceContour;
             SliceContourCheck.Checked += new RoutedEventHandler(this.OnCheckedSliceContour);
+            SliceContourCheck.Unchecked += new RoutedEventHandler(this.OnCheckedSliceContour);
+            vismethod_panel.Children.Add(SliceContourCheck);
 
 
 
@@ -253,6 +257,8 @@ namespace Alviria.Revit.Ixnotec.Dialogs
             MeshContourCheck.Content = StringConstants.CTD_SLICE_MESHCONTOUR_CB;
             MeshContourCheck.IsChecked = MeshContour;
             MeshContourCheck.Checked += new RoutedEventHandler(this.OnCheckedMeshContour);
+            MeshContourCheck.Unchecked += new RoutedEventHandler(this.OnCheckedMeshContour);
+            vismethod_panel.Children.Add(MeshContourCheck);
 
             stackPanel.Children.Add(autocell_panel);
             stackPanel.Children.Add(vismethod_panel);
