@@ -256,12 +256,20 @@ namespace Alviria.Revit.Ixnotec
             _vectors = new Dictionary<int, VectorValueData>();
         }
 
+        /// <summary>
+        /// Data sets whose numbers give the same hash take the next free keys: from the hash, this
+        /// steps past the keys that hold other data sets.
+        /// </summary>
+        private static int KeyOf<T>(Dictionary<int, T> map, int hash, Func<T, bool> isSought) where T : IValueData
+        {
+            while (map.ContainsKey(hash) && !isSought(map[hash]))
+                hash++;
+            return hash;
+        }
+
         public virtual ScalarValueData GetScalarValue(int simNum, int caseNum, int valueCode)
         {
-            // Data sets whose numbers give the same hash take the next free keys.
-            int hash = ScalarValueData.Hash(simNum, caseNum, valueCode);
-            while (_scalars.ContainsKey(hash) && !_scalars[hash].Is(simNum, caseNum, valueCode))
-                hash++;
+            int hash = KeyOf(_scalars, ScalarValueData.Hash(simNum, caseNum, valueCode), d => d.Is(simNum, caseNum, valueCode));
             if(_scalars.ContainsKey(hash))
             {
                 var found = _scalars[hash];
@@ -274,9 +282,7 @@ namespace Alviria.Revit.Ixnotec
 
         public virtual VectorValueData GetVectorValue(int simNum, int caseNum, int valueCode)
         {
-            int hash = IValueData.Hash(simNum, caseNum, valueCode);
-            while (_vectors.ContainsKey(hash) && !_vectors[hash].Is(simNum, caseNum, valueCode))
-                hash++;
+            int hash = KeyOf(_vectors, IValueData.Hash(simNum, caseNum, valueCode), d => d.Is(simNum, caseNum, valueCode));
             if (_vectors.ContainsKey(hash))
             {
                 var found = _vectors[hash];
@@ -292,11 +298,9 @@ namespace Alviria.Revit.Ixnotec
             if (valueData != null)
             {
                 var t = typeof(ScalarValueData);
-                int hash = valueData.GetHashCode();
                 if (valueData.GetType() == t)
                 {
-                    while (_scalars.ContainsKey(hash) && !_scalars[hash].Is(valueData))
-                        hash++;
+                    int hash = KeyOf(_scalars, valueData.GetHashCode(), d => d.Is(valueData));
                     if (!_scalars.ContainsKey(hash))
                     {
                         _scalars.Add(hash, (ScalarValueData)valueData);
@@ -307,8 +311,7 @@ namespace Alviria.Revit.Ixnotec
                     var t2 = typeof(VectorValueData);
                     if (valueData.GetType() == t2)
                     {
-                        while (_vectors.ContainsKey(hash) && !_vectors[hash].Is(valueData))
-                            hash++;
+                        int hash = KeyOf(_vectors, valueData.GetHashCode(), d => d.Is(valueData));
                         if (!_vectors.ContainsKey(hash))
                         {
                             _vectors.Add(hash, (VectorValueData)valueData);
