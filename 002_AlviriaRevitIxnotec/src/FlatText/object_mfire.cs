@@ -384,12 +384,7 @@ public class RecapScheldue : IScheldueBase
                     var item = RecapItem.Create();
                     item.Parent = this;
                     if (item.Parse(line.Trim())) {
-                        if (m_items.ContainsKey( item.Number )) {
-                            m_items[item.Number] = item;
-                        }
-                        else {
-                            m_items.Add(item.Number, item);
-                        }
+                        m_items[item.Number] = item;
                     }
                 }
             }
