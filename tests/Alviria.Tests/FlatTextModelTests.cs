@@ -185,6 +185,8 @@ namespace Alviria.Tests
 			VentTypeItem vt = null; ReportItem ri = null; VDataItem vd = null; StairType st = null;
 			Assert.True(vt == null && ri == null && vd == null && st == null);
 			Assert.False(VentTypeItem.Create() == null || StairType.Create() == null);
+			MValueItem mv = null;
+			Assert.True(mv == null && MValueItem.Create() != null);
 			// volume types are told apart by their parameters too
 			IxnotecModel m = IxnotecModel.Create();
 			int a = m.AddVolumeType(VolumeSymbol.VS_COEF, new List<double> { 1 });

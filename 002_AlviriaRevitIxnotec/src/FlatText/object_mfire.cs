@@ -511,11 +511,15 @@ public class MValueItem : IObjectBase
     }
 
     public static bool operator != ( MValueItem a, MValueItem b ) {
+        if (ReferenceEquals(a, b)) return false;
+        if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) return true;
         if (a.m_valueType != b.m_valueType) {return true;}
         return false;
     }
 
     public static bool operator == ( MValueItem a, MValueItem b ) {
+        if (ReferenceEquals(a, b)) return true;
+        if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) return false;
         if (a.m_valueType == b.m_valueType) {return true;}
         return false;
     }
