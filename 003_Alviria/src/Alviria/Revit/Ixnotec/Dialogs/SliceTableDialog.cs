@@ -302,7 +302,8 @@ namespace Alviria.Revit.Ixnotec.Dialogs
             {
                 panel.SetSliceInfos(slices);
 
-                int temp = Convert.ToInt32(TRANSPARENCY.Text);
+                int temp;
+                if (!int.TryParse(TRANSPARENCY.Text, out temp)) temp = transparency_value;
                 if (temp < 0) temp = 0;
                 else if (temp > 100) temp = 100;
                 panel.SetTransparency(temp);
@@ -410,7 +411,8 @@ namespace Alviria.Revit.Ixnotec.Dialogs
 
                 int slice_section = ((ComboBox)controls_["slice_section_" + i]).SelectedIndex;
 
-                double slice_coord = Convert.ToDouble(((TextBox)controls_["slice_coord_" + i]).Text);
+                double slice_coord;
+                double.TryParse(((TextBox)controls_["slice_coord_" + i]).Text, out slice_coord);
 
 
 
