@@ -258,16 +258,16 @@ namespace Alviria.Revit.Ixnotec {
 		///		Возвращает выбранный тип отражения
 		/// </summary>
 		public string GetReflectionType() {
-			// Requires the combo box to exist and to have a selected item. Callers get the
+			// Null while the view panel holds no combo box or nothing is selected. Callers get the
 			// ToString of that item, so a string item is returned unchanged.
-			return m_ReflectionTypeCBX.SelectedItem.ToString();
+			return m_ReflectionTypeCBX?.SelectedItem?.ToString();
 		}
 
 		/// <summary>
 		///		Возвращает имя словаря маппинга
 		/// </summary>
 		public string GetMappingDictName() {
-			return m_RoomMappingTBX.Text;
+			return m_RoomMappingTBX?.Text;
 		}
 
 		/// <summary>
