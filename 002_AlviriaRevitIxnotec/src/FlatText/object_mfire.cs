@@ -511,10 +511,7 @@ public class MValueItem : IObjectBase
     }
 
     public static bool operator != ( MValueItem a, MValueItem b ) {
-        if (ReferenceEquals(a, b)) return false;
-        if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) return true;
-        if (a.m_valueType != b.m_valueType) {return true;}
-        return false;
+        return !(a == b);
     }
 
     public static bool operator == ( MValueItem a, MValueItem b ) {
